@@ -1,0 +1,22 @@
+namespace Facebook.Unity.Example
+{
+    using UnityEngine;
+
+    internal class AppLinks : MenuBase
+    {
+        protected override void GetGui()
+        {
+            if (this.Button("Get App Link"))
+            {
+                FB.GetAppLink(this.HandleResult);
+            }
+
+            // Because && short-circuits, the deferred-link button is not even drawn on non-mobile
+            // platforms.
+            if (Constants.IsMobile && this.Button("Fetch Deferred App Link"))
+            {
+                FB.Mobile.FetchDeferredAppLinkData(this.HandleResult);
+            }
+        }
+    }
+}

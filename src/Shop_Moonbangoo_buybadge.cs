@@ -1,0 +1,128 @@
+using System;
+using System.Collections.Generic;
+using Syderex.CodeExtensions;
+using UnityEngine;
+
+public class Shop_Moonbangoo_buybadge : MonoBehaviour
+{
+	private Shop_Moonbangoo ShopMoonBanGoo;
+	private string m_result_clip;
+	private string m_result_text;
+
+	private void Start()
+	{
+		ShopMoonBanGoo = base.GetComponent<Shop_Moonbangoo>();
+	}
+
+	private int GetRandromID(Dictionary<int, Dictionary<string, string>> setList)
+	{
+		string[] array = new string[setList.Count];
+		int[] array2 = new int[setList.Count];
+
+		for (int i = 0; i < setList.Count; i++)
+		{
+			array[i]  = i.ToString();
+			array2[i] = setList[i]["random_prob"].ToInt();
+		}
+
+		ProbCalc2 probCalc2 = new ProbCalc2(array, array2);
+		
+		return probCalc2.GetNext().ToInt();
+	}
+
+	//뱃지 1,2번값으로 구매
+	public void GetBadgeItem()
+	{
+		string priceType = msystem.SettingLoad("social_item_badge_price_type");
+		string priceValue = msystem.SettingLoad("social_item_badge_price_value");
+
+		Dictionary<int, Dictionary<string, string>> dictionary = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_equip_item", "type", "1");
+		Dictionary<int, Dictionary<string, string>> dictionary2 = new Dictionary<int, Dictionary<string, string>>();
+
+		int dictionary_counter = 0;
+		for (int i = 0; i < dictionary.Count; i++)
+		{
+			//소유하고 있지 않은 뱃지
+			if (dictionary[i]["item_id"].ToInt() < 1000 && dictionary[i]["get"] == "1" && dictionary[i]["random_prob"] != "0" && !msystem.LoadEquipInven(dictionary[i]["item_id"]))
+			{
+				dictionary2.Add(dictionary_counter, dictionary[i]);
+				dictionary_counter++;
+			}
+		}
+
+		//모으지 않은 뱃지가 없을때
+		if (dictionary_counter <= 0)
+		{
+			PublicManager.m_MainController.Alert(msystem.TextLoad(527), msystem.TextLoad(3), 0, string.Empty);
+			return;
+		}
+
+		PublicManager.m_SoundController.PlaySE_ID(5);
+		PublicManager.m_MainController.ShowLoading();
+
+		int selectNum = GetRandromID(dictionary2);
+
+		m_result_clip = dictionary2[selectNum]["clip_name"];
+		m_result_text = string.Format(msystem.TextLoad(524), dictionary2[selectNum]["item_name"]);
+
+		string url = Memory.Instance.serverUrl + "/ajax_BuyBadge.aspx";
+
+		Dictionary<string, string> dictionary3 = new Dictionary<string, string>();
+
+		dictionary3.Add("user_key"    , Memory.Instance.userkey);
+		dictionary3.Add("uuid"        , Memory.Instance.uuid);
+		dictionary3.Add("current_money", msystem.LoadUserData()[1].ToString());
+		dictionary3.Add("current_star" , msystem.LoadUserData()[2].ToString());
+
+		dictionary3.Add("badge_id", dictionary2[selectNum]["item_id"]);
+
+		if (priceType == "1")
+		{
+			dictionary3.Add("use_money", priceValue);
+			dictionary3.Add("use_star" , "0");
+		}
+		else if (priceType == "2")
+		{
+			dictionary3.Add("use_money", "0");
+			dictionary3.Add("use_star" , priceValue);
+		}
+
+		PublicManager.m_HttpRequester.Request_For_Structured<BuyBadgeResponse>(url, dictionary3, new HttpRequester_ForStructure.Response_Success_Function<BuyBadgeResponse>(ResultBuyBadgeItem), new HttpRequester_ForStructure.Response_Error_Function(Fail_Connect));
+	}
+
+	private void Fail_Connect(int result, string message)
+	{
+		Debug.Log(string.Format("{0}/{1}", result, message));
+		PublicManager.m_MainController.CloseLoading();
+		PublicManager.m_MainController.Alert(msystem.TextLoad(38), msystem.TextLoad(3), 0, string.Empty);
+		ShopMoonBanGoo.CloseWin();
+	}
+
+	private void ResultBuyBadgeItem(BuyBadgeResponse result)
+	{
+		if (result.result == 0)
+		{
+			msystem.SaveEquipInven(result.badgeId.ToString());
+			msystem.ChangeUserData(1, result.useMoney, false);
+			msystem.ChangeUserData(2, result.useStar, false);
+
+			List<string> list = new List<string>();
+
+			list.Add(result.badgeId.ToString());
+
+			PublicControl.m_EffectControl.Fx_GachaWaitShow("1",       base.gameObject, list, "FX_Gacha_End");
+		}
+		else
+		{
+			Fail_Connect(result.result, "result error");
+		}
+	}
+
+	private void FX_Gacha_End(List<string> a_arg)
+	{
+		UnityEngine.GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo();
+		PublicManager.m_MainController.CloseLoading();
+		ShopMoonBanGoo.ShowBadgeList(a_arg[0]);
+		ShopMoonBanGoo.ShowResultWindow(m_result_clip, m_result_text);
+	}
+}
