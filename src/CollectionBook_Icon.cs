@@ -1,4 +1,3 @@
-using Hit.Common;
 using UnityEngine;
 
 /// <summary>

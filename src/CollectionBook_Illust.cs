@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Hit.Common;
 using Syderex.CodeExtensions;
 using OwlDataAssetComponent;
 using UnityEngine;

@@ -103,7 +103,7 @@ public class combine_mate_sell : MonoBehaviour
 			PublicManager.m_SoundController.PlaySE_ID(5);
 			PublicManager.m_MainController.CloseLoading();
 			Memory.Instance.MaterialData.Inc(result.material_id, result.material_count * -1);
-			msystem.ChangeUserData(1, result.money, UseAddBonus: true);
+			msystem.ChangeUserData(1, result.money, a_plus_type: true);
 			GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo();
 			PublicManager.m_MainController.MsgBox(string.Format(msystem.TextLoad(373), result.material_count), msystem.TextLoad(3), 0);
 			GameObject.Find("Combine_Inven(Clone)").GetComponent<combine_inven>().ShowMaterialInven();

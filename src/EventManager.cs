@@ -1,5 +1,4 @@
 using Veltalor;
-using CustomRichText;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

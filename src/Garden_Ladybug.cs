@@ -223,7 +223,7 @@ public class Garden_Ladybug : MonoBehaviour
 
 	private void Fail_SaveCoin(int result, string msg)
 	{
-		GameObject.Find("mainControl").GetComponent<Main_Control>().Alert(msystem.TextLoad(38), msystem.TextLoad(3), 0, string.Empty);
+		GameObject.Find("MainControl").GetComponent<Main_Control>().Alert(msystem.TextLoad(38), msystem.TextLoad(3), 0, string.Empty);
 		HideSpider();
 	}
 

@@ -81,13 +81,13 @@ public class Garden_Pot_Open : MonoBehaviour {
     }
 
     private void OpenCoin() {
-        PublicManager.m_MainController.Confirm(msystem.TextLoad(325), msystem.TextLoad(3), gameObject, "ConfirmedItem", "CanceledItem", 0.0f);
+        PublicManager.m_MainController.Confirm(msystem.TextLoad(325), msystem.TextLoad(3), gameObject, "ConfirmedItem", "CloseWin", 0.0f);
     }
     /// <summary>
     /// Same confirm as OpenCoin; the price difference is already held in Set_Price.
     /// </summary>
     private void OpenStar() {
-        PublicManager.m_MainController.Confirm(msystem.TextLoad(325), msystem.TextLoad(3), gameObject, "ConfirmedItem", "CanceledItem", 0.0f);
+        PublicManager.m_MainController.Confirm(msystem.TextLoad(325), msystem.TextLoad(3), gameObject, "ConfirmedItem", "CloseWin", 0.0f);
     }
     private void ConfirmedItem() {
 

@@ -27,6 +27,13 @@ public static class GlobalConsts
         SYDEREX,
     }
 
+    public enum MandrakeType
+    {
+        MANDRAKE_TYPE_NORMAL = 0,
+        MANDRAKE_TYPE_RARE = 1,
+        MANDRAKE_TYPE_MIX = 2,
+    }
+
     public enum MarketType
     {
         /// <summary>

@@ -132,13 +132,13 @@ public class House_Panel : MonoBehaviour {
 			for (int Count = 0; Count < allMand.Count; Count++) {
 				// In review mode only groups up to the Halloween seed are offered.
 				if (Memory.Instance.ReviewMode) {
-					if (OwlStringExtensions.ToInt(allMand[Count]["group"]) <= (int)SEED.HALLOWEEN && msystem.GetMandCount((int)MANDRAKE_TYPE.NORMAL, OwlStringExtensions.ToInt(allMand[Count]["id"])) > 0){
+					if (OwlStringExtensions.ToInt(allMand[Count]["group"]) <= (int)SEED.HALLOWEEN && msystem.GetMandCount((int)GlobalConsts.MandrakeType.MANDRAKE_TYPE_NORMAL, OwlStringExtensions.ToInt(allMand[Count]["id"])) > 0){
 						if(!getGroupList.Contains(allMand[Count]["group"])){
 							getGroupList.Add(allMand[Count]["group"]);
 						}
 					}
 				} else {
-					if (msystem.GetMandCount((int)MANDRAKE_TYPE.NORMAL, OwlStringExtensions.ToInt(allMand[Count]["id"])) > 0){
+					if (msystem.GetMandCount((int)GlobalConsts.MandrakeType.MANDRAKE_TYPE_NORMAL, OwlStringExtensions.ToInt(allMand[Count]["id"])) > 0){
 						if(!getGroupList.Contains(allMand[Count]["group"])){
 							getGroupList.Add(allMand[Count]["group"]);
 						}
@@ -378,12 +378,12 @@ public class House_Panel : MonoBehaviour {
                 //update v3.0
                 for (int index = 1; index <= 3; index++)
                 {
-                    if (all_normal_list[0] [ string.Format("mid_{0}", index)] != "0" && msystem.GetMandCount((int)MANDRAKE_TYPE.NORMAL,
+                    if (all_normal_list[0] [ string.Format("mid_{0}", index)] != "0" && msystem.GetMandCount((int)GlobalConsts.MandrakeType.MANDRAKE_TYPE_NORMAL,
                                                                                    OwlStringExtensions.ToInt(all_normal_list[0][ string.Format("mid_{0}", index)])) > 0 
                         && !getChara_2_mandrake_id.Contains(all_normal_list[0][ string.Format("mid_{0}", index)]))
                     {
                             getChara_2_mandrake_id.Add(all_normal_list[0][string.Format("mid_{0}", index)]);
-                            getChara_2_mandrake_type.Add((int)MANDRAKE_TYPE.NORMAL);
+                            getChara_2_mandrake_type.Add((int)GlobalConsts.MandrakeType.MANDRAKE_TYPE_NORMAL);
                             getGroup.Add(setShowGroupList[Count]);
                         }
                 }
@@ -393,9 +393,9 @@ public class House_Panel : MonoBehaviour {
 				if(getLoadMixMandrakeGroup != null){
 					Dictionary<int, Dictionary<string, string>> all_mix_list = OwlDataAssetManager.Instance.FindData("db_mand_list_mix", "anime_asset", getLoadMixMandrakeGroup);
 					for(int Count2 = 0; Count2 < all_mix_list.Count; Count2++){
-						if(msystem.GetMandCount((int)MANDRAKE_TYPE.MIX, OwlStringExtensions.ToInt(all_mix_list[Count2]["id"])) > 0){
+						if(msystem.GetMandCount((int)GlobalConsts.MandrakeType.MANDRAKE_TYPE_MIX, OwlStringExtensions.ToInt(all_mix_list[Count2]["id"])) > 0){
 							getChara_2_mandrake_id.Add(all_mix_list[Count2]["id"]);
-							getChara_2_mandrake_type.Add((int)MANDRAKE_TYPE.MIX);
+							getChara_2_mandrake_type.Add((int)GlobalConsts.MandrakeType.MANDRAKE_TYPE_MIX);
 							getGroup.Add("0");
 						}
 					}
@@ -414,7 +414,7 @@ public class House_Panel : MonoBehaviour {
 				tmp_chara.GetComponent<House_Chara>().mandrake_type = getChara_2_mandrake_type[Count];
 				tmp_chara.GetComponent<House_Chara>().mandrake_id = getChara_2_mandrake_id[Count];
 				Dictionary<string, string> data = msystem.GetMandrakeData(getChara_2_mandrake_type[Count].ToString(), getChara_2_mandrake_id[Count]);
-				if(getChara_2_mandrake_type[Count] == (int)MANDRAKE_TYPE.NORMAL){
+				if(getChara_2_mandrake_type[Count] == (int)GlobalConsts.MandrakeType.MANDRAKE_TYPE_NORMAL){
 					tmp_chara.GetComponent<tk2dSpriteAnimator>().Library = Asset_ani_group_clip[getGroup[Count]] as tk2dSpriteAnimation;
 					tmp_chara.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_lib").Value = string.Format("ani_group_{0}", getGroup[Count]);
 					// The stop, move and touch clips are the seed's anime_clip with the suffixes
@@ -422,7 +422,7 @@ public class House_Panel : MonoBehaviour {
 					tmp_chara.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_stop").Value = string.Format("{0}_1", data["anime_clip"]);
 					tmp_chara.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_move").Value = string.Format("{0}_2", data["anime_clip"]);
 					tmp_chara.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_touch").Value = string.Format("{0}_3", data["anime_clip"]);
-				}else if(getChara_2_mandrake_type[Count] == (int)MANDRAKE_TYPE.MIX){
+				}else if(getChara_2_mandrake_type[Count] == (int)GlobalConsts.MandrakeType.MANDRAKE_TYPE_MIX){
 					tmp_chara.GetComponent<tk2dSpriteAnimator>().Library = Asset_ani_group_clip[data["anime_asset"]] as tk2dSpriteAnimation;
 					tmp_chara.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_lib").Value = string.Format("{0}", data["anime_asset"]);
 					tmp_chara.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_stop").Value = string.Format("{0}_1", data["anime_clip"]);

@@ -1,4 +1,3 @@
-using Cute;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -69,7 +68,7 @@ public class Menu_ChangePass : MonoBehaviour
 	private void Fail_Connect(int result, string msg)
 	{
 		PublicManager.m_MainController.CloseLoading();
-		PublicManager.m_MainController.Alert(msystem.TextLoad(38), msystem.TextLoad(3), onEvent: false);
+		PublicManager.m_MainController.Alert(msystem.TextLoad(38), msystem.TextLoad(3));
 	}
 
 	private void Check_Answer()
@@ -79,7 +78,7 @@ public class Menu_ChangePass : MonoBehaviour
 		// An empty answer is rejected locally with no request made.
 		if (string.IsNullOrEmpty(get_answer))
 		{
-			PublicManager.m_MainController.Alert(msystem.TextLoad(194), msystem.TextLoad(3), onEvent: false);
+			PublicManager.m_MainController.Alert(msystem.TextLoad(194), msystem.TextLoad(3));
 			return;
 		}
 		PublicManager.m_MainController.ShowLoading();
@@ -103,7 +102,7 @@ public class Menu_ChangePass : MonoBehaviour
 		PublicManager.m_MainController.CloseLoading();
 		if (!result.is_success)
 		{
-			PublicManager.m_MainController.Alert(msystem.TextLoad(213), msystem.TextLoad(3), onEvent: false);
+			PublicManager.m_MainController.Alert(msystem.TextLoad(213), msystem.TextLoad(3));
 			// A rejected answer clears any earlier acceptance, so ResetPassword is blocked until a
 			// later check succeeds.
 			check_answer = false;
@@ -128,19 +127,19 @@ public class Menu_ChangePass : MonoBehaviour
 			TypeInputResetPass2();
 			if (string.IsNullOrEmpty(get_reserpw1))
 			{
-				PublicManager.m_MainController.Alert(msystem.TextLoad(194), msystem.TextLoad(3), onEvent: false);
+				PublicManager.m_MainController.Alert(msystem.TextLoad(194), msystem.TextLoad(3));
 			}
 			else if (get_reserpw1.Length < 4)
 			{
-				PublicManager.m_MainController.Alert(msystem.TextLoad(194), msystem.TextLoad(3), onEvent: false);
+				PublicManager.m_MainController.Alert(msystem.TextLoad(194), msystem.TextLoad(3));
 			}
 			else if (!msystem.IsEnableString(get_reserpw1, "!@#$%^&*"))
 			{
-				PublicManager.m_MainController.Alert(msystem.TextLoad(195), msystem.TextLoad(3), onEvent: false);
+				PublicManager.m_MainController.Alert(msystem.TextLoad(195), msystem.TextLoad(3));
 			}
 			else if (get_reserpw1 != get_reserpw2)
 			{
-				PublicManager.m_MainController.Alert(msystem.TextLoad(208), msystem.TextLoad(3), onEvent: false);
+				PublicManager.m_MainController.Alert(msystem.TextLoad(208), msystem.TextLoad(3));
 			}
 			else
 			{
@@ -152,7 +151,7 @@ public class Menu_ChangePass : MonoBehaviour
 		}
 		else
 		{
-			PublicManager.m_MainController.Alert(msystem.TextLoad(340), msystem.TextLoad(3), onEvent: false);
+			PublicManager.m_MainController.Alert(msystem.TextLoad(340), msystem.TextLoad(3));
 		}
 	}
 
@@ -183,7 +182,7 @@ public class Menu_ChangePass : MonoBehaviour
 		PublicManager.m_MainController.CloseLoading();
 		if (result.is_success)
 		{
-			PublicManager.m_MainController.MsgBox(msystem.TextLoad(341), msystem.TextLoad(3), onEvent: false);
+			PublicManager.m_MainController.MsgBox(msystem.TextLoad(341), msystem.TextLoad(3));
 			CloseWin();
 		}
 		else

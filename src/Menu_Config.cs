@@ -1,4 +1,3 @@
-using Cute;
 using System;
 using System.Collections.Generic;
 using System.Xml;
@@ -206,7 +205,7 @@ public class Menu_Config : MonoBehaviour
 	private void errorHandle()
 	{
 		PublicManager.m_MainController.CloseLoading();
-		PublicManager.m_MainController.Alert(msystem.TextLoad(161), msystem.TextLoad(3), onEvent: false);
+		PublicManager.m_MainController.Alert(msystem.TextLoad(161), msystem.TextLoad(3));
 		ResetToggle();
 	}
 
@@ -318,14 +317,14 @@ public class Menu_Config : MonoBehaviour
 		else
 		{
 			PublicManager.m_MainController.CloseLoading();
-			PublicManager.m_MainController.Alert(msystem.TextLoad(293), msystem.TextLoad(3), onEvent: false);
+			PublicManager.m_MainController.Alert(msystem.TextLoad(293), msystem.TextLoad(3));
 		}
 	}
 
 	private void Fail_Delaccount(int result, string msg)
 	{
 		PublicManager.m_MainController.CloseLoading();
-		PublicManager.m_MainController.Alert(msystem.TextLoad(38), msystem.TextLoad(3), onEvent: false);
+		PublicManager.m_MainController.Alert(msystem.TextLoad(38), msystem.TextLoad(3));
 	}
 
 	private void DeleteUserAccount(DeleteAccountResult result)

@@ -1,5 +1,4 @@
-using Cute;
-using Syderex;
+using CodeExtensions = Syderex.CodeExtensions;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
-using Cute;
-using Syderex;
+using CodeExtensions = Syderex.CodeExtensions;
 using System;
 using UnityEngine;
 
@@ -13,7 +12,7 @@ public class Menu_Help_Slot : MonoBehaviour
 	private void ShowDetail()
 	{
 		// Topic text stores line breaks as the two characters "/n".
-		PublicManager.m_MainController.TextBox(OwlDataAssetComponent.OwlDataAssetManager.Instance.GetDataById("db_help", "text", item_id).Replace("/n", Environment.NewLine), msystem.TextLoad(3), onEvent: false);
+		PublicManager.m_MainController.TextBox(OwlDataAssetComponent.OwlDataAssetManager.Instance.GetDataById("db_help", "text", item_id).Replace("/n", Environment.NewLine), msystem.TextLoad(3));
 		bool[] array = Load.LoadBoolArray("HELPCHECKED");
 		// Marks the topic read, using 1-based ids as in Menu_Help.LoadList.
 		array[CodeExtensions.OwlStringExtensions.ToInt(item_id) - 1] = true;

@@ -415,7 +415,7 @@ public class Seed{
 	/// /유저 데이타 갱신 요청
 
 	//connect fail
-	protected void Fail_Connect(int result, string message)
+	protected void Fail_Connect(int result = 0, string message = "error")
 	{
 		PublicManager.m_MainController.CloseLoading();
 		PublicManager.m_MainController.Alert(msystem.TextLoad(38), msystem.TextLoad(3), 0, string.Empty);

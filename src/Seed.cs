@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Syderex.CodeExtensions;
 using Veltalor.Common;
 using Veltalor;
-using AlreLin.Syderex.Utilities;
 
 public class EventSeed : Seed
 {

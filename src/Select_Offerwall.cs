@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using FS929_Slot;
 
 public class Select_Offerwall : MonoBehaviour
 {

@@ -424,7 +424,7 @@ public class Shop_Store_Main : MonoBehaviour
         }
         else
         {
-            PublicManager.m_MainController.GoShop(msystem.TextLoad(32), msystem.TextLoad(3));
+            PublicManager.m_MainController.GoShop(msystem.TextLoad(32), msystem.TextLoad(3), 2);
         }
     }
 

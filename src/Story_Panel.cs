@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using GarsaVexComponent;
+using GarsaVexManager = OwlDataAssetComponent.OwlDataAssetManager;
 
 /// <summary>
 /// Story window driven by a PlayMaker FSM: ShowStory picks the start buttons, the chosen button

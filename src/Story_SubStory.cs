@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using GarsaVexComponent;
+using GarsaVexManager = OwlDataAssetComponent.OwlDataAssetManager;
 
 public class Story_SubStory : MonoBehaviour
 {

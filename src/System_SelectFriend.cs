@@ -5,7 +5,6 @@ using Veltalor;
 using HutongGames.PlayMaker;
 using Syderex.CodeExtensions;
 using OwlDataAssetComponent;
-using Jalrilix;
 using UnityEngine;
 
 /// <summary>

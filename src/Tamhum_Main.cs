@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using HttpRequester_ForStructure;
 using Syderex.CodeExtensions;
 
 public class Tamhum_Main : MonoBehaviour {

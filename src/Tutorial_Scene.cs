@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Xml;
 using CodeStage;
-using CryingBear.RPGMessageEffects;
 using CodeStage.AntiCheat.ObscuredTypes;
 using CodeStage.AntiCheat.Genuine.CodeHash;
 using CodeStage.AntiCheat.Time;

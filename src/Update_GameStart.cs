@@ -253,8 +253,8 @@ public class Update_GameStart : MonoBehaviour
         if (set_versionStat == 0)
         {
             // Progress resumes only through the "AgreeFirstDownLoad" callback; the other button
-            // routes to "Exit_Game".
-            PublicManager.m_MainController.Confirm(msystem.TextLoad(6), msystem.TextLoad(3), gameObject, "AgreeFirstDownLoad", "Exit_Game", 0);
+            // routes to "QuitGame".
+            PublicManager.m_MainController.Confirm(msystem.TextLoad(6), msystem.TextLoad(3), gameObject, "AgreeFirstDownLoad", "QuitGame", 0);
         }
         else
         {

@@ -132,7 +132,7 @@ public class daily_reward_main : MonoBehaviour
 					text2 = msystem.TextLoad(88);
 					break;
 				}
-				msystem.ChangeUserData(result.rewardItemID, result.rewardItemCount, UseAddBonus: true);
+				msystem.ChangeUserData(result.rewardItemID, result.rewardItemCount, a_plus_type: true);
 				break;
 			case "2":
 				switch (result.rewardItemID.ToString())
@@ -147,7 +147,7 @@ public class daily_reward_main : MonoBehaviour
 					text2 = msystem.TextLoad(346);
 					break;
 				}
-				msystem.ChangeItemCount(result.rewardItemID, IsPlus: true, result.rewardItemCount);
+				msystem.ChangeItemCount(result.rewardItemID, buy: true, result.rewardItemCount);
 				break;
 			case "3":
 				msystem.SaveMandrakeCount(0, result.rewardItemID, result.rewardItemCount);

@@ -5,7 +5,6 @@ using System.Text;
 using System.Security.Cryptography;
 using UnityEngine.UI;
 
-using CustomRichText;
 using Tapjoy;
 
 using Firebase.Messaging;
@@ -167,108 +166,108 @@ public static class msystem
 
 		SoundManager.GetSingleton().StopOthers();
 
-		if (Memory.Instance.AssetBundle_MandIcon != null)
+		if (Memory.Instance.get_AssetBundle_MandIcon != null)
 		{
-			Memory.Instance.AssetBundle_MandIcon.Unload(true);
+			Memory.Instance.get_AssetBundle_MandIcon.Unload(true);
 		}
 
-		if (Memory.Instance.AssetBundle_MixIcon != null)
+		if (Memory.Instance.get_AssetBundle_MixIcon != null)
 		{
-			Memory.Instance.AssetBundle_MixIcon.Unload(true);
+			Memory.Instance.get_AssetBundle_MixIcon.Unload(true);
 		}
 
-		if (Memory.Instance.AssetBundle_HouseBG != null)
+		if (Memory.Instance.get_AssetBundle_HouseBG != null)
 		{
-			Memory.Instance.AssetBundle_HouseBG.Unload(true);
+			Memory.Instance.get_AssetBundle_HouseBG.Unload(true);
 
 		}
 
-		if (Memory.Instance.AssetBundle_HouseBlock != null)
+		if (Memory.Instance.get_AssetBundle_HouseBlock != null)
 		{
-			Memory.Instance.AssetBundle_HouseBlock.Unload(true);
+			Memory.Instance.get_AssetBundle_HouseBlock.Unload(true);
 		}
-		if (Memory.Instance.AssetBundle_MandrakeDetail != null)
+		if (Memory.Instance.get_AssetBundle_MandrakeDetail != null)
 		{
-			Memory.Instance.AssetBundle_MandrakeDetail.Unload(true);
+			Memory.Instance.get_AssetBundle_MandrakeDetail.Unload(true);
 		}
-		if (Memory.Instance.AssetBundle_StoryBG != null)
+		if (Memory.Instance.get_AssetBundle_StoryBG != null)
 		{
-			Memory.Instance.AssetBundle_StoryBG.Unload(true);
-		}
-
-		if (Memory.Instance.AssetBundle_StoryMand != null)
-		{
-			Memory.Instance.AssetBundle_StoryMand.Unload(true);
+			Memory.Instance.get_AssetBundle_StoryBG.Unload(true);
 		}
 
-		if (Memory.Instance.AssetBundle_StoryVoice != null)
+		if (Memory.Instance.get_AssetBundle_StoryMand != null)
 		{
-			Memory.Instance.AssetBundle_StoryVoice.Unload(true);
+			Memory.Instance.get_AssetBundle_StoryMand.Unload(true);
 		}
 
-		if (Memory.Instance.AssetBundle_TamhumBG != null)
+		if (Memory.Instance.get_AssetBundle_StoryVoice != null)
 		{
-			Memory.Instance.AssetBundle_TamhumBG.Unload(true);
+			Memory.Instance.get_AssetBundle_StoryVoice.Unload(true);
 		}
 
-
-
-		if (Memory.Instance.AssetBundle_AniGroup_1 != null)
+		if (Memory.Instance.get_AssetBundle_TamhumBG != null)
 		{
-			Memory.Instance.AssetBundle_AniGroup_1.Unload(true);
-		}
-
-		if (Memory.Instance.AssetBundle_AniGroup_2 != null)
-		{
-			Memory.Instance.AssetBundle_AniGroup_2.Unload(true);
+			Memory.Instance.get_AssetBundle_TamhumBG.Unload(true);
 		}
 
 
-		if (Memory.Instance.AssetBundle_AniGroup_3 != null)
+
+		if (Memory.Instance.get_AssetBundle_AniGroup_1 != null)
 		{
-			Memory.Instance.AssetBundle_AniGroup_3.Unload(true);
+			Memory.Instance.get_AssetBundle_AniGroup_1.Unload(true);
+		}
+
+		if (Memory.Instance.get_AssetBundle_AniGroup_2 != null)
+		{
+			Memory.Instance.get_AssetBundle_AniGroup_2.Unload(true);
 		}
 
 
-		if (Memory.Instance.AssetBundle_AniGroup_4 != null)
+		if (Memory.Instance.get_AssetBundle_AniGroup_3 != null)
 		{
-			Memory.Instance.AssetBundle_AniGroup_4.Unload(true);
+			Memory.Instance.get_AssetBundle_AniGroup_3.Unload(true);
 		}
 
 
-		if (Memory.Instance.AssetBundle_AniGroup_5 != null)
+		if (Memory.Instance.get_AssetBundle_AniGroup_4 != null)
 		{
-			Memory.Instance.AssetBundle_AniGroup_5.Unload(true);
+			Memory.Instance.get_AssetBundle_AniGroup_4.Unload(true);
 		}
-		if (Memory.Instance.AssetBundle_TutoVoice_1 != null)
+
+
+		if (Memory.Instance.get_AssetBundle_AniGroup_5 != null)
 		{
-			Memory.Instance.AssetBundle_TutoVoice_1.Unload(true);
+			Memory.Instance.get_AssetBundle_AniGroup_5.Unload(true);
 		}
-		if (Memory.Instance.AssetBundle_TutoVoice_2 != null)
+		if (Memory.Instance.get_AssetBundle_TutoVoice_1 != null)
 		{
-			Memory.Instance.AssetBundle_TutoVoice_2.Unload(true);
+			Memory.Instance.get_AssetBundle_TutoVoice_1.Unload(true);
 		}
-		if (Memory.Instance.AssetBundle_TutoVoice_3 != null)
+		if (Memory.Instance.get_AssetBundle_TutoVoice_2 != null)
 		{
-			Memory.Instance.AssetBundle_TutoVoice_3.Unload(true);
+			Memory.Instance.get_AssetBundle_TutoVoice_2.Unload(true);
+		}
+		if (Memory.Instance.get_AssetBundle_TutoVoice_3 != null)
+		{
+			Memory.Instance.get_AssetBundle_TutoVoice_3.Unload(true);
 		}
 		// This list is unloaded and cleared. The AssetBundle_Tamhum list below is unloaded but not
 		// cleared.
-		if (Memory.Instance.AssetBundle_VoiceDot.Count > 0)
+		if (Memory.Instance.get_AssetBundle_VoiceDot.Count > 0)
 		{
-			for (int i = 0; i < Memory.Instance.AssetBundle_VoiceDot.Count; i++)
+			for (int i = 0; i < Memory.Instance.get_AssetBundle_VoiceDot.Count; i++)
 			{
-				Memory.Instance.AssetBundle_VoiceDot[i].Unload(true);
+				Memory.Instance.get_AssetBundle_VoiceDot[i].Unload(true);
 			}
-			Memory.Instance.AssetBundle_VoiceDot.Clear();
+			Memory.Instance.get_AssetBundle_VoiceDot.Clear();
 		}
 
 
-		if (Memory.Instance.AssetBundle_Tamhum != null)
+		if (Memory.Instance.get_AssetBundle_Tamhum != null)
 		{
-			for (int i = 0; i < Memory.Instance.AssetBundle_Tamhum.Count; i++)
+			for (int i = 0; i < Memory.Instance.get_AssetBundle_Tamhum.Count; i++)
 			{
-				Memory.Instance.AssetBundle_Tamhum[i].Unload(true);
+				Memory.Instance.get_AssetBundle_Tamhum[i].Unload(true);
 			}
 		}
 
@@ -280,20 +279,20 @@ public static class msystem
 
 
 
-		if (Memory.Instance.AssetBundle_Ladybug != null)
+		if (Memory.Instance.get_AssetBundle_Ladybug != null)
 		{
-			Memory.Instance.AssetBundle_Ladybug.Unload(true);
+			Memory.Instance.get_AssetBundle_Ladybug.Unload(true);
 		}
 
 
-		if (Memory.Instance.AssetBundle_Garden_BG != null)
+		if (Memory.Instance.get_AssetBundle_Garden_BG != null)
 		{
-			Memory.Instance.AssetBundle_Garden_BG.Unload(true);
+			Memory.Instance.get_AssetBundle_Garden_BG.Unload(true);
 		}
 
-		if (Memory.Instance.AssetBundle_Garden_Table != null)
+		if (Memory.Instance.get_AssetBundle_Garden_Table != null)
 		{
-			Memory.Instance.AssetBundle_Garden_Table.Unload(true);
+			Memory.Instance.get_AssetBundle_Garden_Table.Unload(true);
 		}
 
 
@@ -304,9 +303,9 @@ public static class msystem
 
 
 
-		if (Memory.Instance.AssetBundle_TitleSound != null)
+		if (Memory.Instance.get_AssetBundle_TitleSound != null)
 		{
-			Memory.Instance.AssetBundle_TitleSound.Unload(true);
+			Memory.Instance.get_AssetBundle_TitleSound.Unload(true);
 		}
 
 	}
@@ -1392,19 +1391,17 @@ public static class msystem
 
 		if (string.IsNullOrEmpty(Memory.Instance.uuid))
 		{
-			// These three checks each test only uuid. The second and third can never be reached
-			// after the first.
 			PublicManager.m_MainController.Alert(string.Format(msystem.TextLoad(314), "L01"), msystem.TextLoad(3), (int)Jaldelin.AlertAction.Ok_Type, string.Empty);
 			throw new Exception("OUT!");
 		}
 
-		if (string.IsNullOrEmpty(Memory.Instance.uuid))
+		if (string.IsNullOrEmpty(Memory.Instance.userkey))
 		{
 			PublicManager.m_MainController.Alert(string.Format(msystem.TextLoad(314), "L02"), msystem.TextLoad(3), (int)Jaldelin.AlertAction.Ok_Type, string.Empty);
 			throw new Exception("OUT!");
 		}
 
-		if (string.IsNullOrEmpty(Memory.Instance.uuid))
+		if (string.IsNullOrEmpty(Memory.Instance.svkey))
 		{
 			PublicManager.m_MainController.Alert(string.Format(msystem.TextLoad(314), "L03"), msystem.TextLoad(3), (int)Jaldelin.AlertAction.Ok_Type, string.Empty);
 			throw new Exception("OUT!");

@@ -1,0 +1,286 @@
+using UnityEngine;
+using System.Collections.Generic;
+using System.Xml;
+using Syderex.CodeExtensions;
+using OwlDataAssetComponent;
+
+/// <summary>
+/// Title start (on "TitlePanel"): makes or logs in the account, reads the player's state from the
+/// server into Memory, then opens the tutorial for a new player or the garden.
+/// </summary>
+public class title_gamestart : MonoBehaviour
+{
+	/// <summary>
+	/// The new player's nickname window (titl_nickname).
+	/// </summary>
+	public GameObject obj_NickName;
+
+	private GameObject get_caller;
+	private string next_scene;
+
+	/// <summary>
+	/// The start button: a saved account is logged in again, a new player picks a nickname first.
+	/// </summary>
+	public void GameStart()
+	{
+		PublicManager.m_SoundController.PlaySE_ID(2);
+		if (string.IsNullOrEmpty(Load.LoadString("UUID")))
+		{
+			Instantiate(obj_NickName, new Vector3(0, 0, 80), Quaternion.identity);
+			return;
+		}
+		msystem.LoadUUID();
+		PublicManager.m_MainController.ShowLoading();
+		next_scene = "4_main";
+		LoadUserState();
+	}
+
+	/// <summary>
+	/// accountType: 0 guest, 1 Facebook, 2 own id. userInfo holds "nick" and the account's fields.
+	/// </summary>
+	public void GetNewUUID(int accountType, Dictionary<string, string> userInfo)
+	{
+		Dictionary<string, string> form = new Dictionary<string, string>(userInfo);
+		form["type"] = accountType.ToString();
+		next_scene = "3_tutorial";
+		RequestAccount("/ajax_CreateAccount_v2.aspx", form);
+	}
+
+	/// <summary>
+	/// loginType 1: id and token of the social login; 2: own id and password.
+	/// </summary>
+	public void LoadDataFacebook(string id, string pwOrToken, int loginType, GameObject caller = null)
+	{
+		Dictionary<string, string> form = new Dictionary<string, string>();
+		form.Add("type", loginType.ToString());
+		form.Add("id", id);
+		if (loginType == 2)
+		{
+			form.Add("Password", scr_PasswordEnc.GetEncPassword(pwOrToken));
+		}
+		else
+		{
+			form.Add("token", pwOrToken);
+		}
+		get_caller = caller;
+		next_scene = "4_main";
+		RequestAccount("/ajax_Login_v2.aspx", form);
+	}
+
+	private void RequestAccount(string page, Dictionary<string, string> form)
+	{
+		PublicManager.m_MainController.ShowLoading();
+		PublicManager.m_HttpRequester.Request_For_Structured<AccountResult>(Memory.Instance.serverUrl + page, form, AccountDone, Fail_Connect);
+	}
+
+	private void AccountDone(AccountResult result)
+	{
+		if (result.result != 0)
+		{
+			PublicManager.m_MainController.CloseLoading();
+			// 500 no such id, 504 wrong password, 545 nickname taken, 501 id taken.
+			int text = (result.result == 500 || result.result == 504) ? 1100 : (result.result == 545 ? 173 : (result.result == 501 ? 210 : 38));
+			PublicManager.m_MainController.Alert(msystem.TextLoad(text), msystem.TextLoad(3), 0, string.Empty);
+			return;
+		}
+		msystem.SaveUUID(result.uuid, result.user_key, result.sv_key);
+		Memory.Instance.uuid = result.uuid;
+		Memory.Instance.userkey = result.user_key;
+		Memory.Instance.svkey = result.sv_key;
+		Memory.Instance.userid = result.accountID;
+		Memory.Instance.Account = result.accountType;
+		if (get_caller != null)
+		{
+			get_caller.SendMessage("CloseWin", SendMessageOptions.DontRequireReceiver);
+		}
+		LoadUserState();
+	}
+
+	private Dictionary<string, string> UserForm()
+	{
+		Dictionary<string, string> form = new Dictionary<string, string>();
+		form.Add("uuid", Memory.Instance.uuid);
+		form.Add("user_key", Memory.Instance.userkey);
+		return form;
+	}
+
+	// The state comes in this order: profile, currency, illustrations, flowers, cool-times, then the rest.
+	private void LoadUserState()
+	{
+		PublicManager.m_HttpRequesterGet.Request_Form(Memory.Instance.serverUrl + "/ajax_GetUserProperties_v2.aspx", UserForm(), SetProperties, Fail_Connect_Form);
+	}
+
+	private void SetProperties(XmlDocument xml)
+	{
+		Memory.Instance.user_nick = xml.SelectSingleNode("//nickname").InnerText;
+		Memory.Instance.user_comment = xml.SelectSingleNode("//comment").InnerText;
+		Memory.Instance.user_avataid = xml.SelectSingleNode("//avata").InnerText;
+		Memory.Instance.user_illustid = xml.SelectSingleNode("//avataillust").InnerText;
+		Memory.Instance.user_cntmandrake = xml.SelectSingleNode("//cntmandrake").InnerText;
+		Memory.Instance.user_cntillust = xml.SelectSingleNode("//cntillust").InnerText;
+		Memory.Instance.user_Equip_slot_1_badge = xml.SelectSingleNode("//badge_slot_1").InnerText;
+		Memory.Instance.user_Equip_slot_2_emoti = xml.SelectSingleNode("//badge_slot_2").InnerText;
+		Memory.Instance.user_Equip_slot_3_pet = xml.SelectSingleNode("//badge_slot_3").InnerText;
+		PublicManager.m_HttpRequester.Request_For_Structured<GetCurrencyResult>(Memory.Instance.serverUrl + "/ajax_GetCurrency.aspx", UserForm(), SetCurrency, Fail_Connect);
+	}
+
+	private void SetCurrency(GetCurrencyResult result)
+	{
+		int[] user_data = new int[9];
+		user_data[1] = result.money;
+		user_data[2] = result.star;
+		user_data[8] = result.heart;
+		msystem.SaveUserData(user_data);
+		PublicManager.m_HttpRequester.Request_For_Structured<GetIllustResult>(Memory.Instance.serverUrl + "/ajax_GetIllust.aspx", UserForm(), SetIllust, Fail_Connect);
+	}
+
+	private void SetIllust(GetIllustResult result)
+	{
+		Memory.Instance.LoadIllustData = result.illust;
+		PublicManager.m_HttpRequester.Request_For_Structured<FlowerDataList2>(Memory.Instance.serverUrl + "/ajax_GetFlowerList.aspx", UserForm(), SetFlowers, Fail_Connect);
+	}
+
+	private void SetFlowers(FlowerDataList2 result)
+	{
+		foreach (FlowerDataList2.FlowerData flower in result.flowerDatas)
+		{
+			// As sceneControl.SettingFlowerData: the start time is back-dated by the rest time.
+			string start = System.DateTime.Now.AddSeconds(flower.resttime * -1).ToString();
+			msystem.ChangeFlowerTime(flower.pod_key.ToString(), flower.podid.ToString(), start, flower.endtime_scalar, flower.mandrakeid, flower.rare, flower.seedtype, flower.endtime_scalar_origin.ToString());
+		}
+		Dictionary<string, string> form = new Dictionary<string, string>();
+		form.Add("UUID", Memory.Instance.uuid);
+		form.Add("user_key", Memory.Instance.userkey);
+		PublicManager.m_HttpRequesterGet.Request_Form(Memory.Instance.serverUrl + "/ajax_GetCooltimeData_v2.aspx", form, SetCoolTimes, Fail_Connect_Form);
+	}
+
+	private void SetCoolTimes(XmlDocument xml)
+	{
+		foreach (XmlNode row in xml.SelectNodes("//row"))
+		{
+			msystem.SaveCoolTimeFromServer(row.Attributes["id"].Value.ToInt(), row.Attributes["resttime_scalar"].Value, row.Attributes["endtime_scalar_origin"].Value, row.Attributes["item_id"].Value);
+		}
+		PublicManager.m_HttpRequester.Request_For_Structured<UserStateResult>(Memory.Instance.serverUrl + "/ajax_GetUserState_v2.aspx", UserForm(), SetUserState, Fail_Connect);
+	}
+
+	private void SetUserState(UserStateResult result)
+	{
+		Memory memory = Memory.Instance;
+		memory.LoadShopItem = new DataSlotList();
+		foreach (UserStateResult.Count item in result.inventory)
+		{
+			memory.LoadShopItem.Set(item.item_id, item.item_count);
+		}
+		memory.MaterialData = new DataSlotList();
+		foreach (UserStateResult.Count material in result.materials)
+		{
+			memory.MaterialData.Set(material.material_id, material.material_count);
+		}
+		memory.LoadBookDataNormal = new DataSlotList();
+		memory.LoadBookDataRare = new DataSlotList();
+		string[] mix = NewSlots(TableCount("db_mand_list_mix"));
+		foreach (UserStateResult.Count mandrake in result.mandrakes)
+		{
+			if (mandrake.mandrake_type == 0)
+			{
+				memory.LoadBookDataNormal.Set(mandrake.mandrake_id, mandrake.count);
+			}
+			else if (mandrake.mandrake_type == 1)
+			{
+				memory.LoadBookDataRare.Set(mandrake.mandrake_id, mandrake.count);
+			}
+			else
+			{
+				mix[mandrake.mandrake_id] = mandrake.count.ToString();
+			}
+		}
+		memory.LoadMandrake3 = "MANDRAKE3" + string.Join("_", mix, 1, mix.Length - 1).Insert(0, "_");
+		string[] tamhum = NewSlots(TableCount("db_tamhum_list"));
+		foreach (UserStateResult.Count explored in result.explored)
+		{
+			tamhum[explored.explore_id] = "1";
+		}
+		memory.LoadTamhumData = "TAMHUM" + string.Join("_", tamhum, 1, tamhum.Length - 1).Insert(0, "_");
+		memory.LoadTutoData = new DataSlotList();
+		memory.LoadBadgeInventory = Flags(TableCount("db_equip_item"), result.badges);
+		memory.LoadCollectionReward = Flags(TableCount("db_collection_reward"), result.collect_quests);
+		memory.SNSResultNormal = Flags(TableCount("db_mand_list_normal"), null);
+		memory.SNSResultRare = Flags(TableCount("db_mand_list_rare"), null);
+		memory.SNSResultMix = Flags(TableCount("db_mand_list_mix"), null);
+		PublicManager.m_MainController.CloseLoading();
+		Application.LoadLevelAsync(next_scene);
+	}
+
+	// Slot strings are 1-based: index 0 is the tag.
+	private static string[] NewSlots(int count)
+	{
+		string[] slots = new string[count + 1];
+		for (int i = 0; i < slots.Length; i++)
+		{
+			slots[i] = "0";
+		}
+		return slots;
+	}
+
+	private static int TableCount(string table)
+	{
+		return OwlDataAssetManager.Instance.FindData(table).Count;
+	}
+
+	// Lists indexed by id - 1.
+	private static List<bool> Flags(int count, int[] ids)
+	{
+		List<bool> flags = new List<bool>(new bool[count]);
+		if (ids != null)
+		{
+			foreach (int id in ids)
+			{
+				flags[id - 1] = true;
+			}
+		}
+		return flags;
+	}
+
+	private void Fail_Connect(int result, string message)
+	{
+		PublicManager.m_MainController.CloseLoading();
+		PublicManager.m_MainController.Alert(msystem.TextLoad(38), msystem.TextLoad(3), 0, string.Empty);
+	}
+
+	private void Fail_Connect_Form()
+	{
+		Fail_Connect(0, string.Empty);
+	}
+
+	public class AccountResult
+	{
+		public int result;
+		public string uuid;
+		public string user_key;
+		public string sv_key;
+		public int accountType;
+		public string accountID;
+	}
+
+	public class UserStateResult
+	{
+		public class Count
+		{
+			public int item_id;
+			public int item_count;
+			public int material_id;
+			public int material_count;
+			public int mandrake_type;
+			public int mandrake_id;
+			public int count;
+			public int explore_id;
+		}
+
+		public List<Count> inventory;
+		public List<Count> materials;
+		public List<Count> mandrakes;
+		public List<Count> explored;
+		public int[] badges;
+		public int[] collect_quests;
+	}
+}

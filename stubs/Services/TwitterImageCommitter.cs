@@ -1,0 +1,27 @@
+// Stand-in for the project's TwitterImageCommitter (composes the share image and posts it to Twitter): no Twitter service here; Do answers failure.
+using System;
+using UnityEngine;
+
+public class TwitterImageCommitter : MonoBehaviour
+{
+    public class SettingGroup
+    {
+        public string MandrakeID;
+        public GlobalConsts.RewardRecordType MandrakeType;
+        public string BackgroundImageName;
+        public tk2dBaseSprite MandrakeImage;
+        public string MandrakeImageName;
+        public string GroupText;
+        public string CategoryText;
+        public string NameText;
+    }
+
+    public void Do(SettingGroup settings, Action onSuccess = null, Action onFailure = null)
+    {
+        Debug.Log("TwitterImageCommitter.Do " + settings.MandrakeID + ": no Twitter service here, not posted");
+        if (onFailure != null)
+        {
+            onFailure();
+        }
+    }
+}

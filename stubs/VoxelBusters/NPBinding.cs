@@ -1,0 +1,158 @@
+// Stand-in for VoxelBusters Cross Platform Native Plugins (NPBinding and its NotificationService, Sharing, MediaLibrary, UI): no device services here; notifications are only kept, nothing is shared or saved.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using VoxelBusters.NativePlugins;
+
+public class NPBinding
+{
+    static NotificationService notificationService = new NotificationService();
+    static Sharing sharing = new Sharing();
+    static MediaLibrary mediaLibrary = new MediaLibrary();
+    static VoxelBusters.NativePlugins.UI ui = new VoxelBusters.NativePlugins.UI();
+
+    public static NotificationService NotificationService
+    {
+        get { return notificationService; }
+    }
+
+    public static Sharing Sharing
+    {
+        get { return sharing; }
+    }
+
+    public static MediaLibrary MediaLibrary
+    {
+        get { return mediaLibrary; }
+    }
+
+    public static VoxelBusters.NativePlugins.UI UI
+    {
+        get { return ui; }
+    }
+}
+
+namespace VoxelBusters.NativePlugins
+{
+    public delegate void SharingCompletion(eShareResult _result);
+
+    public delegate void SaveImageToGalleryCompletion(bool _saveSuccessful);
+
+    public class NotificationService
+    {
+        // Scheduled local notifications by id; there is no OS to show them.
+        Dictionary<string, CrossPlatformNotification> scheduled = new Dictionary<string, CrossPlatformNotification>();
+
+        public string ScheduleLocalNotification(CrossPlatformNotification _notification)
+        {
+            string id = Guid.NewGuid().ToString("N");
+            scheduled[id] = _notification;
+            Debug.Log("ScheduleLocalNotification " + id + " at " + _notification.FireDate + ": " + _notification.AlertBody);
+            return id;
+        }
+
+        public void CancelLocalNotification(string _notificationID)
+        {
+            if (_notificationID != null)
+            {
+                scheduled.Remove(_notificationID);
+            }
+        }
+    }
+
+    public class Sharing
+    {
+        // No share service (Twitter or other) exists on this machine.
+        public bool IsTwitterShareServiceAvailable()
+        {
+            return false;
+        }
+
+        public void ShowView(ShareSheet _shareSheet, SharingCompletion _onCompletion)
+        {
+            Debug.Log("Sharing.ShowView: no share service, closed without sharing");
+            if (_onCompletion != null)
+            {
+                _onCompletion(eShareResult.CLOSED);
+            }
+        }
+    }
+
+    public class MediaLibrary
+    {
+        // No gallery here: the save fails.
+        public void SaveScreenshotToGallery(SaveImageToGalleryCompletion _onCompletion)
+        {
+            if (_onCompletion != null)
+            {
+                _onCompletion(false);
+            }
+        }
+    }
+
+    public class UI
+    {
+        // Headless: there is no touch and no popover.
+        public void SetPopoverPointAtLastTouchPosition()
+        {
+        }
+    }
+
+    public class ShareSheet
+    {
+        public string Text { get; set; }
+
+        public eShareOptions[] ExcludedShareOptions { get; set; }
+
+        Texture2D image;
+
+        public void AttachImage(Texture2D _texture)
+        {
+            this.image = _texture;
+        }
+    }
+
+    public class CrossPlatformNotification
+    {
+        public string AlertBody { get; set; }
+
+        public DateTime FireDate { get; set; }
+
+        public eNotificationRepeatInterval RepeatInterval { get; set; }
+
+        public System.Collections.IDictionary UserInfo { get; set; }
+
+        public iOSSpecificProperties iOSProperties { get; set; }
+
+        public AndroidSpecificProperties AndroidProperties { get; set; }
+
+        public class iOSSpecificProperties
+        {
+            public bool HasAction { get; set; }
+
+            public string AlertAction { get; set; }
+        }
+
+        public class AndroidSpecificProperties
+        {
+            public string ContentTitle { get; set; }
+
+            public string TickerText { get; set; }
+        }
+    }
+
+    public enum eNotificationRepeatInterval
+    {
+        NONE
+    }
+
+    // Only the type is named by src; no option is excluded by name.
+    public enum eShareOptions
+    {
+    }
+
+    public enum eShareResult
+    {
+        CLOSED
+    }
+}
