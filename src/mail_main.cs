@@ -190,7 +190,7 @@ public class mail_main : MonoBehaviour {
                             icon_item.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
                             // Seed and material icons take the first row of the lookup, so an id
                             // missing from the table fails here.
-                            icon_item.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, OwlDataAssetManager.Instance.FindData("db_seed_list_v2", "itemid", getMail.mails[count].item_id.ToString())[0]["sprite"]);
+                            icon_item.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, OwlDataAssetManager.Instance.FindData("db_seed_list_v2", "item_id", getMail.mails[count].item_id.ToString())[0]["sprite"]);
                             break;
                         case 6:
                             icon_item.transform.localScale = new Vector3(0.7f, 0.7f, 1.0f);

@@ -178,7 +178,7 @@ public class title_gamestart : MonoBehaviour
 		}
 		memory.LoadBookDataNormal = new DataSlotList();
 		memory.LoadBookDataRare = new DataSlotList();
-		string[] mix = NewSlots(TableCount("db_mand_list_mix"));
+		string[] mix = NewSlots(OwlDataAssetManager.Instance.GetDBDataCount("db_mand_list_mix"));
 		foreach (UserStateResult.Count mandrake in result.mandrakes)
 		{
 			if (mandrake.mandrake_type == 0)
@@ -195,18 +195,18 @@ public class title_gamestart : MonoBehaviour
 			}
 		}
 		memory.LoadMandrake3 = "MANDRAKE3" + string.Join("_", mix, 1, mix.Length - 1).Insert(0, "_");
-		string[] tamhum = NewSlots(TableCount("db_tamhum_list"));
+		string[] tamhum = NewSlots(OwlDataAssetManager.Instance.GetDBDataCount("db_tamhum_list"));
 		foreach (UserStateResult.Count explored in result.explored)
 		{
 			tamhum[explored.explore_id] = "1";
 		}
 		memory.LoadTamhumData = "TAMHUM" + string.Join("_", tamhum, 1, tamhum.Length - 1).Insert(0, "_");
 		memory.LoadTutoData = new DataSlotList();
-		memory.LoadBadgeInventory = Flags(TableCount("db_equip_item"), result.badges);
-		memory.LoadCollectionReward = Flags(TableCount("db_collection_reward"), result.collect_quests);
-		memory.SNSResultNormal = Flags(TableCount("db_mand_list_normal"), null);
-		memory.SNSResultRare = Flags(TableCount("db_mand_list_rare"), null);
-		memory.SNSResultMix = Flags(TableCount("db_mand_list_mix"), null);
+		memory.LoadBadgeInventory = Flags(OwlDataAssetManager.Instance.GetDBDataCount("db_equip_item"), result.badges);
+		memory.LoadCollectionReward = Flags(OwlDataAssetManager.Instance.GetDBDataCount("db_collection_reward"), result.collect_quests);
+		memory.SNSResultNormal = Flags(OwlDataAssetManager.Instance.GetDBDataCount("db_mand_list_normal"), null);
+		memory.SNSResultRare = Flags(OwlDataAssetManager.Instance.GetDBDataCount("db_mand_list_rare"), null);
+		memory.SNSResultMix = Flags(OwlDataAssetManager.Instance.GetDBDataCount("db_mand_list_mix"), null);
 		PublicManager.m_MainController.CloseLoading();
 		Application.LoadLevelAsync(next_scene);
 	}
@@ -220,11 +220,6 @@ public class title_gamestart : MonoBehaviour
 			slots[i] = "0";
 		}
 		return slots;
-	}
-
-	private static int TableCount(string table)
-	{
-		return OwlDataAssetManager.Instance.FindData(table).Count;
 	}
 
 	// Lists indexed by id - 1.

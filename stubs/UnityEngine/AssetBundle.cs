@@ -12,7 +12,7 @@ namespace UnityEngine
 	/// <summary>
 	/// A zip archive, one asset per entry, named after the entry's file name without extension. By extension:
 	/// .txt .tsv .csv .json .xml .cfg .bytes give a TextAsset; .png .jpg a blank Texture2D; .wav .ogg .mp3 a silent
-	/// AudioClip; .prefab a GameObject asset; .asset a ScriptableObject (see CONTRACTS.md). Assets are made on first
+	/// AudioClip; .mat a Material (the text is its shader's name); .prefab a GameObject asset; .asset a ScriptableObject (see CONTRACTS.md). Assets are made on first
 	/// load and then kept.
 	/// </summary>
 	public sealed class AssetBundle : Object
@@ -159,7 +159,7 @@ namespace UnityEngine
 				case ".txt": case ".tsv": case ".csv": case ".json": case ".xml": case ".cfg": case ".bytes":
 				case ".png": case ".jpg":
 				case ".wav": case ".ogg": case ".mp3":
-				case ".prefab": case ".asset":
+				case ".prefab": case ".asset": case ".mat":
 					return true;
 			}
 			return false;
@@ -185,6 +185,9 @@ namespace UnityEngine
 					break;
 				case ".asset":
 					asset = PrefabReader.ReadScriptable(entry.Name, Encoding.UTF8.GetString(entry.Data), this);
+					break;
+				case ".mat":
+					asset = new Material(Shader.Find(Encoding.UTF8.GetString(entry.Data).Trim()));
 					break;
 				default:
 					asset = new TextAsset(entry.Data);

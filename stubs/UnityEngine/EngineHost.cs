@@ -30,6 +30,8 @@ namespace UnityEngine
 		internal static readonly Stopwatch s_Clock = Stopwatch.StartNew();
 		internal static bool s_QuitRequested;
 		[ThreadStatic] internal static GameObject s_Constructing;
+		private static readonly System.Collections.Concurrent.ConcurrentQueue<string> s_Taps = new System.Collections.Concurrent.ConcurrentQueue<string>();
+		private static Thread s_TapReader;
 
 		/// <summary>When &gt; 0, each frame advances Time.time by this many seconds and Run does not sleep (tests).</summary>
 		public static double FixedTimeStep { get; set; }
@@ -89,6 +91,9 @@ namespace UnityEngine
 		{
 			AdvanceTime();
 
+			string tap;
+			while (s_Taps.TryDequeue(out tap)) DoTap(tap);
+
 			for (int i = 0; i < s_Behaviours.Count; i++)
 			{
 				MonoBehaviour mb = s_Behaviours[i];
@@ -127,6 +132,12 @@ namespace UnityEngine
 		/// <summary>Frames until Application.Quit, paced to Application.targetFrameRate (60 when unset).</summary>
 		public static void Run()
 		{
+			if (s_TapReader == null)
+			{
+				s_TapReader = new Thread(() => { string line; while ((line = Console.In.ReadLine()) != null) Tap(line); });
+				s_TapReader.IsBackground = true;
+				s_TapReader.Start();
+			}
 			while (!s_QuitRequested)
 			{
 				double start = s_Clock.Elapsed.TotalSeconds;
@@ -162,6 +173,7 @@ namespace UnityEngine
 			s_DestroyQueue.Clear();
 			s_SceneLoads.Clear();
 			s_Scenes.Clear();
+			s_Taps.Clear();
 			s_QuitRequested = false;
 			CurrentScene = null;
 			Time.time = 0f;
@@ -189,6 +201,28 @@ namespace UnityEngine
 			Time.frameCount++;
 			Time.deltaTime = step * Time.timeScale;
 			Time.time += Time.deltaTime;
+		}
+
+		// ---- taps ----
+
+		/// <summary>
+		/// No touch screen: a tap is a line "object Method [value]" (object by name or path), done at the start of the
+		/// next frame as the button would: GameObject.Find(object).SendMessage(Method[, value], DontRequireReceiver).
+		/// Run reads these lines from standard input.
+		/// </summary>
+		public static void Tap(string line)
+		{
+			s_Taps.Enqueue(line);
+		}
+
+		private static void DoTap(string line)
+		{
+			string[] parts = line.Trim().Split(new char[] { ' ', '\t' }, 3, StringSplitOptions.RemoveEmptyEntries);
+			if (parts.Length < 2) return;
+			GameObject go = GameObject.Find(parts[0]);
+			if ((object)go == null) Debug.Log("Tap: no active object named '" + parts[0] + "'");
+			else if (parts.Length == 3) go.SendMessage(parts[1], parts[2], SendMessageOptions.DontRequireReceiver);
+			else go.SendMessage(parts[1], SendMessageOptions.DontRequireReceiver);
 		}
 
 		// ---- objects ----
