@@ -7,6 +7,7 @@ using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.Json;
 using System.Threading;
 using System.Web;
 
@@ -24,6 +25,7 @@ namespace GameServer
         private readonly HttpListener listener;
         private readonly Thread thread;
         private readonly string dataDir;
+        private readonly string statePath;
 
         public int Port { get; private set; }
         public string Url { get { return "http://127.0.0.1:" + Port; } }
@@ -34,8 +36,28 @@ namespace GameServer
         /// </summary>
         public static Server Start(int port, string dataDir)
         {
-            return new Server(port, dataDir);
+            return new Server(port, dataDir, null);
         }
+
+        /// <summary>
+        /// As Start(port, dataDir), keeping the players' state in statePath between runs: read at the start,
+        /// written after every page.
+        /// </summary>
+        public static Server Start(int port, string dataDir, string statePath)
+        {
+            return new Server(port, dataDir, statePath);
+        }
+
+        /// <summary>What is kept between runs.</summary>
+        private class State
+        {
+            public Dictionary<string, User> Users;
+            public List<Help> Helps;
+            public Dictionary<long, int> FlowerOwnerPod;
+            public long NextPodKey;
+        }
+
+        private static readonly JsonSerializerOptions StateOptions = new JsonSerializerOptions { IncludeFields = true };
 
         /// <summary>
         /// Port from env GAME_SERVER_PORT, else 8787.
@@ -47,7 +69,7 @@ namespace GameServer
             return (!string.IsNullOrEmpty(text) && int.TryParse(text, out port)) ? port : DefaultPort;
         }
 
-        private Server(int port, string dataDir)
+        private Server(int port, string dataDir, string statePath)
         {
             if (port == 0)
             {
@@ -58,7 +80,16 @@ namespace GameServer
             }
             Port = port;
             this.dataDir = dataDir;
+            this.statePath = statePath;
             World = new World();
+            if (statePath != null && File.Exists(statePath))
+            {
+                State state = JsonSerializer.Deserialize<State>(File.ReadAllText(statePath), StateOptions);
+                World.Users = state.Users;
+                World.Helps = state.Helps;
+                World.FlowerOwnerPod = state.FlowerOwnerPod;
+                World.NextPodKey = state.NextPodKey;
+            }
             listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             listener.Start();
@@ -152,6 +183,14 @@ namespace GameServer
             }
 
             Pages.Reply reply = Pages.Answer(World, page, form);
+            if (statePath != null)
+            {
+                lock (World)
+                {
+                    State state = new State { Users = World.Users, Helps = World.Helps, FlowerOwnerPod = World.FlowerOwnerPod, NextPodKey = World.NextPodKey };
+                    File.WriteAllText(statePath, JsonSerializer.Serialize(state, StateOptions));
+                }
+            }
             if (reply == null)
             {
                 context.Response.StatusCode = 404;

@@ -196,7 +196,7 @@ namespace GameServer
         public Dictionary<string, User> Users = new Dictionary<string, User>();
         public List<Help> Helps = new List<Help>();
         public Dictionary<long, int> FlowerOwnerPod = new Dictionary<long, int>();
-        private long nextPodKey = 1000;
+        public long NextPodKey = 1000;
         private readonly Random random = new Random();
 
         /// <summary>Flowers per garden; must be at least db_setting use_flower_count.</summary>
@@ -274,7 +274,7 @@ namespace GameServer
             for (int pod = 1; pod <= FlowerSlots; pod++)
             {
                 Flower flower = new Flower();
-                flower.PodKey = nextPodKey++;
+                flower.PodKey = NextPodKey++;
                 flower.PodId = pod;
                 flower.MandrakeId = StartFlowerMandrakeId;
                 flower.Length = StartFlowerSeconds;

@@ -32,6 +32,12 @@ public class UIInput : MonoBehaviour
 		}
 	}
 
+	// What NGUI does with the text the keyboard types (here at the end of the field).
+	protected virtual void Insert(string text)
+	{
+		value = value + text;
+	}
+
 	// What NGUI does when the user presses Enter in the field.
 	public void Submit()
 	{

@@ -1,0 +1,313 @@
+// The start: what Unity would do with the missing scenes. Builds each scene's named objects, bare placeholders for dereferenced inspector fields, and the few FSM steps boot needs.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+namespace GameStart
+{
+	public static class Scenes
+	{
+		static string s_Url;
+		static readonly List<GameObject> s_Roots = new List<GameObject>();
+
+		/// <summary>Registers the scene builders and the FSM steps of the missing graphs; builds the persistent root.</summary>
+		public static void Register(string serverUrl)
+		{
+			s_Url = serverUrl;
+			EngineHost.RegisterScene("0_logo", Logo);
+			EngineHost.RegisterScene("1_update", Update);
+			EngineHost.RegisterScene("2_title", Title);
+			EngineHost.RegisterScene("3_tutorial", Tutorial);
+			EngineHost.RegisterScene("4_main", Garden);
+
+			// What the missing graphs do, where a boot step waits on them.
+			PlayMakerFSM.AddEventHandler("AppConfigration", "show", fsm => Application.LoadLevelAsync("1_update"));
+			PlayMakerFSM.AddEventHandler("title_main", "ShowLoginBtn", fsm => fsm.SendMessage("ShowStartBtn"));
+			PlayMakerFSM.AddEventHandler("GameStart_User", "Show", fsm => Debug.Log("[title] start button shown (tap: TitlePanel GameStart)"));
+			// Windows: showing one prints its texts and its buttons (the tap lines); closing one removes it (the graph's close ends in Destroy).
+			string[,] windows = {
+				{ "Alert_Win", "CloseWin" }, { "Text_Win", "CloseWin" }, { "Confirm_Win", "Confirm, CloseWin" }, { "Confirm_Win2", "Confirm, Confirm2, CloseWin" },
+				{ "Confirm_Money", "Confirm, CloseWin" }, { "Game_Exit", "Confirm, Confirm2, CloseWin" }, { "Server_State", "CloseWin" },
+				{ "Tutorial_Win", "DetailNext" }, { "Notification_Win", "-" }, { "Notification_Win2", "-" }, { "Notice_Win", "CloseWin" },
+				{ "NickName", "Check_NickName, Start_Guest, CloseWin; type: NickName(Clone)/inputnickPanel Insert <name>" } };
+			for (int i = 0; i < windows.GetLength(0); i++)
+			{
+				string name = windows[i, 0] + "(Clone)", buttons = windows[i, 1];
+				PlayMakerFSM.AddEventHandler(name, "show_win", fsm => Show(fsm, buttons));
+				PlayMakerFSM.AddEventHandler(name, "close_win", fsm => Object.Destroy(fsm.gameObject));
+			}
+
+			PersistentRoot();
+		}
+
+		static void Show(PlayMakerFSM fsm, string buttons)
+		{
+			List<string> texts = new List<string>();
+			foreach (RPGTextMesh t in fsm.GetComponentsInChildren<RPGTextMesh>(true)) if (!string.IsNullOrEmpty(t.Text)) texts.Add(t.Text);
+			Debug.Log("[" + fsm.gameObject.name + "] " + string.Join(" | ", texts).Replace(Environment.NewLine, " ") + "  [buttons: " + buttons + "]");
+		}
+
+		// ---- helpers ----
+
+		/// <summary>A scene root, built inactive; Activate wakes the roots in order once the whole scene is there.</summary>
+		static GameObject Root(string name, params Type[] components)
+		{
+			GameObject go = new GameObject(name);
+			go.SetActive(false);
+			s_Roots.Add(go);
+			foreach (Type t in components) go.AddComponent(t);
+			return go;
+		}
+
+		static void Activate()
+		{
+			foreach (GameObject go in s_Roots) go.SetActive(true);
+			s_Roots.Clear();
+		}
+
+		/// <summary>A prefab asset (outside the scene) carrying these components.</summary>
+		static GameObject Prefab(string name, params Type[] components)
+		{
+			GameObject go = EngineHost.CreatePrefab(name);
+			foreach (Type t in components) go.AddComponent(t);
+			return go;
+		}
+
+		static GameObject Child(GameObject parent, string name, params Type[] components)
+		{
+			GameObject go = new GameObject(name);
+			go.transform.parent = parent.transform;
+			foreach (Type t in components) go.AddComponent(t);
+			return go;
+		}
+
+		/// <summary>An RPGTextMesh as its serialized settings would hold it: blank text, no font (nothing drawn), no camera sizing.</summary>
+		static RPGTextMesh Label(GameObject go)
+		{
+			RPGTextMesh label = go.AddComponent<RPGTextMesh>();
+			label._privateProperties = new RPGTextMesh.TextProperties { text = "", usePixelPerfect = false };
+			label.textRenderer = label.GetComponent<MeshRenderer>();
+			return label;
+		}
+
+		/// <summary>
+		/// The inspector: each named field of c is set to a new child of that name carrying the field's component
+		/// (tk2dBaseSprite: a tk2dSprite; RPGTextMesh: a blank label); a GameObject field gets a bare child.
+		/// "name:text" puts a label on it, "name:fsm" a PlayMakerFSM.
+		/// </summary>
+		static T Fields<T>(T c, params string[] fields) where T : Component
+		{
+			foreach (string spec in fields)
+			{
+				string[] p = spec.Split(':');
+				FieldInfo f = c.GetType().GetField(p[0]);
+				Type type = f.FieldType == typeof(tk2dBaseSprite) ? typeof(tk2dSprite) : f.FieldType;
+				GameObject child = Child(c.gameObject, p[0]);
+				Component made = type == typeof(RPGTextMesh) || spec.EndsWith(":text") ? Label(child)
+					: type != typeof(GameObject) ? child.AddComponent(type) : null;
+				if (spec.EndsWith(":fsm")) child.AddComponent<PlayMakerFSM>();
+				f.SetValue(c, type == typeof(GameObject) ? (object)child : made);
+			}
+			return c;
+		}
+
+		static AudioClip[] Clips(string name, int count)
+		{
+			AudioClip[] clips = new AudioClip[count];
+			for (int i = 0; i < count; i++) clips[i] = AudioClip.Create(name + "_" + i, 44100, 1, 44100, false);
+			return clips;
+		}
+
+		// ---- the persistent root (PublicManager, DontDestroyOnLoad in its Awake) ----
+
+		static void PersistentRoot()
+		{
+			GameObject root = Root("PublicManager");
+			Child(root, "HttpRequesterManager", typeof(HttpRequester_ForStructure), typeof(HttpRequester), typeof(WebImageDownLoader),
+				typeof(VersionChecker), typeof(CheckLocalFile), typeof(HttpRequesterManager));
+			Child(root, "EventManager", typeof(EventManager));
+			Child(root, "AssetBundleLoader", typeof(AssetBundleLoader));
+			System_Sound sound = Child(root, "SoundControl").AddComponent<System_Sound>();
+			sound.BGM_List = Clips("bgm", 6);
+			sound.SE_List = Clips("se", 21);
+			Main_Control main = Child(root, "MainControl").AddComponent<Main_Control>();
+			main.panel_alert = Fields(Prefab("Alert_Win", typeof(PlayMakerFSM)).AddComponent<alertWin>(), "Label_Content:text", "Label_Btn:text").gameObject;
+			main.panel_textwin = Fields(Prefab("Text_Win", typeof(PlayMakerFSM)).AddComponent<alertWin>(), "Label_Content:text", "Label_Btn:text").gameObject;
+			main.panel_confirm = ConfirmPrefab("Confirm_Win");
+			main.panel_confirm_2 = ConfirmPrefab("Confirm_Win2");
+			main.panel_confirm_money = ConfirmPrefab("Confirm_Money");
+			main.panel_game_exit = ConfirmPrefab("Game_Exit");
+			main.panel_loading = Prefab("Loading");
+			main.panel_serverstate = Fields(Prefab("Server_State", typeof(PlayMakerFSM)).AddComponent<System_Server_State>(), "load_texture_images", "btn_gamequit").gameObject;
+			main.panel_selectfriend = Prefab("Select_Friend", typeof(System_SelectFriend));
+			main.panel_open_pot = Prefab("Garden_Pot_Open", typeof(Garden_Pot_Open));
+			main.panel_notification = Fields(Prefab("Notification_Win", typeof(PlayMakerFSM)).AddComponent<System_MiniAlert>(), "label_text").gameObject;
+			main.panel_notification2 = Fields(Prefab("Notification_Win2", typeof(PlayMakerFSM)).AddComponent<System_MiniAlert>(), "label_text").gameObject;
+			main.panel_inputwin = Prefab("Input_Win", typeof(System_InputWindow));
+			main.panel_tutorial = Fields(Prefab("Tutorial_Win", typeof(PlayMakerFSM), typeof(UIPanel)).AddComponent<Tutorial_Main>(),
+				"label_name", "label_text", "obj_chara_sprite:fsm", "btn_close").gameObject;
+			main.panel_friendAvataInfo = Prefab("Friend_AvataInfo", typeof(Friend_AvataInfo));
+			main.panel_mandrakeInfo = Prefab("Mandrake_Info", typeof(Friend_AvataInfo));
+			main.panel_CollectionRewardInfo = Prefab("CollectionReward_Info", typeof(Friend_AvataInfo));
+			main.event_focus = Prefab("Event_Focus");
+			main.sns_screenshot = Prefab("Sns_ScreenShot", typeof(TwitterImageCommitter));
+			Child(root, "CaptureAndSave", typeof(ScreenShotManager));
+			root.AddComponent<PublicManager>();
+			root.AddComponent<NoticeLoader>();
+			Activate();
+		}
+
+		static GameObject ConfirmPrefab(string name)
+		{
+			return Fields(Prefab(name, typeof(PlayMakerFSM)).AddComponent<System_Confirm>(),
+				"Label_Content:text", "Label_Btn:text", "Label_Btn2:text", "price_value", "price_icon").gameObject;
+		}
+
+		// ---- 0_logo: AppConfigration with the inspector values that data/www answers to ----
+
+		static void Logo()
+		{
+			Debug.Log("[scene] 0_logo");
+			AppConfigration config = Root("AppConfigration", typeof(PlayMakerFSM)).AddComponent<AppConfigration>();
+			config.ServerMode = AppConfigration.Mode.R;
+			config.URL_GameServer_R = config.URL_GameServer_T = s_Url;
+			config.URL_ResourceServer_R = config.URL_ResourceServer_T = s_Url;
+			config.StoreType_AndroidOnly = AppConfigration.StoreType.Google;
+			config.Folder_Assetbundle = "assetbundle";
+			config.Version_CheckNumber = "100";
+			config.Version_FolderName = "v1";
+			config.Version_BuildNo = "1";
+			config.CFG_UpdateList = new string[] { "update_list.cfg" };
+			config.CFG_UpdateListOnlyReview = "update_list.cfg";
+			Activate();
+		}
+
+		// ---- 1_update ----
+
+		static void Update()
+		{
+			Debug.Log("[scene] 1_update");
+			Root("PushNotification_Manager", typeof(PushNotification_Manager));
+			Update_GameStart start = Root("Update_GameStart", typeof(AssetbundleDownloadControl)).AddComponent<Update_GameStart>();
+			Fields(start, "LoadingStatePanel", "DownLoad_PrograssText", "DownLoad_PrograssBar", "GRB_Icon");
+			start.voice_story_01_01 = Clips("voice_story_01_01", 3);
+			Activate();
+		}
+
+		// ---- 2_title ----
+
+		static void Title()
+		{
+			Debug.Log("[scene] 2_title");
+			title_main title = Fields(Root("title_main", typeof(PlayMakerFSM)).AddComponent<title_main>(), "NoticeUrlBtn", "connectServer",
+				"connectServerText", "loginBtn", "tipPanel", "ClientVersionObj", "ContentVersionObj", "gamestartBtn", "gameTitle", "obj_bg",
+				"GRB_Icon", "Button_Moregames", "StartVoiceButton", "ToggleStartVoice");
+			title.NoticePanel = Fields(Prefab("Notice_Win", typeof(PlayMakerFSM)).AddComponent<title_notice>(), "notice_view_btn", "text_url_button").gameObject;
+			Child(title.NoticePanel, "notoday_check", typeof(UIToggle));
+			title.NoticePanel.GetComponent<title_notice>().notoday_check = title.NoticePanel.transform.Find("notoday_check").gameObject;
+			title.PrivacyObj = Prefab("Privacy");
+
+			titl_nickname nick = Fields(Prefab("NickName", typeof(PlayMakerFSM)).AddComponent<titl_nickname>(), "inputnickPanel", "Icon_CheckNick");
+			nick.inputnickPanel.AddComponent<UIInput>();
+			nick.CreateSyderexAccount = Prefab("Account_CreateAccount", typeof(Account_CreateAccount));
+			Root("TitlePanel").AddComponent<title_gamestart>().obj_NickName = nick.gameObject;
+			Root("GameStart_User", typeof(PlayMakerFSM));
+			Activate();
+		}
+
+		// ---- 3_tutorial: what Start and the first step use ----
+
+		static void Tutorial()
+		{
+			Debug.Log("[scene] 3_tutorial");
+			GameObject pc = Root("PublicControl");
+			EffectControl(pc);
+			pc.AddComponent<PublicControl>();
+			Tutorial_Scene scene = Fields(Root("Tutorial_Scene").AddComponent<Tutorial_Scene>(), "panel_flower_info:fsm", "panel_flower_info_title");
+			scene.obj_TouchFocus = Prefab("Tutorial_Focus", typeof(Tutorial_Focus));
+			Activate();
+		}
+
+		static void EffectControl(GameObject publicControl)
+		{
+			effectControl fx = Child(publicControl, "effectControl").AddComponent<effectControl>();
+			fx.Fx_HarvestDust = Prefab("Fx_HarvestDust");
+			fx.Fx_mandrake_get = Prefab("Fx_mandrake_get", typeof(tk2dSprite), typeof(PlayMakerFSM));
+		}
+
+		// ---- 4_main: the garden ----
+
+		static void Garden()
+		{
+			Debug.Log("[scene] 4_main");
+			GameObject top = Root("main_top");
+			foreach (string label in new string[] { "label_have_coin", "label_have_star", "label_have_heart", "label_mandrake_count" })
+				Child(top, label, typeof(tk2dTextMesh));
+			Child(Child(top, "mail_badge"), "label_mail_count", typeof(tk2dTextMesh));
+			top.AddComponent<CollectionReward_Check>();
+			top.AddComponent<Menu_Top>();
+			Root("main_bottom", typeof(Menu_Bottom));
+
+			GameObject pc = Root("PublicControl");
+			sceneControl scene = Child(pc, "sceneControl", typeof(assetbundleControl), typeof(AssetbundleDownloadControl)).AddComponent<sceneControl>();
+			scene.obj_FlowerWaitFx = Prefab("Fx_FlowerWait", typeof(PlayMakerFSM));
+			scene.obj_FlowerJabchoFx = Prefab("Fx_FlowerJabcho");
+			scene.obj_DailyRewardPanel = DailyRewardPrefab();
+			scene.obj_LaydBugs = new GameObject[] { LadybugPrefab("Garden_Ladybug_S", 0), LadybugPrefab("Garden_Ladybug_B", 1) };
+			EffectControl(pc);
+			pc.AddComponent<PublicControl>();
+
+			Fields(Root("Garden_MainBg").AddComponent<Garden_Background>(), "obj_bg", "obj_table_1", "obj_table_2", "Fx_Garden_Sunshine", "Fx_Garden_BugFly");
+			Fields(Root("Garden_Tamhum_Time", typeof(PlayMakerFSM)).AddComponent<main_tamhum_check>(), "label_time");
+
+			Garden_Pot_panel panel = Fields(Root("Garden_Pot").AddComponent<Garden_Pot_panel>(), "Pot_Drag");
+			for (int n = 1; n <= 5; n++)
+			{
+				GameObject pot = Child(panel.gameObject, "Pot" + n);
+				Child(pot, "Harvest", typeof(tk2dSprite));
+				for (int f = 1; f <= 4; f++)
+				{
+					Garden_Flower flower = Fields(Child(pot, "Flower" + f, typeof(tk2dSprite), typeof(Garden_Harvest)).AddComponent<Garden_Flower>(),
+						"_time_bg", "_time_show", "_time_value");
+					flower.Flower_id = (n - 1) * 4 + f;
+					flower.Flower_index = f - 1;
+				}
+				pot.AddComponent<tk2dSprite>();
+				pot.AddComponent<PlayMakerFSM>();
+				panel.Pot_Harvest_List[n - 1] = pot.AddComponent<Garden_Harvest_All>();
+				pot.AddComponent<Garden_Pot>().Pot_id = n;
+				panel.Pot_System_List[n - 1] = pot;
+				panel.Pot_System_List_Buy[n - 1] = Child(panel.gameObject, "Pot" + n + "_buy");
+				Label(Child(panel.Pot_System_List_Buy[n - 1], "PotBuy_Text"));
+			}
+
+			Root("Garden_Item");
+			Fields(Root("Garden_Sprinkler", typeof(tk2dSprite), typeof(PlayMakerFSM)).AddComponent<Garden_item_sprinker>(), "fx_splinker");
+			Root("Garden_Dorongi_v2", typeof(PlayMakerFSM), typeof(Garden_Dorong_v2));
+			Activate();
+		}
+
+		static GameObject LadybugPrefab(string name, int type)
+		{
+			Garden_Ladybug bug = Fields(Prefab(name, typeof(PlayMakerFSM)).AddComponent<Garden_Ladybug>(), "Fx_Show", "Fx_Kill");
+			bug.BugType = type;
+			return bug.gameObject;
+		}
+
+		static GameObject DailyRewardPrefab()
+		{
+			daily_reward_main daily = Fields(Prefab("DailyReward_Panel").AddComponent<daily_reward_main>(), "grid", "msg:text", "ok_btn");
+			for (int i = 1; i <= 7; i++)
+			{
+				GameObject day = Child(daily.grid, "day_" + i);
+				Label(Child(day, "day"));
+				Child(day, "item_count", typeof(tk2dTextMesh));
+				Child(day, "item_icon", typeof(tk2dSprite));
+				Child(day, "check", typeof(PlayMakerFSM));
+			}
+			return daily.gameObject;
+		}
+	}
+}
