@@ -1,0 +1,83 @@
+using System;
+using System.IO;
+using GameStart;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// What the tests share: one server stand-in on a free port, and a fresh engine, device folder and set of
+	/// scenes per test, built by the start as the program builds them.
+	/// </summary>
+	public static class TestGame
+	{
+		public static readonly string DataDir = FindDataDir();
+
+		private static GameServer.Server server;
+
+		public static GameServer.Server Server
+		{
+			get
+			{
+				if (server == null) server = GameServer.Server.Start(0, DataDir);
+				return server;
+			}
+		}
+
+		/// <summary>A new device: no objects, no saved data; the persistent root and the scene builders of the start.</summary>
+		public static void NewDevice()
+		{
+			EngineHost.Reset();
+			PlayMakerFSM.ClearEventHandlers();
+			EngineHost.PersistentDataPath = Directory.CreateTempSubdirectory("game-tests").FullName;
+			EngineHost.FixedTimeStep = 0;
+			Scenes.Register(Server.Url);
+		}
+
+		public static void RunUntil(Func<bool> done, double seconds = 30)
+		{
+			Assert.True(EngineHost.RunUntil(done, seconds), "timed out");
+		}
+
+		/// <summary>Taps lines one frame apart, as a player would.</summary>
+		public static void Tap(params string[] lines)
+		{
+			foreach (string line in lines)
+			{
+				EngineHost.Tap(line);
+				EngineHost.Frame();
+			}
+		}
+
+		public static bool Shown(string window)
+		{
+			return GameObject.Find(window + "(Clone)") != null;
+		}
+
+		/// <summary>From "0_logo" to the title on a new device: the permission notice and the download consent accepted.</summary>
+		public static void BootToTitle()
+		{
+			EngineHost.LoadScene("0_logo");
+			if (Load.LoadString("UUID") == string.Empty)
+			{
+				RunUntil(() => Shown("Server_State"));
+				Tap("Server_State(Clone) CloseWin");
+				RunUntil(() => Shown("Confirm_Win"));
+				Tap("Confirm_Win(Clone) Confirm");
+			}
+			RunUntil(() => EngineHost.CurrentScene == "2_title" && GameObject.Find("TitlePanel") != null);
+		}
+
+		private static string FindDataDir()
+		{
+			for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+			{
+				if (Directory.Exists(Path.Combine(dir.FullName, "data", "www"))) return Path.Combine(dir.FullName, "data");
+			}
+			return Path.Combine(Directory.GetCurrentDirectory(), "data");
+		}
+	}
+}
