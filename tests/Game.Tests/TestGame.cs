@@ -73,6 +73,8 @@ namespace Game.Tests
 
 		private static string FindDataDir()
 		{
+			string set = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+			if (!string.IsNullOrEmpty(set)) return set;
 			for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
 			{
 				if (Directory.Exists(Path.Combine(dir.FullName, "data", "www"))) return Path.Combine(dir.FullName, "data");
