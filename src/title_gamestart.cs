@@ -104,7 +104,7 @@ public class title_gamestart : MonoBehaviour
 		return form;
 	}
 
-	// The state comes in this order: profile, currency, illustrations, flowers, cool-times, then the rest.
+	// The state comes in this order: profile, currency, illustrations, flowers, cool-times, the rest, badges, collect quests.
 	private void LoadUserState()
 	{
 		PublicManager.m_HttpRequesterGet.Request_Form(Memory.Instance.serverUrl + "/ajax_GetUserProperties_v2.aspx", UserForm(), SetProperties, Fail_Connect_Form);
@@ -178,7 +178,7 @@ public class title_gamestart : MonoBehaviour
 		}
 		memory.LoadBookDataNormal = new DataSlotList();
 		memory.LoadBookDataRare = new DataSlotList();
-		string[] mix = NewSlots(OwlDataAssetManager.Instance.GetDBDataCount("db_mand_list_mix"));
+		string[] mix = NewSlots("MANDRAKE3", OwlDataAssetManager.Instance.GetDBDataCount("db_mand_list_mix"));
 		foreach (UserStateResult.Count mandrake in result.mandrakes)
 		{
 			if (mandrake.mandrake_type == 0)
@@ -194,46 +194,43 @@ public class title_gamestart : MonoBehaviour
 				mix[mandrake.mandrake_id] = mandrake.count.ToString();
 			}
 		}
-		memory.LoadMandrake3 = "MANDRAKE3" + string.Join("_", mix, 1, mix.Length - 1).Insert(0, "_");
-		string[] tamhum = NewSlots(OwlDataAssetManager.Instance.GetDBDataCount("db_tamhum_list"));
+		memory.LoadMandrake3 = string.Join("_", mix);
+		string[] tamhum = NewSlots("TAMHUM", OwlDataAssetManager.Instance.GetDBDataCount("db_tamhum_list"));
 		foreach (UserStateResult.Count explored in result.explored)
 		{
 			tamhum[explored.explore_id] = "1";
 		}
-		memory.LoadTamhumData = "TAMHUM" + string.Join("_", tamhum, 1, tamhum.Length - 1).Insert(0, "_");
+		memory.LoadTamhumData = string.Join("_", tamhum);
 		memory.LoadTutoData = new DataSlotList();
-		memory.LoadBadgeInventory = Flags(OwlDataAssetManager.Instance.GetDBDataCount("db_equip_item"), result.badges);
-		memory.LoadCollectionReward = Flags(OwlDataAssetManager.Instance.GetDBDataCount("db_collection_reward"), result.collect_quests);
-		memory.SNSResultNormal = Flags(OwlDataAssetManager.Instance.GetDBDataCount("db_mand_list_normal"), null);
-		memory.SNSResultRare = Flags(OwlDataAssetManager.Instance.GetDBDataCount("db_mand_list_rare"), null);
-		memory.SNSResultMix = Flags(OwlDataAssetManager.Instance.GetDBDataCount("db_mand_list_mix"), null);
+		memory.SNSResultNormal = new List<bool>(new bool[OwlDataAssetManager.Instance.GetDBDataCount("db_mand_list_normal")]);
+		memory.SNSResultRare = new List<bool>(new bool[OwlDataAssetManager.Instance.GetDBDataCount("db_mand_list_rare")]);
+		memory.SNSResultMix = new List<bool>(new bool[OwlDataAssetManager.Instance.GetDBDataCount("db_mand_list_mix")]);
+		PublicManager.m_HttpRequester.Request_For_Structured<BadgeInventoryListResponse>(Memory.Instance.serverUrl + "/ajax_GetBadgeInventoryList.aspx", UserForm(), SetBadges, Fail_Connect);
+	}
+
+	private void SetBadges(BadgeInventoryListResponse result)
+	{
+		Memory.Instance.LoadBadgeInventory = result.ToListFromBadgeInventory();
+		PublicManager.m_HttpRequester.Request_For_Structured<CompleteCollectQuestList>(Memory.Instance.serverUrl + "/ajax_GetCompleteCollectQuestList.aspx", UserForm(), SetCollectQuests, Fail_Connect);
+	}
+
+	private void SetCollectQuests(CompleteCollectQuestList result)
+	{
+		Memory.Instance.LoadCollectionReward = result.ToListFromCompleteChunk();
 		PublicManager.m_MainController.CloseLoading();
 		Application.LoadLevelAsync(next_scene);
 	}
 
-	// Slot strings are 1-based: index 0 is the tag.
-	private static string[] NewSlots(int count)
+	// The "_"-joined slot strings: the tag, then one "0" per id from 1.
+	private static string[] NewSlots(string tag, int count)
 	{
 		string[] slots = new string[count + 1];
-		for (int i = 0; i < slots.Length; i++)
+		slots[0] = tag;
+		for (int i = 1; i < slots.Length; i++)
 		{
 			slots[i] = "0";
 		}
 		return slots;
-	}
-
-	// Lists indexed by id - 1.
-	private static List<bool> Flags(int count, int[] ids)
-	{
-		List<bool> flags = new List<bool>(new bool[count]);
-		if (ids != null)
-		{
-			foreach (int id in ids)
-			{
-				flags[id - 1] = true;
-			}
-		}
-		return flags;
 	}
 
 	private void Fail_Connect(int result, string message)
@@ -275,7 +272,5 @@ public class title_gamestart : MonoBehaviour
 		public List<Count> materials;
 		public List<Count> mandrakes;
 		public List<Count> explored;
-		public int[] badges;
-		public int[] collect_quests;
 	}
 }

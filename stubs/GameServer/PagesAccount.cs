@@ -52,6 +52,17 @@ namespace GameServer
             return Math.Max(0, (int)Math.Ceiling((coolTime.End - r.Now).TotalSeconds));
         }
 
+        private static List<long> Chunks(HashSet<int> ids)
+        {
+            List<long> chunks = new List<long> { 0 };
+            foreach (int id in ids)
+            {
+                while (chunks.Count <= (id - 1) / 60) chunks.Add(0);
+                chunks[(id - 1) / 60] |= 1L << ((id - 1) % 60);
+            }
+            return chunks;
+        }
+
         private static void RegisterAccount()
         {
             // ---- added for title_gamestart (documented in CONTRACTS.md) ----
@@ -124,32 +135,13 @@ namespace GameServer
                 {
                     explored.Add(new { explore_id = pair.Key, count = pair.Value });
                 }
-                return new
-                {
-                    result = 0,
-                    accountType = u.AccountType,
-                    accountID = u.AccountId,
-                    nick = u.Nick,
-                    comment = u.Comment,
-                    avata = u.Avata,
-                    avataillust = u.AvataIllust,
-                    money = u.Money,
-                    star = u.Star,
-                    heart = u.Heart,
-                    illust = IllustString(r.W, u),
-                    inventory = inventory,
-                    materials = materials,
-                    mandrakes = mandrakes,
-                    cooltimes = CoolTimeRows(r, u),
-                    flowers = FlowerList(r, u),
-                    explored = explored,
-                    badges = new List<int>(u.Badges),
-                    badge_slot_1 = u.BadgeSlots[1],
-                    badge_slot_2 = u.BadgeSlots[2],
-                    badge_slot_3 = u.BadgeSlots[3],
-                    collect_quests = new List<int>(u.CollectQuestsDone),
-                };
+                return new { result = 0, inventory = inventory, materials = materials, mandrakes = mandrakes, explored = explored };
             });
+
+            // The badge inventory and the completed collect quests, one bit per id (id 1 = bit 0), 60 ids per chunk:
+            // the shape of BadgeInventoryListResponse and CompleteCollectQuestList (ShopInfo.cs).
+            Json("ajax_GetBadgeInventoryList", r => new { result = 0, badgeInventoryList = Chunks(r.User().Badges) });
+            Json("ajax_GetCompleteCollectQuestList", r => new { result = 0, completeChunkList = Chunks(r.User().CollectQuestsDone) });
 
             // ---- pages the client calls ----
 
