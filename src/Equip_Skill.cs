@@ -99,7 +99,7 @@ public class Equip_Skill : MonoBehaviour
                     {
                         if (findBadgeData[i]["skill"] == BadgeSkill_TamhumTime_Persent)
                         {
-                            float persent = findBadgeData[i]["possession_value"].ToSingle() * 0.01f;
+                            float persent = findBadgeData[i]["possession_value"].ToSingle() / 100f;
                             // Flooring rounds the reduction down: 10% of 95 min removes 9, not
                             // 9.5.
                             int a_time_value = Mathf.FloorToInt(a_time_min * persent);
@@ -129,7 +129,7 @@ public class Equip_Skill : MonoBehaviour
             Dictionary<string, string> findItemData = OwlDataAssetManager.Instance.FindData("db_equip_item", "item_id", a_item_id)[0];
             if (findItemData["skill"] == BadgeSkill_TamhumTime_Persent)
             {
-                float persent = findItemData["equip_value"].ToSingle() * 0.01f;
+                float persent = findItemData["equip_value"].ToSingle() / 100f;
                 int a_time_value = Mathf.FloorToInt(a_time_min * persent);
                 a_ret_value = a_time_min - a_time_value;
             }
@@ -185,7 +185,7 @@ public class Equip_Skill : MonoBehaviour
                     {
                         if (findBadgeData[i]["skill"] == BadgeSkill_TamhumPrice_Persent)
                         {
-                            float persent = findBadgeData[i]["possession_value"].ToSingle() * 0.01f;
+                            float persent = findBadgeData[i]["possession_value"].ToSingle() / 100f;
                             int a_price_value = Mathf.FloorToInt(a_original_price * persent);
                             value += a_price_value;
                         }
@@ -208,7 +208,7 @@ public class Equip_Skill : MonoBehaviour
             }
             else if (findItemData["skill"] == BadgeSkill_TamhumPrice_Persent)
             {
-                float persent = findItemData["equip_value"].ToSingle() * 0.01f;
+                float persent = findItemData["equip_value"].ToSingle() / 100f;
                 // Unlike owned badges, which floor, the equipped percent discount rounds up: 10%
                 // of 95 coins removes 10.
                 int a_time_value = Mathf.CeilToInt(a_original_price * persent);
@@ -258,7 +258,7 @@ public class Equip_Skill : MonoBehaviour
                     {
                         if (findBadgeData[i]["skill"] == BadgeSkill_HarvestCoinPersent)
                         {
-                            float persent = findBadgeData[i]["possession_value"].ToSingle() * 0.01f;
+                            float persent = findBadgeData[i]["possession_value"].ToSingle() / 100f;
                             int a_harvest_value = Mathf.FloorToInt(a_mand_coin * persent);
                             value += a_harvest_value;
                         }
@@ -283,7 +283,7 @@ public class Equip_Skill : MonoBehaviour
             // anyway.
             if (findItemData["skill"] == BadgeSkill_HarvestCoinPersent)
             {
-                float persent = findItemData["equip_value"].ToSingle() * 0.01f;
+                float persent = findItemData["equip_value"].ToSingle() / 100f;
                 int a_harvest_value = Mathf.FloorToInt(a_mand_coin * persent);
                 a_ret_value = a_mand_coin + a_harvest_value;
             }

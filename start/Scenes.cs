@@ -68,14 +68,14 @@ namespace GameStart
 		}
 
 		/// <summary>A prefab asset (outside the scene) carrying these components.</summary>
-		static GameObject Prefab(string name, params Type[] components)
+		public static GameObject Prefab(string name, params Type[] components)
 		{
 			GameObject go = EngineHost.CreatePrefab(name);
 			foreach (Type t in components) go.AddComponent(t);
 			return go;
 		}
 
-		static GameObject Child(GameObject parent, string name, params Type[] components)
+		public static GameObject Child(GameObject parent, string name, params Type[] components)
 		{
 			GameObject go = new GameObject(name);
 			go.transform.parent = parent.transform;
@@ -84,7 +84,7 @@ namespace GameStart
 		}
 
 		/// <summary>An RPGTextMesh as its serialized settings would hold it: blank text, no font (nothing drawn), no camera sizing.</summary>
-		static RPGTextMesh Label(GameObject go)
+		public static RPGTextMesh Label(GameObject go)
 		{
 			RPGTextMesh label = go.AddComponent<RPGTextMesh>();
 			label._privateProperties = new RPGTextMesh.TextProperties { text = "", usePixelPerfect = false };
@@ -97,7 +97,7 @@ namespace GameStart
 		/// (tk2dBaseSprite: a tk2dSprite; RPGTextMesh: a blank label); a GameObject field gets a bare child.
 		/// "name:text" puts a label on it, "name:fsm" a PlayMakerFSM.
 		/// </summary>
-		static T Fields<T>(T c, params string[] fields) where T : Component
+		public static T Fields<T>(T c, params string[] fields) where T : Component
 		{
 			foreach (string spec in fields)
 			{

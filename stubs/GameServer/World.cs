@@ -211,8 +211,9 @@ namespace GameServer
         /// <summary>A new garden: every flower slot starts with this mandrake, grown after this many seconds.</summary>
         public int StartFlowerMandrakeId = 1;
         public int StartFlowerSeconds = 60;
-        /// <summary>Cool-times of a new account: id -> item id (all ready at once). Id 0 is the first pot.</summary>
-        public Dictionary<int, int> StartCoolTimes = new Dictionary<int, int> { { 0, 1001 }, { 1, 1 }, { 10, 1 }, { 11, 1 } };
+        /// <summary>Cool-times of a new account: id -> item id (all ready at once): the sprinkler and the two ladybugs.
+        /// The pots (ids 5..9) are planted by the tutorial.</summary>
+        public Dictionary<int, int> StartCoolTimes = new Dictionary<int, int> { { 1, 1 }, { 10, 1 }, { 11, 1 } };
         public int MaxFriends = 50;
         public int FriendPageSize = 5;
         public int MailPageSize = 10;

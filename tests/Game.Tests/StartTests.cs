@@ -5,19 +5,11 @@ namespace Game.Tests
 {
 	public class StartTests
 	{
-		private static void NewGuest(string nick)
-		{
-			TestGame.BootToTitle();
-			TestGame.Tap("TitlePanel GameStart", "NickName(Clone)/inputnickPanel Insert " + nick, "NickName(Clone) Check_NickName");
-			TestGame.RunUntil(() => GameObject.Find("NickName(Clone)").GetComponent<titl_nickname>().Icon_CheckNick.CurrentSprite.name == "UI_check_nick_1");
-			TestGame.Tap("NickName(Clone) Start_Guest", "Confirm_Win(Clone) Confirm");
-		}
-
 		[Fact]
 		public void ANewGuestGoesFromTheLogoToTheTutorial()
 		{
 			TestGame.NewDevice();
-			NewGuest("Sprout");
+			TestGame.NewGuest("Sprout");
 
 			TestGame.RunUntil(() => TestGame.Shown("Tutorial_Win"));
 			Assert.Equal("3_tutorial", EngineHost.CurrentScene);
@@ -29,18 +21,12 @@ namespace Game.Tests
 		public void AReturningPlayerReachesTheGardenWithTheServersState()
 		{
 			TestGame.NewDevice();
-			NewGuest("Bud");
+			TestGame.NewGuest("Bud");
 			TestGame.RunUntil(() => EngineHost.CurrentScene == "3_tutorial");
 			GameServer.User user = TestGame.Server.World.Users[Load.LoadString("UUID")];
 			user.Money = 4321;
 
-			EngineHost.Reset();
-			PlayMakerFSM.ClearEventHandlers();
-			GameStart.Scenes.Register(TestGame.Server.Url);
-			TestGame.BootToTitle();
-			TestGame.Tap("TitlePanel GameStart");
-			TestGame.RunUntil(() => EngineHost.CurrentScene == "4_main" && GameObject.Find("main_top") != null);
-			EngineHost.Frame();
+			TestGame.ToGarden();
 
 			Assert.Equal(4321, msystem.LoadUserData()[1]);
 			Assert.Equal("4321", GameObject.Find("main_top/label_have_coin").GetComponent<tk2dTextMesh>().text);

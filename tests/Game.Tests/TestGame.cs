@@ -71,6 +71,33 @@ namespace Game.Tests
 			RunUntil(() => EngineHost.CurrentScene == "2_title" && GameObject.Find("TitlePanel") != null);
 		}
 
+		/// <summary>A guest account made through the title (nick typed and checked, guest start confirmed); the game goes on to the tutorial.</summary>
+		public static void NewGuest(string nick)
+		{
+			BootToTitle();
+			Tap("TitlePanel GameStart", "NickName(Clone)/inputnickPanel Insert " + nick, "NickName(Clone) Check_NickName");
+			RunUntil(() => GameObject.Find("NickName(Clone)").GetComponent<titl_nickname>().Icon_CheckNick.CurrentSprite.name == "UI_check_nick_1");
+			Tap("NickName(Clone) Start_Guest", "Confirm_Win(Clone) Confirm");
+		}
+
+		/// <summary>The app started again on the same device: saved data and server kept, the start's root and scenes anew.</summary>
+		public static void Restart()
+		{
+			EngineHost.Reset();
+			PlayMakerFSM.ClearEventHandlers();
+			Scenes.Register(Server.Url);
+		}
+
+		/// <summary>The saved player starts the app again and taps start on the title: the garden, one frame after "main_top" is there.</summary>
+		public static void ToGarden()
+		{
+			Restart();
+			BootToTitle();
+			Tap("TitlePanel GameStart");
+			RunUntil(() => EngineHost.CurrentScene == "4_main" && GameObject.Find("main_top") != null);
+			EngineHost.Frame();
+		}
+
 		private static string FindDataDir()
 		{
 			string set = Environment.GetEnvironmentVariable("GAME_DATA_DIR");

@@ -1,0 +1,166 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using Syderex.CodeExtensions;
+using GameStart;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The jobs' request families against the server stand-in, and the error paths their callers handle.</summary>
+	public class NetworkTests
+	{
+		private static GameServer.User NewGuestOnServer(string nick)
+		{
+			TestGame.NewDevice();
+			TestGame.NewGuest(nick);
+			TestGame.RunUntil(() => EngineHost.CurrentScene == "3_tutorial");
+			return TestGame.Server.World.Users[Load.LoadString("UUID")];
+		}
+
+		[Fact]
+		public void StartUpsAccountCheckAndServerTimeSetTheReturningPlayersAccount()
+		{
+			GameServer.User user = NewGuestOnServer("Moss");
+			user.AccountType = 2;
+			user.AccountId = "moss_gardener";
+			Memory.Instance.SeverTimeHour = -1;
+
+			TestGame.Restart();
+			TestGame.BootToTitle();
+
+			Assert.Equal(2, Memory.Instance.Account);
+			Assert.Equal("moss_gardener", Memory.Instance.userid);
+			Assert.Equal(DateTime.Now.Hour, Memory.Instance.SeverTimeHour);
+		}
+
+		[Fact]
+		public void AnAccountTheServerNoLongerKnowsGetsTheContactOrResetChoice()
+		{
+			GameServer.User user = NewGuestOnServer("Gone");
+			TestGame.Server.World.Users.Remove(user.Uuid);
+
+			TestGame.Restart();
+			EngineHost.LoadScene("0_logo");
+			TestGame.RunUntil(() => TestGame.Shown("Confirm_Win2"));
+
+			Assert.Equal("1_update", EngineHost.CurrentScene);
+			Assert.Contains(msystem.TextLoad(268), Text("Confirm_Win2(Clone)/Label_Content"));
+		}
+
+		[Fact]
+		public void AHarvestAddsTheMandrakesCoinsOnBothSides()
+		{
+			GameServer.User user = NewGuestOnServer("Sage");
+			// The tutorial plants pot 1 (cool-time pot_id[1]); this player skipped it. All flowers ripe.
+			user.CoolTimes[Memory.Instance.pot_id[1]] = new GameServer.CoolTime { ItemId = 1001, Length = 86400, End = DateTime.Now.AddDays(1) };
+			foreach (GameServer.Flower f in user.Flowers.Values) f.Start = DateTime.Now.AddHours(-1);
+			TestGame.ToGarden();
+			int before = msystem.LoadUserData()[1];
+
+			GameObject.Find("Garden_Pot/Pot1/Flower1").GetComponent<Garden_Harvest>().GetMandrake(1);
+			TestGame.RunUntil(() => msystem.LoadUserData()[1] != before);
+
+			int coin = msystem.GetMandrakeData("0", "1")["coin"].ToInt();
+			Assert.Equal(before + coin, msystem.LoadUserData()[1]);
+			Assert.Equal(user.Money, msystem.LoadUserData()[1]);
+			Assert.Equal(1, msystem.GetMandCount(0, 1));
+		}
+
+		[Fact]
+		public void ABadgeBoughtWithStarsTakesItsPriceAndIsKept()
+		{
+			GameServer.User user = NewGuestOnServer("Rue");
+			TestGame.ToGarden();
+			int stars = msystem.LoadUserData()[2];
+
+			new GameObject("Shop_Moonbangoo").AddComponent<Shop_Moonbangoo_buybadge>().GetBadgeItem();
+			TestGame.RunUntil(() => msystem.LoadUserData()[2] != stars);
+
+			int price = msystem.SettingLoad("social_item_badge_price_value").ToInt();
+			Assert.Equal(stars - price, msystem.LoadUserData()[2]);
+			Assert.Equal(user.Star, msystem.LoadUserData()[2]);
+			Assert.Single(user.Badges);
+			foreach (int badge in user.Badges) Assert.True(msystem.LoadEquipInven(badge.ToString()));
+		}
+
+		[Fact]
+		public void TheMailboxShowsTheServersMailCounts()
+		{
+			GameServer.User user = NewGuestOnServer("Clover");
+			user.Mails.Add(new GameServer.Mail { Idx = user.NextMailIdx++, ItemType = 1, ItemId = 1, ItemCount = 100, Sent = DateTime.Now, Title = "Gift", Message = "Coins" });
+			user.Mails.Add(new GameServer.Mail { Idx = user.NextMailIdx++, Sent = DateTime.Now, Title = "News", Message = "Hello" });
+			TestGame.ToGarden();
+
+			RPGTextMesh header = OpenMailbox();
+			TestGame.RunUntil(() => header.Text != "");
+
+			Assert.Equal(string.Format(msystem.TextLoad(101), 2, 1), header.Text);
+		}
+
+		[Fact]
+		public void AnUnreachableServerGivesTheMailboxsConnectionAlert()
+		{
+			NewGuestOnServer("Basil");
+			TestGame.ToGarden();
+			TestGame.RunUntil(() => TestGame.Shown("DailyReward_Panel"));
+			Memory.Instance.serverUrl = ClosedPortUrl();
+
+			OpenMailbox();
+			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
+
+			Assert.Equal(msystem.TextLoad(38), Text("Alert_Win(Clone)/Label_Content"));
+		}
+
+		[Fact]
+		public void TheFriendListReadsTheFriendCountFromTheServersXml()
+		{
+			GameServer.User user = NewGuestOnServer("Ivy");
+			GameServer.User friend = new GameServer.User { Uuid = "friend-of-ivy", UserKey = "K", Nick = "Fern", LastLogin = DateTime.Now };
+			TestGame.Server.World.Users[friend.Uuid] = friend;
+			user.Friends.Add(friend.Uuid);
+			TestGame.ToGarden();
+
+			PublicControl.m_SceneControl.obj_FriendPanel = Window<Friend_GetList>("Friend_Win", "Object_Friend_Grid", "Object_Request_Badge",
+				"Object_Request_Count", "Object_Friend_Count", "Object_Water_Count", "Object_Btn_RemoveToggle", "Btn_PresentTake", "Btn_PresentGive",
+				"Object_MenuGrid", "Btn_MoonBanGoo").gameObject;
+			PublicControl.m_SceneControl.Open_Friend_Panel();
+			TestGame.RunUntil(() => Memory.Instance.friendcount == 1);
+
+			Assert.Equal("1 / " + TestGame.Server.World.MaxFriends, Text("Friend_Win(Clone)/Object_Friend_Count"));
+		}
+
+		// ---- helpers ----
+
+		private static RPGTextMesh OpenMailbox()
+		{
+			mail_main mail = Window<mail_main>("Mail_Win", "listObj", "label_new_mail:text", "listPageObj");
+			mail.listObj.AddComponent<UIGrid>();
+			Scenes.Label(Scenes.Child(mail.listPageObj, "friend_page"));
+			PublicControl.m_SceneControl.obj_MailPanel = mail.gameObject;
+			PublicControl.m_SceneControl.Open_Mail_List();
+			return GameObject.Find("Mail_Win(Clone)/label_new_mail").GetComponent<RPGTextMesh>();
+		}
+
+		private static string Text(string path)
+		{
+			return GameObject.Find(path).GetComponent<RPGTextMesh>().Text;
+		}
+
+		/// <summary>A window prefab as its inspector holds it: a PlayMakerFSM and T, its named fields set as the start sets them.</summary>
+		private static T Window<T>(string name, params string[] fields) where T : Component
+		{
+			return Scenes.Fields(Scenes.Prefab(name, typeof(PlayMakerFSM)).AddComponent<T>(), fields);
+		}
+
+		private static string ClosedPortUrl()
+		{
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			return "http://127.0.0.1:" + port;
+		}
+	}
+}

@@ -1,0 +1,133 @@
+using System.IO;
+using Facebook.Unity;
+using GameStart;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The joins between the game's scripts and the plug-ins and SDK services they rest on.</summary>
+	public class PluginTests
+	{
+		[Fact]
+		public void StartUpGetsAPushTokenFromFirebaseAndGoesOn()
+		{
+			TestGame.NewDevice();
+			Memory.Instance.PushToken = string.Empty;
+
+			EngineHost.LoadScene("0_logo");
+			TestGame.RunUntil(() => TestGame.Shown("Server_State"));
+			TestGame.Tap("Server_State(Clone) CloseWin");
+			TestGame.RunUntil(() => TestGame.Shown("Confirm_Win"));
+
+			string token = File.ReadAllText(Path.Combine(Application.persistentDataPath, "firebase_push_token.txt"));
+			Assert.Equal(token, Memory.Instance.PushToken);
+		}
+
+		[Fact]
+		public void ACancelledFacebookSignUpIsToldOnTheTitleAndMakesNoAccount()
+		{
+			TestGame.NewDevice();
+			TestGame.BootToTitle();
+			Assert.True(FB.IsInitialized);
+			Assert.NotNull(GameObject.Find("FacebookEventHandler"));
+
+			TestGame.Tap("TitlePanel GameStart", "NickName(Clone)/inputnickPanel Insert Fbyew", "NickName(Clone) Check_NickName");
+			TestGame.RunUntil(() => GameObject.Find("NickName(Clone)").GetComponent<titl_nickname>().Icon_CheckNick.CurrentSprite.name == "UI_check_nick_1");
+			TestGame.Tap("NickName(Clone) Start_Facebook", "Confirm_Win(Clone) Confirm");
+			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
+
+			Assert.Equal(msystem.TextLoad(181), AlertText());
+			Assert.Null(GameObject.Find("Loading(Clone)"));
+			Assert.Equal(string.Empty, Load.LoadString("UUID"));
+		}
+
+		[Fact]
+		public void TheShopRefusesAnUnpaidStorePurchaseAndStaysOpenForTheNext()
+		{
+			TestGame.NewDevice();
+			TestGame.NewGuest("Payno");
+			TestGame.RunUntil(() => EngineHost.CurrentScene == "3_tutorial");
+			GameServer.User user = TestGame.Server.World.Users[Load.LoadString("UUID")];
+			TestGame.ToGarden();
+			Shop_Store_Main shop = OpenShop();
+
+			BuyFirstItem(shop);
+			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
+
+			Assert.Equal("Store Purchase Failed", AlertText());
+			Assert.Null(GameObject.Find("Loading(Clone)"));
+			Assert.Equal(10, user.Star);
+			Assert.Equal(10, msystem.LoadUserData()[2]);
+			TestGame.Tap("Alert_Win(Clone) CloseWin");
+			shop.TouchBuyItem(GameObject.Find("Shop_Store(Clone)/ItemListGrid/1"));
+			Assert.True(TestGame.Shown("Confirm_Win"));
+		}
+
+		[Fact]
+		public void AStorePurchaseThatTheTestPaysReachesTheServerAndTheWallet()
+		{
+			TestGame.NewDevice();
+			TestGame.NewGuest("Payyes");
+			TestGame.RunUntil(() => EngineHost.CurrentScene == "3_tutorial");
+			GameServer.User user = TestGame.Server.World.Users[Load.LoadString("UUID")];
+			TestGame.ToGarden();
+			Shop_Store_Main shop = OpenShop();
+
+			StandardPurchasingModule.TestAnswersPaid = true;
+			try
+			{
+				BuyFirstItem(shop);
+				TestGame.RunUntil(() => TestGame.Shown("Alert_Win") && GameObject.Find("Loading(Clone)") == null);
+			}
+			finally
+			{
+				StandardPurchasingModule.TestAnswersPaid = false;
+			}
+
+			Assert.Equal(msystem.TextLoad(111), AlertText());
+			Assert.Equal(20, user.Star);
+			Assert.Equal(20, msystem.LoadUserData()[2]);
+			Assert.Equal("20", GameObject.Find("main_top/label_have_star").GetComponent<tk2dTextMesh>().text);
+		}
+
+		private static string AlertText()
+		{
+			return GameObject.Find("Alert_Win(Clone)/Label_Content").GetComponent<RPGTextMesh>().Text;
+		}
+
+		private static void BuyFirstItem(Shop_Store_Main shop)
+		{
+			shop.TouchBuyItem(GameObject.Find("Shop_Store(Clone)/ItemListGrid/1"));
+			TestGame.Tap("Confirm_Win(Clone) Confirm");
+		}
+
+		/// <summary>The shop window as its prefab would hold it, opened by the garden's scene control on the star page.</summary>
+		private static Shop_Store_Main OpenShop()
+		{
+			GameObject prefab = EngineHost.CreatePrefab("Shop_Store");
+			GameObject grid = Scenes.Child(prefab, "ItemListGrid");
+			for (int i = 0; i < 3; i++)
+			{
+				GameObject item = Scenes.Child(grid, "item_" + i);
+				foreach (string sprite in new string[] { "get_icon", "price_icon", "hot_icon" }) Scenes.Child(item, sprite).AddComponent<tk2dSprite>();
+				foreach (string text in new string[] { "get_count", "sale" }) Scenes.Child(item, text).AddComponent<tk2dTextMesh>();
+				foreach (string label in new string[] { "item_text", "price_value", "price_value_shadow" }) Scenes.Label(Scenes.Child(item, label));
+			}
+			GameObject group = Scenes.Child(prefab, "Categori_Group");
+			foreach (string button in new string[] { "Button_0", "Button_1", "Button_2", "Button_FreeStar", "Button_PointPark" }) Scenes.Child(group, button).AddComponent<UIToggle>();
+			prefab.AddComponent<PlayMakerFSM>();
+			prefab.AddComponent<IAPManager>();
+			Shop_Store_Main shop = prefab.AddComponent<Shop_Store_Main>();
+			shop.ItemListGrid = grid.AddComponent<UIGrid>();
+			shop.Categori_Group = group;
+			shop.Object_Water_Count = Scenes.Label(Scenes.Child(prefab, "Object_Water_Count"));
+			PublicControl.m_SceneControl.obj_Shop_Store = prefab;
+
+			PublicControl.m_SceneControl.Open_Shop_Store(0);
+			TestGame.RunUntil(() => GameObject.Find("Shop_Store(Clone)/ItemListGrid/1") != null && GameObject.Find("Loading(Clone)") == null);
+			return GameObject.Find("Shop_Store(Clone)").GetComponent<Shop_Store_Main>();
+		}
+	}
+}
