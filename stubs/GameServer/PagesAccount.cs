@@ -195,10 +195,11 @@ namespace GameServer
                 return Ok();
             });
 
+            // The question is kept as sent (URL-escaped); Account_ResetPass and Menu_ChangePass show result_text as it comes.
             Json("ajax_GetQuestion", r =>
             {
                 User u = r.W.FindByAccount(r.I("type"), r.S("id"));
-                return u == null ? new { is_success = false, result_text = "" } : new { is_success = true, result_text = u.Question };
+                return u == null ? new { is_success = false, result_text = "" } : new { is_success = true, result_text = Unescape(u.Question) };
             });
 
             Json("ajax_IsItCorrectAnswer", r =>
@@ -302,13 +303,14 @@ namespace GameServer
                 return new { result = 0 };
             });
 
+            // Only the running events: EventManager takes every listed event as enabled now.
             Json("ajax_GetEventEnableList", r =>
             {
                 r.User();
                 List<object> list = new List<object>();
                 foreach (GameEvent e in r.W.Events)
                 {
-                    if (e.End > r.Now)
+                    if (e.Start <= r.Now && e.End > r.Now)
                     {
                         list.Add(new
                         {

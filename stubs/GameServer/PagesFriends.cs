@@ -296,6 +296,7 @@ namespace GameServer
                 return new XElement("totalsent", new XAttribute("count", sent));
             });
 
+            // One present a take (Friend_Present counts one item for it), so presents of several days wait their turn.
             Json("ajax_RecvPresentFromFriend", r =>
             {
                 User u = r.User();
@@ -306,9 +307,9 @@ namespace GameServer
                 {
                     throw new PageError(Err.REWARD_SYSTEM_ALREADY_ACQUIRE, "no present");
                 }
-                u.PresentsWaiting.Remove(uuid);
-                u.Add(u.Inventory, itemId, waiting * r.W.PresentItemCount);
-                return new { result = 0, item_id = itemId, item_count = waiting * r.W.PresentItemCount };
+                u.PresentsWaiting[uuid] = waiting - 1;
+                u.Add(u.Inventory, itemId, r.W.PresentItemCount);
+                return new { result = 0, item_id = itemId, item_count = r.W.PresentItemCount };
             });
 
             Json("ajax_RecvPresentFromFriendAll", r =>
