@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Text;
 using System.Xml;
 using Syderex.CodeExtensions;
 using OwlDataAssetComponent;
@@ -42,6 +43,8 @@ public class title_gamestart : MonoBehaviour
 	{
 		Dictionary<string, string> form = new Dictionary<string, string>(userInfo);
 		form["type"] = accountType.ToString();
+		// Nicknames travel and are kept URL-escaped as UTF-8, as titl_nickname checks them.
+		form["nick"] = WWW.EscapeURL(userInfo["nick"], Encoding.UTF8);
 		next_scene = "3_tutorial";
 		RequestAccount("/ajax_CreateAccount_v2.aspx", form);
 	}
