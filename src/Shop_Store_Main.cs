@@ -424,6 +424,7 @@ public class Shop_Store_Main : MonoBehaviour
         }
         else
         {
+            nowBuying = false;
             PublicManager.m_MainController.GoShop(msystem.TextLoad(32), msystem.TextLoad(3), 2);
         }
     }
@@ -442,6 +443,7 @@ public class Shop_Store_Main : MonoBehaviour
         }
         else
         {
+            nowBuying = false;
             PublicManager.m_MainController.CloseLoading();
             PublicManager.m_MainController.Alert(msystem.TextLoad(114), msystem.TextLoad(3));
         }

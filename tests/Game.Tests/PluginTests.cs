@@ -51,7 +51,7 @@ namespace Game.Tests
 			TestGame.RunUntil(() => EngineHost.CurrentScene == "3_tutorial");
 			GameServer.User user = TestGame.Server.World.Users[Load.LoadString("UUID")];
 			TestGame.ToGarden();
-			Shop_Store_Main shop = OpenShop();
+			Shop_Store_Main shop = OpenShop(0, "1");
 
 			BuyFirstItem(shop);
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
@@ -73,7 +73,7 @@ namespace Game.Tests
 			TestGame.RunUntil(() => EngineHost.CurrentScene == "3_tutorial");
 			GameServer.User user = TestGame.Server.World.Users[Load.LoadString("UUID")];
 			TestGame.ToGarden();
-			Shop_Store_Main shop = OpenShop();
+			Shop_Store_Main shop = OpenShop(0, "1");
 
 			StandardPurchasingModule.TestAnswersPaid = true;
 			try
@@ -92,6 +92,26 @@ namespace Game.Tests
 			Assert.Equal("20", GameObject.Find("main_top/label_have_star").GetComponent<tk2dTextMesh>().text);
 		}
 
+		[Fact]
+		public void AShopBuyWithTooFewStarsOffersTheStarShopAndLeavesTheShopOpen()
+		{
+			TestGame.NewDevice();
+			TestGame.NewGuest("Payless");
+			TestGame.RunUntil(() => EngineHost.CurrentScene == "3_tutorial");
+			TestGame.ToGarden();
+			Shop_Store_Main shop = OpenShop(1, "3");
+			msystem.ChangeUserData(2, msystem.LoadUserData()[2], false);
+
+			shop.TouchBuyItem(GameObject.Find("Shop_Store(Clone)/ItemListGrid/3"));
+			TestGame.Tap("Confirm_Win(Clone) Confirm");
+			Assert.Equal(msystem.TextLoad(32), GameObject.Find("Confirm_Win(Clone)/Label_Content").GetComponent<RPGTextMesh>().Text);
+			TestGame.Tap("Confirm_Win(Clone) CloseWin");
+			EngineHost.Frame();
+
+			shop.TouchBuyItem(GameObject.Find("Shop_Store(Clone)/ItemListGrid/3"));
+			Assert.True(TestGame.Shown("Confirm_Win"));
+		}
+
 		private static string AlertText()
 		{
 			return GameObject.Find("Alert_Win(Clone)/Label_Content").GetComponent<RPGTextMesh>().Text;
@@ -103,8 +123,8 @@ namespace Game.Tests
 			TestGame.Tap("Confirm_Win(Clone) Confirm");
 		}
 
-		/// <summary>The shop window as its prefab would hold it, opened by the garden's scene control on the star page.</summary>
-		private static Shop_Store_Main OpenShop()
+		/// <summary>The shop window as its prefab would hold it, opened by the garden's scene control on a category page.</summary>
+		private static Shop_Store_Main OpenShop(int category, string firstItem)
 		{
 			GameObject prefab = EngineHost.CreatePrefab("Shop_Store");
 			GameObject grid = Scenes.Child(prefab, "ItemListGrid");
@@ -125,8 +145,8 @@ namespace Game.Tests
 			shop.Object_Water_Count = Scenes.Label(Scenes.Child(prefab, "Object_Water_Count"));
 			PublicControl.m_SceneControl.obj_Shop_Store = prefab;
 
-			PublicControl.m_SceneControl.Open_Shop_Store(0);
-			TestGame.RunUntil(() => GameObject.Find("Shop_Store(Clone)/ItemListGrid/1") != null && GameObject.Find("Loading(Clone)") == null);
+			PublicControl.m_SceneControl.Open_Shop_Store(category);
+			TestGame.RunUntil(() => GameObject.Find("Shop_Store(Clone)/ItemListGrid/" + firstItem) != null && GameObject.Find("Loading(Clone)") == null);
 			return GameObject.Find("Shop_Store(Clone)").GetComponent<Shop_Store_Main>();
 		}
 	}
