@@ -118,6 +118,7 @@ public class title_gamestart : MonoBehaviour
 		Memory.Instance.user_nick = xml.SelectSingleNode("//nickname").InnerText;
 		Memory.Instance.user_comment = xml.SelectSingleNode("//comment").InnerText;
 		Memory.Instance.user_avataid = xml.SelectSingleNode("//avata").InnerText;
+		if (Memory.Instance.user_avataid == "0") Memory.Instance.user_avataid = "1"; // no avatar chosen yet: avatar 1, as Friend_Edit reads it
 		Memory.Instance.user_illustid = xml.SelectSingleNode("//avataillust").InnerText;
 		Memory.Instance.user_cntmandrake = xml.SelectSingleNode("//cntmandrake").InnerText;
 		Memory.Instance.user_cntillust = xml.SelectSingleNode("//cntillust").InnerText;
@@ -159,6 +160,7 @@ public class title_gamestart : MonoBehaviour
 
 	private void SetCoolTimes(XmlDocument xml)
 	{
+		System.Array.Clear(Memory.Instance.LoadCoolTime, 0, Memory.Instance.LoadCoolTime.Length); // only the cool-times this account has on the server
 		foreach (XmlNode row in xml.SelectNodes("//row"))
 		{
 			msystem.SaveCoolTimeFromServer(row.Attributes["id"].Value.ToInt(), row.Attributes["resttime_scalar"].Value, row.Attributes["endtime_scalar_origin"].Value, row.Attributes["item_id"].Value);

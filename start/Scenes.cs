@@ -31,7 +31,9 @@ namespace GameStart
 				{ "Alert_Win", "CloseWin" }, { "Text_Win", "CloseWin" }, { "Confirm_Win", "Confirm, CloseWin" }, { "Confirm_Win2", "Confirm, Confirm2, CloseWin" },
 				{ "Confirm_Money", "Confirm, CloseWin" }, { "Game_Exit", "Confirm, Confirm2, CloseWin" }, { "Server_State", "CloseWin" },
 				{ "Tutorial_Win", "DetailNext" }, { "Notification_Win", "-" }, { "Notification_Win2", "-" }, { "Notice_Win", "CloseWin" },
-				{ "NickName", "Check_NickName, Start_Guest, CloseWin; type: NickName(Clone)/inputnickPanel Insert <name>" } };
+				{ "NickName", "Check_NickName, Start_Guest, CloseWin; type: NickName(Clone)/inputnickPanel Insert <name>" },
+				{ "Input_Win", "Confirm, CloseWin; type: Input_Win(Clone)/inputPanel Insert <text>" },
+				{ "Account_CreateAccount", "RegistAccount, CloseWin; type: Account_CreateAccount(Clone)/input_userid (input_resetpw1, input_resetpw2, input_question, input_answer, input_answer2) Insert <text>" } };
 			for (int i = 0; i < windows.GetLength(0); i++)
 			{
 				string name = windows[i, 0] + "(Clone)", buttons = windows[i, 1];
@@ -145,7 +147,9 @@ namespace GameStart
 			main.panel_open_pot = Prefab("Garden_Pot_Open", typeof(Garden_Pot_Open));
 			main.panel_notification = Fields(Prefab("Notification_Win", typeof(PlayMakerFSM)).AddComponent<System_MiniAlert>(), "label_text").gameObject;
 			main.panel_notification2 = Fields(Prefab("Notification_Win2", typeof(PlayMakerFSM)).AddComponent<System_MiniAlert>(), "label_text").gameObject;
-			main.panel_inputwin = Prefab("Input_Win", typeof(System_InputWindow));
+			System_InputWindow input = Fields(Prefab("Input_Win", typeof(PlayMakerFSM)).AddComponent<System_InputWindow>(), "inputPanel", "Label_Title", "Label_Content");
+			input.Label_Btn = Label(Child(Child(input.gameObject, "Btn_Confirm"), "Label_Btn"));
+			main.panel_inputwin = input.gameObject;
 			main.panel_tutorial = Fields(Prefab("Tutorial_Win", typeof(PlayMakerFSM), typeof(UIPanel)).AddComponent<Tutorial_Main>(),
 				"label_name", "label_text", "obj_chara_sprite:fsm", "btn_close").gameObject;
 			main.panel_friendAvataInfo = Prefab("Friend_AvataInfo", typeof(Friend_AvataInfo));
@@ -211,7 +215,10 @@ namespace GameStart
 
 			titl_nickname nick = Fields(Prefab("NickName", typeof(PlayMakerFSM)).AddComponent<titl_nickname>(), "inputnickPanel", "Icon_CheckNick");
 			nick.inputnickPanel.AddComponent<UIInput>();
-			nick.CreateSyderexAccount = Prefab("Account_CreateAccount", typeof(Account_CreateAccount));
+			Account_CreateAccount create = Fields(Prefab("Account_CreateAccount", typeof(PlayMakerFSM)).AddComponent<Account_CreateAccount>(),
+				"input_userid", "input_resetpw1", "input_resetpw2", "input_question", "input_answer", "input_answer2");
+			create.New_Start = true;
+			nick.CreateSyderexAccount = create.gameObject;
 			Root("TitlePanel").AddComponent<title_gamestart>().obj_NickName = nick.gameObject;
 			Root("GameStart_User", typeof(PlayMakerFSM));
 			Activate();
@@ -235,6 +242,11 @@ namespace GameStart
 			effectControl fx = Child(publicControl, "effectControl").AddComponent<effectControl>();
 			fx.Fx_HarvestDust = Prefab("Fx_HarvestDust");
 			fx.Fx_mandrake_get = Prefab("Fx_mandrake_get", typeof(tk2dSprite), typeof(PlayMakerFSM));
+			fx.Fx_IconCoin = Prefab("Fx_IconCoin");
+			fx.Fx_IconStar = Prefab("Fx_IconStar");
+			fx.Fx_SprinklerRain = Prefab("Fx_SprinklerRain");
+			fx.Fx_WaterCan = Prefab("Fx_WaterCan", typeof(PlayMakerFSM));
+			fx.Fx_OpenNewPotObj = Prefab("Fx_OpenNewPot", typeof(PlayMakerFSM));
 		}
 
 		// ---- 4_main: the garden ----

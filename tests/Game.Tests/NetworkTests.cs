@@ -126,7 +126,7 @@ namespace Game.Tests
 				"Object_Request_Count", "Object_Friend_Count", "Object_Water_Count", "Object_Btn_RemoveToggle", "Btn_PresentTake", "Btn_PresentGive",
 				"Object_MenuGrid", "Btn_MoonBanGoo").gameObject;
 			PublicControl.m_SceneControl.Open_Friend_Panel();
-			TestGame.RunUntil(() => Memory.Instance.friendcount == 1);
+			TestGame.RunUntil(() => Text("Friend_Win(Clone)/Object_Friend_Count") != "");
 
 			Assert.Equal("1 / " + TestGame.Server.World.MaxFriends, Text("Friend_Win(Clone)/Object_Friend_Count"));
 		}

@@ -1,0 +1,491 @@
+using System;
+using GameStart;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The garden's jobs (jobs.md §2.2), each through the first commit's own scripts as the garden joins them.</summary>
+	public class GardenJobTests
+	{
+		[Fact]
+		public void TheGardenShowsOwnedPotsGrowingFlowersTheSeedingSignAndTheServersDayOrNight()
+		{
+			GameServer.User user = NewPlayer("Garden16");
+			Plant(user, 1, 1001, -10);
+			GameServer.Flower first = user.Flowers[1];
+			first.Start = DateTime.Now.AddMinutes(-20);
+			first.Length = first.OriginLength = 3600;
+			TestGame.ToGarden();
+			TestGame.RunUntil(() => GameObject.Find("Pot1").transform.Find("Harvest").GetComponent<tk2dSprite>().CurrentSprite.name == "UI_Pot_Seeding");
+
+			Assert.Equal(Vector3.one, GameObject.Find("Pot1").transform.localScale);
+			Assert.Equal(Vector3.zero, GameObject.Find("Pot2").transform.localScale);
+			Assert.Equal(string.Format(msystem.TextLoad(48), 2), GameObject.Find("Pot2_buy/PotBuy_Text").GetComponent<RPGTextMesh>().Text);
+			Assert.Equal("flower_0_1", Sprite("Garden_Pot/Pot1/Flower1"));
+			Assert.Equal("UI_time_m", Sprite("Garden_Pot/Pot1/Flower1/_time_show"));
+			Assert.Equal("40", GameObject.Find("Garden_Pot/Pot1/Flower1/_time_value").GetComponent<tk2dTextMesh>().text);
+			bool day = 6 <= Memory.Instance.SeverTimeHour && Memory.Instance.SeverTimeHour < 18;
+			Assert.Equal(day ? "Garden_BG_0" : "Garden_BG_1", Sprite("Garden_MainBg/obj_bg"));
+		}
+
+		[Fact]
+		public void BuyingAPotForItsOpenPriceOpensItOnBothSides()
+		{
+			GameServer.User user = NewPlayer("Garden17");
+			TestGame.ToGarden();
+			PublicManager.m_MainController.panel_open_pot = Scenes.Fields(Scenes.Prefab("Garden_Pot_Open", typeof(PlayMakerFSM)).AddComponent<Garden_Pot_Open>(),
+				"buy_now_price_icon", "buy_now_price_label", "buy_unlock_price_icon", "buy_unlock_price_label", "label_title", "label_condition",
+				"button_buy_coin", "button_buy_star").gameObject;
+
+			TestGame.Tap("Pot2 TouchedPotBuy", "Garden_Pot_Open(Clone) OpenCoin", "Confirm_Win(Clone) Confirm");
+			TestGame.RunUntil(() => msystem.LoadCoolTime(Memory.Instance.pot_id[2]) != null);
+
+			Assert.Equal(1001, user.CoolTimes[Memory.Instance.pot_id[2]].ItemId);
+			Assert.Equal(0, user.Money);
+			Assert.Equal(0, msystem.LoadUserData()[1]);
+			Assert.Equal(Vector3.one, GameObject.Find("Pot2").transform.localScale);
+		}
+
+		[Fact]
+		public void TheMysterySeedPlantsARandomSeedOfItsSetInAnEmptyPot()
+		{
+			GameServer.User user = NewPlayer("Garden18");
+			Plant(user, 1, 1001, -10);
+			TestGame.ToGarden();
+			SeedShop();
+
+			TestGame.Tap("Pot1 TouchedPot", "Shop_PotList(Clone)/Object_Detail_view BuyItem");
+			TestGame.RunUntil(() => DateTime.Parse(msystem.LoadCoolTime(5)[2]) > DateTime.Now.AddHours(1));
+
+			Assert.Contains(user.CoolTimes[5].ItemId, new[] { 1001, 1002 });
+			string[] pot = msystem.LoadCoolTime(5);
+			Assert.Equal(new[] { (user.CoolTimes[5].ItemId - 1000).ToString(), "1" }, new[] { pot[3], pot[4] });
+			Assert.InRange((user.CoolTimes[5].End - DateTime.Now).TotalSeconds, 86300, 86400);
+		}
+
+		[Fact]
+		public void ASeedTypeUnlockedForCoinsCanThenBePlanted()
+		{
+			GameServer.User user = NewPlayer("Garden19");
+			Plant(user, 1, 1001, -10);
+			TestGame.ToGarden();
+			SeedShop();
+
+			TestGame.Tap("Pot1 TouchedPot", "Shop_PotList(Clone)/Object_Grid/slot1 TouchedItem");
+			TestGame.RunUntil(() => Text("Shop_PotList(Clone)/Object_Detail_view/name") == "Sprout Seed");
+			TestGame.Tap("Shop_PotList(Clone)/Object_Detail_view BuyItem", "Confirm_Win(Clone) Confirm");
+			TestGame.RunUntil(() => TestGame.Shown("Confirm_Win2"));
+
+			Assert.Contains(1, user.Illusts);
+			Assert.Equal("1", msystem.LoadSeedShopData()[1]);
+			Assert.Equal(900, user.Money);
+			Assert.Equal(900, msystem.LoadUserData()[1]);
+
+			TestGame.Tap("Confirm_Win2(Clone) Confirm");
+			TestGame.RunUntil(() => msystem.LoadCoolTime(5)[4] == "0");
+			Assert.Equal(1, user.CoolTimes[5].ItemId);
+			Assert.Equal("1", msystem.LoadCoolTime(5)[3]);
+		}
+
+		[Fact]
+		public void ARunningSeedEventPlantsItsSeedForFree()
+		{
+			GameServer.User user = NewPlayer("Garden18e");
+			Plant(user, 1, 1001, -10);
+			GameServer.GameEvent seedEvent = new GameServer.GameEvent { event_key = 7701, event_type = 1, excute_id = 2, name = "Moon week", Start = DateTime.Now.AddHours(-1), End = DateTime.Now.AddHours(1) };
+			TestGame.Server.World.Events.Add(seedEvent);
+			try
+			{
+				TestGame.ToGarden();
+				TestGame.RunUntil(() => PublicManager.m_EventManager.m_list_evtstate_Seed.Count == 1);
+				SeedShop();
+
+				TestGame.Tap("Pot1 TouchedPot", "Shop_PotList(Clone)/Object_Grid/slot1 TouchedItem");
+				TestGame.RunUntil(() => Text("Shop_PotList(Clone)/Object_Detail_view/name") == "Moon Seed");
+				TestGame.Tap("Shop_PotList(Clone)/Object_Detail_view BuyItem");
+				TestGame.RunUntil(() => msystem.LoadCoolTime(5)[3] == "2");
+			}
+			finally
+			{
+				TestGame.Server.World.Events.Remove(seedEvent);
+			}
+
+			Assert.Equal(2002, user.CoolTimes[5].ItemId);
+			Assert.Equal(1000, user.Money);
+			Assert.Empty(PublicManager.m_EventManager.m_list_evtstate_Seed);
+		}
+
+		[Fact]
+		public void PotInfoShowsTheSeedAndSellsTheMissingRareMandrakeForStars()
+		{
+			GameServer.User user = NewPlayer("Garden21");
+			Plant(user, 1, 1, 0);
+			Grow(user, 3000);
+			for (int id = 1; id <= 3; id++) user.Mandrakes[id] = 10;
+			TestGame.ToGarden();
+			PublicControl.m_SceneControl.obj_Garden_PotInfo = PotInfoPrefab();
+
+			TestGame.Tap("Pot1 TouchedPot");
+			TestGame.RunUntil(() => Events("Garden_PotInfo(Clone)").Contains("show_win"));
+			Assert.Equal(string.Format(msystem.TextLoad(83), "Sprout Seed"), Text("Garden_PotInfo(Clone)/Object_titleTxt"));
+
+			TestGame.Tap("Garden_PotInfo(Clone) GetRareMandrake", "Confirm_Money(Clone) Confirm");
+			TestGame.RunUntil(() => msystem.GetMandCount(1, 1) == 1);
+
+			Assert.Equal(1, user.Mandrakes[GameServer.User.MandrakeKey(1, 1)]);
+			Assert.Equal(5, user.Star);
+			Assert.Equal(5, msystem.LoadUserData()[2]);
+		}
+
+		[Fact]
+		public void HarvestAllTakesEveryRipeFlowerOfThePot()
+		{
+			GameServer.User user = NewPlayer("Garden23");
+			Plant(user, 1, 1, 0);
+			foreach (GameServer.Flower f in user.Flowers.Values) f.Start = DateTime.Now.AddHours(-1);
+			TestGame.ToGarden();
+
+			TestGame.Tap("Pot1 TouchedPot");
+			Assert.Equal("harvest_all", Fsm("Pot1").LastEvent);
+			for (int i = 1; i <= 4; i++) GameObject.Find("Pot1").SendMessage("HarvestAllRun", i);
+			TestGame.RunUntil(() => msystem.GetMandCount(0, 1) == 4);
+
+			Assert.Equal(4, user.Mandrakes[1]);
+			Assert.Equal(user.Money, msystem.LoadUserData()[1]);
+			Assert.True(user.Money > 1000);
+		}
+
+		[Fact]
+		public void WateringCansCutAFlowersGrowingTimeForHalfAnHourEach()
+		{
+			GameServer.User user = NewPlayer("Garden24");
+			Plant(user, 1, 1, 0);
+			Grow(user, 3000);
+			TestGame.ToGarden();
+			PublicControl.m_SceneControl.obj_FlowerInfo = FlowerInfoPrefab();
+
+			TestGame.Tap("Garden_Pot/Pot1/Flower1 TouchedFlower");
+			TestGame.RunUntil(() => GameObject.Find("Flower_Info(Clone)").GetComponent<Garden_Flower_info>().WaterNeedCount == 2);
+			TestGame.Tap("Flower_Info(Clone) UseWaterItem");
+			TestGame.RunUntil(() => msystem.GetItemHaveCount(140) == 1);
+
+			Assert.Equal(1, user.Inventory[140]);
+			Assert.Equal(0, user.Flowers[1].Length);
+			Assert.True(DateTime.Parse(msystem.LoadFlowerTime("1")[2]) <= DateTime.Now);
+		}
+
+		[Fact]
+		public void TheReadySprinklerRainsOnEveryFlowerAndCoolsDown()
+		{
+			GameServer.User user = NewPlayer("Garden25");
+			Plant(user, 1, 1, 0);
+			Grow(user, 3000);
+			TestGame.ToGarden();
+			TestGame.RunUntil(() => Fsm("Garden_Sprinkler").LastEvent == "start_ani");
+
+			TestGame.Tap("Garden_Sprinkler RainBtnTouch");
+			TestGame.RunUntil(() => Fsm("Garden_Sprinkler").LastEvent == "stop_ani");
+
+			Assert.All(user.Flowers.Values, f => Assert.Equal(2400, f.Length));
+			Assert.InRange((user.CoolTimes[1].End - DateTime.Now).TotalSeconds, 3500, 3600);
+			Assert.InRange((DateTime.Parse(msystem.LoadCoolTime(1)[2]) - DateTime.Now).TotalSeconds, 3500, 3600);
+			Assert.InRange((DateTime.Parse(msystem.LoadFlowerTime("2")[2]) - DateTime.Now).TotalSeconds, 2300, 2400);
+		}
+
+		[Fact]
+		public void ANewFindsRainBonusSpeedsUpEveryFlower()
+		{
+			GameServer.User user = NewPlayer("Garden26");
+			Plant(user, 1, 1, 0);
+			Grow(user, 3000);
+			user.Flowers[1].Start = DateTime.Now.AddHours(-1);
+			TestGame.ToGarden();
+			PublicControl.m_SceneControl.obj_NewFindMandPanel = Scenes.Fields(Scenes.Prefab("NewFind_Mandrake", typeof(PlayMakerFSM)).AddComponent<NewFind_Mandrake>(),
+				"Object_type_title", "Object_background2", "Object_mandrake", "Object_info_no:text", "Object_info_title:text", "Object_info_name:text",
+				"TwitterCommitCheck", "TwitterCommitButton", "TwitterCommitButtonText").gameObject;
+			PublicControl.m_SceneControl.obj_NewFindMandPanel.GetComponent<NewFind_Mandrake>().Object_mandrake.AddComponent<tk2dSprite>();
+
+			TestGame.Tap("Garden_Pot/Pot1/Flower1 TouchedFlower");
+			TestGame.RunUntil(() => TestGame.Shown("NewFind_Mandrake") && Events("NewFind_Mandrake(Clone)").Contains("show_win"));
+			TestGame.Tap("NewFind_Mandrake(Clone) AcceptRain");
+			TestGame.RunUntil(() => user.Flowers[2].Length == 2400 && GameObject.Find("Loading(Clone)") == null);
+
+			Assert.InRange((DateTime.Parse(msystem.LoadFlowerTime("2")[2]) - DateTime.Now).TotalSeconds, 2300, 2400);
+			Assert.False(PublicManager.m_MainController.Show_New_Info);
+		}
+
+		[Fact]
+		public void TheCoolingSprinklerIsUpgradedForCoins()
+		{
+			GameServer.User user = NewPlayer("Garden27");
+			user.CoolTimes[1] = new GameServer.CoolTime { ItemId = 1, Length = 3600, End = DateTime.Now.AddHours(1) };
+			OpenSprinklerInfo();
+
+			TestGame.Tap("Garden_ItemInfo(Clone) TouchedUpgradeBtn", "Confirm_Win(Clone) Confirm");
+			TestGame.RunUntil(() => Sprite("Garden_Sprinkler") == "sprinkler_2");
+
+			Assert.Equal(2, user.CoolTimes[1].ItemId);
+			Assert.Equal("2", msystem.LoadCoolTime(1)[3]);
+			Assert.Equal(500, user.Money);
+			Assert.Equal(500, msystem.LoadUserData()[1]);
+		}
+
+		[Fact]
+		public void TheTopSprinklersCooldownIsCutForStars()
+		{
+			GameServer.User user = NewPlayer("Garden27c");
+			user.CoolTimes[1] = new GameServer.CoolTime { ItemId = 2, Length = 3000, End = DateTime.Now.AddHours(1) };
+			OpenSprinklerInfo();
+
+			TestGame.Tap("Garden_ItemInfo(Clone) TouchedReduceCooltimeBtn", "Confirm_Win(Clone) Confirm");
+			TestGame.RunUntil(() => Fsm("Garden_Sprinkler").LastEvent == "start_ani");
+
+			Assert.True(user.CoolTimes[1].End <= DateTime.Now);
+			Assert.Equal(7, user.Star);
+			Assert.Equal(7, msystem.LoadUserData()[2]);
+		}
+
+		[Fact]
+		public void ASprinklerSkinIsBoughtForStarsAndThenPutOn()
+		{
+			GameServer.User user = NewPlayer("Garden28");
+			user.Star = 30;
+			user.CoolTimes[1] = new GameServer.CoolTime { ItemId = 2, Length = 3000, End = DateTime.Now.AddHours(1) };
+			Garden_item_skin skins = OpenSprinklerInfo().GetComponent<Garden_item_skin>();
+			int illust = int.Parse(OwlDataAssetComponent.OwlDataAssetManager.Instance.GetDataById("db_item_skins", "value", "2"));
+
+			skins.TouchedItem(GameObject.Find("Garden_ItemInfo(Clone)/m_grid/2"));
+			TestGame.Tap("Confirm_Money(Clone) Confirm");
+			TestGame.RunUntil(() => msystem.LoadUserData()[2] == 10);
+			Assert.Contains(illust, user.Illusts);
+			Assert.Equal(10, user.Star);
+
+			skins.TouchedItem(GameObject.Find("Garden_ItemInfo(Clone)/m_grid/2"));
+			TestGame.Tap("Confirm_Win(Clone) Confirm");
+			Assert.Equal("sprinkler_star", Sprite("Garden_Sprinkler"));
+		}
+
+		[Fact]
+		public void APotSkinEarnedByMandrakesIsPutOnThePot()
+		{
+			GameServer.User user = NewPlayer("Garden29");
+			Plant(user, 1, 1, 0);
+			Grow(user, 3000);
+			for (int id = 1; id <= 3; id++) user.Mandrakes[id] = 1;
+			TestGame.ToGarden();
+			PublicControl.m_SceneControl.obj_Garden_PotInfo = PotInfoPrefab();
+			Garden_Pot_List list = Scenes.Prefab("Garden_Pot_List", typeof(PlayMakerFSM)).AddComponent<Garden_Pot_List>();
+			list.m_grid = SkinGrid(list.gameObject, 3);
+			PublicControl.m_SceneControl.obj_Garden_Pot_List = list.gameObject;
+
+			TestGame.Tap("Pot1 TouchedPot");
+			TestGame.RunUntil(() => Events("Garden_PotInfo(Clone)").Contains("show_win"));
+			TestGame.Tap("Garden_PotInfo(Clone) ChangePotImage");
+			GameObject.Find("Garden_Pot_List(Clone)").GetComponent<Garden_Pot_List>().TouchedItem(GameObject.Find("Garden_Pot_List(Clone)/m_grid/4"));
+			TestGame.Tap("Confirm_Win(Clone) Confirm");
+
+			Assert.Equal("pot_2", Sprite("Pot1"));
+			Assert.Equal("pot_2", msystem.LoadLocal_String("KEY-PotImage-1", null));
+		}
+
+		[Fact]
+		public void AGardenBackgroundIsBoughtForStarsAndThenPutOn()
+		{
+			GameServer.User user = NewPlayer("Garden30");
+			TestGame.ToGarden();
+			GardenBG_List list = Scenes.Prefab("GardenBG_List", typeof(PlayMakerFSM)).AddComponent<GardenBG_List>();
+			list.m_grid_bg = SkinGrid(Scenes.Child(list.gameObject, "bg"), 2);
+			list.m_grid_table = SkinGrid(Scenes.Child(list.gameObject, "table"), 2);
+			PublicControl.m_SceneControl.obj_GardenBG_List = list.gameObject;
+			PublicControl.m_SceneControl.Open_GardenBG_Change();
+			list = GameObject.Find("GardenBG_List(Clone)").GetComponent<GardenBG_List>();
+
+			list.TouchedItem(GameObject.Find("GardenBG_List(Clone)/bg/m_grid/7"));
+			TestGame.Tap("Confirm_Money(Clone) Confirm");
+			TestGame.RunUntil(() => msystem.LoadUserData()[2] == 5);
+			Assert.Equal(5, user.Star);
+			Assert.Contains(102, user.Illusts);
+
+			list.TouchedItem(GameObject.Find("GardenBG_List(Clone)/bg/m_grid/7"));
+			TestGame.Tap("Confirm_Win2(Clone) Confirm");
+			TestGame.RunUntil(() => GameObject.Find("Loading(Clone)") == null);
+
+			Assert.Equal("1", Memory.Instance.garden_bg_id);
+			Assert.Equal("1", msystem.LoadLocal_String("KEY-GardenBG_ID", null));
+			Assert.Equal("atlas_garden_bg_1", Memory.Instance.Asset_garden_bg_col.name);
+		}
+
+		[Fact]
+		public void ACaughtSmallLadybugPaysItsCoinsAndRestsForItsCooltime()
+		{
+			GameServer.User user = NewPlayer("Garden31");
+			TestGame.ToGarden();
+			const string bug = "Garden_Item/Garden_Ladybug_S(Clone)";
+
+			// The bug's graph asks it where to appear; it shows itself with its table chance ("next"), else goes back.
+			do TestGame.Tap(bug + " SetPos"); while (Fsm(bug).LastEvent != "next");
+			TestGame.Tap(bug + " Touched");
+			TestGame.RunUntil(() => msystem.LoadUserData()[1] == 1010);
+
+			Assert.Equal(1010, user.Money);
+			Assert.InRange((user.CoolTimes[10].End - DateTime.Now).TotalSeconds, 1700, 1800);
+			Assert.InRange((DateTime.Parse(msystem.LoadCoolTime(10)[2]) - DateTime.Now).TotalSeconds, 1700, 1800);
+			Assert.Equal("hide", Fsm(bug).LastEvent);
+		}
+
+		[Fact]
+		public void TheGardenShowsARunningExplorationsCountdownOnlyWhileOneRuns()
+		{
+			GameServer.User user = NewPlayer("Garden33");
+			TestGame.ToGarden();
+			TestGame.RunUntil(() => Fsm("Garden_Tamhum_Time").LastEvent == "close_win");
+
+			user.Running = new GameServer.Explore { ExploreId = 1, End = DateTime.Now.AddHours(1) };
+			PublicControl.m_SceneControl.CheckGardenTamhum();
+			TestGame.RunUntil(() => Fsm("Garden_Tamhum_Time").LastEvent == "show_win" && GameObject.Find("Garden_Tamhum_Time/label_time").GetComponent<tk2dTextMesh>().text != "");
+
+			Assert.Matches("^00:59:[0-5][0-9]$", GameObject.Find("Garden_Tamhum_Time/label_time").GetComponent<tk2dTextMesh>().text);
+		}
+
+		// ---- helpers ----
+
+		private static GameServer.User NewPlayer(string nick)
+		{
+			TestGame.NewDevice();
+			TestGame.NewGuest(nick);
+			TestGame.RunUntil(() => EngineHost.CurrentScene == "3_tutorial");
+			return TestGame.Server.World.Users[Load.LoadString("UUID")];
+		}
+
+		/// <summary>Pot n holds the seed itemId on the server, its time (the random seed's freshness) ending in secondsLeft.</summary>
+		private static void Plant(GameServer.User user, int pot, int itemId, int secondsLeft)
+		{
+			user.CoolTimes[Memory.Instance.pot_id[pot]] = new GameServer.CoolTime { ItemId = itemId, Length = 86400, End = DateTime.Now.AddSeconds(secondsLeft) };
+		}
+
+		/// <summary>Every flower planted now, ripe in seconds.</summary>
+		private static void Grow(GameServer.User user, int seconds)
+		{
+			foreach (GameServer.Flower f in user.Flowers.Values)
+			{
+				f.Start = DateTime.Now;
+				f.Length = f.OriginLength = seconds;
+			}
+		}
+
+		private static string Sprite(string path)
+		{
+			return GameObject.Find(path).GetComponent<tk2dBaseSprite>().CurrentSprite.name;
+		}
+
+		private static string Text(string path)
+		{
+			GameObject go = GameObject.Find(path);
+			return go == null ? null : go.GetComponent<RPGTextMesh>().Text;
+		}
+
+		private static HutongGames.PlayMaker.Fsm Fsm(string path)
+		{
+			return GameObject.Find(path).GetComponent<PlayMakerFSM>().Fsm;
+		}
+
+		private static System.Collections.Generic.IList<string> Events(string path)
+		{
+			GameObject go = GameObject.Find(path);
+			return go == null ? new string[0] : go.GetComponent<PlayMakerFSM>().Fsm.Events;
+		}
+
+		/// <summary>The seed shop window (sceneControl.obj_Shop_PotList): a grid of seed slots and the detail view.</summary>
+		private static void SeedShop()
+		{
+			Shop_PotList_Main shop = Scenes.Prefab("Shop_PotList", typeof(PlayMakerFSM)).AddComponent<Shop_PotList_Main>();
+			shop.Object_Grid = Scenes.Child(shop.gameObject, "Object_Grid", typeof(UIGrid));
+			for (int i = 0; i < 4; i++)
+			{
+				GameObject slot = Scenes.Child(shop.Object_Grid, "slot" + i);
+				Scenes.Child(slot, "ngui_slot", typeof(UIToggle));
+				foreach (string name in new[] { "now_growing", "complete" }) Scenes.Child(slot, name);
+				foreach (string name in new[] { "grade", "have_bg", "state_icon", "0_icon" }) Scenes.Child(slot, name, typeof(tk2dSprite));
+				slot.AddComponent<Shop_PotList_Item>();
+			}
+			Shop_PotList_Detail detail = Scenes.Fields(Scenes.Child(shop.gameObject, "Object_Detail_view", typeof(PlayMakerFSM)).AddComponent<Shop_PotList_Detail>(),
+				"seed_grade", "groupseedlist", "mandlist_grid", "buy_seed_btn", "buy_seed_price_icon", "buy_seed_price_value", "random_seeding_btn",
+				"random_seeding_price_icon", "random_seeding_price_value", "have_label_1:text", "have_label_2:text", "complete_icon");
+			foreach (GameObject icon in new[] { detail.buy_seed_price_icon, detail.random_seeding_price_icon }) icon.AddComponent<tk2dSprite>();
+			foreach (GameObject value in new[] { detail.buy_seed_price_value, detail.random_seeding_price_value }) value.AddComponent<tk2dTextMesh>();
+			detail.mandlist_grid.AddComponent<UIGrid>();
+			foreach (string name in new[] { "name", "discript1", "discript2" }) Scenes.Label(Scenes.Child(detail.gameObject, name));
+			Scenes.Child(detail.gameObject, "icon", typeof(tk2dSprite));
+			detail.Parent_panel = shop.gameObject;
+			shop.Object_Detail_view = detail.gameObject;
+			shop.Panel_Drag = Scenes.Child(shop.gameObject, "Panel_Drag").AddComponent<UIScrollView>();
+			shop.Panel_Drag.horizontalScrollBar = Scenes.Child(shop.gameObject, "scroll_bar").AddComponent<UIProgressBar>();
+			PublicControl.m_SceneControl.obj_Shop_PotList = shop.gameObject;
+		}
+
+		/// <summary>The pot info window (sceneControl.obj_Garden_PotInfo) with its rare-mandrake and pot-skin parts.</summary>
+		private static GameObject PotInfoPrefab()
+		{
+			Garden_Pot_info info = Scenes.Fields(Scenes.Prefab("Garden_PotInfo", typeof(PlayMakerFSM)).AddComponent<Garden_Pot_info>(),
+				"Object_titleTxt:text", "Object_Sinsundo_nai", "Object_Sinsundo_aru", "Object_timebar", "Object_timeTxt:text", "Object_timeState:text",
+				"Object_Mand_Grid", "Object_SeedIcon", "Object_SeedGrade");
+			info.Object_timebar.AddComponent<tk2dSlicedSprite>();
+			info.Object_Mand_Grid.AddComponent<UIGrid>();
+			Garden_Pot_rare rare = Scenes.Fields(info.gameObject.AddComponent<Garden_Pot_rare>(), "Object_Disable_Text", "Object_Button", "Object_Button_BG");
+			rare.Object_Button_Group = new[] { Scenes.Child(info.gameObject, "rare_buttons"), Scenes.Child(info.gameObject, "rare_closed") };
+			Scenes.Fields(info.gameObject.AddComponent<Garden_Pot_change>(), "m_btn_PotChange");
+			return info.gameObject;
+		}
+
+		private static GameObject FlowerInfoPrefab()
+		{
+			Garden_Flower_info info = Scenes.Fields(Scenes.Prefab("Flower_Info", typeof(PlayMakerFSM), typeof(Garden_UseWater)).AddComponent<Garden_Flower_info>(),
+				"Object_titleTxt:text", "Object_timebar", "Object_timeTxt:text", "Object_have_watercount", "Object_need_watercount", "Object_need_label:text",
+				"jabcho_flower1", "jabcho_flower2");
+			info.Object_timebar.AddComponent<tk2dSlicedSprite>();
+			info.Object_have_watercount.AddComponent<tk2dTextMesh>();
+			info.Object_need_watercount.AddComponent<tk2dTextMesh>();
+			return info.gameObject;
+		}
+
+		/// <summary>The garden, then a touch on the cooling sprinkler: its info window (sceneControl.obj_Garden_ItemInfo) with the skin list.</summary>
+		private static GameObject OpenSprinklerInfo()
+		{
+			TestGame.ToGarden();
+			Garden_item_info info = Scenes.Fields(Scenes.Prefab("Garden_ItemInfo", typeof(PlayMakerFSM)).AddComponent<Garden_item_info>(),
+				"btn_upgrade", "btn_use_eru", "btn_upgrade_price_icon", "btn_upgrade_price_value", "btn_use_eru_price_icon", "btn_use_eru_price_value",
+				"Object_info_win", "Object_complete", "Object_name:text", "Object_discript:text", "Object_discript_prev:text", "Object_discript_next:text",
+				"Object_timeText:text", "Object_timebar", "Object_BadgeSkill");
+			foreach (GameObject icon in new[] { info.btn_upgrade_price_icon, info.btn_use_eru_price_icon }) icon.AddComponent<tk2dSprite>();
+			foreach (GameObject value in new[] { info.btn_upgrade_price_value, info.btn_use_eru_price_value }) value.AddComponent<tk2dTextMesh>();
+			info.Object_timebar.AddComponent<tk2dSlicedSprite>();
+			Garden_item_skin skin = Scenes.Fields(info.gameObject.AddComponent<Garden_item_skin>(), "m_panel_list", "m_panel_lock");
+			skin.m_grid = SkinGrid(info.gameObject, 3);
+			PublicControl.m_SceneControl.obj_Garden_ItemInfo = info.gameObject;
+
+			TestGame.Tap("Garden_Sprinkler RainBtnTouch");
+			Assert.True(TestGame.Shown("Garden_ItemInfo"));
+			return GameObject.Find("Garden_ItemInfo(Clone)");
+		}
+
+		/// <summary>A skin list grid: slots with item, name, state and lock (buy price or condition text) parts.</summary>
+		private static UIGrid SkinGrid(GameObject window, int slots)
+		{
+			GameObject grid = Scenes.Child(window, "m_grid");
+			for (int i = 0; i < slots; i++)
+			{
+				GameObject slot = Scenes.Child(grid, "slot" + i, typeof(tk2dSlicedSprite), typeof(BoxCollider2D));
+				Scenes.Child(slot, "item", typeof(tk2dSprite));
+				Scenes.Child(slot, "state_icon", typeof(tk2dSprite));
+				Scenes.Label(Scenes.Child(slot, "item_name"));
+				GameObject locked = Scenes.Child(slot, "lock");
+				GameObject buy = Scenes.Child(locked, "buy_item");
+				Scenes.Child(buy, "price_icon", typeof(tk2dSprite));
+				Scenes.Child(buy, "price", typeof(tk2dTextMesh));
+				Scenes.Label(Scenes.Child(locked, "lock_text"));
+			}
+			return grid.AddComponent<UIGrid>();
+		}
+	}
+}

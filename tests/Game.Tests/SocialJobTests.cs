@@ -1,0 +1,710 @@
+using System.Text.RegularExpressions;
+using GameStart;
+using Syderex.CodeExtensions;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The start, account, profile, friend, mail, reward and menu jobs (jobs.md §2.1, §2.7, §2.8), each through the game's own scripts.</summary>
+	public class SocialJobTests
+	{
+		// ---- accounts (jobs 7-14) ----
+
+		[Fact]
+		public void ATakenNicknameIsMarkedAndNoStartGoesAhead()
+		{
+			TestGame.NewDevice();
+			TestGame.Server.World.NewUser(0, null).Nick = "Taken";
+			TestGame.BootToTitle();
+
+			TestGame.Tap("TitlePanel GameStart", "NickName(Clone)/inputnickPanel Insert Taken", "NickName(Clone) Check_NickName");
+			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
+			Assert.Equal(msystem.TextLoad(173), Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal("UI_check_nick_2", GameObject.Find("NickName(Clone)").GetComponent<titl_nickname>().Icon_CheckNick.CurrentSprite.name);
+
+			TestGame.Tap("Alert_Win(Clone) CloseWin", "NickName(Clone) Start_Guest");
+			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
+			Assert.Equal(msystem.TextLoad(337), Text("Alert_Win(Clone)/Label_Content"));
+		}
+
+		[Fact]
+		public void ANewPlayerSignsUpWithAnOwnIdAndReachesTheTutorial()
+		{
+			TestGame.NewDevice();
+			TestGame.BootToTitle();
+			TestGame.Tap("TitlePanel GameStart", "NickName(Clone)/inputnickPanel Insert Owly", "NickName(Clone) Check_NickName");
+			TestGame.RunUntil(() => GameObject.Find("NickName(Clone)").GetComponent<titl_nickname>().Icon_CheckNick.CurrentSprite.name == "UI_check_nick_1");
+
+			TestGame.Tap("NickName(Clone) Start_Syderex", "Confirm_Win(Clone) Confirm");
+			FillAccountForm("Account_CreateAccount(Clone)", "owlyid", "pass1");
+			TestGame.Tap("Account_CreateAccount(Clone) RegistAccount", "Confirm_Win(Clone) Confirm");
+			TestGame.RunUntil(() => EngineHost.CurrentScene == "3_tutorial");
+
+			GameServer.User user = TestGame.Server.World.Users[Load.LoadString("UUID")];
+			Assert.Equal(2, user.AccountType);
+			Assert.Equal("owlyid", user.AccountId);
+			Assert.Equal(scr_PasswordEnc.GetEncPassword("pass1"), user.Password);
+			Assert.Equal("Owly", user.Nick);
+			Assert.Equal(2, Memory.Instance.Account);
+		}
+
+		[Fact]
+		public void AGuestRegistersAnOwnIdFromTheMenuAndLogsInWithItOnAnotherDevice()
+		{
+			GameServer.User user = Player("Reggie");
+			TestGame.ToGarden();
+			Menu_Panel menu = OpenMenu();
+			PublicControl.m_SceneControl.obj_RegistAccount = AccountMainPrefab();
+
+			menu.TouchedMenu(MenuButton("Menu_account"));
+			TestGame.Tap("Account_Main(Clone) Login_Syderex", "Confirm_Win(Clone) Confirm");
+			FillAccountForm("Account_CreateAccount(Clone)", "reggieid", "word1");
+			TestGame.Tap("Account_CreateAccount(Clone) RegistAccount", "Confirm_Win(Clone) Confirm");
+			TestGame.RunUntil(() => Memory.Instance.Account == 2);
+			Assert.Equal("reggieid", user.AccountId);
+			Assert.Equal(2, user.AccountType);
+			TestGame.RunUntil(() => Text("Menu_Panel(Clone)/Menu_account/Menu_Label") == msystem.TextLoad(343));
+
+			TestGame.NewDevice();
+			TestGame.BootToTitle();
+			title_main title = GameObject.Find("title_main").GetComponent<title_main>();
+			title.Obj_Account_Login = AccountMainPrefab();
+			title.Open_Account_Panel();
+			TestGame.Tap("Account_Main(Clone) Login_Syderex", "Confirm_Win(Clone) Confirm");
+			Type("Account_ResetPass(Clone)/input_userid", "reggieid");
+			Type("Account_ResetPass(Clone)/input_userpw", "word1");
+			TestGame.Tap("Account_ResetPass(Clone) LoginSyderex");
+			TestGame.RunUntil(() => EngineHost.CurrentScene == "4_main");
+
+			Assert.Equal(user.Uuid, Load.LoadString("UUID"));
+			Assert.Null(GameObject.Find("Account_ResetPass(Clone)"));
+		}
+
+		[Fact]
+		public void AForgottenPasswordIsResetByTheSecurityAnswer()
+		{
+			TestGame.NewDevice();
+			GameServer.User user = OwnAccount("forgetful", "old1", "Pet?", "rex");
+			TestGame.BootToTitle();
+			Account_ResetPass reset = Object.Instantiate(ResetPassPrefab()).GetComponent<Account_ResetPass>();
+			reset.ShowWindow();
+
+			Type("Account_ResetPass(Clone)/input_userid", "forgetful");
+			TestGame.Tap("Account_ResetPass(Clone) ChangePass");
+			TestGame.RunUntil(() => reset.Step_2_Answer.activeSelf);
+			Assert.Equal("Pet?", reset.label_question.Text);
+
+			Type("Account_ResetPass(Clone)/Step_2_Answer/input_answer", "wrong");
+			TestGame.Tap("Account_ResetPass(Clone) ConfirmAnswer");
+			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
+			Assert.Equal(msystem.TextLoad(213), Text("Alert_Win(Clone)/Label_Content"));
+			TestGame.Tap("Alert_Win(Clone) CloseWin");
+
+			Type("Account_ResetPass(Clone)/Step_2_Answer/input_answer", "rex");
+			TestGame.Tap("Account_ResetPass(Clone) ConfirmAnswer");
+			TestGame.RunUntil(() => reset.Step_3_Reset.activeSelf);
+			Type("Account_ResetPass(Clone)/Step_3_Reset/input_resetpw1", "new22");
+			Type("Account_ResetPass(Clone)/Step_3_Reset/input_resetpw2", "new22");
+			TestGame.Tap("Account_ResetPass(Clone) ResetPassword");
+			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
+
+			Assert.Equal(msystem.TextLoad(214), Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(scr_PasswordEnc.GetEncPassword("new22"), user.Password);
+			Assert.False(TestGame.Shown("Account_ResetPass"));
+		}
+
+		[Fact]
+		public void AnOwnIdPlayerChangesThePasswordFromTheMenu()
+		{
+			GameServer.User user = Player("Chang");
+			user.AccountType = 2;
+			user.AccountId = "changid";
+			user.Question = "Color?";
+			user.Answer = scr_PasswordEnc.GetEncPassword("blue");
+			TestGame.ToGarden();
+			PublicControl.m_SceneControl.obj_ChangePass_Panel = Window<Menu_ChangePass>("Menu_ChangePass", "Icon_Check", "Question_Text", "UserId_Text",
+				"input_answer", "input_resetpw1", "input_resetpw2").gameObject;
+
+			OpenMenu().TouchedMenu(MenuButton("Menu_account"));
+			TestGame.RunUntil(() => TestGame.Shown("Menu_ChangePass"));
+			Assert.Equal("Color?", Text("Menu_ChangePass(Clone)/Question_Text"));
+			Assert.Equal("chang**", Text("Menu_ChangePass(Clone)/UserId_Text"));
+
+			Type("Menu_ChangePass(Clone)/input_answer", "blue");
+			TestGame.Tap("Menu_ChangePass(Clone) Check_Answer");
+			TestGame.RunUntil(() => GameObject.Find("Menu_ChangePass(Clone)/Icon_Check").GetComponent<tk2dSprite>().CurrentSprite.name == "UI_check_nick_1");
+			Type("Menu_ChangePass(Clone)/input_resetpw1", "fresh1");
+			Type("Menu_ChangePass(Clone)/input_resetpw2", "fresh1");
+			TestGame.Tap("Menu_ChangePass(Clone) ResetPassword", "Confirm_Win(Clone) Confirm");
+			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
+
+			Assert.Equal(msystem.TextLoad(341), Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(scr_PasswordEnc.GetEncPassword("fresh1"), user.Password);
+		}
+
+		[Fact]
+		public void DeletingTheAccountNeedsTheShownCodeThenClearsBothSidesAndRestarts()
+		{
+			GameServer.User user = Player("Leaver");
+			TestGame.ToGarden();
+			OpenOptions();
+
+			TestGame.Tap("Menu_Config(Clone) DeleteAccount", "Confirm_Win(Clone) Confirm");
+			Type("Input_Win(Clone)/inputPanel", "0");
+			TestGame.Tap("Input_Win(Clone) Confirm");
+			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
+			Assert.Equal(msystem.TextLoad(293), Text("Alert_Win(Clone)/Label_Content"));
+			Assert.True(TestGame.Server.World.Users.ContainsKey(user.Uuid));
+
+			TestGame.Tap("Alert_Win(Clone) CloseWin", "Menu_Config(Clone) DeleteAccount", "Confirm_Win(Clone) Confirm");
+			string code = Regex.Match(Text("Input_Win(Clone)/Label_Content"), "[0-9]{4}").Value;
+			Type("Input_Win(Clone)/inputPanel", code);
+			TestGame.Tap("Input_Win(Clone) Confirm");
+			TestGame.RunUntil(() => EngineHost.CurrentScene == "0_logo");
+
+			Assert.False(TestGame.Server.World.Users.ContainsKey(user.Uuid));
+			Assert.Equal(string.Empty, Load.LoadString("UUID"));
+		}
+
+		[Fact]
+		public void TheResetChoiceAfterALostAccountStartsAgainAsANewInstall()
+		{
+			GameServer.User user = Player("Lost");
+			TestGame.Server.World.Users.Remove(user.Uuid);
+			TestGame.Restart();
+			EngineHost.LoadScene("0_logo");
+			TestGame.RunUntil(() => TestGame.Shown("Confirm_Win2"));
+
+			TestGame.Tap("Confirm_Win2(Clone) Confirm2");
+			TestGame.RunUntil(() => TestGame.Shown("Server_State"));
+
+			Assert.Equal(string.Empty, Load.LoadString("UUID"));
+			Assert.Null(Memory.Instance.userkey);
+		}
+
+		// ---- profile (job 15) ----
+
+		[Fact]
+		public void ANicknameChangeCostsItsStarsOnBothSides()
+		{
+			GameServer.User user = Player("Before");
+			TestGame.ToGarden();
+			Friend_Edit edit = Window<Friend_Edit>("Friend_Edit", "input_nickname", "input_comment", "default_nickname", "default_comment",
+				"price_icon", "price_value", "avata_icon", "illust_friend");
+			edit.illust_friend.AddComponent<Friend_Illust>();
+			PublicControl.m_SceneControl.obj_FriendEditPanel = edit.gameObject;
+			Memory.Instance.user_avataid = "1";
+
+			PublicControl.m_SceneControl.Open_FriendEdit_Panel();
+			TestGame.RunUntil(() => GameObject.Find("Friend_Edit(Clone)/input_nickname").GetComponent<UIInput>().value == "Before");
+			Type("Friend_Edit(Clone)/input_nickname", "After");
+			TestGame.Tap("Friend_Edit(Clone) TypeNickName", "Friend_Edit(Clone) ConfirmNickName", "Confirm_Win(Clone) Confirm");
+			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
+
+			int price = msystem.SettingLoad("friend_nick_change_price").ToInt();
+			Assert.Equal(msystem.TextLoad(171), Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal("After", user.Nick);
+			Assert.Equal("After", Memory.Instance.user_nick);
+			Assert.Equal(10 - price, user.Star);
+			Assert.Equal(user.Star, msystem.LoadUserData()[2]);
+		}
+
+		// ---- menu (jobs 6, 70, 71-74, 81) ----
+
+		[Fact]
+		public void TheMenuShowsTheUnreadMailCountAndTheGuestsAccountLabel()
+		{
+			GameServer.User user = Player("Menno");
+			user.Mails.Add(new GameServer.Mail { Idx = user.NextMailIdx++, ItemType = 1, ItemId = 1, ItemCount = 5, Sent = System.DateTime.Now, Title = "Hi", Message = "Coins" });
+			TestGame.ToGarden();
+
+			OpenMenu();
+			TestGame.RunUntil(() => GameObject.Find("Menu_Panel(Clone)/mail_badge") != null);
+
+			Assert.Equal("1", GameObject.Find("Menu_Panel(Clone)/mail_badge/label_mail_count").GetComponent<tk2dTextMesh>().text);
+			Assert.Equal(msystem.TextLoad(66), Text("Menu_Panel(Clone)/Menu_account/Menu_Label"));
+			Assert.False(GameObject.Find("Menu_Panel(Clone)").transform.Find("Menu_Adpopcorn").gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void ThePushOptionIsSetOnTheServerAndTheSoundOptionsLocally()
+		{
+			GameServer.User user = Player("Opty");
+			TestGame.ToGarden();
+			Menu_Config config = OpenOptions();
+			bool push = Load.LoadBool("SET_PUSH");
+
+			TestGame.Tap("Menu_Config(Clone) Config_PUSH");
+			TestGame.RunUntil(() => Load.LoadBool("SET_PUSH") != push);
+			Assert.Equal(!push, user.PushEnabled);
+			Assert.Equal(!push, config.Toggle_PUSH.value);
+
+			bool se = Load.LoadBool("SET_SE");
+			TestGame.Tap("Menu_Config(Clone) Config_SE");
+			Assert.Equal(!se, Load.LoadBool("SET_SE"));
+			Assert.Equal(se ? 0f : 1f, Memory.Instance.VolumeSE);
+		}
+
+		[Fact]
+		public void ReadingAHelpTopicShowsItsTextAndClearsItsNewMark()
+		{
+			Player("Helpy");
+			TestGame.ToGarden();
+			OpenMenu();
+			Menu_Help help = Window<Menu_Help>("Menu_Help", "Obj_Title_Text", "Obj_List_Grid");
+			for (int i = 0; i < 3; i++)
+			{
+				GameObject slot = Scenes.Child(help.Obj_List_Grid.gameObject, "slot_" + i, typeof(Menu_Help_Slot));
+				Scenes.Child(slot, "new");
+				Scenes.Label(Scenes.Child(slot, "title"));
+			}
+			PublicControl.m_SceneControl.obj_GameHelp = help.gameObject;
+			PublicControl.m_SceneControl.Open_GameHelp();
+			Assert.True(GameObject.Find("Menu_Help(Clone)/Obj_List_Grid/slot_0/new").activeSelf);
+
+			TestGame.Tap("Menu_Help(Clone)/Obj_List_Grid/slot_0 ShowDetail");
+
+			string id = GameObject.Find("Menu_Help(Clone)/Obj_List_Grid/slot_0").GetComponent<Menu_Help_Slot>().item_id;
+			Assert.True(Load.LoadBoolArray("HELPCHECKED")[id.ToInt() - 1]);
+			Assert.False(GameObject.Find("Menu_Help(Clone)/Obj_List_Grid/slot_0").transform.Find("new").gameObject.activeSelf);
+			Assert.Equal(OwlDataAssetComponent.OwlDataAssetManager.Instance.GetDataById("db_help", "text", id).Replace("/n", System.Environment.NewLine),
+				Text("Text_Win(Clone)/Label_Content"));
+		}
+
+		[Fact]
+		public void TheMenuReplaysTheTutorialAfterTheConfirm()
+		{
+			Player("Replay");
+			TestGame.ToGarden();
+
+			OpenMenu().TouchedMenu(MenuButton("Menu_Tutorial"));
+			TestGame.Tap("Confirm_Win(Clone) Confirm");
+			TestGame.RunUntil(() => TestGame.Shown("Tutorial_Win"));
+
+			Assert.Equal("3_tutorial", EngineHost.CurrentScene);
+		}
+
+		[Fact]
+		public void TheStaffCreditsListTheStaffTable()
+		{
+			Player("Staffy");
+			TestGame.ToGarden();
+			GameObject staff = Scenes.Prefab("Menu_Staff", typeof(PlayMakerFSM));
+			Scenes.Child(staff, "Object_Text", typeof(UILabel), typeof(BoxCollider2D));
+			staff.AddComponent<Menu_Staff>().Object_Text = staff.transform.Find("Object_Text").gameObject;
+			PublicControl.m_SceneControl.obj_StaffInfo = staff;
+
+			OpenMenu().TouchedMenu(MenuButton("Menu_Staff"));
+			EngineHost.Frame();
+
+			var row = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_staff", "get", "1")[0];
+			Assert.StartsWith(string.Format("[{0}]{1}[-]", row["color"], row["text"]), GameObject.Find("Menu_Staff(Clone)/Object_Text").GetComponent<UILabel>().text);
+		}
+
+		[Fact]
+		public void TheBackKeysExitDialogCanRestartTheGameFromTheUpdate()
+		{
+			Player("Backy");
+			TestGame.ToGarden();
+			GameObject back = new GameObject("BackKey");
+			back.AddComponent<android_backkey>();
+
+			back.SendMessage("OpenSysWin");
+			Assert.Equal(msystem.TextLoad(28), Text("Game_Exit(Clone)/Label_Content"));
+			TestGame.Tap("Game_Exit(Clone) Confirm2");
+			TestGame.RunUntil(() => EngineHost.CurrentScene == "1_update");
+		}
+
+		// ---- friends (jobs 56-61) ----
+
+		[Fact]
+		public void APresentSentToAFriendWaitsForThemAndOneFromThemIsTaken()
+		{
+			GameServer.User user = Player("Giver");
+			GameServer.User friend = Friend(user, "Taker");
+			user.PresentsWaiting[friend.Uuid] = 1;
+			TestGame.ToGarden();
+			OpenFriendList();
+			int cans = msystem.GetItemHaveCount(Memory.Instance.WateringPotSlotID);
+
+			TestGame.Tap("Friend_List(Clone)/Object_Friend_Grid/1 PresentSend");
+			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
+			Assert.Equal(msystem.TextLoad(140), Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(1, friend.PresentsWaiting[user.Uuid]);
+			TestGame.Tap("Alert_Win(Clone) CloseWin");
+			TestGame.RunUntil(() => GameObject.Find("Loading(Clone)") == null);
+
+			TestGame.Tap("Friend_List(Clone)/Object_Friend_Grid/1 PresentTake");
+			TestGame.RunUntil(() => msystem.GetItemHaveCount(Memory.Instance.WateringPotSlotID) == cans + 1);
+			Assert.Equal(cans + 1, user.Inventory[Memory.Instance.WateringPotSlotID]);
+			Assert.False(user.PresentsWaiting.ContainsKey(friend.Uuid) && user.PresentsWaiting[friend.Uuid] > 0);
+		}
+
+		[Fact]
+		public void ARemovedFriendLeavesBothLists()
+		{
+			GameServer.User user = Player("Parter");
+			GameServer.User friend = Friend(user, "Parted");
+			TestGame.ToGarden();
+			OpenFriendList();
+
+			TestGame.Tap("Friend_List(Clone)/Object_Friend_Grid/1 DeleteFriend", "Confirm_Win(Clone) Confirm");
+			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
+
+			Assert.Equal(msystem.TextLoad(124), Text("Alert_Win(Clone)/Label_Content"));
+			Assert.DoesNotContain(friend.Uuid, user.Friends);
+			Assert.DoesNotContain(user.Uuid, friend.Friends);
+		}
+
+		[Fact]
+		public void HelpingAFriendsExplorationPaysItsCoinsWhenTheFriendListOpens()
+		{
+			GameServer.User user = Player("Helper");
+			GameServer.User friend = Friend(user, "Helped");
+			TestGame.Server.World.Helps.Add(new GameServer.Help { Owner = friend.Uuid, Helper = user.Uuid, Used = System.DateTime.Now, Claimable = true });
+			TestGame.ToGarden();
+			int coins = msystem.LoadUserData()[1];
+
+			OpenFriendList();
+			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
+
+			int reward = TestGame.Server.World.HelpRewardMoney;
+			Assert.Equal(string.Format(msystem.TextLoad(238), 1, reward), Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(coins + reward, msystem.LoadUserData()[1]);
+			Assert.Equal(user.Money, msystem.LoadUserData()[1]);
+		}
+
+		[Fact]
+		public void AFriendRequestFromTheFindWindowReachesTheOtherPlayer()
+		{
+			GameServer.User user = Player("Seeker");
+			TestGame.Server.World.NewUser(0, null).Nick = "Findme";
+			TestGame.ToGarden();
+			Friend_Find find = Window<Friend_Find>("Friend_Find", "inputnickPanel", "InfoLabel", "PagePanel", "ListGrid");
+			foreach (string page in new string[] { "friend_page_next", "friend_page_prev" }) Scenes.Child(find.PagePanel, page);
+			Scenes.Label(Scenes.Child(find.PagePanel, "friend_page"));
+			find.ListGrid.AddComponent<UIGrid>();
+			Slot(find.ListGrid, "0");
+			PublicControl.m_SceneControl.obj_FriendFindPanel = find.gameObject;
+
+			PublicControl.m_SceneControl.Open_FriendFind_Panel();
+			Friend_Slot slot = GameObject.Find("Friend_Find(Clone)/ListGrid/0").GetComponent<Friend_Slot>();
+			TestGame.RunUntil(() => !string.IsNullOrEmpty(slot.friend_key) && GameObject.Find("Loading(Clone)") == null);
+			string other = slot.friend_key;
+			TestGame.Tap("Friend_Find(Clone)/ListGrid/0 FriendKudasai");
+			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
+
+			Assert.Equal(msystem.TextLoad(131), Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Contains(user.Uuid, TestGame.Server.World.Users[other].FriendRequests);
+		}
+
+		[Fact]
+		public void AnAcceptedFriendRequestMakesBothFriends()
+		{
+			GameServer.User user = Player("Accepter");
+			GameServer.User asker = TestGame.Server.World.NewUser(0, null);
+			asker.Nick = "Asker";
+			user.FriendRequests.Add(asker.Uuid);
+			TestGame.ToGarden();
+			Friend_Request request = Window<Friend_Request>("Friend_Request", "Label_Request_Count", "Label_Friend_Count", "PagePanel", "ListGrid");
+			foreach (string page in new string[] { "friend_page_next", "friend_page_prev" }) Scenes.Child(request.PagePanel, page);
+			Scenes.Label(Scenes.Child(request.PagePanel, "friend_page"));
+			request.ListGrid.AddComponent<UIGrid>();
+			Slot(request.ListGrid, "0");
+			PublicControl.m_SceneControl.obj_FriendRequestPanel = request.gameObject;
+
+			PublicControl.m_SceneControl.Open_FriendRequest_Panel();
+			TestGame.RunUntil(() => GameObject.Find("Friend_Request(Clone)/ListGrid/0").GetComponent<Friend_Slot>().friend_key == asker.Uuid);
+			TestGame.Tap("Friend_Request(Clone)/ListGrid/0 RequestAccept");
+			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
+
+			Assert.Equal(msystem.TextLoad(136), Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Contains(asker.Uuid, user.Friends);
+			Assert.Contains(user.Uuid, asker.Friends);
+			Assert.Empty(user.FriendRequests);
+		}
+
+		[Fact]
+		public void AnOwnedBadgeIsEquippedOnBothSidesFromTheFriendList()
+		{
+			GameServer.User user = Player("Badger");
+			user.Badges.Add(1);
+			TestGame.ToGarden();
+			OpenFriendList();
+			Friend_ChangeBadge change = Window<Friend_ChangeBadge>("Friend_ChangeBadge", "obj_Grid", "m_btn_reset", "m_btn_buy", "lbl_Page");
+			GameObject item = Scenes.Child(change.obj_Grid.gameObject, "item");
+			Scenes.Child(item, "item_clip", typeof(tk2dSprite), typeof(tk2dSpriteAnimator));
+			foreach (string label in new string[] { "name", "skill" }) Scenes.Label(Scenes.Child(item, label));
+			Scenes.Child(item, "checked");
+			Scenes.Child(item, "button");
+			PublicControl.m_SceneControl.obj_FriendChangeBadge = change.gameObject;
+
+			PublicControl.m_SceneControl.Open_FriendChangeBadge(null);
+			GameObject.Find("Friend_ChangeBadge(Clone)").SendMessage("TouchedItem", GameObject.Find("Friend_ChangeBadge(Clone)/obj_Grid/1/button"));
+			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
+
+			Assert.Equal(msystem.TextLoad(531), Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(1, user.BadgeSlots[1]);
+			Assert.Equal("1", Memory.Instance.user_Equip_slot_1_badge);
+		}
+
+		// ---- mail, rewards, coupon (jobs 67-69) ----
+
+		[Fact]
+		public void AMailsBadgeIsTakenOnceAndKept()
+		{
+			GameServer.User user = Player("Mailer");
+			GameServer.Mail mail = new GameServer.Mail { Idx = user.NextMailIdx++, ItemType = 8, ItemId = 2, ItemCount = 1, Sent = System.DateTime.Now, Title = "Gift", Message = "Badge" };
+			user.Mails.Add(mail);
+			TestGame.ToGarden();
+			mail_main box = Window<mail_main>("Mail_Win", "listObj", "label_new_mail:text", "listPageObj");
+			box.listObj.AddComponent<UIGrid>();
+			Scenes.Label(Scenes.Child(box.listPageObj, "friend_page"));
+			mail_list row = new GameObject("mail_row").AddComponent<mail_list>();
+			row.mailid = (int)mail.Idx;
+			row.itemType = 8;
+			row.itemid = 2;
+			row.itemCount = 1;
+			row.mailPanel = box.gameObject;
+
+			TestGame.Tap("mail_row GetMailBtn");
+			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
+
+			Assert.Equal(msystem.TextLoad(106), Text("Alert_Win(Clone)/Label_Content"));
+			Assert.True(mail.Received);
+			Assert.Contains(2, user.Badges);
+			Assert.True(msystem.LoadEquipInven("2"));
+		}
+
+		[Fact]
+		public void TheDailyRewardOfTheFirstDayIsPaidOnBothSides()
+		{
+			GameServer.User user = Player("Daily");
+			TestGame.ToGarden();
+			TestGame.RunUntil(() => TestGame.Shown("DailyReward_Panel"));
+			int coins = msystem.LoadUserData()[1];
+
+			TestGame.Tap("DailyReward_Panel(Clone) GetRewardItem", "DailyReward_Panel(Clone) SetDailyReward");
+			TestGame.RunUntil(() => msystem.LoadUserData()[1] != coins);
+
+			GameServer.Reward day1 = TestGame.Server.World.LoginRewards[0];
+			Assert.Equal(coins + day1.Count, msystem.LoadUserData()[1]);
+			Assert.Equal(user.Money, msystem.LoadUserData()[1]);
+			Assert.Equal(2, user.NextLoginRewardDay);
+		}
+
+		[Fact]
+		public void ACouponSendsItsRewardByMailOnlyOnce()
+		{
+			GameServer.User user = Player("Couponer");
+			TestGame.ToGarden();
+			Menu_Panel menu = OpenMenu();
+
+			for (int i = 0; i < 2; i++)
+			{
+				menu.TouchedMenu(MenuButton("Menu_Coupon"));
+				Type("Input_Win(Clone)/inputPanel", "welcome");
+				TestGame.Tap("Input_Win(Clone) Confirm");
+				TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
+				Assert.Equal(msystem.TextLoad(i == 0 ? 298 : 302), Text("Alert_Win(Clone)/Label_Content"));
+				TestGame.Tap("Alert_Win(Clone) CloseWin");
+			}
+
+			Assert.Single(user.Mails);
+			Assert.Equal(5, user.Mails[0].ItemCount);
+		}
+
+		// ---- notices and tips (jobs 5, 6, 75) ----
+
+		[Fact]
+		public void ATitleNoticeHiddenForTodayIsNotShownAtTheNextStart()
+		{
+			TestGame.NewDevice();
+			int shown = 0;
+			PlayMakerFSM.AddEventHandler("Notice_Win(Clone)", "show_win", fsm => shown++);
+			TestGame.BootToTitle();
+			TestGame.RunUntil(() => shown == 1);
+
+			TestGame.Tap("Notice_Win(Clone) notToday", "Notice_Win(Clone) CloseWin");
+			Assert.Equal(System.DateTime.Today.ToString(), msystem.LoadLocal_String("NoToday1", "0"));
+
+			TestGame.Restart();
+			PlayMakerFSM.AddEventHandler("Notice_Win(Clone)", "show_win", fsm => shown++);
+			EngineHost.LoadScene("0_logo");
+			TestGame.RunUntil(() => GameObject.Find("title_main") != null);
+			TestGame.RunUntil(() => !TestGame.Shown("Notice_Win"));
+			Assert.Equal(1, shown);
+		}
+
+		[Fact]
+		public void TheMenusNoticeShowsEvenANoticeHiddenForToday()
+		{
+			Player("Noticer");
+			TestGame.ToGarden();
+			msystem.SaveLocal_String("NoToday1", System.DateTime.Today.ToString());
+			title_notice notice = Window<title_notice>("InGame_Notice", "notice_view_btn", "notoday_check", "text_url_button");
+			PublicControl.m_SceneControl.obj_InGameNotice = notice.gameObject;
+
+			OpenMenu().TouchedMenu(MenuButton("Menu_notice"));
+			PlayMakerFSM fsm = GameObject.Find("InGame_Notice(Clone)").GetComponent<PlayMakerFSM>();
+			TestGame.RunUntil(() => fsm.Fsm.Variables.GetFsmTexture("Texture").Value != null);
+
+			Assert.False(fsm.transform.Find("notoday_check").gameObject.activeSelf);
+			Assert.False(fsm.transform.Find("notice_view_btn").gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void ALoadingTipIsPickedFromTheTipsOfItsType()
+		{
+			TestGame.NewDevice();
+			TestGame.BootToTitle();
+			GameObject panel = new GameObject("tip");
+			panel.AddComponent<PlayMakerFSM>();
+			Scenes.Label(panel);
+			panel.AddComponent<tip_script>().Tip_Type = "2";
+			EngineHost.Frame();
+
+			string text = panel.GetComponent<RPGTextMesh>().Text;
+			Assert.StartsWith("[TIP] ", text);
+			Assert.NotNull(OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_tip", "tip", text.Substring(6)));
+			Assert.Equal(3f, panel.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmFloat("wait").Value);
+		}
+
+		// ---- helpers ----
+
+		/// <summary>A new device with a guest made through the title, at the tutorial; the server's record of it.</summary>
+		private static GameServer.User Player(string nick)
+		{
+			TestGame.NewDevice();
+			TestGame.NewGuest(nick);
+			TestGame.RunUntil(() => EngineHost.CurrentScene == "3_tutorial");
+			return TestGame.Server.World.Users[Load.LoadString("UUID")];
+		}
+
+		private static GameServer.User OwnAccount(string id, string password, string question, string answer)
+		{
+			GameServer.User user = TestGame.Server.World.NewUser(2, id);
+			user.Password = scr_PasswordEnc.GetEncPassword(password);
+			user.Question = question;
+			user.Answer = scr_PasswordEnc.GetEncPassword(answer);
+			return user;
+		}
+
+		/// <summary>A friend of user on the server (both lists).</summary>
+		private static GameServer.User Friend(GameServer.User user, string nick)
+		{
+			GameServer.User friend = TestGame.Server.World.NewUser(0, null);
+			friend.Nick = nick;
+			friend.Friends.Add(user.Uuid);
+			user.Friends.Add(friend.Uuid);
+			return friend;
+		}
+
+		/// <summary>A friend row as the lists fill it: avatar, texts, badge and emoticon animators, illustration, present and delete buttons.</summary>
+		private static GameObject Slot(GameObject grid, string name)
+		{
+			GameObject slot = Scenes.Child(grid, name, typeof(Friend_Slot));
+			Scenes.Child(slot, "user_avata", typeof(tk2dSprite));
+			foreach (string label in new string[] { "user_name", "user_comment", "user_time" }) Scenes.Label(Scenes.Child(slot, label));
+			foreach (string count in new string[] { "user_mand_count", "user_illust_count" }) Scenes.Child(slot, count, typeof(tk2dTextMesh));
+			foreach (string clip in new string[] { "user_badge", "user_effect", "user_emoticon" }) Scenes.Child(slot, clip, typeof(tk2dSprite), typeof(tk2dSpriteAnimator));
+			Scenes.Child(slot, "user_illust", typeof(PlayMakerFSM), typeof(Friend_Illust));
+			foreach (string button in new string[] { "present_send", "present_take" }) Scenes.Child(slot, button, typeof(tk2dSprite), typeof(BoxCollider2D));
+			Scenes.Child(slot, "user_del");
+			return slot;
+		}
+
+		/// <summary>The friend list (own row and one friend row) opened by the garden's scene control, shown once its requests are done.</summary>
+		private static Friend_GetList OpenFriendList()
+		{
+			Friend_GetList list = Window<Friend_GetList>("Friend_List", "Object_Friend_Grid", "Object_Request_Badge", "Object_Request_Count",
+				"Object_Friend_Count", "Object_Water_Count", "Object_Btn_RemoveToggle", "Btn_PresentTake", "Btn_PresentGive", "Object_MenuGrid", "Btn_MoonBanGoo");
+			list.gameObject.AddComponent<Friend_Present>();
+			list.gameObject.AddComponent<Friend_Delete>();
+			list.Object_Friend_Grid.AddComponent<UIGrid>();
+			Slot(list.Object_Friend_Grid, "0_user");
+			Slot(list.Object_Friend_Grid, "1");
+			PublicControl.m_SceneControl.obj_FriendPanel = list.gameObject;
+			PublicControl.m_SceneControl.Open_Friend_Panel();
+			list = GameObject.Find("Friend_List(Clone)").GetComponent<Friend_GetList>();
+			TestGame.RunUntil(() => !list.Object_Request_Badge.activeSelf && GameObject.Find("Loading(Clone)") == null);
+			return list;
+		}
+
+		private static void FillAccountForm(string window, string id, string password)
+		{
+			Type(window + "/input_userid", id);
+			Type(window + "/input_resetpw1", password);
+			Type(window + "/input_resetpw2", password);
+			Type(window + "/input_question", "Town?");
+			Type(window + "/input_answer", "Oak");
+			Type(window + "/input_answer2", "Oak");
+		}
+
+		/// <summary>The account window with its two panels: create (from the menu) and reset/login (from the title).</summary>
+		private static GameObject AccountMainPrefab()
+		{
+			Account_Main main = Window<Account_Main>("Account_Main", "label_alert");
+			main.obj_CreateAccount_Panel = Window<Account_CreateAccount>("Account_CreateAccount", "input_userid", "input_resetpw1", "input_resetpw2",
+				"input_question", "input_answer", "input_answer2").gameObject;
+			main.obj_ChangePass_Panel = ResetPassPrefab();
+			return main.gameObject;
+		}
+
+		private static GameObject ResetPassPrefab()
+		{
+			Account_ResetPass reset = Window<Account_ResetPass>("Account_ResetPass", "Step_1_Login", "Step_2_Answer", "Step_3_Reset", "input_userid", "input_userpw");
+			reset.label_question = Scenes.Label(Scenes.Child(reset.Step_2_Answer, "label_question"));
+			reset.input_answer = Scenes.Child(reset.Step_2_Answer, "input_answer").AddComponent<UIInput>();
+			reset.input_resetpw1 = Scenes.Child(reset.Step_3_Reset, "input_resetpw1").AddComponent<UIInput>();
+			reset.input_resetpw2 = Scenes.Child(reset.Step_3_Reset, "input_resetpw2").AddComponent<UIInput>();
+			return reset.gameObject;
+		}
+
+		/// <summary>The garden's main menu opened by its scene control: the buttons the menu names, the mail badge.</summary>
+		private static Menu_Panel OpenMenu()
+		{
+			Menu_Panel menu = Window<Menu_Panel>("Menu_Panel", "MenuGrid", "obj_menu_invite", "obj_menu_moregames");
+			menu.label_mail_count = Scenes.Child(Scenes.Child(menu.gameObject, "mail_badge"), "label_mail_count").AddComponent<tk2dTextMesh>();
+			foreach (string button in new string[] { "Menu_account", "Menu_Coupon", "Menu_Adpopcorn", "Menu_Tutorial", "Menu_Staff", "Menu_notice", "Menu_Invite" })
+				Scenes.Child(menu.gameObject, button);
+			menu.obj_menu_account = menu.transform.Find("Menu_account").gameObject;
+			Scenes.Label(Scenes.Child(menu.obj_menu_account, "Menu_Label"));
+			PublicControl.m_SceneControl.obj_Menu_Panel = menu.gameObject;
+			PublicControl.m_SceneControl.Open_Menu_Panel();
+			TestGame.RunUntil(() => GameObject.Find("Loading(Clone)") == null);
+			return GameObject.Find("Menu_Panel(Clone)").GetComponent<Menu_Panel>();
+		}
+
+		private static GameObject MenuButton(string name)
+		{
+			return GameObject.Find("Menu_Panel(Clone)/" + name);
+		}
+
+		private static Menu_Config OpenOptions()
+		{
+			Menu_Config config = Window<Menu_Config>("Menu_Config", "Version_Label", "Btn_Quit", "Toggle_SE", "Toggle_PUSH", "Toggle_VOICE_PLAY",
+				"Slider_BGM", "Slider_GroupCount", "GroupCount_Label");
+			PublicControl.m_SceneControl.obj_GameOption = config.gameObject;
+			PublicControl.m_SceneControl.Open_GameOption();
+			return GameObject.Find("Menu_Config(Clone)").GetComponent<Menu_Config>();
+		}
+
+		private static void Type(string path, string text)
+		{
+			GameObject.Find(path).GetComponent<UIInput>().value = text;
+		}
+
+		private static string Text(string path)
+		{
+			return GameObject.Find(path).GetComponent<RPGTextMesh>().Text;
+		}
+
+		/// <summary>A window prefab as its inspector holds it: a PlayMakerFSM and T, its named fields set as the start sets them.</summary>
+		private static T Window<T>(string name, params string[] fields) where T : Component
+		{
+			return Scenes.Fields(Scenes.Prefab(name, typeof(PlayMakerFSM)).AddComponent<T>(), fields);
+		}
+	}
+}
