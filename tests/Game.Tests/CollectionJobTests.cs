@@ -53,7 +53,7 @@ namespace Game.Tests
 			Assert.Equal(1, got);
 			Assert.True(user.CoolTimes[4].End > DateTime.Now.AddMinutes(50));
 			Assert.True(DateTime.Parse(msystem.LoadCoolTime(4)[2]) > DateTime.Now.AddMinutes(50));
-			Assert.Equal(msystem.TextLoad(356), Text("NewFind(Clone)/Object_info_name"));
+			Assert.Equal(msystem.TextLoad(356), TestGame.Text("NewFind(Clone)/Object_info_name"));
 		}
 
 		[Fact]
@@ -63,11 +63,11 @@ namespace Game.Tests
 			int money = msystem.LoadUserData()[1];
 			PublicControl.m_SceneControl.obj_Combine_Inven = InvenPrefab();
 			PublicControl.m_SceneControl.Open_Combine_Inven();
-			Assert.Equal("Moon Dust", Text("Combine_Inven(Clone)/Object_Grid/slot0/title"));
+			Assert.Equal("Moon Dust", TestGame.Text("Combine_Inven(Clone)/Object_Grid/slot0/title"));
 			Assert.Equal("5", GameObject.Find("Combine_Inven(Clone)/Object_Grid/slot0/count").GetComponent<tk2dTextMesh>().text);
 			Assert.Null(GameObject.Find("Combine_Inven(Clone)/Object_Grid/slot1")); // hidden: material 1 is not held
 
-			PublicControl.m_SceneControl.obj_Meterial_Sell = Window<combine_mate_sell>("Material_Sell", "Sprite_Icon", "Text_Name", "Text_Price", "Text_Have_Count").gameObject;
+			PublicControl.m_SceneControl.obj_Meterial_Sell = TestGame.Window<combine_mate_sell>("Material_Sell", "Sprite_Icon", "Text_Name", "Text_Price", "Text_Have_Count").gameObject;
 			TestGame.Tap("Combine_Inven(Clone)/Object_Grid/slot0 SellingMaterial", "Material_Sell(Clone) ITEM_SELL_ADD", "Material_Sell(Clone) ITEM_SELL_ADD", "Material_Sell(Clone) ConfirmSellItem");
 			TestGame.RunUntil(() => Memory.Instance.MaterialData.Get(2) == 3);
 
@@ -84,7 +84,7 @@ namespace Game.Tests
 			int money = msystem.LoadUserData()[1];
 			PublicControl.m_SceneControl.obj_Combine_Inven = InvenPrefab();
 			PublicControl.m_SceneControl.Open_Combine_Inven();
-			combine_mate_combine combine = Window<combine_mate_combine>("Material_Combine", "Sprite_Icon", "Sprite_Price_Type", "Text_Info", "Text_Info2",
+			combine_mate_combine combine = TestGame.Window<combine_mate_combine>("Material_Combine", "Sprite_Icon", "Sprite_Price_Type", "Text_Info", "Text_Info2",
 				"Text_Name", "Text_Price", "Text_Have_Count", "Grid_Result");
 			for (int i = 0; i < 3; i++) Slot(combine.Grid_Result.gameObject, "r" + i, "icon", "count");
 			PublicControl.m_SceneControl.obj_Meterial_Combine = combine.gameObject;
@@ -106,13 +106,13 @@ namespace Game.Tests
 			GameServer.User user = Player("ColComp", u => { u.Materials[1] = 2; u.Materials[2] = 1; u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1; });
 			int money = msystem.LoadUserData()[1];
 			PublicControl.m_SceneControl.obj_Combine_Panel = CombinePrefab();
-			combine_info info = Window<combine_info>("Combine_Info", "Button_Combine", "Price_Icon", "Price_Value", "Result_Mand_title", "Result_Mand_name",
+			combine_info info = TestGame.Window<combine_info>("Combine_Info", "Button_Combine", "Price_Icon", "Price_Value", "Result_Mand_title", "Result_Mand_name",
 				"Condition_Mand_icon", "Result_text");
 			for (int i = 0; i < 3; i++) info.Slot_Mate[i] = Slot(info.gameObject, "mate" + i, "need_cnt", "need_item_name:text");
 			PublicControl.m_SceneControl.obj_Combine_Info = info.gameObject;
 
 			PublicControl.m_SceneControl.Open_Combine_Info("1");
-			TestGame.RunUntil(() => Text("Combine_Info(Clone)/Result_Mand_name") != "");
+			TestGame.RunUntil(() => TestGame.Text("Combine_Info(Clone)/Result_Mand_name") != "");
 			Assert.True(GameObject.Find("Combine_Info(Clone)/Button_Combine").activeSelf);
 			TestGame.Tap("Combine_Info(Clone) CombineMandrake");
 			TestGame.RunUntil(() => msystem.GetMandCount(2, 1) == 1);
@@ -133,7 +133,7 @@ namespace Game.Tests
 			Player("ColMap", null);
 			OpenTamhumMain();
 
-			Assert.Equal("Sunny Meadow", Text("Tamhum_Main(Clone)/area_list/1/Area_Name/Name"));
+			Assert.Equal("Sunny Meadow", TestGame.Text("Tamhum_Main(Clone)/area_list/1/Area_Name/Name"));
 			Assert.Equal("1", GameObject.Find("Tamhum_Main(Clone)/area_list/1/count").GetComponent<tk2dTextMesh>().text);
 			Assert.Equal("UI_Point_Red", GameObject.Find("Tamhum_Main(Clone)/area_list/1").GetComponent<tk2dSprite>().CurrentSprite.name);
 			Assert.Null(GameObject.Find("Tamhum_Main(Clone)/area_list/10"));
@@ -146,11 +146,11 @@ namespace Game.Tests
 			int money = msystem.LoadUserData()[1];
 			OpenTamhumMain();
 			PublicControl.m_SceneControl.obj_Tamhum_List = TamhumListPrefab();
-			PublicManager.m_MainController.panel_selectfriend = Window<System_SelectFriend>("Select_Friend", "Friend_Count_Max").gameObject;
+			PublicManager.m_MainController.panel_selectfriend = TestGame.Window<System_SelectFriend>("Select_Friend", "Friend_Count_Max").gameObject;
 
 			GameObject.Find("Tamhum_Main(Clone)").SendMessage("TouchedArea", GameObject.Find("Tamhum_Main(Clone)/area_list/1"));
-			TestGame.RunUntil(() => GameObject.Find("Tamhum_List(Clone)/grid_List/slot0") != null && Text("Tamhum_List(Clone)/grid_List/slot0/Label_title") != "");
-			Assert.Equal("Walk to the Pond", Text("Tamhum_List(Clone)/grid_List/slot0/Label_title"));
+			TestGame.RunUntil(() => GameObject.Find("Tamhum_List(Clone)/grid_List/slot0") != null && TestGame.Text("Tamhum_List(Clone)/grid_List/slot0/Label_title") != "");
+			Assert.Equal("Walk to the Pond", TestGame.Text("Tamhum_List(Clone)/grid_List/slot0/Label_title"));
 			TestGame.Tap("Tamhum_List(Clone)/grid_List/slot0 TamhumStart", "Select_Friend(Clone) ConfirmSelect", "Confirm_Win(Clone) Confirm");
 			TestGame.RunUntil(() => user.Running != null && msystem.LoadUserData()[1] != money);
 
@@ -183,7 +183,7 @@ namespace Game.Tests
 			GameServer.User user = Player("ColDig", u => u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1); // the avatar's mandrake: slot 0 can be played
 			int money = msystem.LoadUserData()[1];
 			Memory.Instance.ResetTreasureMandrake = true;
-			Tamhum_goguma_main hunt = Window<Tamhum_goguma_main>("Tamhum_Goguma", "MandrakeGrid");
+			Tamhum_goguma_main hunt = TestGame.Window<Tamhum_goguma_main>("Tamhum_Goguma", "MandrakeGrid");
 			hunt.EventBanner = Scenes.Child(hunt.gameObject, "EventBanner").AddComponent<PlayMakerFSM>();
 			for (int i = 0; i < 6; i++)
 			{
@@ -196,7 +196,7 @@ namespace Game.Tests
 			PublicControl.m_SceneControl.obj_Tamhum_Goguma_result = Scenes.Prefab("Tamhum_Goguma_Result", typeof(PlayMakerFSM), typeof(Tamhum_goguma_result));
 
 			PublicControl.m_SceneControl.Open_Tamhum_Goguma();
-			TestGame.RunUntil(() => GameObject.Find("Tamhum_Goguma(Clone)/MandrakeGrid/0/slot_name/label_mandname") != null && Text("Tamhum_Goguma(Clone)/MandrakeGrid/0/slot_name/label_mandname") != "");
+			TestGame.RunUntil(() => GameObject.Find("Tamhum_Goguma(Clone)/MandrakeGrid/0/slot_name/label_mandname") != null && TestGame.Text("Tamhum_Goguma(Clone)/MandrakeGrid/0/slot_name/label_mandname") != "");
 			Assert.Equal(6, user.TreasureSlots.Count);
 			Assert.False(Memory.Instance.ResetTreasureMandrake);
 			GameObject.Find("Tamhum_Goguma(Clone)").SendMessage("TouchStartSelect", GameObject.Find("Tamhum_Goguma(Clone)/MandrakeGrid/0/button_use/hit"));
@@ -227,30 +227,30 @@ namespace Game.Tests
 			Assert.Equal(user.Money, msystem.LoadUserData()[1]);
 			Assert.Contains(1, user.CollectQuestsDone);
 			Assert.True(Memory.Instance.LoadCollectionReward[0]);
-			Assert.Equal("100", Text("NewFind(Clone)/Object_info_title"));
-			Assert.Equal(msystem.TextLoad(87), Text("NewFind(Clone)/Object_info_name"));
+			Assert.Equal("100", TestGame.Text("NewFind(Clone)/Object_info_title"));
+			Assert.Equal(msystem.TextLoad(87), TestGame.Text("NewFind(Clone)/Object_info_name"));
 		}
 
 		[Fact]
 		public void AMandrakeInfoCardNamesTheMandrakeAndItsSeed()
 		{
 			Player("ColCard", null);
-			PublicManager.m_MainController.panel_mandrakeInfo = Window<Friend_AvataInfo>("Mandrake_Info", "Object_SeedIcon", "Object_SeedGrade", "Object_MandIcon",
+			PublicManager.m_MainController.panel_mandrakeInfo = TestGame.Window<Friend_AvataInfo>("Mandrake_Info", "Object_SeedIcon", "Object_SeedGrade", "Object_MandIcon",
 				"Lbl_GroupName", "Lbl_SeedName", "Lbl_MandName", "Lbl_Info1").gameObject;
 
 			PublicManager.m_MainController.MandrakeInfo("0", "1", "Found in the garden");
 			TestGame.RunUntil(() => GameObject.Find("Loading(Clone)") == null);
 
-			Assert.Equal("Garden Folk" + Environment.NewLine + "Sleepy Radi", Text("Mandrake_Info(Clone)/Lbl_MandName"));
-			Assert.Equal(msystem.LoadSeedDataTypeDictionary("1")["name"], Text("Mandrake_Info(Clone)/Lbl_SeedName"));
-			Assert.Equal("Found in the garden", Text("Mandrake_Info(Clone)/Lbl_Info1"));
+			Assert.Equal("Garden Folk" + Environment.NewLine + "Sleepy Radi", TestGame.Text("Mandrake_Info(Clone)/Lbl_MandName"));
+			Assert.Equal(msystem.LoadSeedDataTypeDictionary("1")["name"], TestGame.Text("Mandrake_Info(Clone)/Lbl_SeedName"));
+			Assert.Equal("Found in the garden", TestGame.Text("Mandrake_Info(Clone)/Lbl_Info1"));
 		}
 
 		// ---- helpers ----
 
 		private static void OpenTamhumMain()
 		{
-			Tamhum_Main main = Window<Tamhum_Main>("Tamhum_Main", "area_list");
+			Tamhum_Main main = TestGame.Window<Tamhum_Main>("Tamhum_Main", "area_list");
 			Scenes.Fields(main.gameObject.AddComponent<Tamhum_goguma>(), "obj_new_label");
 			for (int i = 0; i < 3; i++)
 			{
@@ -264,7 +264,7 @@ namespace Game.Tests
 
 		private static GameObject TamhumListPrefab()
 		{
-			Tamhum_List list = Window<Tamhum_List>("Tamhum_List", "List_Grid", "Label_AreaTitle", "Label_AreaCount", "grid_List", "wrap_List");
+			Tamhum_List list = TestGame.Window<Tamhum_List>("Tamhum_List", "List_Grid", "Label_AreaTitle", "Label_AreaCount", "grid_List", "wrap_List");
 			for (int i = 0; i < 3; i++)
 			{
 				GameObject slot = Slot(list.grid_List.gameObject, "slot" + i, "Label_title:text", "Label_reward:text", "Label_text:text", "Sprite_Mandrake", "Sprite_BG");
@@ -277,7 +277,7 @@ namespace Game.Tests
 
 		private static GameObject TamhumGogoPrefab()
 		{
-			Tamhum_Gogo gogo = Window<Tamhum_Gogo>("Tamhum_Gogo", "Main_Sprite_BG", "FriendInfo_AvataIcon", "FriendInfo_MandCount", "FriendInfo_IllustCount",
+			Tamhum_Gogo gogo = TestGame.Window<Tamhum_Gogo>("Tamhum_Gogo", "Main_Sprite_BG", "FriendInfo_AvataIcon", "FriendInfo_MandCount", "FriendInfo_IllustCount",
 				"FriendInfo_UserName", "FriendInfo_UserComment", "FriendInfo_RequestButton", "FriendInfo_InfoIcon", "Main_Label_RestTime", "Main_Label_TitleText",
 				"Main_Label_RewardText", "Main_Label_DisableCanceling", "Main_Button_Cancel", "Main_Button_Instance", "Main_Button_Complete");
 			gogo.Main_Sprite_BG.gameObject.AddComponent<PlayMakerFSM>();
@@ -292,13 +292,10 @@ namespace Game.Tests
 		/// <summary>A guest made through the title, its server state set up, then back in the garden with the new-find window ready.</summary>
 		private static GameServer.User Player(string nick, Action<GameServer.User> setup)
 		{
-			TestGame.NewDevice();
-			TestGame.NewGuest(nick);
-			TestGame.RunUntil(() => EngineHost.CurrentScene == "3_tutorial");
-			GameServer.User user = TestGame.Server.World.Users[Load.LoadString("UUID")];
+			GameServer.User user = TestGame.NewPlayer(nick);
 			if (setup != null) setup(user);
 			TestGame.ToGarden();
-			NewFind_Mandrake find = Window<NewFind_Mandrake>("NewFind", "Object_type_title", "Object_background2", "Object_mandrake", "Object_info_no:text",
+			NewFind_Mandrake find = TestGame.Window<NewFind_Mandrake>("NewFind", "Object_type_title", "Object_background2", "Object_mandrake", "Object_info_no:text",
 				"Object_info_title:text", "Object_info_name:text", "TwitterCommitCheck", "TwitterCommitButton", "TwitterCommitButtonText");
 			find.Object_mandrake.AddComponent<tk2dSprite>();
 			PublicControl.m_SceneControl.obj_NewFindMandPanel = find.gameObject;
@@ -308,7 +305,7 @@ namespace Game.Tests
 		private static combine_main OpenCombine()
 		{
 			PublicControl.m_SceneControl.obj_Combine_Panel = CombinePrefab();
-			fx_gacha_wait fx = Window<fx_gacha_wait>("Fx_GachaWait", "handle");
+			fx_gacha_wait fx = TestGame.Window<fx_gacha_wait>("Fx_GachaWait", "handle");
 			PublicControl.m_EffectControl.Fx_GachaWait = fx.gameObject;
 			PublicControl.m_SceneControl.Open_Combine_Main();
 			combine_main panel = GameObject.Find("Combine_Panel(Clone)").GetComponent<combine_main>();
@@ -330,7 +327,7 @@ namespace Game.Tests
 
 		private static GameObject InvenPrefab()
 		{
-			combine_inven inven = Window<combine_inven>("Combine_Inven", "Object_Grid");
+			combine_inven inven = TestGame.Window<combine_inven>("Combine_Inven", "Object_Grid");
 			for (int i = 0; i < 2; i++) Slot(inven.Object_Grid.gameObject, "slot" + i, "icon", "count", "title:text", "dis:text").AddComponent<combine_inven_slot>();
 			return inven.gameObject;
 		}
@@ -347,15 +344,5 @@ namespace Game.Tests
 			return slot;
 		}
 
-		private static string Text(string path)
-		{
-			return GameObject.Find(path).GetComponent<RPGTextMesh>().Text;
-		}
-
-		/// <summary>A window prefab as its inspector holds it: a PlayMakerFSM and T, its named fields set as the start sets them.</summary>
-		private static T Window<T>(string name, params string[] fields) where T : Component
-		{
-			return Scenes.Fields(Scenes.Prefab(name, typeof(PlayMakerFSM)).AddComponent<T>(), fields);
-		}
 	}
 }

@@ -40,9 +40,7 @@ namespace Game.Tests
 		[Fact]
 		public void AnExplorationOpensOnceItsMandrakeAndEarlierExplorationAreHadAndClosesWhenDone()
 		{
-			TestGame.NewDevice();
-			TestGame.NewGuest("Thyme");
-			TestGame.RunUntil(() => EngineHost.CurrentScene == "3_tutorial");
+			TestGame.NewPlayer("Thyme");
 			Dictionary<string, string> pond = OwlDataAssetManager.Instance.FindData("db_tamhum_list", "id", "1")[0];
 			Dictionary<string, string> hill = OwlDataAssetManager.Instance.FindData("db_tamhum_list", "id", "2")[0];
 

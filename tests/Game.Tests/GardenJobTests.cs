@@ -11,7 +11,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheGardenShowsOwnedPotsGrowingFlowersTheSeedingSignAndTheServersDayOrNight()
 		{
-			GameServer.User user = NewPlayer("Garden16");
+			GameServer.User user = TestGame.NewPlayer("Garden16");
 			Plant(user, 1, 1001, -10);
 			GameServer.Flower first = user.Flowers[1];
 			first.Start = DateTime.Now.AddMinutes(-20);
@@ -32,7 +32,7 @@ namespace Game.Tests
 		[Fact]
 		public void BuyingAPotForItsOpenPriceOpensItOnBothSides()
 		{
-			GameServer.User user = NewPlayer("Garden17");
+			GameServer.User user = TestGame.NewPlayer("Garden17");
 			TestGame.ToGarden();
 			PublicManager.m_MainController.panel_open_pot = Scenes.Fields(Scenes.Prefab("Garden_Pot_Open", typeof(PlayMakerFSM)).AddComponent<Garden_Pot_Open>(),
 				"buy_now_price_icon", "buy_now_price_label", "buy_unlock_price_icon", "buy_unlock_price_label", "label_title", "label_condition",
@@ -50,7 +50,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheMysterySeedPlantsARandomSeedOfItsSetInAnEmptyPot()
 		{
-			GameServer.User user = NewPlayer("Garden18");
+			GameServer.User user = TestGame.NewPlayer("Garden18");
 			Plant(user, 1, 1001, -10);
 			TestGame.ToGarden();
 			SeedShop();
@@ -67,13 +67,13 @@ namespace Game.Tests
 		[Fact]
 		public void ASeedTypeUnlockedForCoinsCanThenBePlanted()
 		{
-			GameServer.User user = NewPlayer("Garden19");
+			GameServer.User user = TestGame.NewPlayer("Garden19");
 			Plant(user, 1, 1001, -10);
 			TestGame.ToGarden();
 			SeedShop();
 
 			TestGame.Tap("Pot1 TouchedPot", "Shop_PotList(Clone)/Object_Grid/slot1 TouchedItem");
-			TestGame.RunUntil(() => Text("Shop_PotList(Clone)/Object_Detail_view/name") == "Sprout Seed");
+			TestGame.RunUntil(() => TestGame.Text("Shop_PotList(Clone)/Object_Detail_view/name") == "Sprout Seed");
 			TestGame.Tap("Shop_PotList(Clone)/Object_Detail_view BuyItem", "Confirm_Win(Clone) Confirm");
 			TestGame.RunUntil(() => TestGame.Shown("Confirm_Win2"));
 
@@ -91,7 +91,7 @@ namespace Game.Tests
 		[Fact]
 		public void ARunningSeedEventPlantsItsSeedForFree()
 		{
-			GameServer.User user = NewPlayer("Garden18e");
+			GameServer.User user = TestGame.NewPlayer("Garden18e");
 			Plant(user, 1, 1001, -10);
 			GameServer.GameEvent seedEvent = new GameServer.GameEvent { event_key = 7701, event_type = 1, excute_id = 2, name = "Moon week", Start = DateTime.Now.AddHours(-1), End = DateTime.Now.AddHours(1) };
 			TestGame.Server.World.Events.Add(seedEvent);
@@ -102,7 +102,7 @@ namespace Game.Tests
 				SeedShop();
 
 				TestGame.Tap("Pot1 TouchedPot", "Shop_PotList(Clone)/Object_Grid/slot1 TouchedItem");
-				TestGame.RunUntil(() => Text("Shop_PotList(Clone)/Object_Detail_view/name") == "Moon Seed");
+				TestGame.RunUntil(() => TestGame.Text("Shop_PotList(Clone)/Object_Detail_view/name") == "Moon Seed");
 				TestGame.Tap("Shop_PotList(Clone)/Object_Detail_view BuyItem");
 				TestGame.RunUntil(() => msystem.LoadCoolTime(5)[3] == "2");
 			}
@@ -119,7 +119,7 @@ namespace Game.Tests
 		[Fact]
 		public void PotInfoShowsTheSeedAndSellsTheMissingRareMandrakeForStars()
 		{
-			GameServer.User user = NewPlayer("Garden21");
+			GameServer.User user = TestGame.NewPlayer("Garden21");
 			Plant(user, 1, 1, 0);
 			Grow(user, 3000);
 			for (int id = 1; id <= 3; id++) user.Mandrakes[id] = 10;
@@ -128,7 +128,7 @@ namespace Game.Tests
 
 			TestGame.Tap("Pot1 TouchedPot");
 			TestGame.RunUntil(() => Events("Garden_PotInfo(Clone)").Contains("show_win"));
-			Assert.Equal(string.Format(msystem.TextLoad(83), "Sprout Seed"), Text("Garden_PotInfo(Clone)/Object_titleTxt"));
+			Assert.Equal(string.Format(msystem.TextLoad(83), "Sprout Seed"), TestGame.Text("Garden_PotInfo(Clone)/Object_titleTxt"));
 
 			TestGame.Tap("Garden_PotInfo(Clone) GetRareMandrake", "Confirm_Money(Clone) Confirm");
 			TestGame.RunUntil(() => msystem.GetMandCount(1, 1) == 1);
@@ -141,7 +141,7 @@ namespace Game.Tests
 		[Fact]
 		public void HarvestAllTakesEveryRipeFlowerOfThePot()
 		{
-			GameServer.User user = NewPlayer("Garden23");
+			GameServer.User user = TestGame.NewPlayer("Garden23");
 			Plant(user, 1, 1, 0);
 			foreach (GameServer.Flower f in user.Flowers.Values) f.Start = DateTime.Now.AddHours(-1);
 			TestGame.ToGarden();
@@ -159,7 +159,7 @@ namespace Game.Tests
 		[Fact]
 		public void WateringCansCutAFlowersGrowingTimeForHalfAnHourEach()
 		{
-			GameServer.User user = NewPlayer("Garden24");
+			GameServer.User user = TestGame.NewPlayer("Garden24");
 			Plant(user, 1, 1, 0);
 			Grow(user, 3000);
 			TestGame.ToGarden();
@@ -178,7 +178,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheReadySprinklerRainsOnEveryFlowerAndCoolsDown()
 		{
-			GameServer.User user = NewPlayer("Garden25");
+			GameServer.User user = TestGame.NewPlayer("Garden25");
 			Plant(user, 1, 1, 0);
 			Grow(user, 3000);
 			TestGame.ToGarden();
@@ -196,7 +196,7 @@ namespace Game.Tests
 		[Fact]
 		public void ANewFindsRainBonusSpeedsUpEveryFlower()
 		{
-			GameServer.User user = NewPlayer("Garden26");
+			GameServer.User user = TestGame.NewPlayer("Garden26");
 			Plant(user, 1, 1, 0);
 			Grow(user, 3000);
 			user.Flowers[1].Start = DateTime.Now.AddHours(-1);
@@ -218,7 +218,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheCoolingSprinklerIsUpgradedForCoins()
 		{
-			GameServer.User user = NewPlayer("Garden27");
+			GameServer.User user = TestGame.NewPlayer("Garden27");
 			user.CoolTimes[1] = new GameServer.CoolTime { ItemId = 1, Length = 3600, End = DateTime.Now.AddHours(1) };
 			OpenSprinklerInfo();
 
@@ -234,7 +234,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheTopSprinklersCooldownIsCutForStars()
 		{
-			GameServer.User user = NewPlayer("Garden27c");
+			GameServer.User user = TestGame.NewPlayer("Garden27c");
 			user.CoolTimes[1] = new GameServer.CoolTime { ItemId = 2, Length = 3000, End = DateTime.Now.AddHours(1) };
 			OpenSprinklerInfo();
 
@@ -249,7 +249,7 @@ namespace Game.Tests
 		[Fact]
 		public void ASprinklerSkinIsBoughtForStarsAndThenPutOn()
 		{
-			GameServer.User user = NewPlayer("Garden28");
+			GameServer.User user = TestGame.NewPlayer("Garden28");
 			user.Star = 30;
 			user.CoolTimes[1] = new GameServer.CoolTime { ItemId = 2, Length = 3000, End = DateTime.Now.AddHours(1) };
 			Garden_item_skin skins = OpenSprinklerInfo().GetComponent<Garden_item_skin>();
@@ -269,7 +269,7 @@ namespace Game.Tests
 		[Fact]
 		public void APotSkinEarnedByMandrakesIsPutOnThePot()
 		{
-			GameServer.User user = NewPlayer("Garden29");
+			GameServer.User user = TestGame.NewPlayer("Garden29");
 			Plant(user, 1, 1, 0);
 			Grow(user, 3000);
 			for (int id = 1; id <= 3; id++) user.Mandrakes[id] = 1;
@@ -292,7 +292,7 @@ namespace Game.Tests
 		[Fact]
 		public void AGardenBackgroundIsBoughtForStarsAndThenPutOn()
 		{
-			GameServer.User user = NewPlayer("Garden30");
+			GameServer.User user = TestGame.NewPlayer("Garden30");
 			TestGame.ToGarden();
 			GardenBG_List list = Scenes.Prefab("GardenBG_List", typeof(PlayMakerFSM)).AddComponent<GardenBG_List>();
 			list.m_grid_bg = SkinGrid(Scenes.Child(list.gameObject, "bg"), 2);
@@ -319,7 +319,7 @@ namespace Game.Tests
 		[Fact]
 		public void ACaughtSmallLadybugPaysItsCoinsAndRestsForItsCooltime()
 		{
-			GameServer.User user = NewPlayer("Garden31");
+			GameServer.User user = TestGame.NewPlayer("Garden31");
 			TestGame.ToGarden();
 			const string bug = "Garden_Item/Garden_Ladybug_S(Clone)";
 
@@ -337,7 +337,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheGardenShowsARunningExplorationsCountdownOnlyWhileOneRuns()
 		{
-			GameServer.User user = NewPlayer("Garden33");
+			GameServer.User user = TestGame.NewPlayer("Garden33");
 			TestGame.ToGarden();
 			TestGame.RunUntil(() => Fsm("Garden_Tamhum_Time").LastEvent == "close_win");
 
@@ -349,14 +349,6 @@ namespace Game.Tests
 		}
 
 		// ---- helpers ----
-
-		private static GameServer.User NewPlayer(string nick)
-		{
-			TestGame.NewDevice();
-			TestGame.NewGuest(nick);
-			TestGame.RunUntil(() => EngineHost.CurrentScene == "3_tutorial");
-			return TestGame.Server.World.Users[Load.LoadString("UUID")];
-		}
 
 		/// <summary>Pot n holds the seed itemId on the server, its time (the random seed's freshness) ending in secondsLeft.</summary>
 		private static void Plant(GameServer.User user, int pot, int itemId, int secondsLeft)
@@ -377,12 +369,6 @@ namespace Game.Tests
 		private static string Sprite(string path)
 		{
 			return GameObject.Find(path).GetComponent<tk2dBaseSprite>().CurrentSprite.name;
-		}
-
-		private static string Text(string path)
-		{
-			GameObject go = GameObject.Find(path);
-			return go == null ? null : go.GetComponent<RPGTextMesh>().Text;
 		}
 
 		private static HutongGames.PlayMaker.Fsm Fsm(string path)

@@ -11,18 +11,10 @@ namespace Game.Tests
 	/// <summary>The jobs' request families against the server stand-in, and the error paths their callers handle.</summary>
 	public class NetworkTests
 	{
-		private static GameServer.User NewGuestOnServer(string nick)
-		{
-			TestGame.NewDevice();
-			TestGame.NewGuest(nick);
-			TestGame.RunUntil(() => EngineHost.CurrentScene == "3_tutorial");
-			return TestGame.Server.World.Users[Load.LoadString("UUID")];
-		}
-
 		[Fact]
 		public void StartUpsAccountCheckAndServerTimeSetTheReturningPlayersAccount()
 		{
-			GameServer.User user = NewGuestOnServer("Moss");
+			GameServer.User user = TestGame.NewPlayer("Moss");
 			user.AccountType = 2;
 			user.AccountId = "moss_gardener";
 			Memory.Instance.SeverTimeHour = -1;
@@ -38,7 +30,7 @@ namespace Game.Tests
 		[Fact]
 		public void AnAccountTheServerNoLongerKnowsGetsTheContactOrResetChoice()
 		{
-			GameServer.User user = NewGuestOnServer("Gone");
+			GameServer.User user = TestGame.NewPlayer("Gone");
 			TestGame.Server.World.Users.Remove(user.Uuid);
 
 			TestGame.Restart();
@@ -46,13 +38,13 @@ namespace Game.Tests
 			TestGame.RunUntil(() => TestGame.Shown("Confirm_Win2"));
 
 			Assert.Equal("1_update", EngineHost.CurrentScene);
-			Assert.Contains(msystem.TextLoad(268), Text("Confirm_Win2(Clone)/Label_Content"));
+			Assert.Contains(msystem.TextLoad(268), TestGame.Text("Confirm_Win2(Clone)/Label_Content"));
 		}
 
 		[Fact]
 		public void AHarvestAddsTheMandrakesCoinsOnBothSides()
 		{
-			GameServer.User user = NewGuestOnServer("Sage");
+			GameServer.User user = TestGame.NewPlayer("Sage");
 			// The tutorial plants pot 1 (cool-time pot_id[1]); this player skipped it. All flowers ripe.
 			user.CoolTimes[Memory.Instance.pot_id[1]] = new GameServer.CoolTime { ItemId = 1001, Length = 86400, End = DateTime.Now.AddDays(1) };
 			foreach (GameServer.Flower f in user.Flowers.Values) f.Start = DateTime.Now.AddHours(-1);
@@ -71,7 +63,7 @@ namespace Game.Tests
 		[Fact]
 		public void ABadgeBoughtWithStarsTakesItsPriceAndIsKept()
 		{
-			GameServer.User user = NewGuestOnServer("Rue");
+			GameServer.User user = TestGame.NewPlayer("Rue");
 			TestGame.ToGarden();
 			int stars = msystem.LoadUserData()[2];
 
@@ -88,7 +80,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheMailboxShowsTheServersMailCounts()
 		{
-			GameServer.User user = NewGuestOnServer("Clover");
+			GameServer.User user = TestGame.NewPlayer("Clover");
 			user.Mails.Add(new GameServer.Mail { Idx = user.NextMailIdx++, ItemType = 1, ItemId = 1, ItemCount = 100, Sent = DateTime.Now, Title = "Gift", Message = "Coins" });
 			user.Mails.Add(new GameServer.Mail { Idx = user.NextMailIdx++, Sent = DateTime.Now, Title = "News", Message = "Hello" });
 			TestGame.ToGarden();
@@ -102,7 +94,7 @@ namespace Game.Tests
 		[Fact]
 		public void AnUnreachableServerGivesTheMailboxsConnectionAlert()
 		{
-			NewGuestOnServer("Basil");
+			TestGame.NewPlayer("Basil");
 			TestGame.ToGarden();
 			TestGame.RunUntil(() => TestGame.Shown("DailyReward_Panel"));
 			Memory.Instance.serverUrl = ClosedPortUrl();
@@ -110,48 +102,37 @@ namespace Game.Tests
 			OpenMailbox();
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
 
-			Assert.Equal(msystem.TextLoad(38), Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(msystem.TextLoad(38), TestGame.Text("Alert_Win(Clone)/Label_Content"));
 		}
 
 		[Fact]
 		public void TheFriendListReadsTheFriendCountFromTheServersXml()
 		{
-			GameServer.User user = NewGuestOnServer("Ivy");
+			GameServer.User user = TestGame.NewPlayer("Ivy");
 			GameServer.User friend = new GameServer.User { Uuid = "friend-of-ivy", UserKey = "K", Nick = "Fern", LastLogin = DateTime.Now };
 			TestGame.Server.World.Users[friend.Uuid] = friend;
 			user.Friends.Add(friend.Uuid);
 			TestGame.ToGarden();
 
-			PublicControl.m_SceneControl.obj_FriendPanel = Window<Friend_GetList>("Friend_Win", "Object_Friend_Grid", "Object_Request_Badge",
+			PublicControl.m_SceneControl.obj_FriendPanel = TestGame.Window<Friend_GetList>("Friend_Win", "Object_Friend_Grid", "Object_Request_Badge",
 				"Object_Request_Count", "Object_Friend_Count", "Object_Water_Count", "Object_Btn_RemoveToggle", "Btn_PresentTake", "Btn_PresentGive",
 				"Object_MenuGrid", "Btn_MoonBanGoo").gameObject;
 			PublicControl.m_SceneControl.Open_Friend_Panel();
-			TestGame.RunUntil(() => Text("Friend_Win(Clone)/Object_Friend_Count") != "");
+			TestGame.RunUntil(() => TestGame.Text("Friend_Win(Clone)/Object_Friend_Count") != "");
 
-			Assert.Equal("1 / " + TestGame.Server.World.MaxFriends, Text("Friend_Win(Clone)/Object_Friend_Count"));
+			Assert.Equal("1 / " + TestGame.Server.World.MaxFriends, TestGame.Text("Friend_Win(Clone)/Object_Friend_Count"));
 		}
 
 		// ---- helpers ----
 
 		private static RPGTextMesh OpenMailbox()
 		{
-			mail_main mail = Window<mail_main>("Mail_Win", "listObj", "label_new_mail:text", "listPageObj");
+			mail_main mail = TestGame.Window<mail_main>("Mail_Win", "listObj", "label_new_mail:text", "listPageObj");
 			mail.listObj.AddComponent<UIGrid>();
 			Scenes.Label(Scenes.Child(mail.listPageObj, "friend_page"));
 			PublicControl.m_SceneControl.obj_MailPanel = mail.gameObject;
 			PublicControl.m_SceneControl.Open_Mail_List();
 			return GameObject.Find("Mail_Win(Clone)/label_new_mail").GetComponent<RPGTextMesh>();
-		}
-
-		private static string Text(string path)
-		{
-			return GameObject.Find(path).GetComponent<RPGTextMesh>().Text;
-		}
-
-		/// <summary>A window prefab as its inspector holds it: a PlayMakerFSM and T, its named fields set as the start sets them.</summary>
-		private static T Window<T>(string name, params string[] fields) where T : Component
-		{
-			return Scenes.Fields(Scenes.Prefab(name, typeof(PlayMakerFSM)).AddComponent<T>(), fields);
 		}
 
 		private static string ClosedPortUrl()

@@ -46,10 +46,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheShopRefusesAnUnpaidStorePurchaseAndStaysOpenForTheNext()
 		{
-			TestGame.NewDevice();
-			TestGame.NewGuest("Payno");
-			TestGame.RunUntil(() => EngineHost.CurrentScene == "3_tutorial");
-			GameServer.User user = TestGame.Server.World.Users[Load.LoadString("UUID")];
+			GameServer.User user = TestGame.NewPlayer("Payno");
 			TestGame.ToGarden();
 			Shop_Store_Main shop = OpenShop(0, "1");
 
@@ -68,10 +65,7 @@ namespace Game.Tests
 		[Fact]
 		public void AStorePurchaseThatTheTestPaysReachesTheServerAndTheWallet()
 		{
-			TestGame.NewDevice();
-			TestGame.NewGuest("Payyes");
-			TestGame.RunUntil(() => EngineHost.CurrentScene == "3_tutorial");
-			GameServer.User user = TestGame.Server.World.Users[Load.LoadString("UUID")];
+			GameServer.User user = TestGame.NewPlayer("Payyes");
 			TestGame.ToGarden();
 			Shop_Store_Main shop = OpenShop(0, "1");
 
@@ -95,9 +89,7 @@ namespace Game.Tests
 		[Fact]
 		public void AShopBuyWithTooFewStarsOffersTheStarShopAndLeavesTheShopOpen()
 		{
-			TestGame.NewDevice();
-			TestGame.NewGuest("Payless");
-			TestGame.RunUntil(() => EngineHost.CurrentScene == "3_tutorial");
+			TestGame.NewPlayer("Payless");
 			TestGame.ToGarden();
 			Shop_Store_Main shop = OpenShop(1, "3");
 			msystem.ChangeUserData(2, msystem.LoadUserData()[2], false);

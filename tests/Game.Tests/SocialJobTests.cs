@@ -20,12 +20,12 @@ namespace Game.Tests
 
 			TestGame.Tap("TitlePanel GameStart", "NickName(Clone)/inputnickPanel Insert Taken", "NickName(Clone) Check_NickName");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
-			Assert.Equal(msystem.TextLoad(173), Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(msystem.TextLoad(173), TestGame.Text("Alert_Win(Clone)/Label_Content"));
 			Assert.Equal("UI_check_nick_2", GameObject.Find("NickName(Clone)").GetComponent<titl_nickname>().Icon_CheckNick.CurrentSprite.name);
 
 			TestGame.Tap("Alert_Win(Clone) CloseWin", "NickName(Clone) Start_Guest");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
-			Assert.Equal(msystem.TextLoad(337), Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(msystem.TextLoad(337), TestGame.Text("Alert_Win(Clone)/Label_Content"));
 		}
 
 		[Fact]
@@ -52,7 +52,7 @@ namespace Game.Tests
 		[Fact]
 		public void AGuestRegistersAnOwnIdFromTheMenuAndLogsInWithItOnAnotherDevice()
 		{
-			GameServer.User user = Player("Reggie");
+			GameServer.User user = TestGame.NewPlayer("Reggie");
 			TestGame.ToGarden();
 			Menu_Panel menu = OpenMenu();
 			PublicControl.m_SceneControl.obj_RegistAccount = AccountMainPrefab();
@@ -64,7 +64,7 @@ namespace Game.Tests
 			TestGame.RunUntil(() => Memory.Instance.Account == 2);
 			Assert.Equal("reggieid", user.AccountId);
 			Assert.Equal(2, user.AccountType);
-			TestGame.RunUntil(() => Text("Menu_Panel(Clone)/Menu_account/Menu_Label") == msystem.TextLoad(343));
+			TestGame.RunUntil(() => TestGame.Text("Menu_Panel(Clone)/Menu_account/Menu_Label") == msystem.TextLoad(343));
 
 			TestGame.NewDevice();
 			TestGame.BootToTitle();
@@ -98,7 +98,7 @@ namespace Game.Tests
 			Type("Account_ResetPass(Clone)/Step_2_Answer/input_answer", "wrong");
 			TestGame.Tap("Account_ResetPass(Clone) ConfirmAnswer");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
-			Assert.Equal(msystem.TextLoad(213), Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(msystem.TextLoad(213), TestGame.Text("Alert_Win(Clone)/Label_Content"));
 			TestGame.Tap("Alert_Win(Clone) CloseWin");
 
 			Type("Account_ResetPass(Clone)/Step_2_Answer/input_answer", "rex");
@@ -109,7 +109,7 @@ namespace Game.Tests
 			TestGame.Tap("Account_ResetPass(Clone) ResetPassword");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
 
-			Assert.Equal(msystem.TextLoad(214), Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(msystem.TextLoad(214), TestGame.Text("Alert_Win(Clone)/Label_Content"));
 			Assert.Equal(scr_PasswordEnc.GetEncPassword("new22"), user.Password);
 			Assert.False(TestGame.Shown("Account_ResetPass"));
 		}
@@ -117,19 +117,19 @@ namespace Game.Tests
 		[Fact]
 		public void AnOwnIdPlayerChangesThePasswordFromTheMenu()
 		{
-			GameServer.User user = Player("Chang");
+			GameServer.User user = TestGame.NewPlayer("Chang");
 			user.AccountType = 2;
 			user.AccountId = "changid";
 			user.Question = "Color?";
 			user.Answer = scr_PasswordEnc.GetEncPassword("blue");
 			TestGame.ToGarden();
-			PublicControl.m_SceneControl.obj_ChangePass_Panel = Window<Menu_ChangePass>("Menu_ChangePass", "Icon_Check", "Question_Text", "UserId_Text",
+			PublicControl.m_SceneControl.obj_ChangePass_Panel = TestGame.Window<Menu_ChangePass>("Menu_ChangePass", "Icon_Check", "Question_Text", "UserId_Text",
 				"input_answer", "input_resetpw1", "input_resetpw2").gameObject;
 
 			OpenMenu().TouchedMenu(MenuButton("Menu_account"));
 			TestGame.RunUntil(() => TestGame.Shown("Menu_ChangePass"));
-			Assert.Equal("Color?", Text("Menu_ChangePass(Clone)/Question_Text"));
-			Assert.Equal("chang**", Text("Menu_ChangePass(Clone)/UserId_Text"));
+			Assert.Equal("Color?", TestGame.Text("Menu_ChangePass(Clone)/Question_Text"));
+			Assert.Equal("chang**", TestGame.Text("Menu_ChangePass(Clone)/UserId_Text"));
 
 			Type("Menu_ChangePass(Clone)/input_answer", "blue");
 			TestGame.Tap("Menu_ChangePass(Clone) Check_Answer");
@@ -139,14 +139,14 @@ namespace Game.Tests
 			TestGame.Tap("Menu_ChangePass(Clone) ResetPassword", "Confirm_Win(Clone) Confirm");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
 
-			Assert.Equal(msystem.TextLoad(341), Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(msystem.TextLoad(341), TestGame.Text("Alert_Win(Clone)/Label_Content"));
 			Assert.Equal(scr_PasswordEnc.GetEncPassword("fresh1"), user.Password);
 		}
 
 		[Fact]
 		public void DeletingTheAccountNeedsTheShownCodeThenClearsBothSidesAndRestarts()
 		{
-			GameServer.User user = Player("Leaver");
+			GameServer.User user = TestGame.NewPlayer("Leaver");
 			TestGame.ToGarden();
 			OpenOptions();
 
@@ -154,11 +154,11 @@ namespace Game.Tests
 			Type("Input_Win(Clone)/inputPanel", "0");
 			TestGame.Tap("Input_Win(Clone) Confirm");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
-			Assert.Equal(msystem.TextLoad(293), Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(msystem.TextLoad(293), TestGame.Text("Alert_Win(Clone)/Label_Content"));
 			Assert.True(TestGame.Server.World.Users.ContainsKey(user.Uuid));
 
 			TestGame.Tap("Alert_Win(Clone) CloseWin", "Menu_Config(Clone) DeleteAccount", "Confirm_Win(Clone) Confirm");
-			string code = Regex.Match(Text("Input_Win(Clone)/Label_Content"), "[0-9]{4}").Value;
+			string code = Regex.Match(TestGame.Text("Input_Win(Clone)/Label_Content"), "[0-9]{4}").Value;
 			Type("Input_Win(Clone)/inputPanel", code);
 			TestGame.Tap("Input_Win(Clone) Confirm");
 			TestGame.RunUntil(() => EngineHost.CurrentScene == "0_logo");
@@ -170,7 +170,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheResetChoiceAfterALostAccountStartsAgainAsANewInstall()
 		{
-			GameServer.User user = Player("Lost");
+			GameServer.User user = TestGame.NewPlayer("Lost");
 			TestGame.Server.World.Users.Remove(user.Uuid);
 			TestGame.Restart();
 			EngineHost.LoadScene("0_logo");
@@ -188,9 +188,9 @@ namespace Game.Tests
 		[Fact]
 		public void ANicknameChangeCostsItsStarsOnBothSides()
 		{
-			GameServer.User user = Player("Before");
+			GameServer.User user = TestGame.NewPlayer("Before");
 			TestGame.ToGarden();
-			Friend_Edit edit = Window<Friend_Edit>("Friend_Edit", "input_nickname", "input_comment", "default_nickname", "default_comment",
+			Friend_Edit edit = TestGame.Window<Friend_Edit>("Friend_Edit", "input_nickname", "input_comment", "default_nickname", "default_comment",
 				"price_icon", "price_value", "avata_icon", "illust_friend");
 			edit.illust_friend.AddComponent<Friend_Illust>();
 			PublicControl.m_SceneControl.obj_FriendEditPanel = edit.gameObject;
@@ -203,7 +203,7 @@ namespace Game.Tests
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
 
 			int price = msystem.SettingLoad("friend_nick_change_price").ToInt();
-			Assert.Equal(msystem.TextLoad(171), Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(msystem.TextLoad(171), TestGame.Text("Alert_Win(Clone)/Label_Content"));
 			Assert.Equal("After", user.Nick);
 			Assert.Equal("After", Memory.Instance.user_nick);
 			Assert.Equal(10 - price, user.Star);
@@ -215,7 +215,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheMenuShowsTheUnreadMailCountAndTheGuestsAccountLabel()
 		{
-			GameServer.User user = Player("Menno");
+			GameServer.User user = TestGame.NewPlayer("Menno");
 			user.Mails.Add(new GameServer.Mail { Idx = user.NextMailIdx++, ItemType = 1, ItemId = 1, ItemCount = 5, Sent = System.DateTime.Now, Title = "Hi", Message = "Coins" });
 			TestGame.ToGarden();
 
@@ -223,14 +223,14 @@ namespace Game.Tests
 			TestGame.RunUntil(() => GameObject.Find("Menu_Panel(Clone)/mail_badge") != null);
 
 			Assert.Equal("1", GameObject.Find("Menu_Panel(Clone)/mail_badge/label_mail_count").GetComponent<tk2dTextMesh>().text);
-			Assert.Equal(msystem.TextLoad(66), Text("Menu_Panel(Clone)/Menu_account/Menu_Label"));
+			Assert.Equal(msystem.TextLoad(66), TestGame.Text("Menu_Panel(Clone)/Menu_account/Menu_Label"));
 			Assert.False(GameObject.Find("Menu_Panel(Clone)").transform.Find("Menu_Adpopcorn").gameObject.activeSelf);
 		}
 
 		[Fact]
 		public void ThePushOptionIsSetOnTheServerAndTheSoundOptionsLocally()
 		{
-			GameServer.User user = Player("Opty");
+			GameServer.User user = TestGame.NewPlayer("Opty");
 			TestGame.ToGarden();
 			Menu_Config config = OpenOptions();
 			bool push = Load.LoadBool("SET_PUSH");
@@ -249,10 +249,10 @@ namespace Game.Tests
 		[Fact]
 		public void ReadingAHelpTopicShowsItsTextAndClearsItsNewMark()
 		{
-			Player("Helpy");
+			TestGame.NewPlayer("Helpy");
 			TestGame.ToGarden();
 			OpenMenu();
-			Menu_Help help = Window<Menu_Help>("Menu_Help", "Obj_Title_Text", "Obj_List_Grid");
+			Menu_Help help = TestGame.Window<Menu_Help>("Menu_Help", "Obj_Title_Text", "Obj_List_Grid");
 			for (int i = 0; i < 3; i++)
 			{
 				GameObject slot = Scenes.Child(help.Obj_List_Grid.gameObject, "slot_" + i, typeof(Menu_Help_Slot));
@@ -269,13 +269,13 @@ namespace Game.Tests
 			Assert.True(Load.LoadBoolArray("HELPCHECKED")[id.ToInt() - 1]);
 			Assert.False(GameObject.Find("Menu_Help(Clone)/Obj_List_Grid/slot_0").transform.Find("new").gameObject.activeSelf);
 			Assert.Equal(OwlDataAssetComponent.OwlDataAssetManager.Instance.GetDataById("db_help", "text", id).Replace("/n", System.Environment.NewLine),
-				Text("Text_Win(Clone)/Label_Content"));
+				TestGame.Text("Text_Win(Clone)/Label_Content"));
 		}
 
 		[Fact]
 		public void TheMenuReplaysTheTutorialAfterTheConfirm()
 		{
-			Player("Replay");
+			TestGame.NewPlayer("Replay");
 			TestGame.ToGarden();
 
 			OpenMenu().TouchedMenu(MenuButton("Menu_Tutorial"));
@@ -288,7 +288,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheStaffCreditsListTheStaffTable()
 		{
-			Player("Staffy");
+			TestGame.NewPlayer("Staffy");
 			TestGame.ToGarden();
 			GameObject staff = Scenes.Prefab("Menu_Staff", typeof(PlayMakerFSM));
 			Scenes.Child(staff, "Object_Text", typeof(UILabel), typeof(BoxCollider2D));
@@ -305,13 +305,13 @@ namespace Game.Tests
 		[Fact]
 		public void TheBackKeysExitDialogCanRestartTheGameFromTheUpdate()
 		{
-			Player("Backy");
+			TestGame.NewPlayer("Backy");
 			TestGame.ToGarden();
 			GameObject back = new GameObject("BackKey");
 			back.AddComponent<android_backkey>();
 
 			back.SendMessage("OpenSysWin");
-			Assert.Equal(msystem.TextLoad(28), Text("Game_Exit(Clone)/Label_Content"));
+			Assert.Equal(msystem.TextLoad(28), TestGame.Text("Game_Exit(Clone)/Label_Content"));
 			TestGame.Tap("Game_Exit(Clone) Confirm2");
 			TestGame.RunUntil(() => EngineHost.CurrentScene == "1_update");
 		}
@@ -321,7 +321,7 @@ namespace Game.Tests
 		[Fact]
 		public void APresentSentToAFriendWaitsForThemAndOneFromThemIsTaken()
 		{
-			GameServer.User user = Player("Giver");
+			GameServer.User user = TestGame.NewPlayer("Giver");
 			GameServer.User friend = Friend(user, "Taker");
 			user.PresentsWaiting[friend.Uuid] = 1;
 			TestGame.ToGarden();
@@ -330,7 +330,7 @@ namespace Game.Tests
 
 			TestGame.Tap("Friend_List(Clone)/Object_Friend_Grid/1 PresentSend");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
-			Assert.Equal(msystem.TextLoad(140), Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(msystem.TextLoad(140), TestGame.Text("Alert_Win(Clone)/Label_Content"));
 			Assert.Equal(1, friend.PresentsWaiting[user.Uuid]);
 			TestGame.Tap("Alert_Win(Clone) CloseWin");
 			TestGame.RunUntil(() => GameObject.Find("Loading(Clone)") == null);
@@ -344,7 +344,7 @@ namespace Game.Tests
 		[Fact]
 		public void ARemovedFriendLeavesBothLists()
 		{
-			GameServer.User user = Player("Parter");
+			GameServer.User user = TestGame.NewPlayer("Parter");
 			GameServer.User friend = Friend(user, "Parted");
 			TestGame.ToGarden();
 			OpenFriendList();
@@ -352,7 +352,7 @@ namespace Game.Tests
 			TestGame.Tap("Friend_List(Clone)/Object_Friend_Grid/1 DeleteFriend", "Confirm_Win(Clone) Confirm");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
 
-			Assert.Equal(msystem.TextLoad(124), Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(msystem.TextLoad(124), TestGame.Text("Alert_Win(Clone)/Label_Content"));
 			Assert.DoesNotContain(friend.Uuid, user.Friends);
 			Assert.DoesNotContain(user.Uuid, friend.Friends);
 		}
@@ -360,7 +360,7 @@ namespace Game.Tests
 		[Fact]
 		public void HelpingAFriendsExplorationPaysItsCoinsWhenTheFriendListOpens()
 		{
-			GameServer.User user = Player("Helper");
+			GameServer.User user = TestGame.NewPlayer("Helper");
 			GameServer.User friend = Friend(user, "Helped");
 			TestGame.Server.World.Helps.Add(new GameServer.Help { Owner = friend.Uuid, Helper = user.Uuid, Used = System.DateTime.Now, Claimable = true });
 			TestGame.ToGarden();
@@ -370,7 +370,7 @@ namespace Game.Tests
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
 
 			int reward = TestGame.Server.World.HelpRewardMoney;
-			Assert.Equal(string.Format(msystem.TextLoad(238), 1, reward), Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(string.Format(msystem.TextLoad(238), 1, reward), TestGame.Text("Alert_Win(Clone)/Label_Content"));
 			Assert.Equal(coins + reward, msystem.LoadUserData()[1]);
 			Assert.Equal(user.Money, msystem.LoadUserData()[1]);
 		}
@@ -378,10 +378,10 @@ namespace Game.Tests
 		[Fact]
 		public void AFriendRequestFromTheFindWindowReachesTheOtherPlayer()
 		{
-			GameServer.User user = Player("Seeker");
+			GameServer.User user = TestGame.NewPlayer("Seeker");
 			TestGame.Server.World.NewUser(0, null).Nick = "Findme";
 			TestGame.ToGarden();
-			Friend_Find find = Window<Friend_Find>("Friend_Find", "inputnickPanel", "InfoLabel", "PagePanel", "ListGrid");
+			Friend_Find find = TestGame.Window<Friend_Find>("Friend_Find", "inputnickPanel", "InfoLabel", "PagePanel", "ListGrid");
 			foreach (string page in new string[] { "friend_page_next", "friend_page_prev" }) Scenes.Child(find.PagePanel, page);
 			Scenes.Label(Scenes.Child(find.PagePanel, "friend_page"));
 			find.ListGrid.AddComponent<UIGrid>();
@@ -395,19 +395,19 @@ namespace Game.Tests
 			TestGame.Tap("Friend_Find(Clone)/ListGrid/0 FriendKudasai");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
 
-			Assert.Equal(msystem.TextLoad(131), Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(msystem.TextLoad(131), TestGame.Text("Alert_Win(Clone)/Label_Content"));
 			Assert.Contains(user.Uuid, TestGame.Server.World.Users[other].FriendRequests);
 		}
 
 		[Fact]
 		public void AnAcceptedFriendRequestMakesBothFriends()
 		{
-			GameServer.User user = Player("Accepter");
+			GameServer.User user = TestGame.NewPlayer("Accepter");
 			GameServer.User asker = TestGame.Server.World.NewUser(0, null);
 			asker.Nick = "Asker";
 			user.FriendRequests.Add(asker.Uuid);
 			TestGame.ToGarden();
-			Friend_Request request = Window<Friend_Request>("Friend_Request", "Label_Request_Count", "Label_Friend_Count", "PagePanel", "ListGrid");
+			Friend_Request request = TestGame.Window<Friend_Request>("Friend_Request", "Label_Request_Count", "Label_Friend_Count", "PagePanel", "ListGrid");
 			foreach (string page in new string[] { "friend_page_next", "friend_page_prev" }) Scenes.Child(request.PagePanel, page);
 			Scenes.Label(Scenes.Child(request.PagePanel, "friend_page"));
 			request.ListGrid.AddComponent<UIGrid>();
@@ -419,7 +419,7 @@ namespace Game.Tests
 			TestGame.Tap("Friend_Request(Clone)/ListGrid/0 RequestAccept");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
 
-			Assert.Equal(msystem.TextLoad(136), Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(msystem.TextLoad(136), TestGame.Text("Alert_Win(Clone)/Label_Content"));
 			Assert.Contains(asker.Uuid, user.Friends);
 			Assert.Contains(user.Uuid, asker.Friends);
 			Assert.Empty(user.FriendRequests);
@@ -428,11 +428,11 @@ namespace Game.Tests
 		[Fact]
 		public void AnOwnedBadgeIsEquippedOnBothSidesFromTheFriendList()
 		{
-			GameServer.User user = Player("Badger");
+			GameServer.User user = TestGame.NewPlayer("Badger");
 			user.Badges.Add(1);
 			TestGame.ToGarden();
 			OpenFriendList();
-			Friend_ChangeBadge change = Window<Friend_ChangeBadge>("Friend_ChangeBadge", "obj_Grid", "m_btn_reset", "m_btn_buy", "lbl_Page");
+			Friend_ChangeBadge change = TestGame.Window<Friend_ChangeBadge>("Friend_ChangeBadge", "obj_Grid", "m_btn_reset", "m_btn_buy", "lbl_Page");
 			GameObject item = Scenes.Child(change.obj_Grid.gameObject, "item");
 			Scenes.Child(item, "item_clip", typeof(tk2dSprite), typeof(tk2dSpriteAnimator));
 			foreach (string label in new string[] { "name", "skill" }) Scenes.Label(Scenes.Child(item, label));
@@ -444,7 +444,7 @@ namespace Game.Tests
 			GameObject.Find("Friend_ChangeBadge(Clone)").SendMessage("TouchedItem", GameObject.Find("Friend_ChangeBadge(Clone)/obj_Grid/1/button"));
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
 
-			Assert.Equal(msystem.TextLoad(531), Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(msystem.TextLoad(531), TestGame.Text("Alert_Win(Clone)/Label_Content"));
 			Assert.Equal(1, user.BadgeSlots[1]);
 			Assert.Equal("1", Memory.Instance.user_Equip_slot_1_badge);
 		}
@@ -454,11 +454,11 @@ namespace Game.Tests
 		[Fact]
 		public void AMailsBadgeIsTakenOnceAndKept()
 		{
-			GameServer.User user = Player("Mailer");
+			GameServer.User user = TestGame.NewPlayer("Mailer");
 			GameServer.Mail mail = new GameServer.Mail { Idx = user.NextMailIdx++, ItemType = 8, ItemId = 2, ItemCount = 1, Sent = System.DateTime.Now, Title = "Gift", Message = "Badge" };
 			user.Mails.Add(mail);
 			TestGame.ToGarden();
-			mail_main box = Window<mail_main>("Mail_Win", "listObj", "label_new_mail:text", "listPageObj");
+			mail_main box = TestGame.Window<mail_main>("Mail_Win", "listObj", "label_new_mail:text", "listPageObj");
 			box.listObj.AddComponent<UIGrid>();
 			Scenes.Label(Scenes.Child(box.listPageObj, "friend_page"));
 			mail_list row = new GameObject("mail_row").AddComponent<mail_list>();
@@ -471,7 +471,7 @@ namespace Game.Tests
 			TestGame.Tap("mail_row GetMailBtn");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
 
-			Assert.Equal(msystem.TextLoad(106), Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(msystem.TextLoad(106), TestGame.Text("Alert_Win(Clone)/Label_Content"));
 			Assert.True(mail.Received);
 			Assert.Contains(2, user.Badges);
 			Assert.True(msystem.LoadEquipInven("2"));
@@ -480,7 +480,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheDailyRewardOfTheFirstDayIsPaidOnBothSides()
 		{
-			GameServer.User user = Player("Daily");
+			GameServer.User user = TestGame.NewPlayer("Daily");
 			TestGame.ToGarden();
 			TestGame.RunUntil(() => TestGame.Shown("DailyReward_Panel"));
 			int coins = msystem.LoadUserData()[1];
@@ -497,7 +497,7 @@ namespace Game.Tests
 		[Fact]
 		public void ACouponSendsItsRewardByMailOnlyOnce()
 		{
-			GameServer.User user = Player("Couponer");
+			GameServer.User user = TestGame.NewPlayer("Couponer");
 			TestGame.ToGarden();
 			Menu_Panel menu = OpenMenu();
 
@@ -507,7 +507,7 @@ namespace Game.Tests
 				Type("Input_Win(Clone)/inputPanel", "welcome");
 				TestGame.Tap("Input_Win(Clone) Confirm");
 				TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
-				Assert.Equal(msystem.TextLoad(i == 0 ? 298 : 302), Text("Alert_Win(Clone)/Label_Content"));
+				Assert.Equal(msystem.TextLoad(i == 0 ? 298 : 302), TestGame.Text("Alert_Win(Clone)/Label_Content"));
 				TestGame.Tap("Alert_Win(Clone) CloseWin");
 			}
 
@@ -540,10 +540,10 @@ namespace Game.Tests
 		[Fact]
 		public void TheMenusNoticeShowsEvenANoticeHiddenForToday()
 		{
-			Player("Noticer");
+			TestGame.NewPlayer("Noticer");
 			TestGame.ToGarden();
 			msystem.SaveLocal_String("NoToday1", System.DateTime.Today.ToString());
-			title_notice notice = Window<title_notice>("InGame_Notice", "notice_view_btn", "notoday_check", "text_url_button");
+			title_notice notice = TestGame.Window<title_notice>("InGame_Notice", "notice_view_btn", "notoday_check", "text_url_button");
 			PublicControl.m_SceneControl.obj_InGameNotice = notice.gameObject;
 
 			OpenMenu().TouchedMenu(MenuButton("Menu_notice"));
@@ -572,15 +572,6 @@ namespace Game.Tests
 		}
 
 		// ---- helpers ----
-
-		/// <summary>A new device with a guest made through the title, at the tutorial; the server's record of it.</summary>
-		private static GameServer.User Player(string nick)
-		{
-			TestGame.NewDevice();
-			TestGame.NewGuest(nick);
-			TestGame.RunUntil(() => EngineHost.CurrentScene == "3_tutorial");
-			return TestGame.Server.World.Users[Load.LoadString("UUID")];
-		}
 
 		private static GameServer.User OwnAccount(string id, string password, string question, string answer)
 		{
@@ -618,7 +609,7 @@ namespace Game.Tests
 		/// <summary>The friend list (own row and one friend row) opened by the garden's scene control, shown once its requests are done.</summary>
 		private static Friend_GetList OpenFriendList()
 		{
-			Friend_GetList list = Window<Friend_GetList>("Friend_List", "Object_Friend_Grid", "Object_Request_Badge", "Object_Request_Count",
+			Friend_GetList list = TestGame.Window<Friend_GetList>("Friend_List", "Object_Friend_Grid", "Object_Request_Badge", "Object_Request_Count",
 				"Object_Friend_Count", "Object_Water_Count", "Object_Btn_RemoveToggle", "Btn_PresentTake", "Btn_PresentGive", "Object_MenuGrid", "Btn_MoonBanGoo");
 			list.gameObject.AddComponent<Friend_Present>();
 			list.gameObject.AddComponent<Friend_Delete>();
@@ -645,8 +636,8 @@ namespace Game.Tests
 		/// <summary>The account window with its two panels: create (from the menu) and reset/login (from the title).</summary>
 		private static GameObject AccountMainPrefab()
 		{
-			Account_Main main = Window<Account_Main>("Account_Main", "label_alert");
-			main.obj_CreateAccount_Panel = Window<Account_CreateAccount>("Account_CreateAccount", "input_userid", "input_resetpw1", "input_resetpw2",
+			Account_Main main = TestGame.Window<Account_Main>("Account_Main", "label_alert");
+			main.obj_CreateAccount_Panel = TestGame.Window<Account_CreateAccount>("Account_CreateAccount", "input_userid", "input_resetpw1", "input_resetpw2",
 				"input_question", "input_answer", "input_answer2").gameObject;
 			main.obj_ChangePass_Panel = ResetPassPrefab();
 			return main.gameObject;
@@ -654,7 +645,7 @@ namespace Game.Tests
 
 		private static GameObject ResetPassPrefab()
 		{
-			Account_ResetPass reset = Window<Account_ResetPass>("Account_ResetPass", "Step_1_Login", "Step_2_Answer", "Step_3_Reset", "input_userid", "input_userpw");
+			Account_ResetPass reset = TestGame.Window<Account_ResetPass>("Account_ResetPass", "Step_1_Login", "Step_2_Answer", "Step_3_Reset", "input_userid", "input_userpw");
 			reset.label_question = Scenes.Label(Scenes.Child(reset.Step_2_Answer, "label_question"));
 			reset.input_answer = Scenes.Child(reset.Step_2_Answer, "input_answer").AddComponent<UIInput>();
 			reset.input_resetpw1 = Scenes.Child(reset.Step_3_Reset, "input_resetpw1").AddComponent<UIInput>();
@@ -665,7 +656,7 @@ namespace Game.Tests
 		/// <summary>The garden's main menu opened by its scene control: the buttons the menu names, the mail badge.</summary>
 		private static Menu_Panel OpenMenu()
 		{
-			Menu_Panel menu = Window<Menu_Panel>("Menu_Panel", "MenuGrid", "obj_menu_invite", "obj_menu_moregames");
+			Menu_Panel menu = TestGame.Window<Menu_Panel>("Menu_Panel", "MenuGrid", "obj_menu_invite", "obj_menu_moregames");
 			menu.label_mail_count = Scenes.Child(Scenes.Child(menu.gameObject, "mail_badge"), "label_mail_count").AddComponent<tk2dTextMesh>();
 			foreach (string button in new string[] { "Menu_account", "Menu_Coupon", "Menu_Adpopcorn", "Menu_Tutorial", "Menu_Staff", "Menu_notice", "Menu_Invite" })
 				Scenes.Child(menu.gameObject, button);
@@ -684,7 +675,7 @@ namespace Game.Tests
 
 		private static Menu_Config OpenOptions()
 		{
-			Menu_Config config = Window<Menu_Config>("Menu_Config", "Version_Label", "Btn_Quit", "Toggle_SE", "Toggle_PUSH", "Toggle_VOICE_PLAY",
+			Menu_Config config = TestGame.Window<Menu_Config>("Menu_Config", "Version_Label", "Btn_Quit", "Toggle_SE", "Toggle_PUSH", "Toggle_VOICE_PLAY",
 				"Slider_BGM", "Slider_GroupCount", "GroupCount_Label");
 			PublicControl.m_SceneControl.obj_GameOption = config.gameObject;
 			PublicControl.m_SceneControl.Open_GameOption();
@@ -696,15 +687,5 @@ namespace Game.Tests
 			GameObject.Find(path).GetComponent<UIInput>().value = text;
 		}
 
-		private static string Text(string path)
-		{
-			return GameObject.Find(path).GetComponent<RPGTextMesh>().Text;
-		}
-
-		/// <summary>A window prefab as its inspector holds it: a PlayMakerFSM and T, its named fields set as the start sets them.</summary>
-		private static T Window<T>(string name, params string[] fields) where T : Component
-		{
-			return Scenes.Fields(Scenes.Prefab(name, typeof(PlayMakerFSM)).AddComponent<T>(), fields);
-		}
 	}
 }

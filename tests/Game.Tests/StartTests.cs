@@ -20,10 +20,7 @@ namespace Game.Tests
 		[Fact]
 		public void AReturningPlayerReachesTheGardenWithTheServersState()
 		{
-			TestGame.NewDevice();
-			TestGame.NewGuest("Bud");
-			TestGame.RunUntil(() => EngineHost.CurrentScene == "3_tutorial");
-			GameServer.User user = TestGame.Server.World.Users[Load.LoadString("UUID")];
+			GameServer.User user = TestGame.NewPlayer("Bud");
 			user.Money = 4321;
 
 			TestGame.ToGarden();

@@ -80,6 +80,28 @@ namespace Game.Tests
 			Tap("NickName(Clone) Start_Guest", "Confirm_Win(Clone) Confirm");
 		}
 
+		/// <summary>A new device with a guest made through the title, at the tutorial; the server's record of it.</summary>
+		public static GameServer.User NewPlayer(string nick)
+		{
+			NewDevice();
+			NewGuest(nick);
+			RunUntil(() => EngineHost.CurrentScene == "3_tutorial");
+			return Server.World.Users[Load.LoadString("UUID")];
+		}
+
+		/// <summary>A window prefab as its inspector holds it: a PlayMakerFSM and T, its named fields set as the start sets them.</summary>
+		public static T Window<T>(string name, params string[] fields) where T : Component
+		{
+			return Scenes.Fields(Scenes.Prefab(name, typeof(PlayMakerFSM)).AddComponent<T>(), fields);
+		}
+
+		/// <summary>The text of the label at path; null when there is no such object.</summary>
+		public static string Text(string path)
+		{
+			GameObject go = GameObject.Find(path);
+			return go == null ? null : go.GetComponent<RPGTextMesh>().Text;
+		}
+
 		/// <summary>The app started again on the same device: saved data and server kept, the start's root and scenes anew.</summary>
 		public static void Restart()
 		{
