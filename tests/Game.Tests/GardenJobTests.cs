@@ -22,11 +22,11 @@ namespace Game.Tests
 			Assert.Equal(Vector3.one, GameObject.Find("Pot1").transform.localScale);
 			Assert.Equal(Vector3.zero, GameObject.Find("Pot2").transform.localScale);
 			Assert.Equal(string.Format(msystem.TextLoad(48), 2), GameObject.Find("Pot2_buy/PotBuy_Text").GetComponent<RPGTextMesh>().Text);
-			Assert.Equal("flower_0_1", Sprite("Garden_Pot/Pot1/Flower1"));
-			Assert.Equal("UI_time_m", Sprite("Garden_Pot/Pot1/Flower1/_time_show"));
+			Assert.Equal("flower_0_1", TestGame.Sprite("Garden_Pot/Pot1/Flower1"));
+			Assert.Equal("UI_time_m", TestGame.Sprite("Garden_Pot/Pot1/Flower1/_time_show"));
 			Assert.Equal("40", GameObject.Find("Garden_Pot/Pot1/Flower1/_time_value").GetComponent<tk2dTextMesh>().text);
 			bool day = 6 <= Memory.Instance.SeverTimeHour && Memory.Instance.SeverTimeHour < 18;
-			Assert.Equal(day ? "Garden_BG_0" : "Garden_BG_1", Sprite("Garden_MainBg/obj_bg"));
+			Assert.Equal(day ? "Garden_BG_0" : "Garden_BG_1", TestGame.Sprite("Garden_MainBg/obj_bg"));
 		}
 
 		[Fact]
@@ -223,7 +223,7 @@ namespace Game.Tests
 			OpenSprinklerInfo();
 
 			TestGame.Tap("Garden_ItemInfo(Clone) TouchedUpgradeBtn", "Confirm_Win(Clone) Confirm");
-			TestGame.RunUntil(() => Sprite("Garden_Sprinkler") == "sprinkler_2");
+			TestGame.RunUntil(() => TestGame.Sprite("Garden_Sprinkler") == "sprinkler_2");
 
 			Assert.Equal(2, user.CoolTimes[1].ItemId);
 			Assert.Equal("2", msystem.LoadCoolTime(1)[3]);
@@ -263,7 +263,7 @@ namespace Game.Tests
 
 			skins.TouchedItem(GameObject.Find("Garden_ItemInfo(Clone)/m_grid/2"));
 			TestGame.Tap("Confirm_Win(Clone) Confirm");
-			Assert.Equal("sprinkler_star", Sprite("Garden_Sprinkler"));
+			Assert.Equal("sprinkler_star", TestGame.Sprite("Garden_Sprinkler"));
 		}
 
 		[Fact]
@@ -285,7 +285,7 @@ namespace Game.Tests
 			GameObject.Find("Garden_Pot_List(Clone)").GetComponent<Garden_Pot_List>().TouchedItem(GameObject.Find("Garden_Pot_List(Clone)/m_grid/4"));
 			TestGame.Tap("Confirm_Win(Clone) Confirm");
 
-			Assert.Equal("pot_2", Sprite("Pot1"));
+			Assert.Equal("pot_2", TestGame.Sprite("Pot1"));
 			Assert.Equal("pot_2", msystem.LoadLocal_String("KEY-PotImage-1", null));
 		}
 
@@ -364,11 +364,6 @@ namespace Game.Tests
 				f.Start = DateTime.Now;
 				f.Length = f.OriginLength = seconds;
 			}
-		}
-
-		private static string Sprite(string path)
-		{
-			return GameObject.Find(path).GetComponent<tk2dBaseSprite>().CurrentSprite.name;
 		}
 
 		private static HutongGames.PlayMaker.Fsm Fsm(string path)

@@ -54,7 +54,7 @@ namespace Game.Tests
 		{
 			GameServer.User user = TestGame.NewPlayer("Reggie");
 			TestGame.ToGarden();
-			Menu_Panel menu = OpenMenu();
+			Menu_Panel menu = TestGame.OpenMenu();
 			PublicControl.m_SceneControl.obj_RegistAccount = AccountMainPrefab();
 
 			menu.TouchedMenu(MenuButton("Menu_account"));
@@ -126,7 +126,7 @@ namespace Game.Tests
 			PublicControl.m_SceneControl.obj_ChangePass_Panel = TestGame.Window<Menu_ChangePass>("Menu_ChangePass", "Icon_Check", "Question_Text", "UserId_Text",
 				"input_answer", "input_resetpw1", "input_resetpw2").gameObject;
 
-			OpenMenu().TouchedMenu(MenuButton("Menu_account"));
+			TestGame.OpenMenu().TouchedMenu(MenuButton("Menu_account"));
 			TestGame.RunUntil(() => TestGame.Shown("Menu_ChangePass"));
 			Assert.Equal("Color?", TestGame.Text("Menu_ChangePass(Clone)/Question_Text"));
 			Assert.Equal("chang**", TestGame.Text("Menu_ChangePass(Clone)/UserId_Text"));
@@ -219,7 +219,7 @@ namespace Game.Tests
 			user.Mails.Add(new GameServer.Mail { Idx = user.NextMailIdx++, ItemType = 1, ItemId = 1, ItemCount = 5, Sent = System.DateTime.Now, Title = "Hi", Message = "Coins" });
 			TestGame.ToGarden();
 
-			OpenMenu();
+			TestGame.OpenMenu();
 			TestGame.RunUntil(() => GameObject.Find("Menu_Panel(Clone)/mail_badge") != null);
 
 			Assert.Equal("1", GameObject.Find("Menu_Panel(Clone)/mail_badge/label_mail_count").GetComponent<tk2dTextMesh>().text);
@@ -251,7 +251,7 @@ namespace Game.Tests
 		{
 			TestGame.NewPlayer("Helpy");
 			TestGame.ToGarden();
-			OpenMenu();
+			TestGame.OpenMenu();
 			Menu_Help help = TestGame.Window<Menu_Help>("Menu_Help", "Obj_Title_Text", "Obj_List_Grid");
 			for (int i = 0; i < 3; i++)
 			{
@@ -278,7 +278,7 @@ namespace Game.Tests
 			TestGame.NewPlayer("Replay");
 			TestGame.ToGarden();
 
-			OpenMenu().TouchedMenu(MenuButton("Menu_Tutorial"));
+			TestGame.OpenMenu().TouchedMenu(MenuButton("Menu_Tutorial"));
 			TestGame.Tap("Confirm_Win(Clone) Confirm");
 			TestGame.RunUntil(() => TestGame.Shown("Tutorial_Win"));
 
@@ -295,7 +295,7 @@ namespace Game.Tests
 			staff.AddComponent<Menu_Staff>().Object_Text = staff.transform.Find("Object_Text").gameObject;
 			PublicControl.m_SceneControl.obj_StaffInfo = staff;
 
-			OpenMenu().TouchedMenu(MenuButton("Menu_Staff"));
+			TestGame.OpenMenu().TouchedMenu(MenuButton("Menu_Staff"));
 			EngineHost.Frame();
 
 			var row = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_staff", "get", "1")[0];
@@ -385,7 +385,7 @@ namespace Game.Tests
 			foreach (string page in new string[] { "friend_page_next", "friend_page_prev" }) Scenes.Child(find.PagePanel, page);
 			Scenes.Label(Scenes.Child(find.PagePanel, "friend_page"));
 			find.ListGrid.AddComponent<UIGrid>();
-			Slot(find.ListGrid, "0");
+			TestGame.FriendSlot(find.ListGrid, "0");
 			PublicControl.m_SceneControl.obj_FriendFindPanel = find.gameObject;
 
 			PublicControl.m_SceneControl.Open_FriendFind_Panel();
@@ -411,7 +411,7 @@ namespace Game.Tests
 			foreach (string page in new string[] { "friend_page_next", "friend_page_prev" }) Scenes.Child(request.PagePanel, page);
 			Scenes.Label(Scenes.Child(request.PagePanel, "friend_page"));
 			request.ListGrid.AddComponent<UIGrid>();
-			Slot(request.ListGrid, "0");
+			TestGame.FriendSlot(request.ListGrid, "0");
 			PublicControl.m_SceneControl.obj_FriendRequestPanel = request.gameObject;
 
 			PublicControl.m_SceneControl.Open_FriendRequest_Panel();
@@ -499,7 +499,7 @@ namespace Game.Tests
 		{
 			GameServer.User user = TestGame.NewPlayer("Couponer");
 			TestGame.ToGarden();
-			Menu_Panel menu = OpenMenu();
+			Menu_Panel menu = TestGame.OpenMenu();
 
 			for (int i = 0; i < 2; i++)
 			{
@@ -546,7 +546,7 @@ namespace Game.Tests
 			title_notice notice = TestGame.Window<title_notice>("InGame_Notice", "notice_view_btn", "notoday_check", "text_url_button");
 			PublicControl.m_SceneControl.obj_InGameNotice = notice.gameObject;
 
-			OpenMenu().TouchedMenu(MenuButton("Menu_notice"));
+			TestGame.OpenMenu().TouchedMenu(MenuButton("Menu_notice"));
 			PlayMakerFSM fsm = GameObject.Find("InGame_Notice(Clone)").GetComponent<PlayMakerFSM>();
 			TestGame.RunUntil(() => fsm.Fsm.Variables.GetFsmTexture("Texture").Value != null);
 
@@ -592,20 +592,6 @@ namespace Game.Tests
 			return friend;
 		}
 
-		/// <summary>A friend row as the lists fill it: avatar, texts, badge and emoticon animators, illustration, present and delete buttons.</summary>
-		private static GameObject Slot(GameObject grid, string name)
-		{
-			GameObject slot = Scenes.Child(grid, name, typeof(Friend_Slot));
-			Scenes.Child(slot, "user_avata", typeof(tk2dSprite));
-			foreach (string label in new string[] { "user_name", "user_comment", "user_time" }) Scenes.Label(Scenes.Child(slot, label));
-			foreach (string count in new string[] { "user_mand_count", "user_illust_count" }) Scenes.Child(slot, count, typeof(tk2dTextMesh));
-			foreach (string clip in new string[] { "user_badge", "user_effect", "user_emoticon" }) Scenes.Child(slot, clip, typeof(tk2dSprite), typeof(tk2dSpriteAnimator));
-			Scenes.Child(slot, "user_illust", typeof(PlayMakerFSM), typeof(Friend_Illust));
-			foreach (string button in new string[] { "present_send", "present_take" }) Scenes.Child(slot, button, typeof(tk2dSprite), typeof(BoxCollider2D));
-			Scenes.Child(slot, "user_del");
-			return slot;
-		}
-
 		/// <summary>The friend list (own row and one friend row) opened by the garden's scene control, shown once its requests are done.</summary>
 		private static Friend_GetList OpenFriendList()
 		{
@@ -614,8 +600,8 @@ namespace Game.Tests
 			list.gameObject.AddComponent<Friend_Present>();
 			list.gameObject.AddComponent<Friend_Delete>();
 			list.Object_Friend_Grid.AddComponent<UIGrid>();
-			Slot(list.Object_Friend_Grid, "0_user");
-			Slot(list.Object_Friend_Grid, "1");
+			TestGame.FriendSlot(list.Object_Friend_Grid, "0_user");
+			TestGame.FriendSlot(list.Object_Friend_Grid, "1");
 			PublicControl.m_SceneControl.obj_FriendPanel = list.gameObject;
 			PublicControl.m_SceneControl.Open_Friend_Panel();
 			list = GameObject.Find("Friend_List(Clone)").GetComponent<Friend_GetList>();
@@ -651,21 +637,6 @@ namespace Game.Tests
 			reset.input_resetpw1 = Scenes.Child(reset.Step_3_Reset, "input_resetpw1").AddComponent<UIInput>();
 			reset.input_resetpw2 = Scenes.Child(reset.Step_3_Reset, "input_resetpw2").AddComponent<UIInput>();
 			return reset.gameObject;
-		}
-
-		/// <summary>The garden's main menu opened by its scene control: the buttons the menu names, the mail badge.</summary>
-		private static Menu_Panel OpenMenu()
-		{
-			Menu_Panel menu = TestGame.Window<Menu_Panel>("Menu_Panel", "MenuGrid", "obj_menu_invite", "obj_menu_moregames");
-			menu.label_mail_count = Scenes.Child(Scenes.Child(menu.gameObject, "mail_badge"), "label_mail_count").AddComponent<tk2dTextMesh>();
-			foreach (string button in new string[] { "Menu_account", "Menu_Coupon", "Menu_Adpopcorn", "Menu_Tutorial", "Menu_Staff", "Menu_notice", "Menu_Invite" })
-				Scenes.Child(menu.gameObject, button);
-			menu.obj_menu_account = menu.transform.Find("Menu_account").gameObject;
-			Scenes.Label(Scenes.Child(menu.obj_menu_account, "Menu_Label"));
-			PublicControl.m_SceneControl.obj_Menu_Panel = menu.gameObject;
-			PublicControl.m_SceneControl.Open_Menu_Panel();
-			TestGame.RunUntil(() => GameObject.Find("Loading(Clone)") == null);
-			return GameObject.Find("Menu_Panel(Clone)").GetComponent<Menu_Panel>();
 		}
 
 		private static GameObject MenuButton(string name)

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Collections.Generic;
 using GameStart;
 using UnityEngine;
 using Xunit;
@@ -93,6 +95,52 @@ namespace Game.Tests
 		public static T Window<T>(string name, params string[] fields) where T : Component
 		{
 			return Scenes.Fields(Scenes.Prefab(name, typeof(PlayMakerFSM)).AddComponent<T>(), fields);
+		}
+
+		/// <summary>A window prefab with every object field of T set as the inspector would (a child of that name).</summary>
+		public static T FullWindow<T>(string name) where T : Component
+		{
+			List<string> fields = new List<string>();
+			foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance))
+			{
+				if (f.FieldType == typeof(GameObject) || f.FieldType == typeof(tk2dBaseSprite) || (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)) fields.Add(f.Name);
+			}
+			return Window<T>(name, fields.ToArray());
+		}
+
+		/// <summary>The name of the sprite at path.</summary>
+		public static string Sprite(string path)
+		{
+			return GameObject.Find(path).GetComponent<tk2dBaseSprite>().CurrentSprite.name;
+		}
+
+		/// <summary>A row of the friend list as its prefab holds it.</summary>
+		public static GameObject FriendSlot(GameObject grid, string name)
+		{
+			GameObject slot = Scenes.Child(grid, name, typeof(Friend_Slot));
+			Scenes.Child(slot, "user_avata", typeof(tk2dSprite));
+			foreach (string label in new string[] { "user_name", "user_comment", "user_time" }) Scenes.Label(Scenes.Child(slot, label));
+			foreach (string count in new string[] { "user_mand_count", "user_illust_count" }) Scenes.Child(slot, count, typeof(tk2dTextMesh));
+			foreach (string clip in new string[] { "user_badge", "user_effect", "user_emoticon" }) Scenes.Child(slot, clip, typeof(tk2dSprite), typeof(tk2dSpriteAnimator));
+			Scenes.Child(slot, "user_illust", typeof(PlayMakerFSM), typeof(Friend_Illust));
+			foreach (string button in new string[] { "present_send", "present_take" }) Scenes.Child(slot, button, typeof(tk2dSprite), typeof(BoxCollider2D));
+			Scenes.Child(slot, "user_del");
+			return slot;
+		}
+
+		/// <summary>The garden's main menu opened by its scene control, with the buttons the jobs tap.</summary>
+		public static Menu_Panel OpenMenu()
+		{
+			Menu_Panel menu = Window<Menu_Panel>("Menu_Panel", "MenuGrid", "obj_menu_invite", "obj_menu_moregames");
+			menu.label_mail_count = Scenes.Child(Scenes.Child(menu.gameObject, "mail_badge"), "label_mail_count").AddComponent<tk2dTextMesh>();
+			foreach (string button in new string[] { "Menu_account", "Menu_Coupon", "Menu_Adpopcorn", "Menu_Tutorial", "Menu_Staff", "Menu_notice", "Menu_Invite" })
+				Scenes.Child(menu.gameObject, button);
+			menu.obj_menu_account = menu.transform.Find("Menu_account").gameObject;
+			Scenes.Label(Scenes.Child(menu.obj_menu_account, "Menu_Label"));
+			PublicControl.m_SceneControl.obj_Menu_Panel = menu.gameObject;
+			PublicControl.m_SceneControl.Open_Menu_Panel();
+			RunUntil(() => GameObject.Find("Loading(Clone)") == null);
+			return GameObject.Find("Menu_Panel(Clone)").GetComponent<Menu_Panel>();
 		}
 
 		/// <summary>The text of the label at path; null when there is no such object.</summary>
