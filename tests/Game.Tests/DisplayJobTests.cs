@@ -39,13 +39,7 @@ namespace Game.Tests
 		public void TheMandrakeDetailShowsItsDataAndLoadsItsAnimation()
 		{
 			Player("DispDetail", u => u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 3);
-			mandrakeDetail detail = TestGame.FullWindow<mandrakeDetail>("DetailMandrake");
-			detail.obj_play_animation.gameObject.AddComponent<tk2dSpriteAnimator>();
-			detail.grid_panel.AddComponent<UIGrid>();
-			detail.m_UI_PostToTwitterButtonGroup = new mandrakeDetail.PostTwitterButtonUIGroup { m_Sprite = Scenes.Child(detail.gameObject, "twitter").AddComponent<tk2dSlicedSprite>() };
-			PublicControl.m_SceneControl.obj_DetailMandrakePanel = detail.gameObject;
-
-			PublicControl.m_SceneControl.Open_DetailMandrakePanel(0, 1);
+			mandrakeDetail detail = TestGame.OpenMandrakeDetail();
 			TestGame.RunUntil(() => TestGame.Text("DetailMandrake(Clone)/label_name") == "Radi");
 			Assert.Equal("Sleepy", TestGame.Text("DetailMandrake(Clone)/label_title"));
 			Assert.Equal("Radi likes warm soil.", TestGame.Text("DetailMandrake(Clone)/label_info1"));

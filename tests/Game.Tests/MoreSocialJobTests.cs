@@ -162,12 +162,7 @@ namespace Game.Tests
 			Memory.Instance.EncryptedLastTimeOfRewardingTwitterPost = new SimpleAES().Encrypt(ServerClock.GetInstance().Now.AddMinutes(-10).ToBinary().ToString());
 			try
 			{
-				mandrakeDetail detail = TestGame.FullWindow<mandrakeDetail>("DetailMandrake");
-				detail.obj_play_animation.gameObject.AddComponent<tk2dSpriteAnimator>();
-				detail.grid_panel.AddComponent<UIGrid>();
-				detail.m_UI_PostToTwitterButtonGroup = new mandrakeDetail.PostTwitterButtonUIGroup { m_Sprite = Scenes.Child(detail.gameObject, "twitter").AddComponent<tk2dSlicedSprite>() };
-				PublicControl.m_SceneControl.obj_DetailMandrakePanel = detail.gameObject;
-				PublicControl.m_SceneControl.Open_DetailMandrakePanel(0, 1);
+				mandrakeDetail detail = TestGame.OpenMandrakeDetail();
 				TestGame.RunUntil(() => TestGame.Text("DetailMandrake(Clone)/label_name") == "Radi");
 
 				TestGame.Tap("DetailMandrake(Clone) OnTouchPostTwitter");

@@ -143,6 +143,18 @@ namespace Game.Tests
 			return GameObject.Find("Menu_Panel(Clone)").GetComponent<Menu_Panel>();
 		}
 
+		/// <summary>Mandrake 1's detail window opened by the garden's scene control.</summary>
+		public static mandrakeDetail OpenMandrakeDetail()
+		{
+			mandrakeDetail detail = FullWindow<mandrakeDetail>("DetailMandrake");
+			detail.obj_play_animation.gameObject.AddComponent<tk2dSpriteAnimator>();
+			detail.grid_panel.AddComponent<UIGrid>();
+			detail.m_UI_PostToTwitterButtonGroup = new mandrakeDetail.PostTwitterButtonUIGroup { m_Sprite = Scenes.Child(detail.gameObject, "twitter").AddComponent<tk2dSlicedSprite>() };
+			PublicControl.m_SceneControl.obj_DetailMandrakePanel = detail.gameObject;
+			PublicControl.m_SceneControl.Open_DetailMandrakePanel(0, 1);
+			return detail;
+		}
+
 		/// <summary>The text of the label at path; null when there is no such object.</summary>
 		public static string Text(string path)
 		{
