@@ -32,8 +32,7 @@ namespace Game.Tests
 		/// <summary>A new device: no objects, no saved data; the persistent root and the scene builders of the start.</summary>
 		public static void NewDevice()
 		{
-			EngineHost.Reset();
-			PlayMakerFSM.ClearEventHandlers();
+			NewProcess();
 			EngineHost.PersistentDataPath = Directory.CreateTempSubdirectory("game-tests").FullName;
 			EngineHost.FixedTimeStep = 0;
 			Scenes.Register(Server.Url);
@@ -165,9 +164,19 @@ namespace Game.Tests
 		/// <summary>The app started again on the same device: saved data and server kept, the start's root and scenes anew.</summary>
 		public static void Restart()
 		{
+			NewProcess();
+			Scenes.Register(Server.Url);
+		}
+
+		/// <summary>What a new process starts with: no objects, no FSM handlers, and the game's singletons (Memory, the tables, the server clock) new.</summary>
+		private static void NewProcess()
+		{
 			EngineHost.Reset();
 			PlayMakerFSM.ClearEventHandlers();
-			Scenes.Register(Server.Url);
+			object fresh = Activator.CreateInstance(typeof(Memory), true);
+			foreach (FieldInfo f in typeof(Memory).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) f.SetValue(Memory.Instance, f.GetValue(fresh));
+			typeof(OwlDataAssetComponent.OwlDataAssetManager).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+			typeof(ServerClock).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 		}
 
 		/// <summary>The saved player starts the app again and taps start on the title: the garden, one frame after "main_top" is there.</summary>
