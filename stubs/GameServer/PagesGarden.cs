@@ -64,6 +64,27 @@ namespace GameServer
             return u.CoolTimes.TryGetValue(id, out c) ? c : null;
         }
 
+        private static object PutInCoolTime(Req r, bool existing)
+        {
+            User u = r.User();
+            int id = r.I("id");
+            int itemId = r.I("item_id");
+            int endtime = r.I("endtime");
+            int money = r.I("money");
+            int star = r.I("star");
+            if (existing)
+            {
+                r.I("key_category");
+                if (CoolTimeOf(u, id) == null)
+                {
+                    throw new PageError(Err.NEED_SYNC_COOLTIME, "no cool-time " + id);
+                }
+            }
+            Pay(u, money, star);
+            SetCoolTime(r, u, id, itemId, endtime);
+            return new { is_success = true, id = id, item_id = itemId, endtime = endtime, money = money, star = star };
+        }
+
         private static void RegisterGarden()
         {
             Json("ajax_GetFlowerList", r => new { result = 0, flowerDatas = FlowerList(r, r.User()) });
@@ -188,37 +209,10 @@ namespace GameServer
             });
 
             // Opens a cool-time slot (a pot, the combine gacha): money and star are its price.
-            Json("ajax_AddNewCoolTime", r =>
-            {
-                User u = r.User();
-                int id = r.I("id");
-                int itemId = r.I("item_id");
-                int endtime = r.I("endtime");
-                int money = r.I("money");
-                int star = r.I("star");
-                Pay(u, money, star);
-                SetCoolTime(r, u, id, itemId, endtime);
-                return new { is_success = true, id = id, item_id = itemId, endtime = endtime, money = money, star = star };
-            });
+            Json("ajax_AddNewCoolTime", r => PutInCoolTime(r, false));
 
             // Puts another item (a seed, an upgraded garden item) into an existing slot.
-            Json("ajax_ChangeCoolTimeInfo_v2", r =>
-            {
-                User u = r.User();
-                int id = r.I("id");
-                int itemId = r.I("item_id");
-                int endtime = r.I("endtime");
-                int money = r.I("money");
-                int star = r.I("star");
-                r.I("key_category");
-                if (CoolTimeOf(u, id) == null)
-                {
-                    throw new PageError(Err.NEED_SYNC_COOLTIME, "no cool-time " + id);
-                }
-                Pay(u, money, star);
-                SetCoolTime(r, u, id, itemId, endtime);
-                return new { is_success = true, id = id, item_id = itemId, endtime = endtime, money = money, star = star };
-            });
+            Json("ajax_ChangeCoolTimeInfo_v2", r => PutInCoolTime(r, true));
 
             // Ends a running cool-time at once for its price.
             Json("ajax_ReduceCoolTime", r =>
