@@ -7,7 +7,7 @@ using Object = UnityEngine.Object;
 
 namespace GameStart
 {
-	public static class Scenes
+	public static partial class Scenes
 	{
 		static string s_Url;
 		static readonly List<GameObject> s_Roots = new List<GameObject>();
@@ -41,14 +41,67 @@ namespace GameStart
 				PlayMakerFSM.AddEventHandler(name, "close_win", fsm => Object.Destroy(fsm.gameObject));
 			}
 
+			GardenSteps();
+			CollectionSteps();
+			SocialSteps();
+			TutorialSteps();
+			EngineHost.Commands["look"] = Look;
+
 			PersistentRoot();
 		}
 
-		static void Show(PlayMakerFSM fsm, string buttons)
+		/// <summary>Registers what the window's graph does on "show_win": print its texts and the buttons it offers.</summary>
+		public static void ShowOn(string window, string buttons)
+		{
+			PlayMakerFSM.AddEventHandler(window, "show_win", fsm => Show(fsm, buttons));
+		}
+
+		public static void Show(PlayMakerFSM fsm, string buttons)
 		{
 			List<string> texts = new List<string>();
-			foreach (RPGTextMesh t in fsm.GetComponentsInChildren<RPGTextMesh>(true)) if (!string.IsNullOrEmpty(t.Text)) texts.Add(t.Text);
+			foreach (Component c in fsm.GetComponentsInChildren<Component>(true))
+			{
+				string text = LabelText(c);
+				if (!string.IsNullOrEmpty(text)) texts.Add(text);
+			}
 			Debug.Log("[" + fsm.gameObject.name + "] " + string.Join(" | ", texts).Replace(Environment.NewLine, " ") + "  [buttons: " + buttons + "]");
+		}
+
+		static string LabelText(Component c)
+		{
+			if (c is RPGTextMesh) return ((RPGTextMesh)c).Text;
+			if (c is tk2dTextMesh) return ((tk2dTextMesh)c).text;
+			if (c is UILabel) return ((UILabel)c).text;
+			return null;
+		}
+
+		/// <summary>The screen's stand-in: "look [object]" prints the active labels' texts and sprite names under the object, or in the whole scene.</summary>
+		static void Look(string path)
+		{
+			GameObject under = path == "" ? null : GameObject.Find(path);
+			if (path != "" && under == null)
+			{
+				Debug.Log("look: no active object named '" + path + "'");
+				return;
+			}
+			foreach (GameObject root in EngineHost.SceneObjects())
+			{
+				if (!root.activeInHierarchy || (under == null ? root.transform.parent != null : root != under)) continue;
+				foreach (Component c in root.GetComponentsInChildren<Component>())
+				{
+					string text = LabelText(c);
+					tk2dBaseSprite sprite = c as tk2dBaseSprite;
+					if (sprite != null && sprite.CurrentSprite != null) text = "<" + sprite.CurrentSprite.name + ">";
+					if (!string.IsNullOrEmpty(text)) Console.WriteLine("  " + PathOf(c.gameObject) + ": " + text.Replace(Environment.NewLine, " "));
+				}
+			}
+		}
+
+		static string PathOf(GameObject go)
+		{
+			string path = go.name;
+			for (Transform t = go.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
+			return path;
 		}
 
 		// ---- helpers ----
@@ -143,8 +196,10 @@ namespace GameStart
 			main.panel_game_exit = ConfirmPrefab("Game_Exit");
 			main.panel_loading = Prefab("Loading");
 			main.panel_serverstate = Fields(Prefab("Server_State", typeof(PlayMakerFSM)).AddComponent<System_Server_State>(), "load_texture_images", "btn_gamequit").gameObject;
-			main.panel_selectfriend = Prefab("Select_Friend", typeof(System_SelectFriend));
-			main.panel_open_pot = Prefab("Garden_Pot_Open", typeof(Garden_Pot_Open));
+			main.panel_selectfriend = Fields(Prefab("Select_Friend", typeof(PlayMakerFSM)).AddComponent<System_SelectFriend>(), "Friend_Count_Max").gameObject;
+			main.panel_open_pot = Fields(Prefab("Garden_Pot_Open", typeof(PlayMakerFSM)).AddComponent<Garden_Pot_Open>(),
+				"buy_now_price_icon", "buy_now_price_label", "buy_unlock_price_icon", "buy_unlock_price_label", "label_title", "label_condition",
+				"button_buy_coin", "button_buy_star").gameObject;
 			main.panel_notification = Fields(Prefab("Notification_Win", typeof(PlayMakerFSM)).AddComponent<System_MiniAlert>(), "label_text").gameObject;
 			main.panel_notification2 = Fields(Prefab("Notification_Win2", typeof(PlayMakerFSM)).AddComponent<System_MiniAlert>(), "label_text").gameObject;
 			System_InputWindow input = Fields(Prefab("Input_Win", typeof(PlayMakerFSM)).AddComponent<System_InputWindow>(), "inputPanel", "Label_Title", "Label_Content");
@@ -152,15 +207,21 @@ namespace GameStart
 			main.panel_inputwin = input.gameObject;
 			main.panel_tutorial = Fields(Prefab("Tutorial_Win", typeof(PlayMakerFSM), typeof(UIPanel)).AddComponent<Tutorial_Main>(),
 				"label_name", "label_text", "obj_chara_sprite:fsm", "btn_close").gameObject;
-			main.panel_friendAvataInfo = Prefab("Friend_AvataInfo", typeof(Friend_AvataInfo));
-			main.panel_mandrakeInfo = Prefab("Mandrake_Info", typeof(Friend_AvataInfo));
-			main.panel_CollectionRewardInfo = Prefab("CollectionReward_Info", typeof(Friend_AvataInfo));
+			main.panel_friendAvataInfo = AvataInfoPrefab("Friend_AvataInfo");
+			main.panel_mandrakeInfo = AvataInfoPrefab("Mandrake_Info");
+			main.panel_CollectionRewardInfo = AvataInfoPrefab("CollectionReward_Info");
 			main.event_focus = Prefab("Event_Focus");
 			main.sns_screenshot = Prefab("Sns_ScreenShot", typeof(TwitterImageCommitter));
 			Child(root, "CaptureAndSave", typeof(ScreenShotManager));
 			root.AddComponent<PublicManager>();
 			root.AddComponent<NoticeLoader>();
 			Activate();
+		}
+
+		static GameObject AvataInfoPrefab(string name)
+		{
+			return Fields(Prefab(name, typeof(PlayMakerFSM)).AddComponent<Friend_AvataInfo>(), "Object_SeedIcon", "Object_SeedGrade", "Object_MandIcon",
+				"Lbl_GroupName", "Lbl_SeedName", "Lbl_MandName", "Lbl_Info1").gameObject;
 		}
 
 		static GameObject ConfirmPrefab(string name)
@@ -211,7 +272,6 @@ namespace GameStart
 			title.NoticePanel = Fields(Prefab("Notice_Win", typeof(PlayMakerFSM)).AddComponent<title_notice>(), "notice_view_btn", "text_url_button").gameObject;
 			Child(title.NoticePanel, "notoday_check", typeof(UIToggle));
 			title.NoticePanel.GetComponent<title_notice>().notoday_check = title.NoticePanel.transform.Find("notoday_check").gameObject;
-			title.PrivacyObj = Prefab("Privacy");
 
 			titl_nickname nick = Fields(Prefab("NickName", typeof(PlayMakerFSM)).AddComponent<titl_nickname>(), "inputnickPanel", "Icon_CheckNick");
 			nick.inputnickPanel.AddComponent<UIInput>();
@@ -221,23 +281,11 @@ namespace GameStart
 			nick.CreateSyderexAccount = create.gameObject;
 			Root("TitlePanel").AddComponent<title_gamestart>().obj_NickName = nick.gameObject;
 			Root("GameStart_User", typeof(PlayMakerFSM));
+			SocialTitle(title);
 			Activate();
 		}
 
-		// ---- 3_tutorial: what Start and the first step use ----
-
-		static void Tutorial()
-		{
-			Debug.Log("[scene] 3_tutorial");
-			GameObject pc = Root("PublicControl");
-			EffectControl(pc);
-			pc.AddComponent<PublicControl>();
-			Tutorial_Scene scene = Fields(Root("Tutorial_Scene").AddComponent<Tutorial_Scene>(), "panel_flower_info:fsm", "panel_flower_info_title");
-			scene.obj_TouchFocus = Prefab("Tutorial_Focus", typeof(Tutorial_Focus));
-			Activate();
-		}
-
-		static void EffectControl(GameObject publicControl)
+		static effectControl EffectControl(GameObject publicControl)
 		{
 			effectControl fx = Child(publicControl, "effectControl").AddComponent<effectControl>();
 			fx.Fx_HarvestDust = Prefab("Fx_HarvestDust");
@@ -247,6 +295,8 @@ namespace GameStart
 			fx.Fx_SprinklerRain = Prefab("Fx_SprinklerRain");
 			fx.Fx_WaterCan = Prefab("Fx_WaterCan", typeof(PlayMakerFSM));
 			fx.Fx_OpenNewPotObj = Prefab("Fx_OpenNewPot", typeof(PlayMakerFSM));
+			fx.Fx_GachaWait = Fields(Prefab("Fx_GachaWait", typeof(PlayMakerFSM)).AddComponent<fx_gacha_wait>(), "handle").gameObject;
+			return fx;
 		}
 
 		// ---- 4_main: the garden ----
@@ -298,6 +348,9 @@ namespace GameStart
 			Root("Garden_Item");
 			Fields(Root("Garden_Sprinkler", typeof(tk2dSprite), typeof(PlayMakerFSM)).AddComponent<Garden_item_sprinker>(), "fx_splinker");
 			Root("Garden_Dorongi_v2", typeof(PlayMakerFSM), typeof(Garden_Dorong_v2));
+			GardenWindows(scene, pc);
+			CollectionWindows(scene, pc);
+			SocialWindows(scene, pc);
 			Activate();
 		}
 

@@ -22,6 +22,16 @@ namespace OwlDataAssetComponent
 
 		private Dictionary<string, Table> tables = new Dictionary<string, Table>();
 
+		// The text table is built in (Resources), so messages can be shown before the database bundle is loaded.
+		private OwlDataAssetManager()
+		{
+			TextAsset builtIn = Resources.Load<TextAsset>("db_text");
+			if (builtIn != null)
+			{
+				tables["db_text"] = ParseTable(builtIn.text);
+			}
+		}
+
 		public static OwlDataAssetManager Instance
 		{
 			get

@@ -341,6 +341,21 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>The build's Resources folder: assets compiled into the game's assembly as "Resources/&lt;path&gt;" (text only).</summary>
+	public static class Resources
+	{
+		public static T Load<T>(string path) where T : Object
+		{
+			using (Stream stream = typeof(Resources).Assembly.GetManifestResourceStream("Resources/" + path))
+			{
+				if (stream == null || typeof(T) != typeof(TextAsset)) return null;
+				MemoryStream bytes = new MemoryStream();
+				stream.CopyTo(bytes);
+				return new TextAsset(bytes.ToArray()) { name = path } as T;
+			}
+		}
+	}
+
 	public class TextAsset : Object
 	{
 		private readonly byte[] m_Bytes;

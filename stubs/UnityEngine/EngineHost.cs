@@ -215,14 +215,50 @@ namespace UnityEngine
 			s_Taps.Enqueue(line);
 		}
 
+		/// <summary>Typed lines that are not taps: the first word names the command, the rest is its argument (the start's "look").</summary>
+		public static readonly Dictionary<string, Action<string>> Commands = new Dictionary<string, Action<string>>();
+
 		private static void DoTap(string line)
 		{
 			string[] parts = line.Trim().Split(new char[] { ' ', '\t' }, 3, StringSplitOptions.RemoveEmptyEntries);
+			Action<string> command;
+			if (parts.Length > 0 && Commands.TryGetValue(parts[0], out command))
+			{
+				command(line.Trim().Substring(parts[0].Length).Trim());
+				return;
+			}
 			if (parts.Length < 2) return;
 			GameObject go = GameObject.Find(parts[0]);
 			if ((object)go == null) Debug.Log("Tap: no active object named '" + parts[0] + "'");
-			else if (parts.Length == 3) go.SendMessage(parts[1], parts[2], SendMessageOptions.DontRequireReceiver);
+			else if (parts.Length == 3) go.SendMessage(parts[1], TapValue(go, parts[1], parts[2]), SendMessageOptions.DontRequireReceiver);
 			else go.SendMessage(parts[1], SendMessageOptions.DontRequireReceiver);
+		}
+
+		/// <summary>A typed value in the type of the receiver's parameter: a number as a number, a path as that object (as a button passes itself).</summary>
+		private static object TapValue(GameObject go, string methodName, string value)
+		{
+			foreach (Component c in go.m_Components)
+			{
+				MethodInfo method = c is MonoBehaviour ? FindMethod(c.GetType(), methodName, null, true) : null;
+				if (method == null || method.GetParameters().Length != 1) continue;
+				Type type = method.GetParameters()[0].ParameterType;
+				if (type == typeof(string)) return value;
+				if (type == typeof(GameObject)) return GameObject.Find(value);
+				if (typeof(Component).IsAssignableFrom(type))
+				{
+					GameObject target = GameObject.Find(value);
+					return target == null ? null : target.GetComponent(type);
+				}
+				try
+				{
+					return type.IsEnum ? Enum.Parse(type, value) : Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+				}
+				catch (Exception)
+				{
+					return value;
+				}
+			}
+			return value;
 		}
 
 		// ---- objects ----
@@ -233,7 +269,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Live GameObjects of the scene (prefab assets left out), in creation order.</summary>
-		internal static IEnumerable<GameObject> SceneObjects()
+		public static IEnumerable<GameObject> SceneObjects()
 		{
 			for (int i = 0; i < s_Objects.Count; i++)
 			{

@@ -2,12 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using GameStart;
+using Syderex.CodeExtensions;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs 34-37, 40, 48-50: collection books and viewers, stories and the house screens.</summary>
+	/// <summary>Jobs 34-37, 40, 48-50, 78, 79: collection books and viewers, stories, the house screens, the illustration screenshot and the Twitter post.</summary>
 	public class DisplayJobTests
 	{
 		[Fact]
@@ -200,6 +201,52 @@ namespace Game.Tests
 			Assert.Null(GameObject.Find("House_Panel_Mix(Clone)/obj_blocks/block2")); // two blocks in the table
 			Assert.Null(GameObject.Find("House_Panel_Mix(Clone)/obj_chara/chara1"));
 			Assert.Equal("1/2", GameObject.Find("House_Panel_Mix(Clone)/obj_gradeText").GetComponent<tk2dTextMesh>().text);
+		}
+
+		// ---- job 78: screenshot of an illustration ----
+
+		[Fact]
+		public void AnIllustrationScreenshotThatTheGalleryRefusesSaysSo()
+		{
+			GameServer.User user = TestGame.NewPlayer("Shooter");
+			user.ExploredCount[1] = 1;
+			TestGame.ToGarden();
+			PublicControl.m_SceneControl.obj_DetailIllustPanel = TestGame.FullWindow<illustscene>("DetailIllust").gameObject;
+			PlayMakerFSM.AddEventHandler("DetailIllust(Clone)", "screenshot", fsm => fsm.SendMessage("ScreenSave"));
+
+			PublicControl.m_SceneControl.Open_DetailIllustPanel("1");
+			TestGame.RunUntil(() => Load.LoadString("DOWNLOADILLUSTVER1") == "1");
+			TestGame.Tap("DetailIllust(Clone) OnClick_TakeScreenshot");
+
+			Assert.Equal(msystem.TextLoad(557), TestGame.Text("DetailIllust(Clone)/ResultText"));
+		}
+
+		// ---- job 79: Twitter post, cooldown-gated ----
+
+		[Fact]
+		public void ATwitterPostInsideTheCooldownIsRefusedWithTheMinutesLeft()
+		{
+			GameServer.User user = TestGame.NewPlayer("Tweeter");
+			user.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1;
+			TestGame.ToGarden();
+			TestGame.RunUntil(() => ServerClock.GetInstance().IsSynced);
+			Memory.Instance.EncryptedLastTimeOfRewardingTwitterPost = new SimpleAES().Encrypt(ServerClock.GetInstance().Now.AddMinutes(-10).ToBinary().ToString());
+			try
+			{
+				mandrakeDetail detail = TestGame.OpenMandrakeDetail();
+				TestGame.RunUntil(() => TestGame.Text("DetailMandrake(Clone)/label_name") == "Radi");
+
+				TestGame.Tap("DetailMandrake(Clone) OnTouchPostTwitter");
+				TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
+			}
+			finally
+			{
+				Memory.Instance.EncryptedLastTimeOfRewardingTwitterPost = null;
+			}
+
+			int left = msystem.SettingLoad("minimum_twitter_post_mins").ToInt() - 10;
+			Assert.Equal(left >= 60 ? string.Format(msystem.TextLoad(458), left / 60) : string.Format(msystem.TextLoad(459), left), TestGame.Text("Alert_Win(Clone)/Label_Content"));
+			Assert.False(TestGame.Shown("Sns_ScreenShot"));
 		}
 
 		// ---- helpers ----

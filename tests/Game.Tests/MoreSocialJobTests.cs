@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Friend invite, friend cards, offerwall, emoticons, more games, sharing, Twitter and events (jobs.md §2.7-2.8), through the game's own scripts.</summary>
+	/// <summary>Friend invite, friend cards, offerwall, emoticons, more games and events (jobs.md §2.7-2.8), through the game's own scripts.</summary>
 	public class MoreSocialJobTests
 	{
 		// ---- job 62: friend invite ----
@@ -70,7 +70,6 @@ namespace Game.Tests
 		{
 			TestGame.NewPlayer("Offerer");
 			TestGame.ToGarden();
-			PublicControl.m_SceneControl.obj_SelectOfferwall = TestGame.Window<Select_Offerwall>("Select_Offerwall", "Button_Grid", "Button_Adpopcorn", "Button_Tapjoy").gameObject;
 
 			Menu_Panel menu = TestGame.OpenMenu();
 			menu.TouchedMenu(menu.transform.Find("Menu_Adpopcorn").gameObject);
@@ -130,52 +129,6 @@ namespace Game.Tests
 
 			Assert.Contains("Application.OpenURL: " + msystem.SettingLoad("MoreGamesURL_AOS"), log);
 			Assert.Contains("Application.OpenURL: " + msystem.SettingLoad("notice_site_url"), log);
-		}
-
-		// ---- job 78: screenshot of an illustration ----
-
-		[Fact]
-		public void AnIllustrationScreenshotThatTheGalleryRefusesSaysSo()
-		{
-			GameServer.User user = TestGame.NewPlayer("Shooter");
-			user.ExploredCount[1] = 1;
-			TestGame.ToGarden();
-			PublicControl.m_SceneControl.obj_DetailIllustPanel = TestGame.FullWindow<illustscene>("DetailIllust").gameObject;
-			PlayMakerFSM.AddEventHandler("DetailIllust(Clone)", "screenshot", fsm => fsm.SendMessage("ScreenSave"));
-
-			PublicControl.m_SceneControl.Open_DetailIllustPanel("1");
-			TestGame.RunUntil(() => Load.LoadString("DOWNLOADILLUSTVER1") == "1");
-			TestGame.Tap("DetailIllust(Clone) OnClick_TakeScreenshot");
-
-			Assert.Equal(msystem.TextLoad(557), TestGame.Text("DetailIllust(Clone)/ResultText"));
-		}
-
-		// ---- job 79: Twitter post, cooldown-gated ----
-
-		[Fact]
-		public void ATwitterPostInsideTheCooldownIsRefusedWithTheMinutesLeft()
-		{
-			GameServer.User user = TestGame.NewPlayer("Tweeter");
-			user.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1;
-			TestGame.ToGarden();
-			TestGame.RunUntil(() => ServerClock.GetInstance().IsSynced);
-			Memory.Instance.EncryptedLastTimeOfRewardingTwitterPost = new SimpleAES().Encrypt(ServerClock.GetInstance().Now.AddMinutes(-10).ToBinary().ToString());
-			try
-			{
-				mandrakeDetail detail = TestGame.OpenMandrakeDetail();
-				TestGame.RunUntil(() => TestGame.Text("DetailMandrake(Clone)/label_name") == "Radi");
-
-				TestGame.Tap("DetailMandrake(Clone) OnTouchPostTwitter");
-				TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
-			}
-			finally
-			{
-				Memory.Instance.EncryptedLastTimeOfRewardingTwitterPost = null;
-			}
-
-			int left = msystem.SettingLoad("minimum_twitter_post_mins").ToInt() - 10;
-			Assert.Equal(left >= 60 ? string.Format(msystem.TextLoad(458), left / 60) : string.Format(msystem.TextLoad(459), left), TestGame.Text("Alert_Win(Clone)/Label_Content"));
-			Assert.False(TestGame.Shown("Sns_ScreenShot"));
 		}
 
 		// ---- job 80: event explorations ----
