@@ -91,7 +91,7 @@ namespace GameStart
 				{
 					string text = LabelText(c);
 					tk2dBaseSprite sprite = c as tk2dBaseSprite;
-					if (sprite != null && sprite.CurrentSprite != null) text = "<" + sprite.CurrentSprite.name + ">";
+					if (sprite != null && sprite.CurrentSprite != null && sprite.CurrentSprite.name != "") text = "<" + sprite.CurrentSprite.name + ">";
 					if (!string.IsNullOrEmpty(text)) Console.WriteLine("  " + PathOf(c.gameObject) + ": " + text.Replace(Environment.NewLine, " "));
 				}
 			}
