@@ -18,6 +18,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ANewGuestTapsThroughTheTutorialToTheGardenWithItsPots()
+		{
+			GameServer.User user = TestGame.NewPlayer("Seedling");
+			TestGame.RunUntil(() => TestGame.Shown("Tutorial_Win"));
+			for (int step = 1; step <= 9; step++) TestGame.Tap("Tutorial_Win(Clone) DetailNext", "Tutorial_Focus(Clone) TouchedFocus");
+			TestGame.Tap("Tutorial_Focus(Clone) TouchedFocus", "Story_Panel(Clone) StartStory_AleadyDownAsset");
+			TestGame.RunUntil(() => TestGame.Text("Story_Panel(Clone)/Object_Story_Name") != "");
+			TestGame.Tap("Story_Panel(Clone) StoryNext", "Story_Panel(Clone) StoryNext", "Story_Panel(Clone) StoryNext", "Story_Panel(Clone) CloseWin");
+			for (int step = 11; step <= 15; step++)
+			{
+				TestGame.Tap("Tutorial_Win(Clone) DetailNext", "Tutorial_Focus(Clone) TouchedFocus");
+				if (step == 13) TestGame.Tap("Alert_Win(Clone) CloseWin");
+			}
+			TestGame.Tap("Tutorial_Win(Clone) DetailNext");
+			TestGame.RunUntil(() => EngineHost.CurrentScene == "4_main" && GameObject.Find("main_top") != null);
+
+			foreach (int pot in new int[] { 5, 6, 7 }) Assert.Equal(1001, user.CoolTimes[pot].ItemId);
+			TestGame.ToGarden();
+			for (int n = 1; n <= 3; n++) Assert.Equal(Vector3.one, GameObject.Find("Garden_Pot/Pot" + n).transform.localScale);
+		}
+
+		[Fact]
 		public void AReturningPlayerReachesTheGardenWithTheServersState()
 		{
 			GameServer.User user = TestGame.NewPlayer("Bud");
