@@ -17,7 +17,6 @@ namespace Game.Tests
 			GameServer.User user = TestGame.NewPlayer("Moss");
 			user.AccountType = 2;
 			user.AccountId = "moss_gardener";
-			Memory.Instance.SeverTimeHour = -1;
 
 			TestGame.Restart();
 			TestGame.BootToTitle();
@@ -51,7 +50,7 @@ namespace Game.Tests
 			TestGame.ToGarden();
 			int before = msystem.LoadUserData()[1];
 
-			GameObject.Find("Garden_Pot/Pot1/Flower1").GetComponent<Garden_Harvest>().GetMandrake(1);
+			TestGame.Tap("Garden_Pot/Pot1/Flower1 TouchedFlower");
 			TestGame.RunUntil(() => msystem.LoadUserData()[1] != before);
 
 			int coin = msystem.GetMandrakeData("0", "1")["coin"].ToInt();
@@ -67,7 +66,8 @@ namespace Game.Tests
 			TestGame.ToGarden();
 			int stars = msystem.LoadUserData()[2];
 
-			new GameObject("Shop_Moonbangoo").AddComponent<Shop_Moonbangoo_buybadge>().GetBadgeItem();
+			SocialJobTests.OpenFriendList();
+			TestGame.Tap("Friend_List(Clone) TouchMenuBtn Friend_List(Clone)/Object_MenuGrid/Button_5", "Moonbangoo(Clone) BuyBadgeItem", "Confirm_Money(Clone) Confirm");
 			TestGame.RunUntil(() => msystem.LoadUserData()[2] != stars);
 
 			int price = msystem.SettingLoad("social_item_badge_price_value").ToInt();
@@ -114,24 +114,19 @@ namespace Game.Tests
 			user.Friends.Add(friend.Uuid);
 			TestGame.ToGarden();
 
-			PublicControl.m_SceneControl.obj_FriendPanel = TestGame.Window<Friend_GetList>("Friend_Win", "Object_Friend_Grid", "Object_Request_Badge",
-				"Object_Request_Count", "Object_Friend_Count", "Object_Water_Count", "Object_Btn_RemoveToggle", "Btn_PresentTake", "Btn_PresentGive",
-				"Object_MenuGrid", "Btn_MoonBanGoo").gameObject;
-			PublicControl.m_SceneControl.Open_Friend_Panel();
-			TestGame.RunUntil(() => TestGame.Text("Friend_Win(Clone)/Object_Friend_Count") != "");
+			TestGame.Tap("PublicControl/sceneControl SetAssetBundleFriendIllust");
+			TestGame.RunUntil(() => TestGame.Text("Friend_List(Clone)/Object_Friend_Count") != "");
 
-			Assert.Equal("1 / " + TestGame.Server.World.MaxFriends, TestGame.Text("Friend_Win(Clone)/Object_Friend_Count"));
+			Assert.Equal("1 / " + TestGame.Server.World.MaxFriends, TestGame.Text("Friend_List(Clone)/Object_Friend_Count"));
 		}
 
 		// ---- helpers ----
 
+		/// <summary>The mailbox opened from the main menu.</summary>
 		private static RPGTextMesh OpenMailbox()
 		{
-			mail_main mail = TestGame.Window<mail_main>("Mail_Win", "listObj", "label_new_mail:text", "listPageObj");
-			mail.listObj.AddComponent<UIGrid>();
-			Scenes.Label(Scenes.Child(mail.listPageObj, "friend_page"));
-			PublicControl.m_SceneControl.obj_MailPanel = mail.gameObject;
-			PublicControl.m_SceneControl.Open_Mail_List();
+			TestGame.OpenMenu();
+			TestGame.Tap("Menu_Panel(Clone) TouchedMenu Menu_Panel(Clone)/Menu_mail");
 			return GameObject.Find("Mail_Win(Clone)/label_new_mail").GetComponent<RPGTextMesh>();
 		}
 

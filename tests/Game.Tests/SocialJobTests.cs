@@ -54,10 +54,9 @@ namespace Game.Tests
 		{
 			GameServer.User user = TestGame.NewPlayer("Reggie");
 			TestGame.ToGarden();
-			Menu_Panel menu = TestGame.OpenMenu();
-			PublicControl.m_SceneControl.obj_RegistAccount = AccountMainPrefab();
+			TestGame.OpenMenu();
 
-			menu.TouchedMenu(MenuButton("Menu_account"));
+			Menu("Menu_account");
 			TestGame.Tap("Account_Main(Clone) Login_Syderex", "Confirm_Win(Clone) Confirm");
 			FillAccountForm("Account_CreateAccount(Clone)", "reggieid", "word1");
 			TestGame.Tap("Account_CreateAccount(Clone) RegistAccount", "Confirm_Win(Clone) Confirm");
@@ -68,12 +67,9 @@ namespace Game.Tests
 
 			TestGame.NewDevice();
 			TestGame.BootToTitle();
-			title_main title = GameObject.Find("title_main").GetComponent<title_main>();
-			title.Obj_Account_Login = AccountMainPrefab();
-			title.Open_Account_Panel();
-			TestGame.Tap("Account_Main(Clone) Login_Syderex", "Confirm_Win(Clone) Confirm");
-			Type("Account_ResetPass(Clone)/input_userid", "reggieid");
-			Type("Account_ResetPass(Clone)/input_userpw", "word1");
+			TestGame.Tap("title_main Open_Account_Panel", "Account_Main(Clone) Login_Syderex", "Confirm_Win(Clone) Confirm");
+			Type("Account_ResetPass(Clone)/Step_1_Login/input_userid", "reggieid");
+			Type("Account_ResetPass(Clone)/Step_1_Login/input_userpw", "word1");
 			TestGame.Tap("Account_ResetPass(Clone) LoginSyderex");
 			TestGame.RunUntil(() => EngineHost.CurrentScene == "4_main");
 
@@ -87,21 +83,21 @@ namespace Game.Tests
 			TestGame.NewDevice();
 			GameServer.User user = OwnAccount("forgetful", "old1", "Pet?", "rex");
 			TestGame.BootToTitle();
-			Account_ResetPass reset = Object.Instantiate(ResetPassPrefab()).GetComponent<Account_ResetPass>();
-			reset.ShowWindow();
+			TestGame.Tap("title_main Open_Account_Panel", "Account_Main(Clone) Login_Syderex", "Confirm_Win(Clone) Confirm");
+			Account_ResetPass reset = GameObject.Find("Account_ResetPass(Clone)").GetComponent<Account_ResetPass>();
 
-			Type("Account_ResetPass(Clone)/input_userid", "forgetful");
+			Type("Account_ResetPass(Clone)/Step_1_Login/input_userid", "forgetful");
 			TestGame.Tap("Account_ResetPass(Clone) ChangePass");
 			TestGame.RunUntil(() => reset.Step_2_Answer.activeSelf);
 			Assert.Equal("Pet?", reset.label_question.Text);
 
-			Type("Account_ResetPass(Clone)/Step_2_Answer/input_answer", "wrong");
+			Type("Account_ResetPass(Clone)/Step_2_Answer/input_answer", "re");
 			TestGame.Tap("Account_ResetPass(Clone) ConfirmAnswer");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
 			Assert.Equal(msystem.TextLoad(213), TestGame.Text("Alert_Win(Clone)/Label_Content"));
 			TestGame.Tap("Alert_Win(Clone) CloseWin");
 
-			Type("Account_ResetPass(Clone)/Step_2_Answer/input_answer", "rex");
+			Type("Account_ResetPass(Clone)/Step_2_Answer/input_answer", "x");
 			TestGame.Tap("Account_ResetPass(Clone) ConfirmAnswer");
 			TestGame.RunUntil(() => reset.Step_3_Reset.activeSelf);
 			Type("Account_ResetPass(Clone)/Step_3_Reset/input_resetpw1", "new22");
@@ -123,10 +119,9 @@ namespace Game.Tests
 			user.Question = "Color?";
 			user.Answer = scr_PasswordEnc.GetEncPassword("blue");
 			TestGame.ToGarden();
-			PublicControl.m_SceneControl.obj_ChangePass_Panel = TestGame.Window<Menu_ChangePass>("Menu_ChangePass", "Icon_Check", "Question_Text", "UserId_Text",
-				"input_answer", "input_resetpw1", "input_resetpw2").gameObject;
 
-			TestGame.OpenMenu().TouchedMenu(MenuButton("Menu_account"));
+			TestGame.OpenMenu();
+			Menu("Menu_account");
 			TestGame.RunUntil(() => TestGame.Shown("Menu_ChangePass"));
 			Assert.Equal("Color?", TestGame.Text("Menu_ChangePass(Clone)/Question_Text"));
 			Assert.Equal("chang**", TestGame.Text("Menu_ChangePass(Clone)/UserId_Text"));
@@ -148,7 +143,8 @@ namespace Game.Tests
 		{
 			GameServer.User user = TestGame.NewPlayer("Leaver");
 			TestGame.ToGarden();
-			OpenOptions();
+			TestGame.OpenMenu();
+			Menu("Menu_option");
 
 			TestGame.Tap("Menu_Config(Clone) DeleteAccount", "Confirm_Win(Clone) Confirm");
 			Type("Input_Win(Clone)/inputPanel", "0");
@@ -190,22 +186,18 @@ namespace Game.Tests
 		{
 			GameServer.User user = TestGame.NewPlayer("Before");
 			TestGame.ToGarden();
-			Friend_Edit edit = TestGame.Window<Friend_Edit>("Friend_Edit", "input_nickname", "input_comment", "default_nickname", "default_comment",
-				"price_icon", "price_value", "avata_icon", "illust_friend");
-			edit.illust_friend.AddComponent<Friend_Illust>();
-			PublicControl.m_SceneControl.obj_FriendEditPanel = edit.gameObject;
-			Memory.Instance.user_avataid = "1";
+			OpenFriendList();
 
-			PublicControl.m_SceneControl.Open_FriendEdit_Panel();
+			TestGame.Tap("Friend_List(Clone)/Object_Friend_Grid/0_user EditMyInfo");
 			TestGame.RunUntil(() => GameObject.Find("Friend_Edit(Clone)/input_nickname").GetComponent<UIInput>().value == "Before");
-			Type("Friend_Edit(Clone)/input_nickname", "After");
+			Type("Friend_Edit(Clone)/input_nickname", "2");
 			TestGame.Tap("Friend_Edit(Clone) TypeNickName", "Friend_Edit(Clone) ConfirmNickName", "Confirm_Win(Clone) Confirm");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
 
 			int price = msystem.SettingLoad("friend_nick_change_price").ToInt();
 			Assert.Equal(msystem.TextLoad(171), TestGame.Text("Alert_Win(Clone)/Label_Content"));
-			Assert.Equal("After", user.Nick);
-			Assert.Equal("After", Memory.Instance.user_nick);
+			Assert.Equal("Before2", user.Nick);
+			Assert.Equal("Before2", Memory.Instance.user_nick);
 			Assert.Equal(10 - price, user.Star);
 			Assert.Equal(user.Star, msystem.LoadUserData()[2]);
 		}
@@ -232,7 +224,9 @@ namespace Game.Tests
 		{
 			GameServer.User user = TestGame.NewPlayer("Opty");
 			TestGame.ToGarden();
-			Menu_Config config = OpenOptions();
+			TestGame.OpenMenu();
+			Menu("Menu_option");
+			Menu_Config config = GameObject.Find("Menu_Config(Clone)").GetComponent<Menu_Config>();
 			bool push = Load.LoadBool("SET_PUSH");
 
 			TestGame.Tap("Menu_Config(Clone) Config_PUSH");
@@ -252,15 +246,7 @@ namespace Game.Tests
 			TestGame.NewPlayer("Helpy");
 			TestGame.ToGarden();
 			TestGame.OpenMenu();
-			Menu_Help help = TestGame.Window<Menu_Help>("Menu_Help", "Obj_Title_Text", "Obj_List_Grid");
-			for (int i = 0; i < 3; i++)
-			{
-				GameObject slot = Scenes.Child(help.Obj_List_Grid.gameObject, "slot_" + i, typeof(Menu_Help_Slot));
-				Scenes.Child(slot, "new");
-				Scenes.Label(Scenes.Child(slot, "title"));
-			}
-			PublicControl.m_SceneControl.obj_GameHelp = help.gameObject;
-			PublicControl.m_SceneControl.Open_GameHelp();
+			TestGame.Tap("PublicControl/sceneControl Open_GameHelp");
 			Assert.True(GameObject.Find("Menu_Help(Clone)/Obj_List_Grid/slot_0/new").activeSelf);
 
 			TestGame.Tap("Menu_Help(Clone)/Obj_List_Grid/slot_0 ShowDetail");
@@ -278,7 +264,8 @@ namespace Game.Tests
 			TestGame.NewPlayer("Replay");
 			TestGame.ToGarden();
 
-			TestGame.OpenMenu().TouchedMenu(MenuButton("Menu_Tutorial"));
+			TestGame.OpenMenu();
+			Menu("Menu_Tutorial");
 			TestGame.Tap("Confirm_Win(Clone) Confirm");
 			TestGame.RunUntil(() => TestGame.Shown("Tutorial_Win"));
 
@@ -290,12 +277,9 @@ namespace Game.Tests
 		{
 			TestGame.NewPlayer("Staffy");
 			TestGame.ToGarden();
-			GameObject staff = Scenes.Prefab("Menu_Staff", typeof(PlayMakerFSM));
-			Scenes.Child(staff, "Object_Text", typeof(UILabel), typeof(BoxCollider2D));
-			staff.AddComponent<Menu_Staff>().Object_Text = staff.transform.Find("Object_Text").gameObject;
-			PublicControl.m_SceneControl.obj_StaffInfo = staff;
 
-			TestGame.OpenMenu().TouchedMenu(MenuButton("Menu_Staff"));
+			TestGame.OpenMenu();
+			Menu("Menu_Staff");
 			EngineHost.Frame();
 
 			var row = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_staff", "get", "1")[0];
@@ -307,10 +291,8 @@ namespace Game.Tests
 		{
 			TestGame.NewPlayer("Backy");
 			TestGame.ToGarden();
-			GameObject back = new GameObject("BackKey");
-			back.AddComponent<android_backkey>();
 
-			back.SendMessage("OpenSysWin");
+			TestGame.Tap("android_backkey OpenSysWin");
 			Assert.Equal(msystem.TextLoad(28), TestGame.Text("Game_Exit(Clone)/Label_Content"));
 			TestGame.Tap("Game_Exit(Clone) Confirm2");
 			TestGame.RunUntil(() => EngineHost.CurrentScene == "1_update");
@@ -379,18 +361,17 @@ namespace Game.Tests
 		public void AFriendRequestFromTheFindWindowReachesTheOtherPlayer()
 		{
 			GameServer.User user = TestGame.NewPlayer("Seeker");
-			TestGame.Server.World.NewUser(0, null).Nick = "Findme";
+			GameServer.User found = TestGame.Server.World.NewUser(0, null);
+			found.Nick = "Findme";
 			TestGame.ToGarden();
-			Friend_Find find = TestGame.Window<Friend_Find>("Friend_Find", "inputnickPanel", "InfoLabel", "PagePanel", "ListGrid");
-			foreach (string page in new string[] { "friend_page_next", "friend_page_prev" }) Scenes.Child(find.PagePanel, page);
-			Scenes.Label(Scenes.Child(find.PagePanel, "friend_page"));
-			find.ListGrid.AddComponent<UIGrid>();
-			TestGame.FriendSlot(find.ListGrid, "0");
-			PublicControl.m_SceneControl.obj_FriendFindPanel = find.gameObject;
+			OpenFriendList();
 
-			PublicControl.m_SceneControl.Open_FriendFind_Panel();
+			TestGame.Tap("Friend_List(Clone) TouchMenuBtn Friend_List(Clone)/Object_MenuGrid/Button_0");
+			TestGame.RunUntil(() => TestGame.Shown("Friend_Find") && GameObject.Find("Loading(Clone)") == null);
+			Type("Friend_Find(Clone)/inputnickPanel", "Findme");
+			TestGame.Tap("Friend_Find(Clone) TypeNickName", "Friend_Find(Clone) FindFriend");
 			Friend_Slot slot = GameObject.Find("Friend_Find(Clone)/ListGrid/0").GetComponent<Friend_Slot>();
-			TestGame.RunUntil(() => !string.IsNullOrEmpty(slot.friend_key) && GameObject.Find("Loading(Clone)") == null);
+			TestGame.RunUntil(() => slot.friend_key == found.Uuid && GameObject.Find("Loading(Clone)") == null);
 			string other = slot.friend_key;
 			TestGame.Tap("Friend_Find(Clone)/ListGrid/0 FriendKudasai");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
@@ -407,14 +388,9 @@ namespace Game.Tests
 			asker.Nick = "Asker";
 			user.FriendRequests.Add(asker.Uuid);
 			TestGame.ToGarden();
-			Friend_Request request = TestGame.Window<Friend_Request>("Friend_Request", "Label_Request_Count", "Label_Friend_Count", "PagePanel", "ListGrid");
-			foreach (string page in new string[] { "friend_page_next", "friend_page_prev" }) Scenes.Child(request.PagePanel, page);
-			Scenes.Label(Scenes.Child(request.PagePanel, "friend_page"));
-			request.ListGrid.AddComponent<UIGrid>();
-			TestGame.FriendSlot(request.ListGrid, "0");
-			PublicControl.m_SceneControl.obj_FriendRequestPanel = request.gameObject;
+			OpenFriendList();
 
-			PublicControl.m_SceneControl.Open_FriendRequest_Panel();
+			TestGame.Tap("Friend_List(Clone) TouchMenuBtn Friend_List(Clone)/Object_MenuGrid/Button_1");
 			TestGame.RunUntil(() => GameObject.Find("Friend_Request(Clone)/ListGrid/0").GetComponent<Friend_Slot>().friend_key == asker.Uuid);
 			TestGame.Tap("Friend_Request(Clone)/ListGrid/0 RequestAccept");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
@@ -432,16 +408,9 @@ namespace Game.Tests
 			user.Badges.Add(1);
 			TestGame.ToGarden();
 			OpenFriendList();
-			Friend_ChangeBadge change = TestGame.Window<Friend_ChangeBadge>("Friend_ChangeBadge", "obj_Grid", "m_btn_reset", "m_btn_buy", "lbl_Page");
-			GameObject item = Scenes.Child(change.obj_Grid.gameObject, "item");
-			Scenes.Child(item, "item_clip", typeof(tk2dSprite), typeof(tk2dSpriteAnimator));
-			foreach (string label in new string[] { "name", "skill" }) Scenes.Label(Scenes.Child(item, label));
-			Scenes.Child(item, "checked");
-			Scenes.Child(item, "button");
-			PublicControl.m_SceneControl.obj_FriendChangeBadge = change.gameObject;
 
-			PublicControl.m_SceneControl.Open_FriendChangeBadge(null);
-			GameObject.Find("Friend_ChangeBadge(Clone)").SendMessage("TouchedItem", GameObject.Find("Friend_ChangeBadge(Clone)/obj_Grid/1/button"));
+			TestGame.Tap("Friend_List(Clone) OpenBadgeItem Friend_List(Clone)/Object_Friend_Grid/0_user/user_badge",
+				"Friend_ChangeBadge(Clone) TouchedItem Friend_ChangeBadge(Clone)/obj_Grid/1/button");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
 
 			Assert.Equal(msystem.TextLoad(531), TestGame.Text("Alert_Win(Clone)/Label_Content"));
@@ -458,17 +427,11 @@ namespace Game.Tests
 			GameServer.Mail mail = new GameServer.Mail { Idx = user.NextMailIdx++, ItemType = 8, ItemId = 2, ItemCount = 1, Sent = System.DateTime.Now, Title = "Gift", Message = "Badge" };
 			user.Mails.Add(mail);
 			TestGame.ToGarden();
-			mail_main box = TestGame.Window<mail_main>("Mail_Win", "listObj", "label_new_mail:text", "listPageObj");
-			box.listObj.AddComponent<UIGrid>();
-			Scenes.Label(Scenes.Child(box.listPageObj, "friend_page"));
-			mail_list row = new GameObject("mail_row").AddComponent<mail_list>();
-			row.mailid = (int)mail.Idx;
-			row.itemType = 8;
-			row.itemid = 2;
-			row.itemCount = 1;
-			row.mailPanel = box.gameObject;
+			TestGame.OpenMenu();
+			Menu("Menu_mail");
+			TestGame.RunUntil(() => GameObject.Find("Mail_Win(Clone)/scroll/listObj/0").GetComponent<mail_list>().mailid == (int)mail.Idx && GameObject.Find("Loading(Clone)") == null);
 
-			TestGame.Tap("mail_row GetMailBtn");
+			TestGame.Tap("Mail_Win(Clone)/scroll/listObj/0 GetMailBtn");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
 
 			Assert.Equal(msystem.TextLoad(106), TestGame.Text("Alert_Win(Clone)/Label_Content"));
@@ -499,11 +462,11 @@ namespace Game.Tests
 		{
 			GameServer.User user = TestGame.NewPlayer("Couponer");
 			TestGame.ToGarden();
-			Menu_Panel menu = TestGame.OpenMenu();
+			TestGame.OpenMenu();
 
 			for (int i = 0; i < 2; i++)
 			{
-				menu.TouchedMenu(MenuButton("Menu_Coupon"));
+				Menu("Menu_Coupon");
 				Type("Input_Win(Clone)/inputPanel", "welcome");
 				TestGame.Tap("Input_Win(Clone) Confirm");
 				TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
@@ -521,32 +484,33 @@ namespace Game.Tests
 		public void ATitleNoticeHiddenForTodayIsNotShownAtTheNextStart()
 		{
 			TestGame.NewDevice();
-			int shown = 0;
-			PlayMakerFSM.AddEventHandler("Notice_Win(Clone)", "show_win", fsm => shown++);
 			TestGame.BootToTitle();
-			TestGame.RunUntil(() => shown == 1);
+			TestGame.RunUntil(() => TestGame.Shown("Notice_Win") && GameObject.Find("Notice_Win(Clone)").GetComponent<PlayMakerFSM>().Fsm.LastEvent == "show_win");
 
 			TestGame.Tap("Notice_Win(Clone) notToday", "Notice_Win(Clone) CloseWin");
 			Assert.Equal(System.DateTime.Today.ToString(), msystem.LoadLocal_String("NoToday1", "0"));
 
 			TestGame.Restart();
-			PlayMakerFSM.AddEventHandler("Notice_Win(Clone)", "show_win", fsm => shown++);
 			EngineHost.LoadScene("0_logo");
-			TestGame.RunUntil(() => GameObject.Find("title_main") != null);
-			TestGame.RunUntil(() => !TestGame.Shown("Notice_Win"));
-			Assert.Equal(1, shown);
+			TestGame.RunUntil(() => TestGame.Shown("Notice_Win"));
+			PlayMakerFSM notice = GameObject.Find("Notice_Win(Clone)").GetComponent<PlayMakerFSM>();
+			TestGame.RunUntil(() => notice == null);
+			Assert.DoesNotContain("show_win", notice.Fsm.Events);
 		}
 
 		[Fact]
 		public void TheMenusNoticeShowsEvenANoticeHiddenForToday()
 		{
 			TestGame.NewPlayer("Noticer");
-			TestGame.ToGarden();
-			msystem.SaveLocal_String("NoToday1", System.DateTime.Today.ToString());
-			title_notice notice = TestGame.Window<title_notice>("InGame_Notice", "notice_view_btn", "notoday_check", "text_url_button");
-			PublicControl.m_SceneControl.obj_InGameNotice = notice.gameObject;
+			TestGame.Restart();
+			TestGame.BootToTitle();
+			TestGame.RunUntil(() => TestGame.Shown("Notice_Win"));
+			TestGame.Tap("Notice_Win(Clone) notToday", "Notice_Win(Clone) CloseWin", "TitlePanel GameStart");
+			TestGame.RunUntil(() => EngineHost.CurrentScene == "4_main" && GameObject.Find("main_top") != null);
+			Assert.Equal(System.DateTime.Today.ToString(), msystem.LoadLocal_String("NoToday1", "0"));
 
-			TestGame.OpenMenu().TouchedMenu(MenuButton("Menu_notice"));
+			TestGame.OpenMenu();
+			Menu("Menu_notice");
 			PlayMakerFSM fsm = GameObject.Find("InGame_Notice(Clone)").GetComponent<PlayMakerFSM>();
 			TestGame.RunUntil(() => fsm.Fsm.Variables.GetFsmTexture("Texture").Value != null);
 
@@ -559,11 +523,8 @@ namespace Game.Tests
 		{
 			TestGame.NewDevice();
 			TestGame.BootToTitle();
-			GameObject panel = new GameObject("tip");
-			panel.AddComponent<PlayMakerFSM>();
-			Scenes.Label(panel);
-			panel.AddComponent<tip_script>().Tip_Type = "2";
-			EngineHost.Frame();
+			GameObject panel = GameObject.Find("title_main/tipPanel");
+			TestGame.RunUntil(() => panel.GetComponent<RPGTextMesh>().Text != "");
 
 			string text = panel.GetComponent<RPGTextMesh>().Text;
 			Assert.StartsWith("[TIP] ", text);
@@ -592,20 +553,12 @@ namespace Game.Tests
 			return friend;
 		}
 
-		/// <summary>The friend list (own row and one friend row) opened by the garden's scene control, shown once its requests are done.</summary>
-		private static Friend_GetList OpenFriendList()
+		/// <summary>The friend list opened by the line its graph calls, shown once its requests are done.</summary>
+		internal static Friend_GetList OpenFriendList()
 		{
-			Friend_GetList list = TestGame.Window<Friend_GetList>("Friend_List", "Object_Friend_Grid", "Object_Request_Badge", "Object_Request_Count",
-				"Object_Friend_Count", "Object_Water_Count", "Object_Btn_RemoveToggle", "Btn_PresentTake", "Btn_PresentGive", "Object_MenuGrid", "Btn_MoonBanGoo");
-			list.gameObject.AddComponent<Friend_Present>();
-			list.gameObject.AddComponent<Friend_Delete>();
-			list.Object_Friend_Grid.AddComponent<UIGrid>();
-			TestGame.FriendSlot(list.Object_Friend_Grid, "0_user");
-			TestGame.FriendSlot(list.Object_Friend_Grid, "1");
-			PublicControl.m_SceneControl.obj_FriendPanel = list.gameObject;
-			PublicControl.m_SceneControl.Open_Friend_Panel();
-			list = GameObject.Find("Friend_List(Clone)").GetComponent<Friend_GetList>();
-			TestGame.RunUntil(() => !list.Object_Request_Badge.activeSelf && GameObject.Find("Loading(Clone)") == null);
+			TestGame.Tap("PublicControl/sceneControl SetAssetBundleFriendIllust");
+			Friend_GetList list = GameObject.Find("Friend_List(Clone)").GetComponent<Friend_GetList>();
+			TestGame.RunUntil(() => list.GetComponent<PlayMakerFSM>().Fsm.Events.Contains("show_win") && GameObject.Find("Loading(Clone)") == null);
 			return list;
 		}
 
@@ -619,43 +572,16 @@ namespace Game.Tests
 			Type(window + "/input_answer2", "Oak");
 		}
 
-		/// <summary>The account window with its two panels: create (from the menu) and reset/login (from the title).</summary>
-		private static GameObject AccountMainPrefab()
+		/// <summary>Taps a button of the open main menu.</summary>
+		private static void Menu(string button)
 		{
-			Account_Main main = TestGame.Window<Account_Main>("Account_Main", "label_alert");
-			main.obj_CreateAccount_Panel = TestGame.Window<Account_CreateAccount>("Account_CreateAccount", "input_userid", "input_resetpw1", "input_resetpw2",
-				"input_question", "input_answer", "input_answer2").gameObject;
-			main.obj_ChangePass_Panel = ResetPassPrefab();
-			return main.gameObject;
+			TestGame.Tap("Menu_Panel(Clone) TouchedMenu Menu_Panel(Clone)/" + button);
 		}
 
-		private static GameObject ResetPassPrefab()
-		{
-			Account_ResetPass reset = TestGame.Window<Account_ResetPass>("Account_ResetPass", "Step_1_Login", "Step_2_Answer", "Step_3_Reset", "input_userid", "input_userpw");
-			reset.label_question = Scenes.Label(Scenes.Child(reset.Step_2_Answer, "label_question"));
-			reset.input_answer = Scenes.Child(reset.Step_2_Answer, "input_answer").AddComponent<UIInput>();
-			reset.input_resetpw1 = Scenes.Child(reset.Step_3_Reset, "input_resetpw1").AddComponent<UIInput>();
-			reset.input_resetpw2 = Scenes.Child(reset.Step_3_Reset, "input_resetpw2").AddComponent<UIInput>();
-			return reset.gameObject;
-		}
-
-		private static GameObject MenuButton(string name)
-		{
-			return GameObject.Find("Menu_Panel(Clone)/" + name);
-		}
-
-		private static Menu_Config OpenOptions()
-		{
-			Menu_Config config = TestGame.Window<Menu_Config>("Menu_Config", "Version_Label", "Btn_Quit", "Toggle_SE", "Toggle_PUSH", "Toggle_VOICE_PLAY",
-				"Slider_BGM", "Slider_GroupCount", "GroupCount_Label");
-			PublicControl.m_SceneControl.obj_GameOption = config.gameObject;
-			PublicControl.m_SceneControl.Open_GameOption();
-			return GameObject.Find("Menu_Config(Clone)").GetComponent<Menu_Config>();
-		}
-
+		/// <summary>Types text into the input at path.</summary>
 		private static void Type(string path, string text)
 		{
-			GameObject.Find(path).GetComponent<UIInput>().value = text;
+			TestGame.Tap(path + " Insert " + text);
 		}
 
 	}

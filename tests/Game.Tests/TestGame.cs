@@ -127,19 +127,11 @@ namespace Game.Tests
 			return slot;
 		}
 
-		/// <summary>The garden's main menu opened by its scene control, with the buttons the jobs tap.</summary>
-		public static Menu_Panel OpenMenu()
+		/// <summary>The garden's main menu opened by the line its graph calls; its mail check done.</summary>
+		public static void OpenMenu()
 		{
-			Menu_Panel menu = Window<Menu_Panel>("Menu_Panel", "MenuGrid", "obj_menu_invite", "obj_menu_moregames");
-			menu.label_mail_count = Scenes.Child(Scenes.Child(menu.gameObject, "mail_badge"), "label_mail_count").AddComponent<tk2dTextMesh>();
-			foreach (string button in new string[] { "Menu_account", "Menu_Coupon", "Menu_Adpopcorn", "Menu_Tutorial", "Menu_Staff", "Menu_notice", "Menu_Invite" })
-				Scenes.Child(menu.gameObject, button);
-			menu.obj_menu_account = menu.transform.Find("Menu_account").gameObject;
-			Scenes.Label(Scenes.Child(menu.obj_menu_account, "Menu_Label"));
-			PublicControl.m_SceneControl.obj_Menu_Panel = menu.gameObject;
-			PublicControl.m_SceneControl.Open_Menu_Panel();
+			Tap("PublicControl/sceneControl Open_Menu_Panel");
 			RunUntil(() => GameObject.Find("Loading(Clone)") == null);
-			return GameObject.Find("Menu_Panel(Clone)").GetComponent<Menu_Panel>();
 		}
 
 		/// <summary>Mandrake 1's detail window opened by the garden's scene control.</summary>
