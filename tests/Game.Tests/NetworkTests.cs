@@ -1,6 +1,4 @@
 using System;
-using System.Net;
-using System.Net.Sockets;
 using Syderex.CodeExtensions;
 using GameStart;
 using UnityEngine;
@@ -94,13 +92,22 @@ namespace Game.Tests
 		[Fact]
 		public void AnUnreachableServerGivesTheMailboxsConnectionAlert()
 		{
-			TestGame.NewPlayer("Basil");
-			TestGame.ToGarden();
-			TestGame.RunUntil(() => TestGame.Shown("DailyReward_Panel"));
-			Memory.Instance.serverUrl = ClosedPortUrl();
+			GameServer.Server shared = TestGame.Server;
+			TestGame.Server = GameServer.Server.Start(0, TestGame.DataDir);
+			try
+			{
+				TestGame.NewPlayer("Basil");
+				TestGame.ToGarden();
+				TestGame.RunUntil(() => TestGame.Shown("DailyReward_Panel"));
+				TestGame.Server.Stop();
 
-			OpenMailbox();
-			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
+				OpenMailbox();
+				TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
+			}
+			finally
+			{
+				TestGame.Server = shared;
+			}
 
 			Assert.Equal(msystem.TextLoad(38), TestGame.Text("Alert_Win(Clone)/Label_Content"));
 		}
@@ -128,15 +135,6 @@ namespace Game.Tests
 			TestGame.OpenMenu();
 			TestGame.Tap("Menu_Panel(Clone) TouchedMenu Menu_Panel(Clone)/Menu_mail");
 			return GameObject.Find("Mail_Win(Clone)/label_new_mail").GetComponent<RPGTextMesh>();
-		}
-
-		private static string ClosedPortUrl()
-		{
-			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			return "http://127.0.0.1:" + port;
 		}
 	}
 }

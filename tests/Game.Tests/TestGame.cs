@@ -27,6 +27,7 @@ namespace Game.Tests
 				if (server == null) server = GameServer.Server.Start(0, DataDir);
 				return server;
 			}
+			set { server = value; }
 		}
 
 		/// <summary>A new device: no objects, no saved data; the persistent root and the scene builders of the start.</summary>
