@@ -57,7 +57,9 @@ namespace Game.Tests
 			TestGame.NewDevice();
 			TestGame.BootToTitle();
 
-			GameObject.Find("TitlePanel").GetComponent<title_gamestart>().LoadDataFacebook("nobody", "secret", 2);
+			TestGame.Tap("title_main Open_Account_Panel", "Account_Main(Clone) Login_Syderex", "Confirm_Win(Clone) Confirm",
+				"Account_ResetPass(Clone)/Step_1_Login/input_userid Insert nobody", "Account_ResetPass(Clone)/Step_1_Login/input_userpw Insert secret",
+				"Account_ResetPass(Clone) LoginSyderex");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
 
 			Assert.Equal("2_title", EngineHost.CurrentScene);
