@@ -21,8 +21,7 @@ namespace Game.Tests
 			Assert.False(panel.Panel_Main.activeSelf);
 			Assert.True(panel.GetComponent<combine_open>().Btn_OpenBtn.activeSelf);
 
-			panel.SendMessage("OpenCombineSystem");
-			TestGame.Tap("Confirm_Money(Clone) Confirm");
+			TestGame.Tap("Combine_Panel(Clone) OpenCombineSystem", "Confirm_Money(Clone) Confirm");
 			TestGame.RunUntil(() => msystem.LoadCoolTime(4) != null && GameObject.Find("Loading(Clone)") == null);
 			EngineHost.Frame();
 
@@ -36,13 +35,11 @@ namespace Game.Tests
 		[Fact]
 		public void TheFreeMaterialGachaGivesAMaterialAndStartsItsCoolTime()
 		{
-			GameServer.User user = Player("ColGacha", u => u.CoolTimes[4] = new GameServer.CoolTime { End = DateTime.Now.AddMinutes(-1) });
-			combine_main panel = OpenCombine();
+			GameServer.User user = Player("ColGacha", Unlocked);
+			OpenCombine();
 
-			panel.SendMessage("GetMaterialItem", new GameObject("Gacha_1"));
-			TestGame.Tap("Confirm_Money(Clone) Confirm");
-			TestGame.RunUntil(() => GameObject.Find("Fx_GachaWait(Clone)") != null);
-			TestGame.Tap("Fx_GachaWait(Clone) EndPlayEffect");
+			TestGame.Tap("Combine_Panel(Clone) GetMaterialItem Combine_Panel(Clone)/Panel_Main/Gacha_1", "Confirm_Money(Clone) Confirm");
+			TestGame.RunUntil(() => TestGame.Shown("NewFind_Mandrake") && GameObject.Find("Loading(Clone)") == null);
 
 			int got = 0;
 			foreach (KeyValuePair<int, int> m in user.Materials)
@@ -53,21 +50,20 @@ namespace Game.Tests
 			Assert.Equal(1, got);
 			Assert.True(user.CoolTimes[4].End > DateTime.Now.AddMinutes(50));
 			Assert.True(DateTime.Parse(msystem.LoadCoolTime(4)[2]) > DateTime.Now.AddMinutes(50));
-			Assert.Equal(msystem.TextLoad(356), TestGame.Text("NewFind(Clone)/Object_info_name"));
+			Assert.Equal(msystem.TextLoad(356), TestGame.Text("NewFind_Mandrake(Clone)/Object_info_name"));
 		}
 
 		[Fact]
 		public void TheMaterialInventoryListsHeldMaterialsAndSellingThemPaysCoins()
 		{
-			GameServer.User user = Player("ColSell", u => u.Materials[2] = 5);
+			GameServer.User user = Player("ColSell", u => { Unlocked(u); u.Materials[2] = 5; });
 			int money = msystem.LoadUserData()[1];
-			PublicControl.m_SceneControl.obj_Combine_Inven = InvenPrefab();
-			PublicControl.m_SceneControl.Open_Combine_Inven();
+			OpenCombine();
+			TestGame.Tap("Combine_Panel(Clone) OpenMaterialInven");
 			Assert.Equal("Moon Dust", TestGame.Text("Combine_Inven(Clone)/Object_Grid/slot0/title"));
 			Assert.Equal("5", GameObject.Find("Combine_Inven(Clone)/Object_Grid/slot0/count").GetComponent<tk2dTextMesh>().text);
-			Assert.Null(GameObject.Find("Combine_Inven(Clone)/Object_Grid/slot1")); // hidden: material 1 is not held
+			Assert.Null(GameObject.Find("Combine_Inven(Clone)/Object_Grid/slot1")); // hidden: materials 1 and 3 are not held
 
-			PublicControl.m_SceneControl.obj_Meterial_Sell = TestGame.Window<combine_mate_sell>("Material_Sell", "Sprite_Icon", "Text_Name", "Text_Price", "Text_Have_Count").gameObject;
 			TestGame.Tap("Combine_Inven(Clone)/Object_Grid/slot0 SellingMaterial", "Material_Sell(Clone) ITEM_SELL_ADD", "Material_Sell(Clone) ITEM_SELL_ADD", "Material_Sell(Clone) ConfirmSellItem");
 			TestGame.RunUntil(() => Memory.Instance.MaterialData.Get(2) == 3);
 
@@ -80,16 +76,11 @@ namespace Game.Tests
 		[Fact]
 		public void CombiningMaterialsUsesThemAndGivesOneOfTheRecipesResults()
 		{
-			GameServer.User user = Player("ColMix", u => u.Materials[1] = 4);
+			GameServer.User user = Player("ColMix", u => { Unlocked(u); u.Materials[1] = 4; });
 			int money = msystem.LoadUserData()[1];
-			PublicControl.m_SceneControl.obj_Combine_Inven = InvenPrefab();
-			PublicControl.m_SceneControl.Open_Combine_Inven();
-			combine_mate_combine combine = TestGame.Window<combine_mate_combine>("Material_Combine", "Sprite_Icon", "Sprite_Price_Type", "Text_Info", "Text_Info2",
-				"Text_Name", "Text_Price", "Text_Have_Count", "Grid_Result");
-			for (int i = 0; i < 3; i++) Slot(combine.Grid_Result.gameObject, "r" + i, "icon", "count");
-			PublicControl.m_SceneControl.obj_Meterial_Combine = combine.gameObject;
+			OpenCombine();
 
-			TestGame.Tap("Combine_Inven(Clone)/Object_Grid/slot0 CombineMaterial", "Material_Combine(Clone) ConfirmCombineItem");
+			TestGame.Tap("Combine_Panel(Clone) OpenMaterialInven", "Combine_Inven(Clone)/Object_Grid/slot0 CombineMaterial", "Material_Combine(Clone) ConfirmCombineItem");
 			TestGame.RunUntil(() => Memory.Instance.MaterialData.Get(1) == 1);
 
 			// mate_r1 gives moon dust or star petal; the main result is moon dust.
@@ -103,15 +94,11 @@ namespace Game.Tests
 		[Fact]
 		public void ACompositeMandrakeTakesTheRecipesMaterialsAndPrice()
 		{
-			GameServer.User user = Player("ColComp", u => { u.Materials[1] = 2; u.Materials[2] = 1; u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1; });
+			GameServer.User user = Player("ColComp", u => { Unlocked(u); u.Materials[1] = 2; u.Materials[2] = 1; u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1; });
 			int money = msystem.LoadUserData()[1];
-			PublicControl.m_SceneControl.obj_Combine_Panel = CombinePrefab();
-			combine_info info = TestGame.Window<combine_info>("Combine_Info", "Button_Combine", "Price_Icon", "Price_Value", "Result_Mand_title", "Result_Mand_name",
-				"Condition_Mand_icon", "Result_text");
-			for (int i = 0; i < 3; i++) info.Slot_Mate[i] = Slot(info.gameObject, "mate" + i, "need_cnt", "need_item_name:text");
-			PublicControl.m_SceneControl.obj_Combine_Info = info.gameObject;
+			OpenCombine();
 
-			PublicControl.m_SceneControl.Open_Combine_Info("1");
+			TestGame.Tap("Combine_Panel(Clone)/grid_List/slot0 TouchedItem");
 			TestGame.RunUntil(() => TestGame.Text("Combine_Info(Clone)/Result_Mand_name") != "");
 			Assert.True(GameObject.Find("Combine_Info(Clone)/Button_Combine").activeSelf);
 			TestGame.Tap("Combine_Info(Clone) CombineMandrake");
@@ -145,13 +132,13 @@ namespace Game.Tests
 			GameServer.User user = Player("ColTrip", null);
 			int money = msystem.LoadUserData()[1];
 			OpenTamhumMain();
-			PublicControl.m_SceneControl.obj_Tamhum_List = TamhumListPrefab();
-			PublicManager.m_MainController.panel_selectfriend = TestGame.Window<System_SelectFriend>("Select_Friend", "Friend_Count_Max").gameObject;
 
-			GameObject.Find("Tamhum_Main(Clone)").SendMessage("TouchedArea", GameObject.Find("Tamhum_Main(Clone)/area_list/1"));
-			TestGame.RunUntil(() => GameObject.Find("Tamhum_List(Clone)/grid_List/slot0") != null && TestGame.Text("Tamhum_List(Clone)/grid_List/slot0/Label_title") != "");
+			TestGame.Tap("Tamhum_Main(Clone) TouchedArea Tamhum_Main(Clone)/area_list/1");
+			TestGame.RunUntil(() => ShownWin("Tamhum_List"));
 			Assert.Equal("Walk to the Pond", TestGame.Text("Tamhum_List(Clone)/grid_List/slot0/Label_title"));
-			TestGame.Tap("Tamhum_List(Clone)/grid_List/slot0 TamhumStart", "Select_Friend(Clone) ConfirmSelect", "Confirm_Win(Clone) Confirm");
+			TestGame.Tap("Tamhum_List(Clone)/grid_List/slot0 TamhumStart");
+			TestGame.RunUntil(() => ShownWin("Select_Friend"));
+			TestGame.Tap("Select_Friend(Clone) ConfirmSelect", "Confirm_Win(Clone) Confirm");
 			TestGame.RunUntil(() => user.Running != null && msystem.LoadUserData()[1] != money);
 
 			Assert.Equal(1, user.Running.ExploreId);
@@ -164,9 +151,8 @@ namespace Game.Tests
 		{
 			GameServer.User user = Player("ColBack", u => u.Running = new GameServer.Explore { ExploreId = 1, End = DateTime.Now.AddMinutes(-1), RewardType = 1, RewardId = 1, RewardCount = 100 });
 			int money = msystem.LoadUserData()[1];
-			PublicControl.m_SceneControl.obj_Tamhum_Gogo = TamhumGogoPrefab();
-			OpenTamhumMain();
-			TestGame.RunUntil(() => TestGame.Shown("Tamhum_Gogo"));
+			TestGame.Tap("PublicControl/sceneControl Open_Tamhum_Main");
+			TestGame.RunUntil(() => ShownWin("Tamhum_Gogo"));
 
 			TestGame.Tap("Tamhum_Gogo(Clone) TamhumCompleteTouched");
 			TestGame.RunUntil(() => msystem.LoadTamhumData(1) == 1);
@@ -181,30 +167,20 @@ namespace Game.Tests
 		public void ATreasureHuntWalkPaysItsCoinsAndMarksTheSlotFound()
 		{
 			GameServer.User user = Player("ColDig", u => u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1); // the avatar's mandrake: slot 0 can be played
+			TestGame.RunUntil(() => Memory.Instance.ResetTreasureMandrake); // the day's first login: new treasure slots
 			int money = msystem.LoadUserData()[1];
-			Memory.Instance.ResetTreasureMandrake = true;
-			Tamhum_goguma_main hunt = TestGame.Window<Tamhum_goguma_main>("Tamhum_Goguma", "MandrakeGrid");
-			hunt.EventBanner = Scenes.Child(hunt.gameObject, "EventBanner").AddComponent<PlayMakerFSM>();
-			for (int i = 0; i < 6; i++)
-			{
-				GameObject slot = Slot(hunt.MandrakeGrid, "slot" + i, "button_reuse", "Label_aleady_use", "Label_no_have", "icon_mandrake");
-				Scenes.Child(Scenes.Child(slot, "button_use"), "hit");
-				Scenes.Label(Scenes.Child(Scenes.Child(slot, "slot_name"), "label_mandname"));
-				Scenes.Label(Scenes.Child(Scenes.Child(slot, "slot_count"), "label_count"));
-			}
-			PublicControl.m_SceneControl.obj_Tamhum_Goguma = hunt.gameObject;
-			PublicControl.m_SceneControl.obj_Tamhum_Goguma_result = Scenes.Prefab("Tamhum_Goguma_Result", typeof(PlayMakerFSM), typeof(Tamhum_goguma_result));
 
-			PublicControl.m_SceneControl.Open_Tamhum_Goguma();
-			TestGame.RunUntil(() => GameObject.Find("Tamhum_Goguma(Clone)/MandrakeGrid/0/slot_name/label_mandname") != null && TestGame.Text("Tamhum_Goguma(Clone)/MandrakeGrid/0/slot_name/label_mandname") != "");
+			TestGame.Tap("PublicControl/sceneControl Open_Tamhum_Goguma");
+			TestGame.RunUntil(() => ShownWin("Tamhum_Goguma"));
 			Assert.Equal(6, user.TreasureSlots.Count);
 			Assert.False(Memory.Instance.ResetTreasureMandrake);
-			GameObject.Find("Tamhum_Goguma(Clone)").SendMessage("TouchStartSelect", GameObject.Find("Tamhum_Goguma(Clone)/MandrakeGrid/0/button_use/hit"));
-			TestGame.Tap("Confirm_Win(Clone) Confirm");
+			TestGame.Tap("Tamhum_Goguma(Clone) TouchStartSelect Tamhum_Goguma(Clone)/MandrakeGrid/0/button_use/hit", "Confirm_Win(Clone) Confirm");
 			TestGame.RunUntil(() => user.TreasureDone.Count == 1 && msystem.LoadUserData()[1] != money);
 
 			Assert.True(msystem.LoadUserData()[1] > money);
 			Assert.Equal(user.Money, msystem.LoadUserData()[1]);
+			TestGame.RunUntil(() => ShownWin("Tamhum_Goguma_Result"));
+			Assert.NotEqual("0", GameObject.Find("Tamhum_Goguma_Result(Clone)/GetCoinCount").GetComponent<tk2dTextMesh>().text); // the walk's steps were taken
 		}
 
 		// ---- 2.3 collection ----
@@ -214,135 +190,76 @@ namespace Game.Tests
 		{
 			GameServer.User user = Player("ColQuest", u => u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1);
 			int money = msystem.LoadUserData()[1];
-			bool done = false;
-			CollectionReward_Reward reward = new GameObject("Reward").AddComponent<CollectionReward_Reward>();
-			reward.collectionRewardId = "1";
-			reward.collectionTake = true;
-			reward.m_DelResult = () => done = true;
+			OpenRewards();
 
-			reward.SendMessage("GetReward");
-			TestGame.RunUntil(() => done);
+			TestGame.Tap("CollectionReward_Panel(Clone)/Object_Grid/row0/reward GetReward");
+			TestGame.RunUntil(() => user.CollectQuestsDone.Contains(1) && TestGame.Shown("NewFind_Mandrake"));
 
 			Assert.Equal(money + 100, msystem.LoadUserData()[1]);
 			Assert.Equal(user.Money, msystem.LoadUserData()[1]);
 			Assert.Contains(1, user.CollectQuestsDone);
 			Assert.True(Memory.Instance.LoadCollectionReward[0]);
-			Assert.Equal("100", TestGame.Text("NewFind(Clone)/Object_info_title"));
-			Assert.Equal(msystem.TextLoad(87), TestGame.Text("NewFind(Clone)/Object_info_name"));
+			Assert.Equal("100", TestGame.Text("NewFind_Mandrake(Clone)/Object_info_title"));
+			Assert.Equal(msystem.TextLoad(87), TestGame.Text("NewFind_Mandrake(Clone)/Object_info_name"));
 		}
 
 		[Fact]
 		public void AMandrakeInfoCardNamesTheMandrakeAndItsSeed()
 		{
 			Player("ColCard", null);
-			PublicManager.m_MainController.panel_mandrakeInfo = TestGame.Window<Friend_AvataInfo>("Mandrake_Info", "Object_SeedIcon", "Object_SeedGrade", "Object_MandIcon",
-				"Lbl_GroupName", "Lbl_SeedName", "Lbl_MandName", "Lbl_Info1").gameObject;
+			OpenRewards();
 
-			PublicManager.m_MainController.MandrakeInfo("0", "1", "Found in the garden");
-			TestGame.RunUntil(() => GameObject.Find("Loading(Clone)") == null);
+			TestGame.Tap("CollectionReward_Panel(Clone)/Object_Grid/row0/1 ShowDetail");
+			TestGame.RunUntil(() => ShownWin("Mandrake_Info"));
 
 			Assert.Equal("Garden Folk" + Environment.NewLine + "Sleepy Radi", TestGame.Text("Mandrake_Info(Clone)/Lbl_MandName"));
 			Assert.Equal(msystem.LoadSeedDataTypeDictionary("1")["name"], TestGame.Text("Mandrake_Info(Clone)/Lbl_SeedName"));
-			Assert.Equal("Found in the garden", TestGame.Text("Mandrake_Info(Clone)/Lbl_Info1"));
+			Assert.Equal(string.Format(msystem.TextLoad(470), 0, "1"), TestGame.Text("Mandrake_Info(Clone)/Lbl_Info1"));
 		}
 
 		// ---- helpers ----
 
+		/// <summary>The combine system unlocked earlier, its free gacha ready.</summary>
+		private static void Unlocked(GameServer.User u)
+		{
+			u.CoolTimes[4] = new GameServer.CoolTime { End = DateTime.Now.AddMinutes(-1) };
+		}
+
+		/// <summary>The window is there and its graph was told to show it.</summary>
+		private static bool ShownWin(string window)
+		{
+			GameObject go = GameObject.Find(window + "(Clone)");
+			return go != null && go.GetComponent<PlayMakerFSM>().Fsm.Events.Contains("show_win");
+		}
+
 		private static void OpenTamhumMain()
 		{
-			Tamhum_Main main = TestGame.Window<Tamhum_Main>("Tamhum_Main", "area_list");
-			Scenes.Fields(main.gameObject.AddComponent<Tamhum_goguma>(), "obj_new_label");
-			for (int i = 0; i < 3; i++)
-			{
-				GameObject area = Slot(main.area_list, "area" + i, "count");
-				Scenes.Label(Scenes.Child(Scenes.Child(area, "Area_Name"), "Name"));
-			}
-			PublicControl.m_SceneControl.obj_Tamhum_Main = main.gameObject;
-			PublicControl.m_SceneControl.Open_Tamhum_Main();
-			TestGame.RunUntil(() => GameObject.Find("Loading(Clone)") == null);
+			TestGame.Tap("PublicControl/sceneControl Open_Tamhum_Main");
+			TestGame.RunUntil(() => ShownWin("Tamhum_Main") && GameObject.Find("Loading(Clone)") == null);
 		}
 
-		private static GameObject TamhumListPrefab()
+		private static void OpenRewards()
 		{
-			Tamhum_List list = TestGame.Window<Tamhum_List>("Tamhum_List", "List_Grid", "Label_AreaTitle", "Label_AreaCount", "grid_List", "wrap_List");
-			for (int i = 0; i < 3; i++)
-			{
-				GameObject slot = Slot(list.grid_List.gameObject, "slot" + i, "Label_title:text", "Label_reward:text", "Label_text:text", "Sprite_Mandrake", "Sprite_BG");
-				slot.AddComponent<Tamhum_Slot>();
-				Scenes.Label(Scenes.Child(Scenes.Child(slot, "Button_Start"), "Label"));
-				Slot(slot, "Condition_Frame", "Icon_time", "Label_time:count", "Label_friend:count", "Icon_price", "Label_price:count");
-			}
-			return list.gameObject;
+			TestGame.Tap("PublicControl/sceneControl Open_CollectionReward_Panel 0");
+			TestGame.RunUntil(() => ShownWin("CollectionReward_Panel") && GameObject.Find("Loading(Clone)") == null);
 		}
 
-		private static GameObject TamhumGogoPrefab()
-		{
-			Tamhum_Gogo gogo = TestGame.Window<Tamhum_Gogo>("Tamhum_Gogo", "Main_Sprite_BG", "FriendInfo_AvataIcon", "FriendInfo_MandCount", "FriendInfo_IllustCount",
-				"FriendInfo_UserName", "FriendInfo_UserComment", "FriendInfo_RequestButton", "FriendInfo_InfoIcon", "Main_Label_RestTime", "Main_Label_TitleText",
-				"Main_Label_RewardText", "Main_Label_DisableCanceling", "Main_Button_Cancel", "Main_Button_Instance", "Main_Button_Complete");
-			gogo.Main_Sprite_BG.gameObject.AddComponent<PlayMakerFSM>();
-			for (int i = 0; i < 5; i++)
-			{
-				gogo.CharaList[i] = Scenes.Child(gogo.gameObject, "Chara" + i, typeof(tk2dSprite), typeof(tk2dSpriteAnimator), typeof(PlayMakerFSM));
-				gogo.CharaFocus[i] = Scenes.Child(gogo.gameObject, "Focus" + i);
-			}
-			return gogo.gameObject;
-		}
-
-		/// <summary>A guest made through the title, its server state set up, then back in the garden with the new-find window ready.</summary>
+		/// <summary>A guest made through the title, its server state set up, then back in the garden.</summary>
 		private static GameServer.User Player(string nick, Action<GameServer.User> setup)
 		{
 			GameServer.User user = TestGame.NewPlayer(nick);
 			if (setup != null) setup(user);
 			TestGame.ToGarden();
-			NewFind_Mandrake find = TestGame.Window<NewFind_Mandrake>("NewFind", "Object_type_title", "Object_background2", "Object_mandrake", "Object_info_no:text",
-				"Object_info_title:text", "Object_info_name:text", "TwitterCommitCheck", "TwitterCommitButton", "TwitterCommitButtonText");
-			find.Object_mandrake.AddComponent<tk2dSprite>();
-			PublicControl.m_SceneControl.obj_NewFindMandPanel = find.gameObject;
 			return user;
 		}
 
 		private static combine_main OpenCombine()
 		{
-			PublicControl.m_SceneControl.obj_Combine_Panel = CombinePrefab();
-			fx_gacha_wait fx = TestGame.Window<fx_gacha_wait>("Fx_GachaWait", "handle");
-			PublicControl.m_EffectControl.Fx_GachaWait = fx.gameObject;
-			PublicControl.m_SceneControl.Open_Combine_Main();
+			TestGame.Tap("PublicControl/sceneControl Open_Combine_Main");
+			TestGame.RunUntil(() => GameObject.Find("Combine_Panel(Clone)") != null);
 			combine_main panel = GameObject.Find("Combine_Panel(Clone)").GetComponent<combine_main>();
 			TestGame.RunUntil(() => panel.Panel_Main.activeSelf != panel.Panel_Unlock.activeSelf);
 			return panel;
 		}
-
-		private static GameObject CombinePrefab()
-		{
-			GameObject prefab = Scenes.Prefab("Combine_Panel", typeof(PlayMakerFSM));
-			Scenes.Fields(prefab.AddComponent<combine_main>(), "Panel_Main", "Panel_Unlock", "Label_gacha1_time", "Gacha1_Price_Icon", "Gacha1_Price_Text",
-				"Gacha2_Price_Icon", "Gacha2_Price_Text", "Ticket_B_Icon", "Ticket_B_Count", "Ticket_S_Icon", "Ticket_S_Count", "Ticket_B_Icon_Sprite", "Ticket_S_Icon_Sprite");
-			Scenes.Fields(prefab.AddComponent<combine_open>(), "Btn_OpenBtn", "Open_Price_Type", "Open_Price_Value");
-			combine_list list = Scenes.Fields(prefab.AddComponent<combine_list>(), "List_Count", "DragPanel", "grid_List", "CategoriMenu",
-				"CateButton_Mix", "CateButton_Event", "CateButton_Special");
-			for (int i = 0; i < 2; i++) Slot(list.grid_List.gameObject, "slot" + i, "0_icon", "state").AddComponent<combine_list_slot>();
-			return prefab;
-		}
-
-		private static GameObject InvenPrefab()
-		{
-			combine_inven inven = TestGame.Window<combine_inven>("Combine_Inven", "Object_Grid");
-			for (int i = 0; i < 2; i++) Slot(inven.Object_Grid.gameObject, "slot" + i, "icon", "count", "title:text", "dis:text").AddComponent<combine_inven_slot>();
-			return inven.gameObject;
-		}
-
-		/// <summary>A list slot: children that are sprites (names without "count"), counts (tk2dTextMesh) or labels (":text").</summary>
-		private static GameObject Slot(GameObject parent, string name, params string[] children)
-		{
-			GameObject slot = Scenes.Child(parent, name, typeof(tk2dSprite));
-			foreach (string child in children)
-			{
-				if (child.EndsWith(":text")) Scenes.Label(Scenes.Child(slot, child.Substring(0, child.Length - 5)));
-				else Scenes.Child(slot, child.Replace(":count", ""), child.Contains("cnt") || child.Contains("count") ? typeof(tk2dTextMesh) : typeof(tk2dSprite));
-			}
-			return slot;
-		}
-
 	}
 }

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
-using GameStart;
 using Syderex.CodeExtensions;
 using UnityEngine;
 using Xunit;
@@ -15,17 +13,7 @@ namespace Game.Tests
 		public void TheMandrakeBookShowsHeldMandrakesAndBlanksAndHidesUnheldRares()
 		{
 			Player("DispBook", u => u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1);
-			CollectionBook_Mandrake book = TestGame.FullWindow<CollectionBook_Mandrake>("CollectionBook_Mand");
-			Scenes.Child(Scenes.Child(book.CategoriMenu, "Button_1"), "select");
-			for (int r = 0; r < 2; r++)
-			{
-				GameObject row = Scenes.Child(book.grid_List.gameObject, "row" + r, typeof(UIGrid));
-				for (int j = 1; j <= 6; j++) Scenes.Child(row, j.ToString(), typeof(tk2dSprite), typeof(CollectionBook_Icon));
-			}
-			PublicControl.m_SceneControl.obj_CollectionBoolMand = book.gameObject;
-
-			PublicControl.m_SceneControl.Open_CollectionBook_Mand("1");
-			TestGame.RunUntil(() => GameObject.Find("Loading(Clone)") == null);
+			OpenBook("Menu_Icon_1", "CollectionBook_Mand");
 
 			string row0 = "CollectionBook_Mand(Clone)/grid_List/row0/";
 			Assert.Equal("icon_mandrake_n1", TestGame.Sprite(row0 + "1"));
@@ -40,8 +28,7 @@ namespace Game.Tests
 		public void TheMandrakeDetailShowsItsDataAndLoadsItsAnimation()
 		{
 			Player("DispDetail", u => u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 3);
-			mandrakeDetail detail = TestGame.OpenMandrakeDetail();
-			TestGame.RunUntil(() => TestGame.Text("DetailMandrake(Clone)/label_name") == "Radi");
+			OpenMandrakeDetail();
 			Assert.Equal("Sleepy", TestGame.Text("DetailMandrake(Clone)/label_title"));
 			Assert.Equal("Radi likes warm soil.", TestGame.Text("DetailMandrake(Clone)/label_info1"));
 			Assert.Equal("mandrake_n1", GameObject.Find("DetailMandrake(Clone)/mandrake_panel").GetComponent<tk2dSprite>().CurrentSprite.name);
@@ -57,14 +44,7 @@ namespace Game.Tests
 		public void TheIllustrationBookOpensAnExploredIllustrationAndTheViewerDownloadsIt()
 		{
 			Player("DispIllust", u => u.ExploredCount[1] = 1);
-			CollectionBook_Illust book = TestGame.FullWindow<CollectionBook_Illust>("CollectionBook_Illust");
-			GameObject row = Scenes.Child(book.grid_List.gameObject, "row0");
-			for (int j = 0; j < 6; j++) Scenes.Child(row, j.ToString(), typeof(tk2dSprite), typeof(CollectionBook_Icon));
-			PublicControl.m_SceneControl.obj_CollectionBoolIllust = book.gameObject;
-			PublicControl.m_SceneControl.obj_DetailIllustPanel = TestGame.FullWindow<illustscene>("DetailIllust").gameObject;
-
-			PublicControl.m_SceneControl.Open_CollectionBook_Illust();
-			TestGame.RunUntil(() => GameObject.Find("Loading(Clone)") == null);
+			OpenBook("Menu_Icon_2", "CollectionBook_Illust");
 			Assert.Equal("illust_1", TestGame.Sprite("CollectionBook_Illust(Clone)/grid_List/row0/0"));
 			Assert.Null(GameObject.Find("CollectionBook_Illust(Clone)/grid_List/row0/1")); // illustration 2 is shown only once explored
 
@@ -78,25 +58,7 @@ namespace Game.Tests
 		public void TheStoryBookListsUnlockedStoriesAndTheViewerPlaysTheirLinesToTheEnd()
 		{
 			Player("DispStory", u => u.ExploredCount[1] = 1);
-			CollectionBook_Story book = TestGame.FullWindow<CollectionBook_Story>("CollectionBook_Story");
-			Scenes.Child(Scenes.Child(book.CategoriMenu, "1"), "select");
-			for (int r = 0; r < 3; r++)
-			{
-				GameObject row = Scenes.Child(book.grid_List.gameObject, "row" + r);
-				Scenes.Label(Scenes.Child(row, "title"));
-				GameObject grid = Scenes.Child(row, "grid", typeof(UIGrid));
-				for (int j = 1; j <= 8; j++) Scenes.Child(Scenes.Child(grid, j.ToString(), typeof(tk2dSprite), typeof(CollectionBook_Icon)), "cnt", typeof(tk2dTextMesh));
-			}
-			PublicControl.m_SceneControl.obj_CollectionBoolStory = book.gameObject;
-			Story_Panel story = TestGame.FullWindow<Story_Panel>("Story_Panel");
-			foreach (tk2dBaseSprite s in new[] { story.Object_Story_Mandrake_1, story.Object_Story_Mandrake_2, story.Object_Story_Mandrake_3 }) s.gameObject.AddComponent<PlayMakerFSM>();
-			story.Object_Story_Panel.AddComponent<PlayMakerFSM>();
-			story.Object_Finish_Panel.AddComponent<PlayMakerFSM>();
-			PublicControl.m_SceneControl.obj_StoryPanel = story.gameObject;
-			PlayMakerFSM.AddEventHandler("Story_Panel(Clone)", "start_story", fsm => fsm.SendMessage("ShowStoryDetail")); // the viewer's graph
-
-			PublicControl.m_SceneControl.Open_CollectionBook_Story("1");
-			EngineHost.Frame();
+			OpenBook("Menu_Icon_3", "CollectionBook_Story");
 			Assert.Equal("Garden Tales", TestGame.Text("CollectionBook_Story(Clone)/grid_List/row0/title"));
 			Assert.Null(GameObject.Find("CollectionBook_Story(Clone)/grid_List/row2")); // "Moon Tales" waits for its exploration
 
@@ -112,14 +74,11 @@ namespace Game.Tests
 		[Fact]
 		public void ASubStoryShowsItsTitleThenOneLinePerTapThenItsEnd()
 		{
-			Player("DispSub", null);
-			Story_SubStory sub = TestGame.FullWindow<Story_SubStory>("SubStory");
-			Story_SubStoryContent line = Scenes.Fields(Scenes.Prefab("SubStoryLine").AddComponent<Story_SubStoryContent>(), "TypeTalk", "TypeMsg", "MandIcon", "Emoticon", "TalkBox", "MandName", "MandTalk", "MsgText");
-			sub.set_Content = line.gameObject;
-			sub.set_ContentEnd = Scenes.Prefab("SubStoryEnd");
-			PublicControl.m_SceneControl.obj_SubStory = sub.gameObject;
+			Player("DispSub", u => { u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1; u.CollectQuestsDone.Add(1); }); // reward 1, with its sub-story, claimed
+			TestGame.Tap("PublicControl/sceneControl Open_CollectionReward_Panel 0");
+			TestGame.RunUntil(() => ShownWin("CollectionReward_Panel") && GameObject.Find("Loading(Clone)") == null);
 
-			PublicControl.m_SceneControl.Open_SubStory("1", null);
+			TestGame.Tap("CollectionReward_Panel(Clone) ViewCate CollectionReward_Panel(Clone)/cate_grid/3", "CollectionReward_Panel(Clone)/Object_Grid/row0 OnClick_PlaySubStory");
 			Assert.Equal("A Gift for Radi", TestGame.Text("SubStory(Clone)/lbl_Title"));
 			TestGame.RunUntil(() => GameObject.Find("SubStory(Clone)/btn_Start") != null);
 			TestGame.Tap("SubStory(Clone) OnClickStartStory");
@@ -136,10 +95,7 @@ namespace Game.Tests
 		public void TheHouseShowsOneHousePerHeldSeedAndWalksTheHeldMandrakes()
 		{
 			Player("DispHouse", u => u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1);
-			PublicControl.m_SceneControl.obj_HouseMain = HousePrefab();
-
-			PublicControl.m_SceneControl.Open_House_Main();
-			TestGame.RunUntil(() => GameObject.Find("House_Main(Clone)/obj_chara/chara0").GetComponent<House_Chara>().mandrake_id != null, 10);
+			OpenHouse();
 
 			Assert.Equal("Garden Folk", TestGame.Text("House_Main(Clone)/obj_build/house0/label_group"));
 			Assert.StartsWith("Radi" + Environment.NewLine, TestGame.Text("House_Main(Clone)/obj_build/house0/label_chr_name"));
@@ -152,53 +108,40 @@ namespace Game.Tests
 		public void EditingTheHouseListMovesAHouseButKeepsTheSavedLayoutUnderFiveHouses()
 		{
 			Player("DispEdit", u => { u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1; u.Mandrakes[GameServer.User.MandrakeKey(0, 4)] = 1; });
-			Save.SaveStringArray("HOUSELIST", new[] { "1", "2" });
-			House_EditPanel edit = TestGame.FullWindow<House_EditPanel>("House_Edit");
-			edit.SeedListGrid = edit.grid_List.gameObject;
-			for (int i = 0; i < 3; i++) EditSlot(edit.grid_List.gameObject, "seed" + i);
-			for (int i = 0; i < 3; i++) Scenes.Child(EditSlot(edit.GridSetHouse.gameObject, "house" + i), "ngui", typeof(UIToggle));
-			PublicControl.m_SceneControl.obj_House_EditPanel = edit.gameObject;
-
-			PublicControl.m_SceneControl.Open_HouseEditPanel();
-			EngineHost.Frame();
+			OpenHouse();
+			TestGame.Tap("House_Main(Clone)/obj_build/EditMenu TouchedHouseEdit"); // the edit button asks for 20 seeds
+			Assert.True(TestGame.Shown("Alert_Win"));
+			TestGame.Tap("Alert_Win(Clone) CloseWin", "PublicControl/sceneControl Open_HouseEditPanel");
+			Assert.Null(GameObject.Find("House_Edit(Clone)/grid_List/seed2")); // two seeds held
+			TestGame.Tap("House_Edit(Clone) SeedListTouch House_Edit(Clone)/grid_List/1/ngui", "House_Edit(Clone) HouseIn",
+				"House_Edit(Clone) SeedListTouch House_Edit(Clone)/grid_List/2/ngui", "House_Edit(Clone) HouseIn");
 			Assert.Equal("Moon Seed", TestGame.Text("House_Edit(Clone)/grid_List/2/seed_name"));
 			Assert.NotNull(GameObject.Find("House_Edit(Clone)/grid_List/2/disable")); // already in the house list
-			Assert.Null(GameObject.Find("House_Edit(Clone)/grid_List/seed2")); // two seeds held
 			Assert.Equal("Sprout Seed", TestGame.Text("House_Edit(Clone)/GridSetHouse/0/seed_name"));
 			Assert.Null(GameObject.Find("House_Edit(Clone)/GridSetHouse/house2"));
 
-			GameObject.Find("House_Edit(Clone)").SendMessage("HouseListTouch", GameObject.Find("House_Edit(Clone)/GridSetHouse/0/ngui"));
-			TestGame.Tap("House_Edit(Clone) HouseMoveDown");
+			TestGame.Tap("House_Edit(Clone) HouseListTouch House_Edit(Clone)/GridSetHouse/0/ngui", "House_Edit(Clone) HouseMoveDown");
 			Assert.Equal("Moon Seed", TestGame.Text("House_Edit(Clone)/GridSetHouse/0/seed_name"));
 			Assert.Equal("Sprout Seed", TestGame.Text("House_Edit(Clone)/GridSetHouse/1/seed_name"));
 			TestGame.Tap("House_Edit(Clone) HouseConfigConfirm");
 
 			Assert.True(TestGame.Shown("Alert_Win"));
-			Assert.Equal(new[] { "1", "2" }, Load.LoadStringArray("HOUSELIST"));
+			Assert.Null(Load.LoadStringArray("HOUSELIST")); // nothing saved
 		}
 
 		[Fact]
 		public void TheMixHouseFurnishesTheBlocksOfHeldMixMandrakes()
 		{
 			Player("DispMix", u => u.Mandrakes[GameServer.User.MandrakeKey(2, 1)] = 1);
-			House_Panel_Mix mix = TestGame.FullWindow<House_Panel_Mix>("House_Panel_Mix");
-			mix.obj_drag_area.gameObject.AddComponent<BoxCollider2D>();
-			for (int i = 0; i < 3; i++)
-			{
-				GameObject block = Scenes.Child(mix.obj_blocks, "block" + i, typeof(House_Mix_Block));
-				Scenes.Child(block, "Focus");
-				GameObject sprite = Scenes.Child(block, "mix_block", typeof(tk2dSprite));
-				for (int j = 0; j < 3; j++) Scenes.Child(sprite, j.ToString(), typeof(tk2dSprite));
-			}
-			for (int i = 0; i < 2; i++) Scenes.Child(mix.obj_chara, "chara" + i, typeof(tk2dAnimatedSprite), typeof(UIWidget), typeof(tk2dSpriteAnimator), typeof(PlayMakerFSM), typeof(House_Chara));
-			PublicControl.m_SceneControl.obj_HousePanelMix = mix.gameObject;
+			OpenHouse();
 
-			PublicControl.m_SceneControl.Open_House_Mix();
-			TestGame.RunUntil(() => GameObject.Find("Loading(Clone)") == null && GameObject.Find("House_Panel_Mix(Clone)/obj_chara/house_chara_clip_mix_1") != null);
+			TestGame.Tap("House_Main(Clone) TouchedMenu House_Main(Clone)/obj_Menu/Menu_Icon_4");
+			TestGame.RunUntil(() => ShownWin("House_Panel_Mix") && GameObject.Find("Loading(Clone)") == null);
 
 			Assert.Equal("object_mix_1", TestGame.Sprite("House_Panel_Mix(Clone)/obj_blocks/block0/mix_block/0"));
 			Assert.Null(GameObject.Find("House_Panel_Mix(Clone)/obj_blocks/block1/mix_block/0")); // mix 2 is not held
 			Assert.Null(GameObject.Find("House_Panel_Mix(Clone)/obj_blocks/block2")); // two blocks in the table
+			Assert.NotNull(GameObject.Find("House_Panel_Mix(Clone)/obj_chara/house_chara_clip_mix_1"));
 			Assert.Null(GameObject.Find("House_Panel_Mix(Clone)/obj_chara/chara1"));
 			Assert.Equal("1/2", GameObject.Find("House_Panel_Mix(Clone)/obj_gradeText").GetComponent<tk2dTextMesh>().text);
 		}
@@ -208,13 +151,10 @@ namespace Game.Tests
 		[Fact]
 		public void AnIllustrationScreenshotThatTheGalleryRefusesSaysSo()
 		{
-			GameServer.User user = TestGame.NewPlayer("Shooter");
-			user.ExploredCount[1] = 1;
-			TestGame.ToGarden();
-			PublicControl.m_SceneControl.obj_DetailIllustPanel = TestGame.FullWindow<illustscene>("DetailIllust").gameObject;
-			PlayMakerFSM.AddEventHandler("DetailIllust(Clone)", "screenshot", fsm => fsm.SendMessage("ScreenSave"));
+			Player("Shooter", u => u.ExploredCount[1] = 1);
+			OpenBook("Menu_Icon_2", "CollectionBook_Illust");
 
-			PublicControl.m_SceneControl.Open_DetailIllustPanel("1");
+			TestGame.Tap("CollectionBook_Illust(Clone)/grid_List/row0/0 ShowDetail");
 			TestGame.RunUntil(() => Load.LoadString("DOWNLOADILLUSTVER1") == "1");
 			TestGame.Tap("DetailIllust(Clone) OnClick_TakeScreenshot");
 
@@ -228,21 +168,14 @@ namespace Game.Tests
 		{
 			GameServer.User user = TestGame.NewPlayer("Tweeter");
 			user.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1;
+			// The device keeps the time of the last rewarded post: ten minutes ago.
+			Save.SaveString("EncryptedLastTimeOfRewardingTwitterPost", new SimpleAES().Encrypt(DateTime.Now.AddMinutes(-10).ToBinary().ToString()));
 			TestGame.ToGarden();
 			TestGame.RunUntil(() => ServerClock.GetInstance().IsSynced);
-			Memory.Instance.EncryptedLastTimeOfRewardingTwitterPost = new SimpleAES().Encrypt(ServerClock.GetInstance().Now.AddMinutes(-10).ToBinary().ToString());
-			try
-			{
-				mandrakeDetail detail = TestGame.OpenMandrakeDetail();
-				TestGame.RunUntil(() => TestGame.Text("DetailMandrake(Clone)/label_name") == "Radi");
+			OpenMandrakeDetail();
 
-				TestGame.Tap("DetailMandrake(Clone) OnTouchPostTwitter");
-				TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
-			}
-			finally
-			{
-				Memory.Instance.EncryptedLastTimeOfRewardingTwitterPost = null;
-			}
+			TestGame.Tap("DetailMandrake(Clone) OnTouchPostTwitter");
+			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
 
 			int left = msystem.SettingLoad("minimum_twitter_post_mins").ToInt() - 10;
 			Assert.Equal(left >= 60 ? string.Format(msystem.TextLoad(458), left / 60) : string.Format(msystem.TextLoad(459), left), TestGame.Text("Alert_Win(Clone)/Label_Content"));
@@ -251,34 +184,34 @@ namespace Game.Tests
 
 		// ---- helpers ----
 
-		/// <summary>The house screen: two house slots and the edit button, the sub menu, two walkers.</summary>
-		private static GameObject HousePrefab()
+		/// <summary>The window is there and its graph was told to show it.</summary>
+		private static bool ShownWin(string window)
 		{
-			House_Panel house = TestGame.FullWindow<House_Panel>("House_Main");
-			house.obj_drag_area.gameObject.AddComponent<BoxCollider2D>();
-			house.obj_Menu.AddComponent<UIGrid>();
-			for (int i = 1; i <= 4; i++) Scenes.Child(house.obj_Menu, "Menu_Icon_" + i);
-			for (int i = 0; i < 2; i++)
-			{
-				GameObject home = Scenes.Child(house.obj_build.gameObject, "house" + i, typeof(tk2dSprite));
-				Scenes.Fields(home.AddComponent<House_House>(), "label_group", "label_chr_name");
-				Scenes.Child(home, "Focus");
-			}
-			Scenes.Child(house.obj_build.gameObject, "EditMenu", typeof(House_HouseEditButton));
-			for (int i = 0; i < 2; i++) Scenes.Child(house.obj_chara, "chara" + i, typeof(tk2dAnimatedSprite), typeof(UIWidget), typeof(tk2dSpriteAnimator), typeof(PlayMakerFSM), typeof(House_Chara));
-			return house.gameObject;
+			GameObject go = GameObject.Find(window + "(Clone)");
+			return go != null && go.GetComponent<PlayMakerFSM>().Fsm.Events.Contains("show_win");
 		}
 
-		/// <summary>A seed slot of the house editor: icon, name, group, select and disable marks.</summary>
-		private static GameObject EditSlot(GameObject parent, string name)
+		/// <summary>The house tab of the bottom menu, its town built.</summary>
+		private static void OpenHouse()
 		{
-			GameObject slot = Scenes.Child(parent, name);
-			Scenes.Child(slot, "seed_icon", typeof(tk2dSprite));
-			Scenes.Label(Scenes.Child(slot, "seed_name"));
-			Scenes.Label(Scenes.Child(slot, "seed_group"));
-			Scenes.Child(slot, "select");
-			Scenes.Child(slot, "disable");
-			return slot;
+			TestGame.Tap("main_bottom SendEvent menu4");
+			TestGame.RunUntil(() => ShownWin("House_Main") && GameObject.Find("Loading(Clone)") == null);
+		}
+
+		/// <summary>A book from the house's sub menu.</summary>
+		private static void OpenBook(string icon, string book)
+		{
+			OpenHouse();
+			TestGame.Tap("House_Main(Clone) TouchedMenu House_Main(Clone)/obj_Menu/" + icon);
+			TestGame.RunUntil(() => ShownWin(book) && GameObject.Find("Loading(Clone)") == null);
+		}
+
+		/// <summary>Mandrake 1's detail, from its icon in the mandrake book.</summary>
+		private static void OpenMandrakeDetail()
+		{
+			OpenBook("Menu_Icon_1", "CollectionBook_Mand");
+			TestGame.Tap("CollectionBook_Mand(Clone)/grid_List/row0/1 ShowDetail");
+			TestGame.RunUntil(() => TestGame.Text("DetailMandrake(Clone)/label_name") == "Radi");
 		}
 
 		/// <summary>A guest made through the title, its server state set up, then back in the garden.</summary>
