@@ -21,7 +21,6 @@ namespace GameStart
 				{ "DetailMandrake", "PlayAnimation, CloseAniClip, TouchedChara, VoicePlay, VoiceHarvest, OnTouchPostTwitter, CloseWin" },
 				{ "DetailMandrakeMix", "PlayAnimation, CloseAniClip, TouchedChara, VoicePlay, OnTouchPostTwitter, CloseWin" },
 				{ "DetailIllust", "showInterface, VoicePlay, Illust_ReDownload, OnClick_TakeScreenshot, OnClick_SharaSNS, CloseWin" },
-				{ "Story_Panel", "StartStory_AleadyDownAsset, StartStory_DownAsset, StartStory_NotDownAsset, StoryNext, StorySkip, StoryClose, CloseWin" },
 				{ "Combine_Panel", "OpenCombineSystem, GetMaterialItem Combine_Panel(Clone)/Panel_Main/Gacha_<1-2>, GetMaterialItemTicket Combine_Panel(Clone)/Panel_Main/Ticket_<B|S>, OpenMaterialInven, OnClick_Categori_<mix|event|special>; grid_List/slot<n> TouchedItem" },
 				{ "Combine_Inven", "CloseWin; Object_Grid/slot<n> CombineMaterial, Object_Grid/slot<n> SellingMaterial" },
 				{ "Material_Combine", "ConfirmCombineItem, CloseWin" },
@@ -46,9 +45,6 @@ namespace GameStart
 			{
 				PlayMakerFSM.AddEventHandler("main_bottom", tab, fsm => fsm.GetComponent<Menu_Bottom>().ShowMainMenu(tab));
 			}
-			PlayMakerFSM.AddEventHandler("Story_Panel(Clone)", "start_story", fsm => fsm.SendMessage("ShowStoryDetail"));
-			PlayMakerFSM.AddEventHandler("Story_Panel(Clone)", "close_win", fsm => fsm.SendMessage("UnloadAsset"));
-			PlayMakerFSM.AddEventHandler("Object_Finish_Panel", "start", fsm => Show(fsm, "Story_Panel(Clone) CloseWin"));
 			PlayMakerFSM.AddEventHandler("DetailIllust(Clone)", "screenshot", fsm => fsm.SendMessage("ScreenSave"));
 			// The gacha effect plays, hands its result to the combine panel and goes.
 			PlayMakerFSM.AddEventHandler("Fx_GachaWait(Clone)", "show_win", fsm =>
@@ -69,7 +65,7 @@ namespace GameStart
 				});
 			}
 			string[] closed = { "CollectionBook_Mand", "CollectionBook_Illust", "CollectionBook_Story", "CollectionReward_Panel", "DetailMandrake",
-				"DetailMandrakeMix", "DetailIllust", "Story_Panel", "Combine_Inven", "Material_Combine", "Material_Sell", "Combine_Info", "House_Info",
+				"DetailMandrakeMix", "DetailIllust", "Combine_Inven", "Material_Combine", "Material_Sell", "Combine_Info", "House_Info",
 				"House_Info_Mix", "House_Edit", "Tamhum_List", "Tamhum_Goguma", "Tamhum_Goguma_Result", "NewFind_Mandrake", "Mandrake_Info",
 				"CollectionReward_Info", "Select_Friend", "Fx_Box", "Fx_Coin" };
 			foreach (string name in closed)
@@ -81,9 +77,6 @@ namespace GameStart
 		/// <summary>The window prefabs on the garden's sceneControl.</summary>
 		static void CollectionWindows(sceneControl scene, GameObject publicControl)
 		{
-			s_Roots.Find(go => go.name == "main_bottom").AddComponent<PlayMakerFSM>();
-			PublicManager.m_MainController.panel_selectfriend = SelectFriendPrefab();
-
 			// ---- collection books, viewers and rewards ----
 			CollectionBook_Mandrake mand = Window<CollectionBook_Mandrake>("CollectionBook_Mand");
 			for (int i = 0; i <= 3; i++) Child(Child(mand.CategoriMenu, "Button_" + i), "select");
@@ -137,13 +130,7 @@ namespace GameStart
 			scene.obj_DetailMandrakeMixPanel = DetailMandrake("DetailMandrakeMix");
 			scene.obj_DetailIllustPanel = Window<illustscene>("DetailIllust").gameObject;
 
-			Story_Panel viewer = Window<Story_Panel>("Story_Panel");
-			viewer.gameObject.AddComponent<AssetbundleDownloadControl>();
-			foreach (Component c in new Component[] { viewer.Object_Story_Mandrake_1, viewer.Object_Story_Mandrake_2, viewer.Object_Story_Mandrake_3 })
-				c.gameObject.AddComponent<PlayMakerFSM>();
-			viewer.Object_Story_Panel.AddComponent<PlayMakerFSM>();
-			viewer.Object_Finish_Panel.AddComponent<PlayMakerFSM>();
-			scene.obj_StoryPanel = viewer.gameObject;
+			scene.obj_StoryPanel = StoryPanelPrefab();
 
 			Story_SubStory sub = Fields(Prefab("SubStory").AddComponent<Story_SubStory>(), "obj_Title", "lbl_Title", "btn_Start", "btn_ContentPlay",
 				"btn_ContentEnd", "Content_Panel", "GridContent");

@@ -196,7 +196,7 @@ namespace GameStart
 			main.panel_game_exit = ConfirmPrefab("Game_Exit");
 			main.panel_loading = Prefab("Loading");
 			main.panel_serverstate = Fields(Prefab("Server_State", typeof(PlayMakerFSM)).AddComponent<System_Server_State>(), "load_texture_images", "btn_gamequit").gameObject;
-			main.panel_selectfriend = Fields(Prefab("Select_Friend", typeof(PlayMakerFSM)).AddComponent<System_SelectFriend>(), "Friend_Count_Max").gameObject;
+			main.panel_selectfriend = SelectFriendPrefab();
 			main.panel_open_pot = Fields(Prefab("Garden_Pot_Open", typeof(PlayMakerFSM)).AddComponent<Garden_Pot_Open>(),
 				"buy_now_price_icon", "buy_now_price_label", "buy_unlock_price_icon", "buy_unlock_price_label", "label_title", "label_condition",
 				"button_buy_coin", "button_buy_star").gameObject;
@@ -310,7 +310,7 @@ namespace GameStart
 			Child(Child(top, "mail_badge"), "label_mail_count", typeof(tk2dTextMesh));
 			top.AddComponent<CollectionReward_Check>();
 			top.AddComponent<Menu_Top>();
-			Root("main_bottom", typeof(Menu_Bottom));
+			Root("main_bottom", typeof(Menu_Bottom), typeof(PlayMakerFSM));
 
 			GameObject pc = Root("PublicControl");
 			sceneControl scene = Child(pc, "sceneControl", typeof(assetbundleControl), typeof(AssetbundleDownloadControl)).AddComponent<sceneControl>();

@@ -91,41 +91,10 @@ namespace Game.Tests
 			return Server.World.Users[Load.LoadString("UUID")];
 		}
 
-		/// <summary>A window prefab as its inspector holds it: a PlayMakerFSM and T, its named fields set as the start sets them.</summary>
-		public static T Window<T>(string name, params string[] fields) where T : Component
-		{
-			return Scenes.Fields(Scenes.Prefab(name, typeof(PlayMakerFSM)).AddComponent<T>(), fields);
-		}
-
-		/// <summary>A window prefab with every object field of T set as the inspector would (a child of that name).</summary>
-		public static T FullWindow<T>(string name) where T : Component
-		{
-			List<string> fields = new List<string>();
-			foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance))
-			{
-				if (f.FieldType == typeof(GameObject) || f.FieldType == typeof(tk2dBaseSprite) || (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)) fields.Add(f.Name);
-			}
-			return Window<T>(name, fields.ToArray());
-		}
-
 		/// <summary>The name of the sprite at path.</summary>
 		public static string Sprite(string path)
 		{
 			return GameObject.Find(path).GetComponent<tk2dBaseSprite>().CurrentSprite.name;
-		}
-
-		/// <summary>A row of the friend list as its prefab holds it.</summary>
-		public static GameObject FriendSlot(GameObject grid, string name)
-		{
-			GameObject slot = Scenes.Child(grid, name, typeof(Friend_Slot));
-			Scenes.Child(slot, "user_avata", typeof(tk2dSprite));
-			foreach (string label in new string[] { "user_name", "user_comment", "user_time" }) Scenes.Label(Scenes.Child(slot, label));
-			foreach (string count in new string[] { "user_mand_count", "user_illust_count" }) Scenes.Child(slot, count, typeof(tk2dTextMesh));
-			foreach (string clip in new string[] { "user_badge", "user_effect", "user_emoticon" }) Scenes.Child(slot, clip, typeof(tk2dSprite), typeof(tk2dSpriteAnimator));
-			Scenes.Child(slot, "user_illust", typeof(PlayMakerFSM), typeof(Friend_Illust));
-			foreach (string button in new string[] { "present_send", "present_take" }) Scenes.Child(slot, button, typeof(tk2dSprite), typeof(BoxCollider2D));
-			Scenes.Child(slot, "user_del");
-			return slot;
 		}
 
 		/// <summary>The garden's main menu opened by the line its graph calls; its mail check done.</summary>
@@ -133,18 +102,6 @@ namespace Game.Tests
 		{
 			Tap("PublicControl/sceneControl Open_Menu_Panel");
 			RunUntil(() => GameObject.Find("Loading(Clone)") == null);
-		}
-
-		/// <summary>Mandrake 1's detail window opened by the garden's scene control.</summary>
-		public static mandrakeDetail OpenMandrakeDetail()
-		{
-			mandrakeDetail detail = FullWindow<mandrakeDetail>("DetailMandrake");
-			detail.obj_play_animation.gameObject.AddComponent<tk2dSpriteAnimator>();
-			detail.grid_panel.AddComponent<UIGrid>();
-			detail.m_UI_PostToTwitterButtonGroup = new mandrakeDetail.PostTwitterButtonUIGroup { m_Sprite = Scenes.Child(detail.gameObject, "twitter").AddComponent<tk2dSlicedSprite>() };
-			PublicControl.m_SceneControl.obj_DetailMandrakePanel = detail.gameObject;
-			PublicControl.m_SceneControl.Open_DetailMandrakePanel(0, 1);
-			return detail;
 		}
 
 		/// <summary>The text of the label at path; null when there is no such object.</summary>
