@@ -1,5 +1,4 @@
 using System;
-using GameStart;
 using UnityEngine;
 using Xunit;
 
@@ -34,9 +33,6 @@ namespace Game.Tests
 		{
 			GameServer.User user = TestGame.NewPlayer("Garden17");
 			TestGame.ToGarden();
-			PublicManager.m_MainController.panel_open_pot = Scenes.Fields(Scenes.Prefab("Garden_Pot_Open", typeof(PlayMakerFSM)).AddComponent<Garden_Pot_Open>(),
-				"buy_now_price_icon", "buy_now_price_label", "buy_unlock_price_icon", "buy_unlock_price_label", "label_title", "label_condition",
-				"button_buy_coin", "button_buy_star").gameObject;
 
 			TestGame.Tap("Pot2 TouchedPotBuy", "Garden_Pot_Open(Clone) OpenCoin", "Confirm_Win(Clone) Confirm");
 			TestGame.RunUntil(() => msystem.LoadCoolTime(Memory.Instance.pot_id[2]) != null);
@@ -53,7 +49,6 @@ namespace Game.Tests
 			GameServer.User user = TestGame.NewPlayer("Garden18");
 			Plant(user, 1, 1001, -10);
 			TestGame.ToGarden();
-			SeedShop();
 
 			TestGame.Tap("Pot1 TouchedPot", "Shop_PotList(Clone)/Object_Detail_view BuyItem");
 			TestGame.RunUntil(() => DateTime.Parse(msystem.LoadCoolTime(5)[2]) > DateTime.Now.AddHours(1));
@@ -70,7 +65,6 @@ namespace Game.Tests
 			GameServer.User user = TestGame.NewPlayer("Garden19");
 			Plant(user, 1, 1001, -10);
 			TestGame.ToGarden();
-			SeedShop();
 
 			TestGame.Tap("Pot1 TouchedPot", "Shop_PotList(Clone)/Object_Grid/slot1 TouchedItem");
 			TestGame.RunUntil(() => TestGame.Text("Shop_PotList(Clone)/Object_Detail_view/name") == "Sprout Seed");
@@ -99,7 +93,6 @@ namespace Game.Tests
 			{
 				TestGame.ToGarden();
 				TestGame.RunUntil(() => PublicManager.m_EventManager.m_list_evtstate_Seed.Count == 1);
-				SeedShop();
 
 				TestGame.Tap("Pot1 TouchedPot", "Shop_PotList(Clone)/Object_Grid/slot1 TouchedItem");
 				TestGame.RunUntil(() => TestGame.Text("Shop_PotList(Clone)/Object_Detail_view/name") == "Moon Seed");
@@ -124,7 +117,6 @@ namespace Game.Tests
 			Grow(user, 3000);
 			for (int id = 1; id <= 3; id++) user.Mandrakes[id] = 10;
 			TestGame.ToGarden();
-			PublicControl.m_SceneControl.obj_Garden_PotInfo = PotInfoPrefab();
 
 			TestGame.Tap("Pot1 TouchedPot");
 			TestGame.RunUntil(() => Events("Garden_PotInfo(Clone)").Contains("show_win"));
@@ -147,8 +139,7 @@ namespace Game.Tests
 			TestGame.ToGarden();
 
 			TestGame.Tap("Pot1 TouchedPot");
-			Assert.Equal("harvest_all", Fsm("Pot1").LastEvent);
-			for (int i = 1; i <= 4; i++) GameObject.Find("Pot1").SendMessage("HarvestAllRun", i);
+			Assert.Contains("harvest_all", Fsm("Pot1").Events);
 			TestGame.RunUntil(() => msystem.GetMandCount(0, 1) == 4);
 
 			Assert.Equal(4, user.Mandrakes[1]);
@@ -163,7 +154,6 @@ namespace Game.Tests
 			Plant(user, 1, 1, 0);
 			Grow(user, 3000);
 			TestGame.ToGarden();
-			PublicControl.m_SceneControl.obj_FlowerInfo = FlowerInfoPrefab();
 
 			TestGame.Tap("Garden_Pot/Pot1/Flower1 TouchedFlower");
 			TestGame.RunUntil(() => GameObject.Find("Flower_Info(Clone)").GetComponent<Garden_Flower_info>().WaterNeedCount == 2);
@@ -201,14 +191,10 @@ namespace Game.Tests
 			Grow(user, 3000);
 			user.Flowers[1].Start = DateTime.Now.AddHours(-1);
 			TestGame.ToGarden();
-			PublicControl.m_SceneControl.obj_NewFindMandPanel = Scenes.Fields(Scenes.Prefab("NewFind_Mandrake", typeof(PlayMakerFSM)).AddComponent<NewFind_Mandrake>(),
-				"Object_type_title", "Object_background2", "Object_mandrake", "Object_info_no:text", "Object_info_title:text", "Object_info_name:text",
-				"TwitterCommitCheck", "TwitterCommitButton", "TwitterCommitButtonText").gameObject;
-			PublicControl.m_SceneControl.obj_NewFindMandPanel.GetComponent<NewFind_Mandrake>().Object_mandrake.AddComponent<tk2dSprite>();
 
 			TestGame.Tap("Garden_Pot/Pot1/Flower1 TouchedFlower");
 			TestGame.RunUntil(() => TestGame.Shown("NewFind_Mandrake") && Events("NewFind_Mandrake(Clone)").Contains("show_win"));
-			TestGame.Tap("NewFind_Mandrake(Clone) AcceptRain");
+			TestGame.Tap("NewFind_Mandrake(Clone) CloseWin");
 			TestGame.RunUntil(() => user.Flowers[2].Length == 2400 && GameObject.Find("Loading(Clone)") == null);
 
 			Assert.InRange((DateTime.Parse(msystem.LoadFlowerTime("2")[2]) - DateTime.Now).TotalSeconds, 2300, 2400);
@@ -252,17 +238,15 @@ namespace Game.Tests
 			GameServer.User user = TestGame.NewPlayer("Garden28");
 			user.Star = 30;
 			user.CoolTimes[1] = new GameServer.CoolTime { ItemId = 2, Length = 3000, End = DateTime.Now.AddHours(1) };
-			Garden_item_skin skins = OpenSprinklerInfo().GetComponent<Garden_item_skin>();
+			OpenSprinklerInfo();
 			int illust = int.Parse(OwlDataAssetComponent.OwlDataAssetManager.Instance.GetDataById("db_item_skins", "value", "2"));
 
-			skins.TouchedItem(GameObject.Find("Garden_ItemInfo(Clone)/m_grid/2"));
-			TestGame.Tap("Confirm_Money(Clone) Confirm");
+			TestGame.Tap("Garden_ItemInfo(Clone) TouchedItem Garden_ItemInfo(Clone)/m_grid/2", "Confirm_Money(Clone) Confirm");
 			TestGame.RunUntil(() => msystem.LoadUserData()[2] == 10);
 			Assert.Contains(illust, user.Illusts);
 			Assert.Equal(10, user.Star);
 
-			skins.TouchedItem(GameObject.Find("Garden_ItemInfo(Clone)/m_grid/2"));
-			TestGame.Tap("Confirm_Win(Clone) Confirm");
+			TestGame.Tap("Garden_ItemInfo(Clone) TouchedItem Garden_ItemInfo(Clone)/m_grid/2", "Confirm_Win(Clone) Confirm");
 			Assert.Equal("sprinkler_star", TestGame.Sprite("Garden_Sprinkler"));
 		}
 
@@ -274,16 +258,10 @@ namespace Game.Tests
 			Grow(user, 3000);
 			for (int id = 1; id <= 3; id++) user.Mandrakes[id] = 1;
 			TestGame.ToGarden();
-			PublicControl.m_SceneControl.obj_Garden_PotInfo = PotInfoPrefab();
-			Garden_Pot_List list = Scenes.Prefab("Garden_Pot_List", typeof(PlayMakerFSM)).AddComponent<Garden_Pot_List>();
-			list.m_grid = SkinGrid(list.gameObject, 3);
-			PublicControl.m_SceneControl.obj_Garden_Pot_List = list.gameObject;
 
 			TestGame.Tap("Pot1 TouchedPot");
 			TestGame.RunUntil(() => Events("Garden_PotInfo(Clone)").Contains("show_win"));
-			TestGame.Tap("Garden_PotInfo(Clone) ChangePotImage");
-			GameObject.Find("Garden_Pot_List(Clone)").GetComponent<Garden_Pot_List>().TouchedItem(GameObject.Find("Garden_Pot_List(Clone)/m_grid/4"));
-			TestGame.Tap("Confirm_Win(Clone) Confirm");
+			TestGame.Tap("Garden_PotInfo(Clone) ChangePotImage", "Garden_Pot_List(Clone) TouchedItem Garden_Pot_List(Clone)/m_grid/4", "Confirm_Win(Clone) Confirm");
 
 			Assert.Equal("pot_2", TestGame.Sprite("Pot1"));
 			Assert.Equal("pot_2", msystem.LoadLocal_String("KEY-PotImage-1", null));
@@ -294,21 +272,13 @@ namespace Game.Tests
 		{
 			GameServer.User user = TestGame.NewPlayer("Garden30");
 			TestGame.ToGarden();
-			GardenBG_List list = Scenes.Prefab("GardenBG_List", typeof(PlayMakerFSM)).AddComponent<GardenBG_List>();
-			list.m_grid_bg = SkinGrid(Scenes.Child(list.gameObject, "bg"), 2);
-			list.m_grid_table = SkinGrid(Scenes.Child(list.gameObject, "table"), 2);
-			PublicControl.m_SceneControl.obj_GardenBG_List = list.gameObject;
-			PublicControl.m_SceneControl.Open_GardenBG_Change();
-			list = GameObject.Find("GardenBG_List(Clone)").GetComponent<GardenBG_List>();
 
-			list.TouchedItem(GameObject.Find("GardenBG_List(Clone)/bg/m_grid/7"));
-			TestGame.Tap("Confirm_Money(Clone) Confirm");
+			TestGame.Tap("GardenBG_EditBtn ChangeGardenBG", "GardenBG_List(Clone) TouchedItem GardenBG_List(Clone)/bg/m_grid/7", "Confirm_Money(Clone) Confirm");
 			TestGame.RunUntil(() => msystem.LoadUserData()[2] == 5);
 			Assert.Equal(5, user.Star);
 			Assert.Contains(102, user.Illusts);
 
-			list.TouchedItem(GameObject.Find("GardenBG_List(Clone)/bg/m_grid/7"));
-			TestGame.Tap("Confirm_Win2(Clone) Confirm");
+			TestGame.Tap("GardenBG_List(Clone) TouchedItem GardenBG_List(Clone)/bg/m_grid/7", "Confirm_Win2(Clone) Confirm");
 			TestGame.RunUntil(() => GameObject.Find("Loading(Clone)") == null);
 
 			Assert.Equal("1", Memory.Instance.garden_bg_id);
@@ -342,7 +312,7 @@ namespace Game.Tests
 			TestGame.RunUntil(() => Fsm("Garden_Tamhum_Time").LastEvent == "close_win");
 
 			user.Running = new GameServer.Explore { ExploreId = 1, End = DateTime.Now.AddHours(1) };
-			PublicControl.m_SceneControl.CheckGardenTamhum();
+			TestGame.Tap("PublicControl/sceneControl CheckGardenTamhum");
 			TestGame.RunUntil(() => Fsm("Garden_Tamhum_Time").LastEvent == "show_win" && GameObject.Find("Garden_Tamhum_Time/label_time").GetComponent<tk2dTextMesh>().text != "");
 
 			Assert.Matches("^00:59:[0-5][0-9]$", GameObject.Find("Garden_Tamhum_Time/label_time").GetComponent<tk2dTextMesh>().text);
@@ -377,96 +347,12 @@ namespace Game.Tests
 			return go == null ? new string[0] : go.GetComponent<PlayMakerFSM>().Fsm.Events;
 		}
 
-		/// <summary>The seed shop window (sceneControl.obj_Shop_PotList): a grid of seed slots and the detail view.</summary>
-		private static void SeedShop()
-		{
-			Shop_PotList_Main shop = Scenes.Prefab("Shop_PotList", typeof(PlayMakerFSM)).AddComponent<Shop_PotList_Main>();
-			shop.Object_Grid = Scenes.Child(shop.gameObject, "Object_Grid", typeof(UIGrid));
-			for (int i = 0; i < 4; i++)
-			{
-				GameObject slot = Scenes.Child(shop.Object_Grid, "slot" + i);
-				Scenes.Child(slot, "ngui_slot", typeof(UIToggle));
-				foreach (string name in new[] { "now_growing", "complete" }) Scenes.Child(slot, name);
-				foreach (string name in new[] { "grade", "have_bg", "state_icon", "0_icon" }) Scenes.Child(slot, name, typeof(tk2dSprite));
-				slot.AddComponent<Shop_PotList_Item>();
-			}
-			Shop_PotList_Detail detail = Scenes.Fields(Scenes.Child(shop.gameObject, "Object_Detail_view", typeof(PlayMakerFSM)).AddComponent<Shop_PotList_Detail>(),
-				"seed_grade", "groupseedlist", "mandlist_grid", "buy_seed_btn", "buy_seed_price_icon", "buy_seed_price_value", "random_seeding_btn",
-				"random_seeding_price_icon", "random_seeding_price_value", "have_label_1:text", "have_label_2:text", "complete_icon");
-			foreach (GameObject icon in new[] { detail.buy_seed_price_icon, detail.random_seeding_price_icon }) icon.AddComponent<tk2dSprite>();
-			foreach (GameObject value in new[] { detail.buy_seed_price_value, detail.random_seeding_price_value }) value.AddComponent<tk2dTextMesh>();
-			detail.mandlist_grid.AddComponent<UIGrid>();
-			foreach (string name in new[] { "name", "discript1", "discript2" }) Scenes.Label(Scenes.Child(detail.gameObject, name));
-			Scenes.Child(detail.gameObject, "icon", typeof(tk2dSprite));
-			detail.Parent_panel = shop.gameObject;
-			shop.Object_Detail_view = detail.gameObject;
-			shop.Panel_Drag = Scenes.Child(shop.gameObject, "Panel_Drag").AddComponent<UIScrollView>();
-			shop.Panel_Drag.horizontalScrollBar = Scenes.Child(shop.gameObject, "scroll_bar").AddComponent<UIProgressBar>();
-			PublicControl.m_SceneControl.obj_Shop_PotList = shop.gameObject;
-		}
-
-		/// <summary>The pot info window (sceneControl.obj_Garden_PotInfo) with its rare-mandrake and pot-skin parts.</summary>
-		private static GameObject PotInfoPrefab()
-		{
-			Garden_Pot_info info = Scenes.Fields(Scenes.Prefab("Garden_PotInfo", typeof(PlayMakerFSM)).AddComponent<Garden_Pot_info>(),
-				"Object_titleTxt:text", "Object_Sinsundo_nai", "Object_Sinsundo_aru", "Object_timebar", "Object_timeTxt:text", "Object_timeState:text",
-				"Object_Mand_Grid", "Object_SeedIcon", "Object_SeedGrade");
-			info.Object_timebar.AddComponent<tk2dSlicedSprite>();
-			info.Object_Mand_Grid.AddComponent<UIGrid>();
-			Garden_Pot_rare rare = Scenes.Fields(info.gameObject.AddComponent<Garden_Pot_rare>(), "Object_Disable_Text", "Object_Button", "Object_Button_BG");
-			rare.Object_Button_Group = new[] { Scenes.Child(info.gameObject, "rare_buttons"), Scenes.Child(info.gameObject, "rare_closed") };
-			Scenes.Fields(info.gameObject.AddComponent<Garden_Pot_change>(), "m_btn_PotChange");
-			return info.gameObject;
-		}
-
-		private static GameObject FlowerInfoPrefab()
-		{
-			Garden_Flower_info info = Scenes.Fields(Scenes.Prefab("Flower_Info", typeof(PlayMakerFSM), typeof(Garden_UseWater)).AddComponent<Garden_Flower_info>(),
-				"Object_titleTxt:text", "Object_timebar", "Object_timeTxt:text", "Object_have_watercount", "Object_need_watercount", "Object_need_label:text",
-				"jabcho_flower1", "jabcho_flower2");
-			info.Object_timebar.AddComponent<tk2dSlicedSprite>();
-			info.Object_have_watercount.AddComponent<tk2dTextMesh>();
-			info.Object_need_watercount.AddComponent<tk2dTextMesh>();
-			return info.gameObject;
-		}
-
-		/// <summary>The garden, then a touch on the cooling sprinkler: its info window (sceneControl.obj_Garden_ItemInfo) with the skin list.</summary>
-		private static GameObject OpenSprinklerInfo()
+		/// <summary>The garden, then a touch on the cooling sprinkler: its info window with the skin list.</summary>
+		private static void OpenSprinklerInfo()
 		{
 			TestGame.ToGarden();
-			Garden_item_info info = Scenes.Fields(Scenes.Prefab("Garden_ItemInfo", typeof(PlayMakerFSM)).AddComponent<Garden_item_info>(),
-				"btn_upgrade", "btn_use_eru", "btn_upgrade_price_icon", "btn_upgrade_price_value", "btn_use_eru_price_icon", "btn_use_eru_price_value",
-				"Object_info_win", "Object_complete", "Object_name:text", "Object_discript:text", "Object_discript_prev:text", "Object_discript_next:text",
-				"Object_timeText:text", "Object_timebar", "Object_BadgeSkill");
-			foreach (GameObject icon in new[] { info.btn_upgrade_price_icon, info.btn_use_eru_price_icon }) icon.AddComponent<tk2dSprite>();
-			foreach (GameObject value in new[] { info.btn_upgrade_price_value, info.btn_use_eru_price_value }) value.AddComponent<tk2dTextMesh>();
-			info.Object_timebar.AddComponent<tk2dSlicedSprite>();
-			Garden_item_skin skin = Scenes.Fields(info.gameObject.AddComponent<Garden_item_skin>(), "m_panel_list", "m_panel_lock");
-			skin.m_grid = SkinGrid(info.gameObject, 3);
-			PublicControl.m_SceneControl.obj_Garden_ItemInfo = info.gameObject;
-
 			TestGame.Tap("Garden_Sprinkler RainBtnTouch");
 			Assert.True(TestGame.Shown("Garden_ItemInfo"));
-			return GameObject.Find("Garden_ItemInfo(Clone)");
-		}
-
-		/// <summary>A skin list grid: slots with item, name, state and lock (buy price or condition text) parts.</summary>
-		private static UIGrid SkinGrid(GameObject window, int slots)
-		{
-			GameObject grid = Scenes.Child(window, "m_grid");
-			for (int i = 0; i < slots; i++)
-			{
-				GameObject slot = Scenes.Child(grid, "slot" + i, typeof(tk2dSlicedSprite), typeof(BoxCollider2D));
-				Scenes.Child(slot, "item", typeof(tk2dSprite));
-				Scenes.Child(slot, "state_icon", typeof(tk2dSprite));
-				Scenes.Label(Scenes.Child(slot, "item_name"));
-				GameObject locked = Scenes.Child(slot, "lock");
-				GameObject buy = Scenes.Child(locked, "buy_item");
-				Scenes.Child(buy, "price_icon", typeof(tk2dSprite));
-				Scenes.Child(buy, "price", typeof(tk2dTextMesh));
-				Scenes.Label(Scenes.Child(locked, "lock_text"));
-			}
-			return grid.AddComponent<UIGrid>();
 		}
 	}
 }

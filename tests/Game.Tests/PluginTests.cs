@@ -1,6 +1,5 @@
 using System.IO;
 using Facebook.Unity;
-using GameStart;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -48,17 +47,16 @@ namespace Game.Tests
 		{
 			GameServer.User user = TestGame.NewPlayer("Payno");
 			TestGame.ToGarden();
-			Shop_Store_Main shop = OpenShop(0, "1");
+			OpenShop(0, "1");
 
-			BuyFirstItem(shop);
+			BuyFirstItem();
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
 
 			Assert.Equal("Store Purchase Failed", AlertText());
 			Assert.Null(GameObject.Find("Loading(Clone)"));
 			Assert.Equal(10, user.Star);
 			Assert.Equal(10, msystem.LoadUserData()[2]);
-			TestGame.Tap("Alert_Win(Clone) CloseWin");
-			shop.TouchBuyItem(GameObject.Find("Shop_Store(Clone)/ItemListGrid/1"));
+			TestGame.Tap("Alert_Win(Clone) CloseWin", "Shop_Store(Clone) TouchBuyItem Shop_Store(Clone)/ItemListGrid/1");
 			Assert.True(TestGame.Shown("Confirm_Win"));
 		}
 
@@ -67,12 +65,12 @@ namespace Game.Tests
 		{
 			GameServer.User user = TestGame.NewPlayer("Payyes");
 			TestGame.ToGarden();
-			Shop_Store_Main shop = OpenShop(0, "1");
+			OpenShop(0, "1");
 
 			StandardPurchasingModule.TestAnswersPaid = true;
 			try
 			{
-				BuyFirstItem(shop);
+				BuyFirstItem();
 				TestGame.RunUntil(() => TestGame.Shown("Alert_Win") && GameObject.Find("Loading(Clone)") == null);
 			}
 			finally
@@ -89,18 +87,16 @@ namespace Game.Tests
 		[Fact]
 		public void AShopBuyWithTooFewStarsOffersTheStarShopAndLeavesTheShopOpen()
 		{
-			TestGame.NewPlayer("Payless");
+			TestGame.NewPlayer("Payless").Star = 0;
 			TestGame.ToGarden();
-			Shop_Store_Main shop = OpenShop(1, "3");
-			msystem.ChangeUserData(2, msystem.LoadUserData()[2], false);
+			OpenShop(1, "3");
 
-			shop.TouchBuyItem(GameObject.Find("Shop_Store(Clone)/ItemListGrid/3"));
-			TestGame.Tap("Confirm_Win(Clone) Confirm");
+			TestGame.Tap("Shop_Store(Clone) TouchBuyItem Shop_Store(Clone)/ItemListGrid/3", "Confirm_Win(Clone) Confirm");
 			Assert.Equal(msystem.TextLoad(32), GameObject.Find("Confirm_Win(Clone)/Label_Content").GetComponent<RPGTextMesh>().Text);
 			TestGame.Tap("Confirm_Win(Clone) CloseWin");
 			EngineHost.Frame();
 
-			shop.TouchBuyItem(GameObject.Find("Shop_Store(Clone)/ItemListGrid/3"));
+			TestGame.Tap("Shop_Store(Clone) TouchBuyItem Shop_Store(Clone)/ItemListGrid/3");
 			Assert.True(TestGame.Shown("Confirm_Win"));
 		}
 
@@ -109,37 +105,16 @@ namespace Game.Tests
 			return GameObject.Find("Alert_Win(Clone)/Label_Content").GetComponent<RPGTextMesh>().Text;
 		}
 
-		private static void BuyFirstItem(Shop_Store_Main shop)
+		private static void BuyFirstItem()
 		{
-			shop.TouchBuyItem(GameObject.Find("Shop_Store(Clone)/ItemListGrid/1"));
-			TestGame.Tap("Confirm_Win(Clone) Confirm");
+			TestGame.Tap("Shop_Store(Clone) TouchBuyItem Shop_Store(Clone)/ItemListGrid/1", "Confirm_Win(Clone) Confirm");
 		}
 
-		/// <summary>The shop window as its prefab would hold it, opened by the garden's scene control on a category page.</summary>
-		private static Shop_Store_Main OpenShop(int category, string firstItem)
+		/// <summary>The store opened by the garden's scene control on a category page.</summary>
+		private static void OpenShop(int category, string firstItem)
 		{
-			GameObject prefab = EngineHost.CreatePrefab("Shop_Store");
-			GameObject grid = Scenes.Child(prefab, "ItemListGrid");
-			for (int i = 0; i < 3; i++)
-			{
-				GameObject item = Scenes.Child(grid, "item_" + i);
-				foreach (string sprite in new string[] { "get_icon", "price_icon", "hot_icon" }) Scenes.Child(item, sprite).AddComponent<tk2dSprite>();
-				foreach (string text in new string[] { "get_count", "sale" }) Scenes.Child(item, text).AddComponent<tk2dTextMesh>();
-				foreach (string label in new string[] { "item_text", "price_value", "price_value_shadow" }) Scenes.Label(Scenes.Child(item, label));
-			}
-			GameObject group = Scenes.Child(prefab, "Categori_Group");
-			foreach (string button in new string[] { "Button_0", "Button_1", "Button_2", "Button_FreeStar", "Button_PointPark" }) Scenes.Child(group, button).AddComponent<UIToggle>();
-			prefab.AddComponent<PlayMakerFSM>();
-			prefab.AddComponent<IAPManager>();
-			Shop_Store_Main shop = prefab.AddComponent<Shop_Store_Main>();
-			shop.ItemListGrid = grid.AddComponent<UIGrid>();
-			shop.Categori_Group = group;
-			shop.Object_Water_Count = Scenes.Label(Scenes.Child(prefab, "Object_Water_Count"));
-			PublicControl.m_SceneControl.obj_Shop_Store = prefab;
-
-			PublicControl.m_SceneControl.Open_Shop_Store(category);
+			TestGame.Tap("PublicControl/sceneControl Open_Shop_Store " + category);
 			TestGame.RunUntil(() => GameObject.Find("Shop_Store(Clone)/ItemListGrid/" + firstItem) != null && GameObject.Find("Loading(Clone)") == null);
-			return GameObject.Find("Shop_Store(Clone)").GetComponent<Shop_Store_Main>();
 		}
 	}
 }
