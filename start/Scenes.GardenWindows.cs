@@ -36,7 +36,8 @@ namespace GameStart
 			// The seed detail shows again for each touched seed (its close_win only hides it meanwhile); the shop's own show prints it first.
 			PlayMakerFSM.AddEventHandler("Object_Detail_view", "show_win", fsm =>
 			{
-				if (fsm.transform.parent.GetComponent<PlayMakerFSM>().Fsm.Events.Contains("show_win")) Show(fsm, "Shop_PotList(Clone)/Object_Detail_view BuyItem");
+				Transform shop = fsm.transform.parent;
+				if (shop != null && shop.name == "Shop_PotList(Clone)" && shop.GetComponent<PlayMakerFSM>().Fsm.Events.Contains("show_win")) Show(fsm, "Shop_PotList(Clone)/Object_Detail_view BuyItem");
 			});
 			// A ladybug's graph asks it where to appear (tap SetPos); "next" after that is the bug out, "back" is the bug staying away.
 			foreach (string bug in new string[] { "Garden_Ladybug_S(Clone)", "Garden_Ladybug_B(Clone)" })
