@@ -36,7 +36,6 @@ namespace GameStart
 				{ "Tamhum_Goguma", "TouchStartSelect Tamhum_Goguma(Clone)/MandrakeGrid/<n>/button_use/hit, TouchReStartSelect Tamhum_Goguma(Clone)/MandrakeGrid/<n>/button_reuse/hit, CloseWin" },
 				{ "Tamhum_Goguma_Result", "ShowResult, CloseWin" },
 				{ "Select_Friend", "ConfirmSelect, CloseWin; obj_Grid/slot<n> ShowFriendAvataInfo" },
-				{ "NewFind_Mandrake", "CloseWin, OnTouchPostTwitter" },
 				{ "Mandrake_Info", "CloseWin" }, { "CollectionReward_Info", "CloseWin" } };
 			for (int i = 0; i < windows.GetLength(0); i++) ShowOn(windows[i, 0] + "(Clone)", windows[i, 1]);
 
@@ -66,7 +65,7 @@ namespace GameStart
 			}
 			string[] closed = { "CollectionBook_Mand", "CollectionBook_Illust", "CollectionBook_Story", "CollectionReward_Panel", "DetailMandrake",
 				"DetailMandrakeMix", "DetailIllust", "Combine_Inven", "Material_Combine", "Material_Sell", "Combine_Info", "House_Info",
-				"House_Info_Mix", "House_Edit", "Tamhum_List", "Tamhum_Goguma", "Tamhum_Goguma_Result", "NewFind_Mandrake", "Mandrake_Info",
+				"House_Info_Mix", "House_Edit", "Tamhum_List", "Tamhum_Goguma", "Tamhum_Goguma_Result", "Mandrake_Info",
 				"CollectionReward_Info", "Select_Friend", "Fx_Box", "Fx_Coin" };
 			foreach (string name in closed)
 			{
@@ -139,11 +138,6 @@ namespace GameStart
 			sub.set_ContentEnd = Prefab("SubStoryEnd");
 			scene.obj_SubStory = sub.gameObject;
 
-			NewFind_Mandrake find = Fields(Prefab("NewFind_Mandrake", typeof(PlayMakerFSM)).AddComponent<NewFind_Mandrake>(), "Object_type_title",
-				"Object_background2", "Object_mandrake", "Object_info_no:text", "Object_info_title:text", "Object_info_name:text",
-				"TwitterCommitCheck", "TwitterCommitButton", "TwitterCommitButtonText");
-			find.Object_mandrake.AddComponent<tk2dSprite>();
-			scene.obj_NewFindMandPanel = find.gameObject;
 
 			// ---- combining and materials ----
 			GameObject combine = Prefab("Combine_Panel", typeof(PlayMakerFSM));
