@@ -134,10 +134,10 @@ namespace Game.Tests
 			OpenTamhumMain();
 
 			TestGame.Tap("Tamhum_Main(Clone) TouchedArea Tamhum_Main(Clone)/area_list/1");
-			TestGame.RunUntil(() => ShownWin("Tamhum_List"));
+			TestGame.RunUntil(() => TestGame.ShownWin("Tamhum_List"));
 			Assert.Equal("Walk to the Pond", TestGame.Text("Tamhum_List(Clone)/grid_List/slot0/Label_title"));
 			TestGame.Tap("Tamhum_List(Clone)/grid_List/slot0 TamhumStart");
-			TestGame.RunUntil(() => ShownWin("Select_Friend"));
+			TestGame.RunUntil(() => TestGame.ShownWin("Select_Friend"));
 			TestGame.Tap("Select_Friend(Clone) ConfirmSelect", "Confirm_Win(Clone) Confirm");
 			TestGame.RunUntil(() => user.Running != null && msystem.LoadUserData()[1] != money);
 
@@ -152,7 +152,7 @@ namespace Game.Tests
 			GameServer.User user = Player("ColBack", u => u.Running = new GameServer.Explore { ExploreId = 1, End = DateTime.Now.AddMinutes(-1), RewardType = 1, RewardId = 1, RewardCount = 100 });
 			int money = msystem.LoadUserData()[1];
 			TestGame.Tap("PublicControl/sceneControl Open_Tamhum_Main");
-			TestGame.RunUntil(() => ShownWin("Tamhum_Gogo"));
+			TestGame.RunUntil(() => TestGame.ShownWin("Tamhum_Gogo"));
 
 			TestGame.Tap("Tamhum_Gogo(Clone) TamhumCompleteTouched");
 			TestGame.RunUntil(() => msystem.LoadTamhumData(1) == 1);
@@ -171,7 +171,7 @@ namespace Game.Tests
 			int money = msystem.LoadUserData()[1];
 
 			TestGame.Tap("PublicControl/sceneControl Open_Tamhum_Goguma");
-			TestGame.RunUntil(() => ShownWin("Tamhum_Goguma"));
+			TestGame.RunUntil(() => TestGame.ShownWin("Tamhum_Goguma"));
 			Assert.Equal(6, user.TreasureSlots.Count);
 			Assert.False(Memory.Instance.ResetTreasureMandrake);
 			TestGame.Tap("Tamhum_Goguma(Clone) TouchStartSelect Tamhum_Goguma(Clone)/MandrakeGrid/0/button_use/hit", "Confirm_Win(Clone) Confirm");
@@ -179,7 +179,7 @@ namespace Game.Tests
 
 			Assert.True(msystem.LoadUserData()[1] > money);
 			Assert.Equal(user.Money, msystem.LoadUserData()[1]);
-			TestGame.RunUntil(() => ShownWin("Tamhum_Goguma_Result"));
+			TestGame.RunUntil(() => TestGame.ShownWin("Tamhum_Goguma_Result"));
 			Assert.NotEqual("0", GameObject.Find("Tamhum_Goguma_Result(Clone)/GetCoinCount").GetComponent<tk2dTextMesh>().text); // the walk's steps were taken
 		}
 
@@ -210,7 +210,7 @@ namespace Game.Tests
 			OpenRewards();
 
 			TestGame.Tap("CollectionReward_Panel(Clone)/Object_Grid/row0/1 ShowDetail");
-			TestGame.RunUntil(() => ShownWin("Mandrake_Info"));
+			TestGame.RunUntil(() => TestGame.ShownWin("Mandrake_Info"));
 
 			Assert.Equal("Garden Folk" + Environment.NewLine + "Sleepy Radi", TestGame.Text("Mandrake_Info(Clone)/Lbl_MandName"));
 			Assert.Equal(msystem.LoadSeedDataTypeDictionary("1")["name"], TestGame.Text("Mandrake_Info(Clone)/Lbl_SeedName"));
@@ -225,23 +225,16 @@ namespace Game.Tests
 			u.CoolTimes[4] = new GameServer.CoolTime { End = DateTime.Now.AddMinutes(-1) };
 		}
 
-		/// <summary>The window is there and its graph was told to show it.</summary>
-		private static bool ShownWin(string window)
-		{
-			GameObject go = GameObject.Find(window + "(Clone)");
-			return go != null && go.GetComponent<PlayMakerFSM>().Fsm.Events.Contains("show_win");
-		}
-
 		private static void OpenTamhumMain()
 		{
 			TestGame.Tap("PublicControl/sceneControl Open_Tamhum_Main");
-			TestGame.RunUntil(() => ShownWin("Tamhum_Main") && GameObject.Find("Loading(Clone)") == null);
+			TestGame.RunUntil(() => TestGame.ShownWin("Tamhum_Main") && GameObject.Find("Loading(Clone)") == null);
 		}
 
 		private static void OpenRewards()
 		{
 			TestGame.Tap("PublicControl/sceneControl Open_CollectionReward_Panel 0");
-			TestGame.RunUntil(() => ShownWin("CollectionReward_Panel") && GameObject.Find("Loading(Clone)") == null);
+			TestGame.RunUntil(() => TestGame.ShownWin("CollectionReward_Panel") && GameObject.Find("Loading(Clone)") == null);
 		}
 
 		/// <summary>A guest made through the title, its server state set up, then back in the garden.</summary>

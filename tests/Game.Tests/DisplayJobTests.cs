@@ -76,7 +76,7 @@ namespace Game.Tests
 		{
 			Player("DispSub", u => { u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1; u.CollectQuestsDone.Add(1); }); // reward 1, with its sub-story, claimed
 			TestGame.Tap("PublicControl/sceneControl Open_CollectionReward_Panel 0");
-			TestGame.RunUntil(() => ShownWin("CollectionReward_Panel") && GameObject.Find("Loading(Clone)") == null);
+			TestGame.RunUntil(() => TestGame.ShownWin("CollectionReward_Panel") && GameObject.Find("Loading(Clone)") == null);
 
 			TestGame.Tap("CollectionReward_Panel(Clone) ViewCate CollectionReward_Panel(Clone)/cate_grid/3", "CollectionReward_Panel(Clone)/Object_Grid/row0 OnClick_PlaySubStory");
 			Assert.Equal("A Gift for Radi", TestGame.Text("SubStory(Clone)/lbl_Title"));
@@ -136,7 +136,7 @@ namespace Game.Tests
 			OpenHouse();
 
 			TestGame.Tap("House_Main(Clone) TouchedMenu House_Main(Clone)/obj_Menu/Menu_Icon_4");
-			TestGame.RunUntil(() => ShownWin("House_Panel_Mix") && GameObject.Find("Loading(Clone)") == null);
+			TestGame.RunUntil(() => TestGame.ShownWin("House_Panel_Mix") && GameObject.Find("Loading(Clone)") == null);
 
 			Assert.Equal("object_mix_1", TestGame.Sprite("House_Panel_Mix(Clone)/obj_blocks/block0/mix_block/0"));
 			Assert.Null(GameObject.Find("House_Panel_Mix(Clone)/obj_blocks/block1/mix_block/0")); // mix 2 is not held
@@ -184,18 +184,11 @@ namespace Game.Tests
 
 		// ---- helpers ----
 
-		/// <summary>The window is there and its graph was told to show it.</summary>
-		private static bool ShownWin(string window)
-		{
-			GameObject go = GameObject.Find(window + "(Clone)");
-			return go != null && go.GetComponent<PlayMakerFSM>().Fsm.Events.Contains("show_win");
-		}
-
 		/// <summary>The house tab of the bottom menu, its town built.</summary>
 		private static void OpenHouse()
 		{
 			TestGame.Tap("main_bottom SendEvent menu4");
-			TestGame.RunUntil(() => ShownWin("House_Main") && GameObject.Find("Loading(Clone)") == null);
+			TestGame.RunUntil(() => TestGame.ShownWin("House_Main") && GameObject.Find("Loading(Clone)") == null);
 		}
 
 		/// <summary>A book from the house's sub menu.</summary>
@@ -203,7 +196,7 @@ namespace Game.Tests
 		{
 			OpenHouse();
 			TestGame.Tap("House_Main(Clone) TouchedMenu House_Main(Clone)/obj_Menu/" + icon);
-			TestGame.RunUntil(() => ShownWin(book) && GameObject.Find("Loading(Clone)") == null);
+			TestGame.RunUntil(() => TestGame.ShownWin(book) && GameObject.Find("Loading(Clone)") == null);
 		}
 
 		/// <summary>Mandrake 1's detail, from its icon in the mandrake book.</summary>

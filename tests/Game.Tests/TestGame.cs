@@ -59,6 +59,13 @@ namespace Game.Tests
 			return GameObject.Find(window + "(Clone)") != null;
 		}
 
+		/// <summary>The window is there and its graph was told to show it.</summary>
+		public static bool ShownWin(string window)
+		{
+			GameObject go = GameObject.Find(window + "(Clone)");
+			return go != null && go.GetComponent<PlayMakerFSM>().Fsm.Events.Contains("show_win");
+		}
+
 		/// <summary>From "0_logo" to the title on a new device: the permission notice and the download consent accepted.</summary>
 		public static void BootToTitle()
 		{
