@@ -253,15 +253,4 @@ namespace GameStart
 			return prefab;
 		}
 	}
-
-	/// <summary>A window whose graph prints it when it starts, where its script sends the graph no show event (the main menu).</summary>
-	public class ShowOnStart : MonoBehaviour
-	{
-		public string buttons;
-
-		void Start()
-		{
-			Scenes.Show(GetComponent<PlayMakerFSM>(), buttons);
-		}
-	}
 }

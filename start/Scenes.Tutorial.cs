@@ -39,15 +39,6 @@ namespace GameStart
 			});
 		}
 
-		/// <summary>The focus marker's graph: showing, it prints the tap that touches it.</summary>
-		class FocusShown : MonoBehaviour
-		{
-			void Start()
-			{
-				Debug.Log("[" + gameObject.name + "] the glowing spot  [buttons: TouchedFocus]");
-			}
-		}
-
 		// ---- 3_tutorial ----
 
 		static void Tutorial()
@@ -59,7 +50,8 @@ namespace GameStart
 			Tutorial_Scene scene = Fields(Root("Tutorial_Scene").AddComponent<Tutorial_Scene>(), "panel_flower_info:fsm", "obj_fx_mandrake:fsm",
 				"label_mandrake_count", "label_have_coin", "label_have_star", "menu_bottom:fsm", "panel_garden_pot", "panel_tamhum_map:fsm",
 				"panel_tamhum_list:fsm", "panel_friend_select:fsm", "panel_tamhum_gogo", "panel_tamhum_complete:fsm", "panel_PotInfo:fsm");
-			scene.obj_TouchFocus = Prefab("Tutorial_Focus", typeof(Tutorial_Focus), typeof(FocusShown));
+			scene.obj_TouchFocus = Prefab("Tutorial_Focus", typeof(Tutorial_Focus), typeof(ShowOnStart));
+			scene.obj_TouchFocus.GetComponent<ShowOnStart>().buttons = "TouchedFocus";
 			scene.sound_fx_mandrake = AudioClip.Create("sound_fx_mandrake", 44100, 1, 44100, false);
 			scene.panel_flower_info_title = Label(Child(scene.panel_flower_info, "panel_flower_info_title"));
 			scene.panel_flower_info.SetActive(false);

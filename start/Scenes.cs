@@ -56,15 +56,15 @@ namespace GameStart
 			PlayMakerFSM.AddEventHandler(window, "show_win", fsm => Show(fsm, buttons));
 		}
 
-		public static void Show(PlayMakerFSM fsm, string buttons)
+		public static void Show(Component window, string buttons)
 		{
 			List<string> texts = new List<string>();
-			foreach (Component c in fsm.GetComponentsInChildren<Component>(true))
+			foreach (Component c in window.GetComponentsInChildren<Component>(true))
 			{
 				string text = LabelText(c);
 				if (!string.IsNullOrEmpty(text)) texts.Add(text);
 			}
-			Debug.Log("[" + fsm.gameObject.name + "] " + string.Join(" | ", texts).Replace(Environment.NewLine, " ") + "  [buttons: " + buttons + "]");
+			Debug.Log("[" + window.gameObject.name + "] " + string.Join(" | ", texts).Replace(Environment.NewLine, " ") + "  [buttons: " + buttons + "]");
 		}
 
 		static string LabelText(Component c)
@@ -373,6 +373,17 @@ namespace GameStart
 				Child(day, "check", typeof(PlayMakerFSM));
 			}
 			return daily.gameObject;
+		}
+	}
+
+	/// <summary>A window whose graph prints it when it starts, where its script sends the graph no show event (the main menu, the tutorial's focus marker).</summary>
+	public class ShowOnStart : MonoBehaviour
+	{
+		public string buttons;
+
+		void Start()
+		{
+			Scenes.Show(this, buttons);
 		}
 	}
 }
