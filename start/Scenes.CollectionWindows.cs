@@ -138,7 +138,6 @@ namespace GameStart
 			sub.set_ContentEnd = Prefab("SubStoryEnd");
 			scene.obj_SubStory = sub.gameObject;
 
-
 			// ---- combining and materials ----
 			GameObject combine = Prefab("Combine_Panel", typeof(PlayMakerFSM));
 			combine_main main = AllFields(combine.AddComponent<combine_main>());
@@ -242,17 +241,7 @@ namespace GameStart
 			scene.obj_Tamhum_Main = map.gameObject;
 
 			Tamhum_List trips = Window<Tamhum_List>("Tamhum_List");
-			for (int i = 0; i < 3; i++)
-			{
-				GameObject slot = Child(trips.grid_List.gameObject, "slot" + i, typeof(Tamhum_Slot));
-				foreach (string label in new string[] { "Label_title", "Label_reward", "Label_text" }) Label(Child(slot, label));
-				Child(slot, "Sprite_Mandrake", typeof(tk2dSprite));
-				Child(slot, "Sprite_BG", typeof(tk2dSprite));
-				Label(Child(Child(slot, "Button_Start"), "Label"));
-				GameObject frame = Child(slot, "Condition_Frame", typeof(tk2dSprite));
-				foreach (string icon in new string[] { "Icon_time", "Icon_price" }) Child(frame, icon, typeof(tk2dSprite));
-				foreach (string count in new string[] { "Label_time", "Label_friend", "Label_price" }) Child(frame, count, typeof(tk2dTextMesh));
-			}
+			for (int i = 0; i < 3; i++) TamhumRow(trips.grid_List.gameObject, "slot" + i).AddComponent<Tamhum_Slot>();
 			scene.obj_Tamhum_List = trips.gameObject;
 
 			Tamhum_Gogo gogo = Window<Tamhum_Gogo>("Tamhum_Gogo");
@@ -352,9 +341,24 @@ namespace GameStart
 			return select.gameObject;
 		}
 
+		/// <summary>A friend row's badge, effect and emoticon clips.</summary>
 		static void Badges(GameObject slot)
 		{
 			foreach (string clip in new string[] { "user_badge", "user_effect", "user_emoticon" }) Child(slot, clip, typeof(tk2dSprite), typeof(tk2dSpriteAnimator));
+		}
+
+		/// <summary>A row of an exploration list: titles, mandrake, start button, and the condition frame with time, friend and price.</summary>
+		static GameObject TamhumRow(GameObject grid, string name)
+		{
+			GameObject row = Child(grid, name);
+			foreach (string label in new string[] { "Label_title", "Label_reward", "Label_text" }) Label(Child(row, label));
+			Child(row, "Sprite_Mandrake", typeof(tk2dSprite));
+			Child(row, "Sprite_BG", typeof(tk2dSprite));
+			Label(Child(Child(row, "Button_Start"), "Label"));
+			GameObject frame = Child(row, "Condition_Frame", typeof(tk2dSprite));
+			foreach (string icon in new string[] { "Icon_time", "Icon_price" }) Child(frame, icon, typeof(tk2dSprite));
+			foreach (string count in new string[] { "Label_time", "Label_friend", "Label_price" }) Child(frame, count, typeof(tk2dTextMesh));
+			return row;
 		}
 
 		/// <summary>A character walking in a house.</summary>

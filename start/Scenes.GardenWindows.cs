@@ -1,7 +1,6 @@
 // The start: the garden's and the shop's windows, built once as their prefabs would hold them, and the steps of their missing graphs.
 using System;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 namespace GameStart
 {
@@ -28,11 +27,7 @@ namespace GameStart
 				{ "Shop_Store", "TouchBuyItem Shop_Store(Clone)/ItemListGrid/<item id>, ViewCate Shop_Store(Clone)/Categori_Group/Button_0 (Button_1, Button_2), OpenStarShop, CloseWin" },
 				{ "Select_Offerwall", "OnClick_OpenTapjoy, CloseWin" },
 				{ "NewFind_Mandrake", "CloseWin (a new find's rain comes with it), OnTouchPostTwitter" } };
-			for (int i = 0; i < windows.GetLength(0); i++)
-			{
-				ShowOn(windows[i, 0] + "(Clone)", windows[i, 1]);
-				PlayMakerFSM.AddEventHandler(windows[i, 0] + "(Clone)", "close_win", fsm => Object.Destroy(fsm.gameObject));
-			}
+			Windows(windows);
 			// The seed detail shows again for each touched seed (its close_win only hides it meanwhile); the shop's own show prints it first.
 			PlayMakerFSM.AddEventHandler("Object_Detail_view", "show_win", fsm =>
 			{
@@ -153,7 +148,7 @@ namespace GameStart
 		static void MandrakeIcons(GameObject grid)
 		{
 			grid.AddComponent<UIGrid>();
-			for (int i = 0; i < 6; i++) Child(grid, "mand" + i, typeof(tk2dSprite), typeof(CollectionBook_Icon));
+			IconRow(grid, 6);
 		}
 
 		/// <summary>A skin list grid: slots with item, name, state and lock (buy price or condition text) parts; a shown slot takes its skin's id as name.</summary>

@@ -1,7 +1,6 @@
 // The start: the account, friend, mail, menu, option and help windows, built once as their prefabs would hold them, and the steps of their missing graphs.
 using System;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 namespace GameStart
 {
@@ -32,12 +31,7 @@ namespace GameStart
 				{ "Menu_Help", "RevivalTutorial, ShowStaff, CloseWin; rows: Menu_Help(Clone)/Obj_List_Grid/<slot_0..> ShowDetail" },
 				{ "Menu_Staff", "CloseWin" },
 				{ "InGame_Notice", "LinkNoticeBtn, CloseWin" } };
-			for (int i = 0; i < windows.GetLength(0); i++)
-			{
-				string name = windows[i, 0] + "(Clone)";
-				ShowOn(name, windows[i, 1]);
-				PlayMakerFSM.AddEventHandler(name, "close_win", fsm => Object.Destroy(fsm.gameObject));
-			}
+			Windows(windows);
 			PlayMakerFSM.AddEventHandler("Account_ResetPass(Clone)", "ShowWin", fsm => Show(fsm, "LoginSyderex, ChangePass, ConfirmAnswer, ResetPassword, CloseWin; "
 				+ "type: Account_ResetPass(Clone)/Step_1_Login/input_userid (input_userpw), Step_2_Answer/input_answer, Step_3_Reset/input_resetpw1 (input_resetpw2) Insert <text>"));
 			PlayMakerFSM.AddEventHandler("Moonbangoo_Result", "show", fsm => Show(fsm, "-"));
@@ -166,7 +160,7 @@ namespace GameStart
 			Child(row, "user_avata", typeof(tk2dSprite));
 			foreach (string label in new string[] { "user_name", "user_comment", "user_time" }) Label(Child(row, label));
 			foreach (string count in new string[] { "user_mand_count", "user_illust_count" }) Child(row, count, typeof(tk2dTextMesh));
-			foreach (string clip in new string[] { "user_badge", "user_effect", "user_emoticon" }) Child(row, clip, typeof(tk2dSprite), typeof(tk2dSpriteAnimator));
+			Badges(row);
 			Child(row, "user_illust", typeof(PlayMakerFSM), typeof(Friend_Illust));
 			foreach (string button in new string[] { "present_send", "present_take" }) Child(row, button, typeof(tk2dSprite), typeof(BoxCollider2D));
 			Child(row, "user_del");

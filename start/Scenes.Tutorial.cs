@@ -59,18 +59,7 @@ namespace GameStart
 			scene.obj_pot_icon.gameObject.SetActive(false);
 
 			scene.grid_tamhum_list = Child(scene.panel_tamhum_list, "grid_tamhum_list");
-			for (int i = 0; i < 4; i++)
-			{
-				GameObject row = Child(scene.grid_tamhum_list, "row_" + i);
-				foreach (string label in new string[] { "Label_title", "Label_reward", "Label_text" }) Label(Child(row, label));
-				Child(row, "Sprite_Mandrake", typeof(tk2dSprite));
-				Child(row, "Sprite_BG", typeof(tk2dSprite));
-				Label(Child(Child(row, "Button_Start"), "Label"));
-				GameObject condition = Child(row, "Condition_Frame", typeof(tk2dSprite));
-				Child(condition, "Icon_price", typeof(tk2dSprite));
-				Child(condition, "Icon_time", typeof(tk2dSprite));
-				foreach (string label in new string[] { "Label_price", "Label_friend", "Label_time" }) Child(condition, label, typeof(tk2dTextMesh));
-			}
+			for (int i = 0; i < 4; i++) TamhumRow(scene.grid_tamhum_list, "row_" + i);
 			Under(scene.panel_friend_select, scene, "my_nickname", "my_mandname", "my_avataicon", "my_reducetime", "friend_nickname", "friend_mandname",
 				"friend_avataicon", "friend_reducetime", "check_friend");
 			scene.check_friend.SetActive(false);

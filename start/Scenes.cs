@@ -34,12 +34,7 @@ namespace GameStart
 				{ "NickName", "Check_NickName, Start_Guest, CloseWin; type: NickName(Clone)/inputnickPanel Insert <name>" },
 				{ "Input_Win", "Confirm, CloseWin; type: Input_Win(Clone)/inputPanel Insert <text>" },
 				{ "Account_CreateAccount", "RegistAccount, CloseWin; type: Account_CreateAccount(Clone)/input_userid (input_resetpw1, input_resetpw2, input_question, input_answer, input_answer2) Insert <text>" } };
-			for (int i = 0; i < windows.GetLength(0); i++)
-			{
-				string name = windows[i, 0] + "(Clone)", buttons = windows[i, 1];
-				PlayMakerFSM.AddEventHandler(name, "show_win", fsm => Show(fsm, buttons));
-				PlayMakerFSM.AddEventHandler(name, "close_win", fsm => Object.Destroy(fsm.gameObject));
-			}
+			Windows(windows);
 
 			GardenSteps();
 			CollectionSteps();
@@ -48,6 +43,17 @@ namespace GameStart
 			EngineHost.Commands["look"] = Look;
 
 			PersistentRoot();
+		}
+
+		/// <summary>For each { window, buttons }: its graph prints it on "show_win" (ShowOn) and ends its "close_win" in Destroy.</summary>
+		static void Windows(string[,] windows)
+		{
+			for (int i = 0; i < windows.GetLength(0); i++)
+			{
+				string name = windows[i, 0] + "(Clone)";
+				ShowOn(name, windows[i, 1]);
+				PlayMakerFSM.AddEventHandler(name, "close_win", fsm => Object.Destroy(fsm.gameObject));
+			}
 		}
 
 		/// <summary>Registers what the window's graph does on "show_win": print its texts and the buttons it offers.</summary>

@@ -119,7 +119,7 @@ namespace Game.Tests
 			TestGame.ToGarden();
 
 			TestGame.Tap("Pot1 TouchedPot");
-			TestGame.RunUntil(() => Events("Garden_PotInfo(Clone)").Contains("show_win"));
+			TestGame.RunUntil(() => TestGame.ShownWin("Garden_PotInfo"));
 			Assert.Equal(string.Format(msystem.TextLoad(83), "Sprout Seed"), TestGame.Text("Garden_PotInfo(Clone)/Object_titleTxt"));
 
 			TestGame.Tap("Garden_PotInfo(Clone) GetRareMandrake", "Confirm_Money(Clone) Confirm");
@@ -193,7 +193,7 @@ namespace Game.Tests
 			TestGame.ToGarden();
 
 			TestGame.Tap("Garden_Pot/Pot1/Flower1 TouchedFlower");
-			TestGame.RunUntil(() => TestGame.Shown("NewFind_Mandrake") && Events("NewFind_Mandrake(Clone)").Contains("show_win"));
+			TestGame.RunUntil(() => TestGame.ShownWin("NewFind_Mandrake"));
 			TestGame.Tap("NewFind_Mandrake(Clone) CloseWin");
 			TestGame.RunUntil(() => user.Flowers[2].Length == 2400 && GameObject.Find("Loading(Clone)") == null);
 
@@ -260,7 +260,7 @@ namespace Game.Tests
 			TestGame.ToGarden();
 
 			TestGame.Tap("Pot1 TouchedPot");
-			TestGame.RunUntil(() => Events("Garden_PotInfo(Clone)").Contains("show_win"));
+			TestGame.RunUntil(() => TestGame.ShownWin("Garden_PotInfo"));
 			TestGame.Tap("Garden_PotInfo(Clone) ChangePotImage", "Garden_Pot_List(Clone) TouchedItem Garden_Pot_List(Clone)/m_grid/4", "Confirm_Win(Clone) Confirm");
 
 			Assert.Equal("pot_2", TestGame.Sprite("Pot1"));
@@ -339,12 +339,6 @@ namespace Game.Tests
 		private static HutongGames.PlayMaker.Fsm Fsm(string path)
 		{
 			return GameObject.Find(path).GetComponent<PlayMakerFSM>().Fsm;
-		}
-
-		private static System.Collections.Generic.IList<string> Events(string path)
-		{
-			GameObject go = GameObject.Find(path);
-			return go == null ? new string[0] : go.GetComponent<PlayMakerFSM>().Fsm.Events;
 		}
 
 		/// <summary>The garden, then a touch on the cooling sprinkler: its info window with the skin list.</summary>

@@ -557,9 +557,8 @@ namespace Game.Tests
 		internal static Friend_GetList OpenFriendList()
 		{
 			TestGame.Tap("PublicControl/sceneControl SetAssetBundleFriendIllust");
-			Friend_GetList list = GameObject.Find("Friend_List(Clone)").GetComponent<Friend_GetList>();
-			TestGame.RunUntil(() => list.GetComponent<PlayMakerFSM>().Fsm.Events.Contains("show_win") && GameObject.Find("Loading(Clone)") == null);
-			return list;
+			TestGame.RunUntil(() => TestGame.ShownWin("Friend_List") && GameObject.Find("Loading(Clone)") == null);
+			return GameObject.Find("Friend_List(Clone)").GetComponent<Friend_GetList>();
 		}
 
 		private static void FillAccountForm(string window, string id, string password)
