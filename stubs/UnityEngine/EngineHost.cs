@@ -229,12 +229,14 @@ namespace UnityEngine
 			}
 			if (parts.Length < 2) return;
 			GameObject go = GameObject.Find(parts[0]);
+			object value = (object)go != null && parts.Length == 3 ? TapValue(go, parts[1], parts[2]) : null;
 			if ((object)go == null) Debug.Log("Tap: no active object named '" + parts[0] + "'");
-			else if (parts.Length == 3) go.SendMessage(parts[1], TapValue(go, parts[1], parts[2]), SendMessageOptions.DontRequireReceiver);
-			else go.SendMessage(parts[1], SendMessageOptions.DontRequireReceiver);
+			else if (parts.Length == 2) go.SendMessage(parts[1], SendMessageOptions.DontRequireReceiver);
+			else if (value == null) Debug.Log("Tap: no active object named '" + parts[2] + "'");
+			else go.SendMessage(parts[1], value, SendMessageOptions.DontRequireReceiver);
 		}
 
-		/// <summary>A typed value in the type of the receiver's parameter: a number as a number, a path as that object (as a button passes itself).</summary>
+		/// <summary>A typed value in the type of the receiver's parameter: a number as a number, a path as that object (as a button passes itself; null when there is none).</summary>
 		private static object TapValue(GameObject go, string methodName, string value)
 		{
 			foreach (Component c in go.m_Components)
