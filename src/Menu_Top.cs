@@ -1,27 +1,21 @@
 using UnityEngine;
-using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
 /// Header bar of the main scene (object "main_top"): coin, star and heart balances from the saved
-/// user data (slots 1, 2 and 8), the number of mandrakes found, and the unread-mail badge. Gains
-/// are counted up on the label after the data has been saved. The collection-reward checker sits
-/// on the same object, so the "CheckRewardCollections" message sent to this object reaches it.
+/// user data (slots 1, 2 and 8), the number of mandrakes found, and the unread-mail badge. The
+/// collection-reward checker sits on the same object, so the "CheckRewardCollections" message sent
+/// to this object reaches it.
 /// </summary>
 public class Menu_Top : MonoBehaviour {
 
 	public CollectionReward_Check m_CollectionCheck;
-
-	// Seconds a gain takes to count up on its label.
-	public float count_time = 0.5f;
 
 	private tk2dTextMesh label_have_coin;
 	private tk2dTextMesh label_have_star;
 	private tk2dTextMesh label_have_heart;
 	private tk2dTextMesh label_mandrake_count;
 	private tk2dTextMesh label_mail_count;
-
-	private Dictionary<tk2dTextMesh, Coroutine> counting = new Dictionary<tk2dTextMesh, Coroutine>();
 
 	void Awake()
 	{
@@ -42,13 +36,10 @@ public class Menu_Top : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Shows the saved balances at once, ending any count-up still running.
+	/// Shows the saved balances.
 	/// </summary>
 	public void ShowUserInfo()
 	{
-		StopAllCoroutines();
-		counting.Clear();
-
 		int[] user_data = msystem.LoadUserData();
 		label_have_coin.text = user_data[(int)GlobalConsts.ItemType_1_ItemNumber.Money].ToString();
 		label_have_star.text = user_data[(int)GlobalConsts.ItemType_1_ItemNumber.Star].ToString();
@@ -56,46 +47,20 @@ public class Menu_Top : MonoBehaviour {
 		label_mandrake_count.text = msystem.GetAllMandrakeCount().ToString();
 	}
 
-	// a_inc coins were just added to the saved data: count from the old balance to the new one.
+	// a_inc coins were just added to the saved data: the label shows the saved balance.
 	public void ShowUserInfoTypeCoinValue(int a_inc)
 	{
-		int have = msystem.LoadUserData()[(int)GlobalConsts.ItemType_1_ItemNumber.Money];
-		CountUp(label_have_coin, have - a_inc, have);
+		label_have_coin.text = msystem.LoadUserData()[(int)GlobalConsts.ItemType_1_ItemNumber.Money].ToString();
 	}
 
 	public void ShowUserInfoTypeStarValue(int a_inc)
 	{
-		int have = msystem.LoadUserData()[(int)GlobalConsts.ItemType_1_ItemNumber.Star];
-		CountUp(label_have_star, have - a_inc, have);
+		label_have_star.text = msystem.LoadUserData()[(int)GlobalConsts.ItemType_1_ItemNumber.Star].ToString();
 	}
 
 	public void ShowUserInfoTypeMandrakeCount(int a_inc)
 	{
-		int have = msystem.GetAllMandrakeCount();
-		CountUp(label_mandrake_count, have - a_inc, have);
-	}
-
-	void CountUp(tk2dTextMesh a_label, int a_from, int a_to)
-	{
-		if (counting.ContainsKey(a_label))
-		{
-			StopCoroutine(counting[a_label]);
-		}
-		counting[a_label] = StartCoroutine(cor_CountUp(a_label, a_from, a_to));
-	}
-
-	IEnumerator cor_CountUp(tk2dTextMesh a_label, int a_from, int a_to)
-	{
-		float elapsed = 0f;
-		a_label.text = a_from.ToString();
-		while (elapsed < count_time)
-		{
-			yield return null;
-			elapsed += Time.deltaTime;
-			a_label.text = Mathf.RoundToInt(Mathf.Lerp(a_from, a_to, elapsed / count_time)).ToString();
-		}
-		a_label.text = a_to.ToString();
-		counting.Remove(a_label);
+		label_mandrake_count.text = msystem.GetAllMandrakeCount().ToString();
 	}
 
 	/// <summary>

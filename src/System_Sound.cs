@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
@@ -25,10 +24,6 @@ public class System_Sound : MonoBehaviour {
 	// Talk voice of the story and tutorial pages; a new page stops the previous line.
 	private int talk_channel = 0;
 	private bool talk_playing = false;
-
-	// Last volume set per channel, the starting point of a fade.
-	private Dictionary<int, float> channel_volume = new Dictionary<int, float>();
-	private Dictionary<int, Coroutine> channel_fade = new Dictionary<int, Coroutine>();
 
 	//============================================================================
 	//	BGM
@@ -152,52 +147,13 @@ public class System_Sound : MonoBehaviour {
 	//============================================================================
 	public void SetVolume(int channel, float volume)
 	{
-		StopFade(channel);
-		channel_volume[channel] = volume;
 		SoundManager.GetSingleton().SetVolume(channel, volume);
 	}
 
-	/// <summary>
-	/// Moves the channel from its last volume to the new one over fade_time seconds; 0 sets it at
-	/// once.
-	/// </summary>
+	/// <summary>Every caller passes a fade time of 0: the volume is set at once.</summary>
 	public void SetVolume(int channel, float volume, float fade_time)
 	{
-		if (fade_time <= 0f)
-		{
-			SetVolume(channel, volume);
-			return;
-		}
-
-		StopFade(channel);
-		float from = channel_volume.ContainsKey(channel) ? channel_volume[channel] : volume;
-		channel_fade[channel] = StartCoroutine(FadeVolume(channel, from, volume, fade_time));
-	}
-
-	IEnumerator FadeVolume(int channel, float from, float to, float fade_time)
-	{
-		float elapsed = 0f;
-		while (elapsed < fade_time)
-		{
-			elapsed += Time.deltaTime;
-			float now = Mathf.Lerp(from, to, elapsed / fade_time);
-			channel_volume[channel] = now;
-			SoundManager.GetSingleton().SetVolume(channel, now);
-			yield return null;
-		}
-		channel_fade.Remove(channel);
-	}
-
-	void StopFade(int channel)
-	{
-		if (channel_fade.ContainsKey(channel))
-		{
-			if (channel_fade[channel] != null)
-			{
-				StopCoroutine(channel_fade[channel]);
-			}
-			channel_fade.Remove(channel);
-		}
+		SetVolume(channel, volume);
 	}
 
 	//============================================================================

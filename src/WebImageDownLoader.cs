@@ -1,13 +1,12 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.IO;
 
 /// <summary>
 /// Loads PNG/JPG images into textures: straight from the web (Load), or through a copy kept under
 /// Application.persistentDataPath (Load_Cache, LoadToSave). The local copy is addressed by the
-/// "file://" URI that the caller builds; textures loaded this session are also kept by file name.
+/// "file://" URI that the caller builds.
 /// </summary>
 public class WebImageDownLoader : MonoBehaviour {
 
@@ -16,36 +15,26 @@ public class WebImageDownLoader : MonoBehaviour {
 
 	private const string FILE_SCHEME = "file://";
 
-	private Dictionary<string, Texture2D> loaded_textures = new Dictionary<string, Texture2D>();
-
 	/// <summary>
 	/// Downloads the image at url; nothing is stored.
 	/// </summary>
 	public void Load(string url, delegate_RecProc arg_del_Rec, delegate_Fail arg_del_Fail)
 	{
-		StartCoroutine(cor_Download(url, null, null, arg_del_Rec, arg_del_Fail));
+		StartCoroutine(cor_Download(url, null, arg_del_Rec, arg_del_Fail));
 	}
 
 	/// <summary>
-	/// Uses the copy already loaded this session, else the local file, else downloads remote_url
-	/// and stores it as the local file.
+	/// Uses the local file, else downloads remote_url and stores it as the local file.
 	/// </summary>
 	public void Load_Cache(string file_name, string local_file_uri, string remote_url, delegate_RecProc arg_del_Rec, delegate_Fail arg_del_Fail)
 	{
-		Texture2D loaded;
-		if (loaded_textures.TryGetValue(file_name, out loaded) && loaded != null)
-		{
-			arg_del_Rec(loaded);
-			return;
-		}
-
 		if (File.Exists(LocalPath(local_file_uri)))
 		{
-			StartCoroutine(cor_Download(local_file_uri, null, file_name, arg_del_Rec, arg_del_Fail));
+			StartCoroutine(cor_Download(local_file_uri, null, arg_del_Rec, arg_del_Fail));
 		}
 		else
 		{
-			StartCoroutine(cor_Download(remote_url, LocalPath(local_file_uri), file_name, arg_del_Rec, arg_del_Fail));
+			StartCoroutine(cor_Download(remote_url, LocalPath(local_file_uri), arg_del_Rec, arg_del_Fail));
 		}
 	}
 
@@ -54,10 +43,10 @@ public class WebImageDownLoader : MonoBehaviour {
 	/// </summary>
 	public void LoadToSave(string file_name, string local_file_uri, string remote_url, delegate_RecProc arg_del_Rec, delegate_Fail arg_del_Fail)
 	{
-		StartCoroutine(cor_Download(remote_url, LocalPath(local_file_uri), file_name, arg_del_Rec, arg_del_Fail));
+		StartCoroutine(cor_Download(remote_url, LocalPath(local_file_uri), arg_del_Rec, arg_del_Fail));
 	}
 
-	private IEnumerator cor_Download(string url, string save_path, string file_name, delegate_RecProc arg_del_Rec, delegate_Fail arg_del_Fail)
+	private IEnumerator cor_Download(string url, string save_path, delegate_RecProc arg_del_Rec, delegate_Fail arg_del_Fail)
 	{
 		WWW www_Image = new WWW(url);
 		yield return www_Image;
@@ -82,12 +71,7 @@ public class WebImageDownLoader : MonoBehaviour {
 			}
 		}
 
-		Texture2D texture = www_Image.texture;
-		if (file_name != null)
-		{
-			loaded_textures[file_name] = texture;
-		}
-		arg_del_Rec(texture);
+		arg_del_Rec(www_Image.texture);
 	}
 
 	// "file:///data/x.png" -> "/data/x.png"

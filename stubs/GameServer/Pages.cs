@@ -226,8 +226,6 @@ namespace GameServer
             RegisterMail();
         }
 
-        public static IEnumerable<string> Names { get { return table.Keys; } }
-
         /// <summary>null when the page is unknown.</summary>
         public static Reply Answer(World world, string name, NameValueCollection form)
         {

@@ -53,7 +53,6 @@ namespace GameServer
         {
             public Dictionary<string, User> Users;
             public List<Help> Helps;
-            public Dictionary<long, int> FlowerOwnerPod;
             public long NextPodKey;
         }
 
@@ -87,7 +86,6 @@ namespace GameServer
                 State state = JsonSerializer.Deserialize<State>(File.ReadAllText(statePath), StateOptions);
                 World.Users = state.Users;
                 World.Helps = state.Helps;
-                World.FlowerOwnerPod = state.FlowerOwnerPod;
                 World.NextPodKey = state.NextPodKey;
             }
             listener = new HttpListener();
@@ -187,7 +185,7 @@ namespace GameServer
             {
                 lock (World)
                 {
-                    State state = new State { Users = World.Users, Helps = World.Helps, FlowerOwnerPod = World.FlowerOwnerPod, NextPodKey = World.NextPodKey };
+                    State state = new State { Users = World.Users, Helps = World.Helps, NextPodKey = World.NextPodKey };
                     File.WriteAllText(statePath, JsonSerializer.Serialize(state, StateOptions));
                 }
             }

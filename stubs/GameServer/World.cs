@@ -195,7 +195,6 @@ namespace GameServer
     {
         public Dictionary<string, User> Users = new Dictionary<string, User>();
         public List<Help> Helps = new List<Help>();
-        public Dictionary<long, int> FlowerOwnerPod = new Dictionary<long, int>();
         public long NextPodKey = 1000;
         private readonly Random random = new Random();
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 using System.Globalization;
 
 namespace RPG.Text
@@ -62,8 +61,7 @@ namespace RPG.Text
 		}
 
 		/// <summary>
-		/// A colour from "#RGB", "#RGBA", "#RRGGBB", "#RRGGBBAA" (the '#' may be left out; quotes
-		/// are ignored) or one of the HTML colour names of Unity's rich text. Anything else gives
+		/// A colour from "#RRGGBB" or "#RRGGBBAA" (the '#' may be left out). Anything else gives
 		/// white.
 		/// </summary>
 		public static Color ConvertColor(string s)
@@ -73,27 +71,10 @@ namespace RPG.Text
 				return new Color(1f, 1f, 1f, 1f);
 			}
 
-			string value = s.Trim().Trim('"', '\'').Trim();
-
-			string named;
-			if (NamedColors.TryGetValue(value.ToLowerInvariant(), out named))
-			{
-				value = named;
-			}
+			string value = s.Trim();
 			if (value.StartsWith("#"))
 			{
 				value = value.Substring(1);
-			}
-
-			if (value.Length == 3 || value.Length == 4)
-			{
-				// Short form: each digit stands for a doubled digit, "F80" = "FF8800".
-				string longForm = string.Empty;
-				for (int i = 0; i < value.Length; i++)
-				{
-					longForm += new string(value[i], 2);
-				}
-				value = longForm;
 			}
 
 			if (value.Length != 6 && value.Length != 8)
@@ -128,15 +109,5 @@ namespace RPG.Text
 			}
 			return text[after] == '>' || text[after] == '=';
 		}
-
-		private static readonly Dictionary<string, string> NamedColors = new Dictionary<string, string>
-		{
-			{ "aqua", "#00FFFF" }, { "black", "#000000" }, { "blue", "#0000FF" }, { "brown", "#A52A2A" },
-			{ "cyan", "#00FFFF" }, { "darkblue", "#0000A0" }, { "fuchsia", "#FF00FF" }, { "green", "#008000" },
-			{ "grey", "#808080" }, { "lightblue", "#ADD8E6" }, { "lime", "#00FF00" }, { "magenta", "#FF00FF" },
-			{ "maroon", "#800000" }, { "navy", "#000080" }, { "olive", "#808000" }, { "orange", "#FFA500" },
-			{ "purple", "#800080" }, { "red", "#FF0000" }, { "silver", "#C0C0C0" }, { "teal", "#008080" },
-			{ "white", "#FFFFFF" }, { "yellow", "#FFFF00" },
-		};
 	}
 }
