@@ -23,16 +23,7 @@ public class HttpRequester : MonoBehaviour
 
 	private IEnumerator cor_Request_Form(string url, Dictionary<string, string> param, delegate_RecProc onReceive, delegate_ErrorHandler onError)
 	{
-		WWWForm form = new WWWForm();
-		if (param != null)
-		{
-			foreach (KeyValuePair<string, string> pair in param)
-			{
-				form.AddField(pair.Key, pair.Value ?? "");
-			}
-		}
-
-		WWW www = new WWW(url, form);
+		WWW www = HttpRequester_ForStructure.PostForm(url, param);
 		yield return www;
 
 		if (www.error != null)

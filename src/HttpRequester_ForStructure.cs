@@ -43,7 +43,8 @@ public class HttpRequester_ForStructure : MonoBehaviour
 		StartCoroutine(cor_Request_None_Data(url, param, onResult));
 	}
 
-	private static WWW PostForm(string url, Dictionary<string, string> param)
+	/// <summary>The page at url asked with param as its form fields (a null value sent as "").</summary>
+	internal static WWW PostForm(string url, Dictionary<string, string> param)
 	{
 		WWWForm form = new WWWForm();
 		if (param != null)

@@ -19,8 +19,7 @@ namespace GameStart
 			GameServer.Server server = null;
 			if (string.IsNullOrEmpty(url))
 			{
-				string dataDir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
-				if (string.IsNullOrEmpty(dataDir)) dataDir = FindDataDir();
+				string dataDir = GameServer.Program.FindDataDir();
 				// The players' state on the server stand-in is kept beside the device's data, so a second run finds the account.
 				string state = Path.Combine(EngineHost.PersistentDataPath, "server_world.json");
 				try
@@ -48,18 +47,6 @@ namespace GameStart
 
 			if (server != null) server.Stop();
 			return 0;
-		}
-
-		private static string FindDataDir()
-		{
-			foreach (string start in new string[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
-			{
-				for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
-				{
-					if (Directory.Exists(Path.Combine(dir.FullName, "data", "www"))) return Path.Combine(dir.FullName, "data");
-				}
-			}
-			return Path.Combine(Directory.GetCurrentDirectory(), "data");
 		}
 	}
 }

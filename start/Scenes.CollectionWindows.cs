@@ -37,7 +37,7 @@ namespace GameStart
 				{ "Tamhum_Goguma_Result", "ShowResult, CloseWin" },
 				{ "Select_Friend", "ConfirmSelect, CloseWin; obj_Grid/slot<n> ShowFriendAvataInfo" },
 				{ "Mandrake_Info", "CloseWin" }, { "CollectionReward_Info", "CloseWin" } };
-			for (int i = 0; i < windows.GetLength(0); i++) ShowOn(windows[i, 0] + "(Clone)", windows[i, 1]);
+			Windows(windows);
 
 			// The bottom menu's tabs: "main_bottom SendEvent menu1" (the garden), "main_bottom SendEvent menu4" (the house).
 			foreach (string tab in new string[] { "menu1", "menu4" })
@@ -63,13 +63,11 @@ namespace GameStart
 					fsm.transform.parent.SendMessage("NextMoveDirect");
 				});
 			}
-			string[] closed = { "CollectionBook_Mand", "CollectionBook_Illust", "CollectionBook_Story", "CollectionReward_Panel", "DetailMandrake",
-				"DetailMandrakeMix", "DetailIllust", "Combine_Inven", "Material_Combine", "Material_Sell", "Combine_Info", "House_Info",
-				"House_Info_Mix", "House_Edit", "Tamhum_List", "Tamhum_Goguma", "Tamhum_Goguma_Result", "Mandrake_Info",
-				"CollectionReward_Info", "Select_Friend", "Fx_Box", "Fx_Coin" };
-			foreach (string name in closed)
+			PlayMakerFSM.AddEventHandler("House_Edit(Clone)", "close_win", fsm => Object.Destroy(fsm.gameObject));
+			// The treasure hunt's box and coin effects go as they start to move.
+			foreach (string fx in new string[] { "Fx_Box(Clone)", "Fx_Coin(Clone)" })
 			{
-				PlayMakerFSM.AddEventHandler(name + "(Clone)", name.StartsWith("Fx_") ? "start_move" : "close_win", fsm => Object.Destroy(fsm.gameObject));
+				PlayMakerFSM.AddEventHandler(fx, "start_move", fsm => Object.Destroy(fsm.gameObject));
 			}
 		}
 

@@ -7,19 +7,15 @@ namespace GameServer
 {
     /// <summary>
     /// dotnet run --project stubs/GameServer [-- port [dataDir]]
-    /// Port: first argument, else env GAME_SERVER_PORT, else 8787. Data folder: second argument, else env
-    /// GAME_DATA_DIR, else the nearest "data" folder at or above the working directory.
+    /// Port: first argument, else env GAME_SERVER_PORT, else 8787. Data folder: second argument, else
+    /// FindDataDir.
     /// </summary>
     public static class Program
     {
         public static int Main(string[] args)
         {
             int port = args.Length > 0 ? int.Parse(args[0]) : Server.PortFromEnvironment();
-            string dataDir = args.Length > 1 ? args[1] : Environment.GetEnvironmentVariable("GAME_DATA_DIR");
-            if (string.IsNullOrEmpty(dataDir))
-            {
-                dataDir = FindDataDir(Directory.GetCurrentDirectory());
-            }
+            string dataDir = args.Length > 1 ? args[1] : FindDataDir();
 
             using (Server server = Server.Start(port, dataDir))
             {
@@ -35,17 +31,22 @@ namespace GameServer
             return 0;
         }
 
-        private static string FindDataDir(string start)
+        /// <summary>
+        /// Env GAME_DATA_DIR, else the nearest "data" folder holding "www" at or above the working directory,
+        /// then at or above the program's own folder.
+        /// </summary>
+        public static string FindDataDir()
         {
-            for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+            string set = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+            if (!string.IsNullOrEmpty(set)) return set;
+            foreach (string start in new string[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
             {
-                string candidate = Path.Combine(dir.FullName, "data");
-                if (Directory.Exists(candidate))
+                for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
                 {
-                    return candidate;
+                    if (Directory.Exists(Path.Combine(dir.FullName, "data", "www"))) return Path.Combine(dir.FullName, "data");
                 }
             }
-            return Path.Combine(start, "data");
+            return Path.Combine(Directory.GetCurrentDirectory(), "data");
         }
     }
 }

@@ -16,7 +16,7 @@ namespace Game.Tests
 	/// </summary>
 	public static class TestGame
 	{
-		public static readonly string DataDir = FindDataDir();
+		public static readonly string DataDir = GameServer.Program.FindDataDir();
 
 		private static GameServer.Server server;
 
@@ -144,17 +144,6 @@ namespace Game.Tests
 			Tap("TitlePanel GameStart");
 			RunUntil(() => EngineHost.CurrentScene == "4_main" && GameObject.Find("main_top") != null);
 			EngineHost.Frame();
-		}
-
-		private static string FindDataDir()
-		{
-			string set = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
-			if (!string.IsNullOrEmpty(set)) return set;
-			for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-			{
-				if (Directory.Exists(Path.Combine(dir.FullName, "data", "www"))) return Path.Combine(dir.FullName, "data");
-			}
-			return Path.Combine(Directory.GetCurrentDirectory(), "data");
 		}
 	}
 }
