@@ -214,7 +214,7 @@ public class Account_CreateAccount : MonoBehaviour
 				PublicManager.m_MainController.MsgBox(msystem.TextLoad(212), msystem.TextLoad(3), 0, "");
 				
 				Memory.Instance.userid = get_userid;
-				Memory.Instance.Account = AccountType.SydeRex;
+				Memory.Instance.Account = (int)GlobalConsts.AccountType.SYDEREX;
 				
 				// Depends on a menu panel instance being present in the scene under this exact
 				// clone name.

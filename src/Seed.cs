@@ -191,7 +191,7 @@ public class NormalSeed : Seed
 		urlParam.Add ("uuid", Memory.Instance.uuid);
 		urlParam.Add ("id", Memory.Instance.pot_id [pot_id].ToString ());
 		urlParam.Add ("item_id", getDB["item_id"]);
-		urlParam.Add ("key_category", ((int)CoolTimeCategory.Seed).ToString ());
+		urlParam.Add ("key_category", ((int)GlobalConsts.ChangeCoolTimeKeyCategoryType.ITEM_ID_ONLY).ToString ());
 		urlParam.Add ("money", "0");
 		urlParam.Add ("star", "0");
 		urlParam.Add ("endtime", "0");
@@ -371,7 +371,7 @@ public class RandomSeed : Seed
 				urlParam.Add ("id", Memory.Instance.pot_id [pot_id].ToString ());
 				
 				urlParam.Add ("item_id", (dictIDInfo["item_id"].ToInt () + RANDOM_SEED_PREFIX).ToString ());
-				urlParam.Add ("key_category", ((int)CoolTimeCategory.Seed_Random).ToString ());
+				urlParam.Add ("key_category", ((int)GlobalConsts.ChangeCoolTimeKeyCategoryType.EXPIRE_TIME).ToString ());
 				if (getDB["buy_type"] == "1") {
 					urlParam.Add ("money", getDB["buy_price"]);
 					urlParam.Add ("star", "0");

@@ -85,9 +85,10 @@ public class BuyIllustResult
 public class PurchaseInfo
 {
     public int m_Result;
-    public ItemType m_PaymentType;
+    // What the purchase takes and gives: 0 none, a user data index (1 money, 2 star) or a shop item (140 the watering can).
+    public int m_PaymentType;
     public int m_PaymentAmount;
-    public ItemType m_MerchandiseType;
+    public int m_MerchandiseType;
     public int m_MerchandiseAmount;
 }
 

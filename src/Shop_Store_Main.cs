@@ -525,7 +525,7 @@ public class Shop_Store_Main : MonoBehaviour
             PublicManager.m_MainController.MsgBox(msystem.TextLoad(111), msystem.TextLoad(3));
 
             //소모 대상 처리
-            if (result.m_PaymentType == ItemType.WATERINGCAN)
+            if (result.m_PaymentType == (int)GlobalConsts.ItemType_2_ItemNumber.Watering)
             {
                 msystem.ChangeItemCount((int)result.m_PaymentType, false, result.m_PaymentAmount);
             }
@@ -537,7 +537,7 @@ public class Shop_Store_Main : MonoBehaviour
             //소모처리 끝
 
             //보상 처리
-            if (result.m_MerchandiseType == ItemType.WATERINGCAN)
+            if (result.m_MerchandiseType == (int)GlobalConsts.ItemType_2_ItemNumber.Watering)
             {
                 msystem.ChangeItemCount((int)result.m_MerchandiseType, true, result.m_MerchandiseAmount);
             }

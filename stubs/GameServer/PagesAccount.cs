@@ -65,7 +65,7 @@ namespace GameServer
 
         private static void RegisterAccount()
         {
-            // ---- added for title_gamestart (documented in CONTRACTS.md) ----
+            // ---- the pages of title_gamestart (the account, the login and the saved state), then start-up's account check and clock ----
 
             Json("ajax_CreateAccount_v2", r =>
             {

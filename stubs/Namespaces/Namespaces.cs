@@ -1,4 +1,4 @@
-// Stand-in for namespaces that src imports but takes nothing from (Code Stage Anti-Cheat Toolkit, CustomLitJson, Kryz.CharacterStats, Tapjoy SDK, Facebook.MiniJSON): one internal placeholder class each, so the `using` lines compile.
+// Stand-in for namespaces that src imports but takes nothing from (Code Stage Anti-Cheat Toolkit, CustomLitJson, Kryz.CharacterStats, Tapjoy SDK, Facebook.MiniJSON, the own Veltalor.Common): one internal placeholder class each, so the `using` lines compile.
 
 namespace CodeStage
 {
@@ -76,6 +76,14 @@ namespace Facebook.MiniJSON
 {
     // Placeholder: imported by System_InputSysfont.cs, nothing used.
     internal static class FacebookMiniJsonNamespacePlaceholder
+    {
+    }
+}
+
+namespace Veltalor.Common
+{
+    // Placeholder: imported by Seed.cs, nothing used.
+    internal static class VeltalorCommonNamespacePlaceholder
     {
     }
 }

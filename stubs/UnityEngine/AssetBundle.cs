@@ -12,8 +12,8 @@ namespace UnityEngine
 	/// <summary>
 	/// A zip archive, one asset per entry, named after the entry's file name without extension. By extension:
 	/// .txt .tsv .csv .json .xml .cfg .bytes give a TextAsset; .png .jpg a blank Texture2D; .wav .ogg .mp3 a silent
-	/// AudioClip; .mat a Material (the text is its shader's name); .prefab a GameObject asset; .asset a ScriptableObject (see CONTRACTS.md). Assets are made on first
-	/// load and then kept.
+	/// AudioClip; .mat a Material (the text is its shader's name); .prefab a GameObject asset; .asset a ScriptableObject
+	/// (the text format of both: PrefabReader below). Assets are made on first load and then kept.
 	/// </summary>
 	public sealed class AssetBundle : Object
 	{
