@@ -62,10 +62,10 @@ namespace VoxelBusters.NativePlugins
 
     public class Sharing
     {
-        // No share service (Twitter or other) exists on this machine.
+        // No share service (Twitter or other) exists on this machine, unless a test's own TwitterImageCommitter.TestPosts says so.
         public bool IsTwitterShareServiceAvailable()
         {
-            return false;
+            return TwitterImageCommitter.TestPosts;
         }
 
         public void ShowView(ShareSheet _shareSheet, SharingCompletion _onCompletion)

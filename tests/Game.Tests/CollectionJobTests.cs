@@ -15,14 +15,14 @@ namespace Game.Tests
 		[Fact]
 		public void UnlockingTheCombineSystemPaysItsPriceAndOpensTheMainPanel()
 		{
-			GameServer.User user = Player("ColOpen", u => u.ExploredCount[1] = 1);
+			GameServer.User user = TestGame.Player("ColOpen", u => u.ExploredCount[1] = 1);
 			int money = msystem.LoadUserData()[1];
 			combine_main panel = OpenCombine();
 			Assert.False(panel.Panel_Main.activeSelf);
 			Assert.True(panel.GetComponent<combine_open>().Btn_OpenBtn.activeSelf);
 
 			TestGame.Tap("Combine_Panel(Clone) OpenCombineSystem", "Confirm_Money(Clone) Confirm");
-			TestGame.RunUntil(() => msystem.LoadCoolTime(4) != null && GameObject.Find("Loading(Clone)") == null);
+			TestGame.RunUntil(() => msystem.LoadCoolTime(4) != null && TestGame.Loaded());
 			EngineHost.Frame();
 
 			int price = msystem.SettingLoad("combine_open_price_value").ToInt();
@@ -35,11 +35,11 @@ namespace Game.Tests
 		[Fact]
 		public void TheFreeMaterialGachaGivesAMaterialAndStartsItsCoolTime()
 		{
-			GameServer.User user = Player("ColGacha", Unlocked);
+			GameServer.User user = TestGame.Player("ColGacha", Unlocked);
 			OpenCombine();
 
 			TestGame.Tap("Combine_Panel(Clone) GetMaterialItem Combine_Panel(Clone)/Panel_Main/Gacha_1", "Confirm_Money(Clone) Confirm");
-			TestGame.RunUntil(() => TestGame.Shown("NewFind_Mandrake") && GameObject.Find("Loading(Clone)") == null);
+			TestGame.RunUntil(() => TestGame.Shown("NewFind_Mandrake") && TestGame.Loaded());
 
 			int got = 0;
 			foreach (KeyValuePair<int, int> m in user.Materials)
@@ -56,7 +56,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheMaterialInventoryListsHeldMaterialsAndSellingThemPaysCoins()
 		{
-			GameServer.User user = Player("ColSell", u => { Unlocked(u); u.Materials[2] = 5; });
+			GameServer.User user = TestGame.Player("ColSell", u => { Unlocked(u); u.Materials[2] = 5; });
 			int money = msystem.LoadUserData()[1];
 			OpenCombine();
 			TestGame.Tap("Combine_Panel(Clone) OpenMaterialInven");
@@ -76,7 +76,7 @@ namespace Game.Tests
 		[Fact]
 		public void CombiningMaterialsUsesThemAndGivesOneOfTheRecipesResults()
 		{
-			GameServer.User user = Player("ColMix", u => { Unlocked(u); u.Materials[1] = 4; });
+			GameServer.User user = TestGame.Player("ColMix", u => { Unlocked(u); u.Materials[1] = 4; });
 			int money = msystem.LoadUserData()[1];
 			OpenCombine();
 
@@ -94,7 +94,7 @@ namespace Game.Tests
 		[Fact]
 		public void ACompositeMandrakeTakesTheRecipesMaterialsAndPrice()
 		{
-			GameServer.User user = Player("ColComp", u => { Unlocked(u); u.Materials[1] = 2; u.Materials[2] = 1; u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1; });
+			GameServer.User user = TestGame.Player("ColComp", u => { Unlocked(u); u.Materials[1] = 2; u.Materials[2] = 1; u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1; });
 			int money = msystem.LoadUserData()[1];
 			OpenCombine();
 
@@ -117,7 +117,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheExplorationMapMarksAreasWithAnOpenExplorationAndHidesAnIdleEventArea()
 		{
-			Player("ColMap", null);
+			TestGame.Player("ColMap", null);
 			OpenTamhumMain();
 
 			Assert.Equal("Sunny Meadow", TestGame.Text("Tamhum_Main(Clone)/area_list/1/Area_Name/Name"));
@@ -129,7 +129,7 @@ namespace Game.Tests
 		[Fact]
 		public void StartingAnExplorationAloneTakesItsPriceAndRunsOnTheServer()
 		{
-			GameServer.User user = Player("ColTrip", null);
+			GameServer.User user = TestGame.Player("ColTrip", null);
 			int money = msystem.LoadUserData()[1];
 			OpenTamhumMain();
 
@@ -149,7 +149,7 @@ namespace Game.Tests
 		[Fact]
 		public void AFinishedExplorationPaysItsRewardAndCountsAsDone()
 		{
-			GameServer.User user = Player("ColBack", u => u.Running = new GameServer.Explore { ExploreId = 1, End = DateTime.Now.AddMinutes(-1), RewardType = 1, RewardId = 1, RewardCount = 100 });
+			GameServer.User user = TestGame.Player("ColBack", u => u.Running = new GameServer.Explore { ExploreId = 1, End = DateTime.Now.AddMinutes(-1), RewardType = 1, RewardId = 1, RewardCount = 100 });
 			int money = msystem.LoadUserData()[1];
 			TestGame.Tap("PublicControl/sceneControl Open_Tamhum_Main");
 			TestGame.RunUntil(() => TestGame.ShownWin("Tamhum_Gogo"));
@@ -166,7 +166,7 @@ namespace Game.Tests
 		[Fact]
 		public void ATreasureHuntWalkPaysItsCoinsAndMarksTheSlotFound()
 		{
-			GameServer.User user = Player("ColDig", u => u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1); // the avatar's mandrake: slot 0 can be played
+			GameServer.User user = TestGame.Player("ColDig", u => u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1); // the avatar's mandrake: slot 0 can be played
 			TestGame.RunUntil(() => Memory.Instance.ResetTreasureMandrake); // the day's first login: new treasure slots
 			int money = msystem.LoadUserData()[1];
 
@@ -188,16 +188,15 @@ namespace Game.Tests
 		[Fact]
 		public void ACollectionRewardIsGrantedOnceItsMandrakeIsHeldAndShownAsAFind()
 		{
-			GameServer.User user = Player("ColQuest", u => u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1);
+			GameServer.User user = TestGame.Player("ColQuest", u => u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1);
 			int money = msystem.LoadUserData()[1];
-			OpenRewards();
+			TestGame.OpenRewards();
 
 			TestGame.Tap("CollectionReward_Panel(Clone)/Object_Grid/row0/reward GetReward");
 			TestGame.RunUntil(() => user.CollectQuestsDone.Contains(1) && TestGame.Shown("NewFind_Mandrake"));
 
 			Assert.Equal(money + 100, msystem.LoadUserData()[1]);
 			Assert.Equal(user.Money, msystem.LoadUserData()[1]);
-			Assert.Contains(1, user.CollectQuestsDone);
 			Assert.True(Memory.Instance.LoadCollectionReward[0]);
 			Assert.Equal("100", TestGame.Text("NewFind_Mandrake(Clone)/Object_info_title"));
 			Assert.Equal(msystem.TextLoad(87), TestGame.Text("NewFind_Mandrake(Clone)/Object_info_name"));
@@ -206,8 +205,8 @@ namespace Game.Tests
 		[Fact]
 		public void AMandrakeInfoCardNamesTheMandrakeAndItsSeed()
 		{
-			Player("ColCard", null);
-			OpenRewards();
+			TestGame.Player("ColCard", null);
+			TestGame.OpenRewards();
 
 			TestGame.Tap("CollectionReward_Panel(Clone)/Object_Grid/row0/1 ShowDetail");
 			TestGame.RunUntil(() => TestGame.ShownWin("Mandrake_Info"));
@@ -228,22 +227,7 @@ namespace Game.Tests
 		private static void OpenTamhumMain()
 		{
 			TestGame.Tap("PublicControl/sceneControl Open_Tamhum_Main");
-			TestGame.RunUntil(() => TestGame.ShownWin("Tamhum_Main") && GameObject.Find("Loading(Clone)") == null);
-		}
-
-		private static void OpenRewards()
-		{
-			TestGame.Tap("PublicControl/sceneControl Open_CollectionReward_Panel 0");
-			TestGame.RunUntil(() => TestGame.ShownWin("CollectionReward_Panel") && GameObject.Find("Loading(Clone)") == null);
-		}
-
-		/// <summary>A guest made through the title, its server state set up, then back in the garden.</summary>
-		private static GameServer.User Player(string nick, Action<GameServer.User> setup)
-		{
-			GameServer.User user = TestGame.NewPlayer(nick);
-			if (setup != null) setup(user);
-			TestGame.ToGarden();
-			return user;
+			TestGame.RunUntil(() => TestGame.ShownWin("Tamhum_Main") && TestGame.Loaded());
 		}
 
 		private static combine_main OpenCombine()

@@ -12,7 +12,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheMandrakeBookShowsHeldMandrakesAndBlanksAndHidesUnheldRares()
 		{
-			Player("DispBook", u => u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1);
+			TestGame.Player("DispBook", u => u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1);
 			OpenBook("Menu_Icon_1", "CollectionBook_Mand");
 
 			string row0 = "CollectionBook_Mand(Clone)/grid_List/row0/";
@@ -27,14 +27,14 @@ namespace Game.Tests
 		[Fact]
 		public void TheMandrakeDetailShowsItsDataAndLoadsItsAnimation()
 		{
-			Player("DispDetail", u => u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 3);
+			TestGame.Player("DispDetail", u => u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 3);
 			OpenMandrakeDetail();
 			Assert.Equal("Sleepy", TestGame.Text("DetailMandrake(Clone)/label_title"));
 			Assert.Equal("Radi likes warm soil.", TestGame.Text("DetailMandrake(Clone)/label_info1"));
 			Assert.Equal("mandrake_n1", GameObject.Find("DetailMandrake(Clone)/mandrake_panel").GetComponent<tk2dSprite>().CurrentSprite.name);
 
 			TestGame.Tap("DetailMandrake(Clone) PlayAnimation");
-			TestGame.RunUntil(() => GameObject.Find("Loading(Clone)") == null);
+			TestGame.RunUntil(TestGame.Loaded);
 			PlayMakerFSM anim = GameObject.Find("DetailMandrake(Clone)/obj_play_animation").GetComponent<PlayMakerFSM>();
 			Assert.Equal("clip_n1_1", anim.Fsm.Variables.GetFsmString("ani_stand").Value);
 			Assert.NotNull(anim.GetComponent<tk2dSpriteAnimator>().Library);
@@ -43,7 +43,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheIllustrationBookOpensAnExploredIllustrationAndTheViewerDownloadsIt()
 		{
-			Player("DispIllust", u => u.ExploredCount[1] = 1);
+			TestGame.Player("DispIllust", u => u.ExploredCount[1] = 1);
 			OpenBook("Menu_Icon_2", "CollectionBook_Illust");
 			Assert.Equal("illust_1", TestGame.Sprite("CollectionBook_Illust(Clone)/grid_List/row0/0"));
 			Assert.Null(GameObject.Find("CollectionBook_Illust(Clone)/grid_List/row0/1")); // illustration 2 is shown only once explored
@@ -57,7 +57,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheStoryBookListsUnlockedStoriesAndTheViewerPlaysTheirLinesToTheEnd()
 		{
-			Player("DispStory", u => u.ExploredCount[1] = 1);
+			TestGame.Player("DispStory", u => u.ExploredCount[1] = 1);
 			OpenBook("Menu_Icon_3", "CollectionBook_Story");
 			Assert.Equal("Garden Tales", TestGame.Text("CollectionBook_Story(Clone)/grid_List/row0/title"));
 			Assert.Null(GameObject.Find("CollectionBook_Story(Clone)/grid_List/row2")); // "Moon Tales" waits for its exploration
@@ -74,9 +74,9 @@ namespace Game.Tests
 		[Fact]
 		public void ASubStoryShowsItsTitleThenOneLinePerTapThenItsEnd()
 		{
-			Player("DispSub", u => { u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1; u.CollectQuestsDone.Add(1); }); // reward 1, with its sub-story, claimed
+			TestGame.Player("DispSub", u => { u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1; u.CollectQuestsDone.Add(1); }); // reward 1, with its sub-story, claimed
 			TestGame.Tap("PublicControl/sceneControl Open_CollectionReward_Panel 0");
-			TestGame.RunUntil(() => TestGame.ShownWin("CollectionReward_Panel") && GameObject.Find("Loading(Clone)") == null);
+			TestGame.RunUntil(() => TestGame.ShownWin("CollectionReward_Panel") && TestGame.Loaded());
 
 			TestGame.Tap("CollectionReward_Panel(Clone) ViewCate CollectionReward_Panel(Clone)/cate_grid/3", "CollectionReward_Panel(Clone)/Object_Grid/row0 OnClick_PlaySubStory");
 			Assert.Equal("A Gift for Radi", TestGame.Text("SubStory(Clone)/lbl_Title"));
@@ -94,7 +94,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheHouseShowsOneHousePerHeldSeedAndWalksTheHeldMandrakes()
 		{
-			Player("DispHouse", u => u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1);
+			TestGame.Player("DispHouse", u => u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1);
 			OpenHouse();
 
 			Assert.Equal("Garden Folk", TestGame.Text("House_Main(Clone)/obj_build/house0/label_group"));
@@ -107,7 +107,7 @@ namespace Game.Tests
 		[Fact]
 		public void EditingTheHouseListMovesAHouseButKeepsTheSavedLayoutUnderFiveHouses()
 		{
-			Player("DispEdit", u => { u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1; u.Mandrakes[GameServer.User.MandrakeKey(0, 4)] = 1; });
+			TestGame.Player("DispEdit", u => { u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1; u.Mandrakes[GameServer.User.MandrakeKey(0, 4)] = 1; });
 			OpenHouse();
 			TestGame.Tap("House_Main(Clone)/obj_build/EditMenu TouchedHouseEdit"); // the edit button asks for 20 seeds
 			Assert.True(TestGame.Shown("Alert_Win"));
@@ -132,11 +132,11 @@ namespace Game.Tests
 		[Fact]
 		public void TheMixHouseFurnishesTheBlocksOfHeldMixMandrakes()
 		{
-			Player("DispMix", u => u.Mandrakes[GameServer.User.MandrakeKey(2, 1)] = 1);
+			TestGame.Player("DispMix", u => u.Mandrakes[GameServer.User.MandrakeKey(2, 1)] = 1);
 			OpenHouse();
 
 			TestGame.Tap("House_Main(Clone) TouchedMenu House_Main(Clone)/obj_Menu/Menu_Icon_4");
-			TestGame.RunUntil(() => TestGame.ShownWin("House_Panel_Mix") && GameObject.Find("Loading(Clone)") == null);
+			TestGame.RunUntil(() => TestGame.ShownWin("House_Panel_Mix") && TestGame.Loaded());
 
 			Assert.Equal("object_mix_1", TestGame.Sprite("House_Panel_Mix(Clone)/obj_blocks/block0/mix_block/0"));
 			Assert.Null(GameObject.Find("House_Panel_Mix(Clone)/obj_blocks/block1/mix_block/0")); // mix 2 is not held
@@ -151,7 +151,7 @@ namespace Game.Tests
 		[Fact]
 		public void AnIllustrationScreenshotThatTheGalleryRefusesSaysSo()
 		{
-			Player("Shooter", u => u.ExploredCount[1] = 1);
+			TestGame.Player("Shooter", u => u.ExploredCount[1] = 1);
 			OpenBook("Menu_Icon_2", "CollectionBook_Illust");
 
 			TestGame.Tap("CollectionBook_Illust(Clone)/grid_List/row0/0 ShowDetail");
@@ -166,20 +166,23 @@ namespace Game.Tests
 		[Fact]
 		public void ATwitterPostInsideTheCooldownIsRefusedWithTheMinutesLeft()
 		{
-			GameServer.User user = TestGame.NewPlayer("Tweeter");
-			user.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1;
-			// The device keeps the time of the last rewarded post: ten minutes ago.
-			Save.SaveString("EncryptedLastTimeOfRewardingTwitterPost", new SimpleAES().Encrypt(DateTime.Now.AddMinutes(-10).ToBinary().ToString()));
-			TestGame.ToGarden();
+			TestGame.Player("Tweeter", u => u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1);
 			TestGame.RunUntil(() => ServerClock.GetInstance().IsSynced);
 			OpenMandrakeDetail();
 
-			TestGame.Tap("DetailMandrake(Clone) OnTouchPostTwitter");
-			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
+			TwitterImageCommitter.TestPosts = true;
+			try
+			{
+				TestGame.Tap("DetailMandrake(Clone) OnTouchPostTwitter");
+				Assert.False(TestGame.Shown("Alert_Win"));
+				TestGame.Tap("DetailMandrake(Clone) OnTouchPostTwitter");
+			}
+			finally
+			{
+				TwitterImageCommitter.TestPosts = false;
+			}
 
-			int left = msystem.SettingLoad("minimum_twitter_post_mins").ToInt() - 10;
-			Assert.Equal(left >= 60 ? string.Format(msystem.TextLoad(458), left / 60) : string.Format(msystem.TextLoad(459), left), TestGame.Text("Alert_Win(Clone)/Label_Content"));
-			Assert.False(TestGame.Shown("Sns_ScreenShot"));
+			Assert.Equal("You can post again in 60 minutes.", TestGame.AlertText());
 		}
 
 		// ---- helpers ----
@@ -188,7 +191,7 @@ namespace Game.Tests
 		private static void OpenHouse()
 		{
 			TestGame.Tap("main_bottom SendEvent menu4");
-			TestGame.RunUntil(() => TestGame.ShownWin("House_Main") && GameObject.Find("Loading(Clone)") == null);
+			TestGame.RunUntil(() => TestGame.ShownWin("House_Main") && TestGame.Loaded());
 		}
 
 		/// <summary>A book from the house's sub menu.</summary>
@@ -196,7 +199,7 @@ namespace Game.Tests
 		{
 			OpenHouse();
 			TestGame.Tap("House_Main(Clone) TouchedMenu House_Main(Clone)/obj_Menu/" + icon);
-			TestGame.RunUntil(() => TestGame.ShownWin(book) && GameObject.Find("Loading(Clone)") == null);
+			TestGame.RunUntil(() => TestGame.ShownWin(book) && TestGame.Loaded());
 		}
 
 		/// <summary>Mandrake 1's detail, from its icon in the mandrake book.</summary>
@@ -205,15 +208,6 @@ namespace Game.Tests
 			OpenBook("Menu_Icon_1", "CollectionBook_Mand");
 			TestGame.Tap("CollectionBook_Mand(Clone)/grid_List/row0/1 ShowDetail");
 			TestGame.RunUntil(() => TestGame.Text("DetailMandrake(Clone)/label_name") == "Radi");
-		}
-
-		/// <summary>A guest made through the title, its server state set up, then back in the garden.</summary>
-		private static GameServer.User Player(string nick, Action<GameServer.User> setup)
-		{
-			GameServer.User user = TestGame.NewPlayer(nick);
-			if (setup != null) setup(user);
-			TestGame.ToGarden();
-			return user;
 		}
 
 	}

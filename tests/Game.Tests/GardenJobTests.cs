@@ -195,7 +195,7 @@ namespace Game.Tests
 			TestGame.Tap("Garden_Pot/Pot1/Flower1 TouchedFlower");
 			TestGame.RunUntil(() => TestGame.ShownWin("NewFind_Mandrake"));
 			TestGame.Tap("NewFind_Mandrake(Clone) CloseWin");
-			TestGame.RunUntil(() => user.Flowers[2].Length == 2400 && GameObject.Find("Loading(Clone)") == null);
+			TestGame.RunUntil(() => user.Flowers[2].Length == 2400 && TestGame.Loaded());
 
 			Assert.InRange((DateTime.Parse(msystem.LoadFlowerTime("2")[2]) - DateTime.Now).TotalSeconds, 2300, 2400);
 			Assert.False(PublicManager.m_MainController.Show_New_Info);
@@ -279,7 +279,7 @@ namespace Game.Tests
 			Assert.Contains(102, user.Illusts);
 
 			TestGame.Tap("GardenBG_List(Clone) TouchedItem GardenBG_List(Clone)/bg/m_grid/7", "Confirm_Win2(Clone) Confirm");
-			TestGame.RunUntil(() => GameObject.Find("Loading(Clone)") == null);
+			TestGame.RunUntil(TestGame.Loaded);
 
 			Assert.Equal("1", Memory.Instance.garden_bg_id);
 			Assert.Equal("1", msystem.LoadLocal_String("KEY-GardenBG_ID", null));

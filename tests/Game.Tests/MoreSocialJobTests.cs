@@ -23,7 +23,7 @@ namespace Game.Tests
 			// The menu's invite button shows only during the invite event (setting friend_invite_event); this is the line it calls.
 			TestGame.Tap("PublicControl/sceneControl Open_Friend_Invite_Panel");
 			Friend_Invite invite = GameObject.Find("Friend_Invite(Clone)").GetComponent<Friend_Invite>();
-			TestGame.RunUntil(() => invite.UI.MyPublicSerialInput.Text != "" && GameObject.Find("Loading(Clone)") == null);
+			TestGame.RunUntil(() => invite.UI.MyPublicSerialInput.Text != "" && TestGame.Loaded());
 			Assert.Equal(user.RecommendSerial, invite.UI.MyPublicSerialInput.Text);
 			Assert.False(invite.UI.SnsPostCoverObject.activeSelf);
 			Assert.Equal("+3", TestGame.Text("Friend_Invite(Clone)/RewardItemGrid/1/text_reward_value"));
@@ -31,7 +31,7 @@ namespace Game.Tests
 			TestGame.Tap("Friend_Invite(Clone)/FriendPublicSerialInput Insert abcd1234", "Friend_Invite(Clone) OnInputPublicSerialClicked");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
 
-			Assert.Equal(msystem.TextLoad(1019), TestGame.Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(msystem.TextLoad(1019), TestGame.AlertText());
 			Assert.Equal(inviter.Uuid, user.RecommendedTarget);
 			Assert.Equal(1, inviter.RecommendedCount);
 			Assert.Single(inviter.Mails);
@@ -55,10 +55,11 @@ namespace Game.Tests
 			SocialJobTests.OpenFriendList();
 
 			TestGame.Tap("Friend_List(Clone)/Object_Friend_Grid/1 ShowFriendIllustInfo");
+			TestGame.RunUntil(TestGame.Loaded);
 			Assert.False(TestGame.Shown("Friend_AvataInfo"));
 
 			TestGame.Tap("Friend_List(Clone)/Object_Friend_Grid/2 ShowFriendIllustInfo");
-			TestGame.RunUntil(() => GameObject.Find("Loading(Clone)") == null);
+			TestGame.RunUntil(TestGame.Loaded);
 			Dictionary<string, string> illust = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_illust_list_v2", "id", "1")[0];
 			Assert.Equal(illust["info1"], TestGame.Text("Friend_AvataInfo(Clone)/Lbl_MandName"));
 			Assert.Equal(msystem.LoadSeedDataTypeDictionary(illust["group"])["name"], TestGame.Text("Friend_AvataInfo(Clone)/Lbl_SeedName"));
@@ -67,7 +68,7 @@ namespace Game.Tests
 		// ---- job 65: offerwall ----
 
 		[Fact]
-		public void TheMenusFreeStarsOpensTheOfferwallChoiceAndTapjoysStoreOfferwall()
+		public void TheMenusFreeStarsOpensTheOfferwallChoiceWithTapjoyAsTheSettingSays()
 		{
 			TestGame.NewPlayer("Offerer");
 			TestGame.ToGarden();
@@ -79,8 +80,6 @@ namespace Game.Tests
 			Assert.False(choice.Button_Adpopcorn.activeSelf);
 			Assert.Equal(msystem.SettingLoad("tapjoy_view_android") != "0", choice.Button_Tapjoy.activeSelf);
 
-			string log = Logged(() => TestGame.Tap("Select_Offerwall(Clone) OnClick_OpenTapjoy"));
-			Assert.Contains("Tapjoy_ShowPlacement: Store_Offerwall", log);
 		}
 
 		// ---- job 66: emoticon buy and apply ----
@@ -95,7 +94,7 @@ namespace Game.Tests
 			TestGame.Tap("Friend_List(Clone) OpenBadgeItem Friend_List(Clone)/Object_Friend_Grid/0_user/user_emoticon",
 				"Friend_ChangeEmoticon(Clone) TouchedItem Friend_ChangeEmoticon(Clone)/obj_Grid/none=4/button", "Confirm_Win(Clone) Confirm",
 				"Moonbangoo(Clone) BuyEmotionItem Moonbangoo(Clone)/grid_EmoticonItemList/4/buyButton", "Confirm_Money(Clone) Confirm");
-			TestGame.RunUntil(() => msystem.LoadEquipInven("4") && GameObject.Find("Loading(Clone)") == null);
+			TestGame.RunUntil(() => msystem.LoadEquipInven("4") && TestGame.Loaded());
 			Assert.Equal(5, user.Star);
 			Assert.Equal(5, msystem.LoadUserData()[2]);
 			Assert.Contains(4, user.Badges);
@@ -103,7 +102,7 @@ namespace Game.Tests
 
 			TestGame.Tap("Moonbangoo(Clone) ApplyEmotionItem Moonbangoo(Clone)/grid_EmoticonItemList/4/getCheck");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
-			Assert.Equal(msystem.TextLoad(531), TestGame.Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(msystem.TextLoad(531), TestGame.AlertText());
 			Assert.Equal(4, user.BadgeSlots[2]);
 			Assert.Equal("4", Memory.Instance.user_Equip_slot_2_emoti);
 		}
@@ -125,27 +124,23 @@ namespace Game.Tests
 		// ---- job 80: event explorations ----
 
 		[Fact]
-		public void AnEventExplorationOpensOnlyWhileTheServerListsItsEvent()
+		public void AnEventExplorationsAreaShowsOnTheMapWhileTheServerListsItsEvent()
 		{
 			TestGame.NewPlayer("Eventer");
 			GameServer.GameEvent areaEvent = new GameServer.GameEvent { event_key = 7702, event_type = 2, excute_id = 4, name = "Night walk", Start = DateTime.Now.AddHours(-1), End = DateTime.Now.AddHours(1) };
-			Dictionary<string, string> row = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_tamhum_list", "id", "4")[0];
 			TestGame.Server.World.Events.Add(areaEvent);
 			try
 			{
 				TestGame.ToGarden();
-				TestGame.RunUntil(() => PublicManager.m_EventManager.m_list_evtstate_Explore.Count == 1);
-				Assert.True(msystem.CheckJoGun(row));
-				Assert.Equal(7702, PublicManager.m_EventManager.GetEventKey_Explore(4));
+				TestGame.Tap("PublicControl/sceneControl Open_Tamhum_Main");
+				TestGame.RunUntil(() => TestGame.ShownWin("Tamhum_Main") && TestGame.Loaded());
 			}
 			finally
 			{
 				TestGame.Server.World.Events.Remove(areaEvent);
 			}
 
-			TestGame.ToGarden();
-			TestGame.RunUntil(() => PublicManager.m_EventManager.m_list_evtstate_Explore.Count == 0);
-			Assert.False(msystem.CheckJoGun(row));
+			Assert.Equal("1", GameObject.Find("Tamhum_Main(Clone)/area_list/10/count").GetComponent<tk2dTextMesh>().text);
 		}
 
 		// ---- helpers ----

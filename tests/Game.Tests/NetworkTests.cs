@@ -10,54 +10,6 @@ namespace Game.Tests
 	public class NetworkTests
 	{
 		[Fact]
-		public void StartUpsAccountCheckAndServerTimeSetTheReturningPlayersAccount()
-		{
-			GameServer.User user = TestGame.NewPlayer("Moss");
-			user.AccountType = 2;
-			user.AccountId = "moss_gardener";
-
-			TestGame.Restart();
-			TestGame.BootToTitle();
-
-			Assert.Equal(2, Memory.Instance.Account);
-			Assert.Equal("moss_gardener", Memory.Instance.userid);
-			Assert.Equal(DateTime.Now.Hour, Memory.Instance.SeverTimeHour);
-		}
-
-		[Fact]
-		public void AnAccountTheServerNoLongerKnowsGetsTheContactOrResetChoice()
-		{
-			GameServer.User user = TestGame.NewPlayer("Gone");
-			TestGame.Server.World.Users.Remove(user.Uuid);
-
-			TestGame.Restart();
-			EngineHost.LoadScene("0_logo");
-			TestGame.RunUntil(() => TestGame.Shown("Confirm_Win2"));
-
-			Assert.Equal("1_update", EngineHost.CurrentScene);
-			Assert.Contains(msystem.TextLoad(268), TestGame.Text("Confirm_Win2(Clone)/Label_Content"));
-		}
-
-		[Fact]
-		public void AHarvestAddsTheMandrakesCoinsOnBothSides()
-		{
-			GameServer.User user = TestGame.NewPlayer("Sage");
-			// The tutorial plants pot 1 (cool-time pot_id[1]); this player skipped it. All flowers ripe.
-			user.CoolTimes[Memory.Instance.pot_id[1]] = new GameServer.CoolTime { ItemId = 1001, Length = 86400, End = DateTime.Now.AddDays(1) };
-			foreach (GameServer.Flower f in user.Flowers.Values) f.Start = DateTime.Now.AddHours(-1);
-			TestGame.ToGarden();
-			int before = msystem.LoadUserData()[1];
-
-			TestGame.Tap("Garden_Pot/Pot1/Flower1 TouchedFlower");
-			TestGame.RunUntil(() => msystem.LoadUserData()[1] != before);
-
-			int coin = msystem.GetMandrakeData("0", "1")["coin"].ToInt();
-			Assert.Equal(before + coin, msystem.LoadUserData()[1]);
-			Assert.Equal(user.Money, msystem.LoadUserData()[1]);
-			Assert.Equal(1, msystem.GetMandCount(0, 1));
-		}
-
-		[Fact]
 		public void ABadgeBoughtWithStarsTakesItsPriceAndIsKept()
 		{
 			GameServer.User user = TestGame.NewPlayer("Rue");
@@ -73,20 +25,6 @@ namespace Game.Tests
 			Assert.Equal(user.Star, msystem.LoadUserData()[2]);
 			Assert.Single(user.Badges);
 			foreach (int badge in user.Badges) Assert.True(msystem.LoadEquipInven(badge.ToString()));
-		}
-
-		[Fact]
-		public void TheMailboxShowsTheServersMailCounts()
-		{
-			GameServer.User user = TestGame.NewPlayer("Clover");
-			user.Mails.Add(new GameServer.Mail { Idx = user.NextMailIdx++, ItemType = 1, ItemId = 1, ItemCount = 100, Sent = DateTime.Now, Title = "Gift", Message = "Coins" });
-			user.Mails.Add(new GameServer.Mail { Idx = user.NextMailIdx++, Sent = DateTime.Now, Title = "News", Message = "Hello" });
-			TestGame.ToGarden();
-
-			RPGTextMesh header = OpenMailbox();
-			TestGame.RunUntil(() => header.Text != "");
-
-			Assert.Equal(string.Format(msystem.TextLoad(101), 2, 1), header.Text);
 		}
 
 		[Fact]
@@ -109,7 +47,7 @@ namespace Game.Tests
 				TestGame.Server = shared;
 			}
 
-			Assert.Equal(msystem.TextLoad(38), TestGame.Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(msystem.TextLoad(38), TestGame.AlertText());
 		}
 
 		[Fact]

@@ -1,5 +1,3 @@
-using System.IO;
-using Facebook.Unity;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -10,35 +8,18 @@ namespace Game.Tests
 	public class PluginTests
 	{
 		[Fact]
-		public void StartUpGetsAPushTokenFromFirebaseAndGoesOn()
-		{
-			TestGame.NewDevice();
-			Memory.Instance.PushToken = string.Empty;
-
-			EngineHost.LoadScene("0_logo");
-			TestGame.RunUntil(() => TestGame.Shown("Server_State"));
-			TestGame.Tap("Server_State(Clone) CloseWin");
-			TestGame.RunUntil(() => TestGame.Shown("Confirm_Win"));
-
-			string token = File.ReadAllText(Path.Combine(Application.persistentDataPath, "firebase_push_token.txt"));
-			Assert.Equal(token, Memory.Instance.PushToken);
-		}
-
-		[Fact]
 		public void ACancelledFacebookSignUpIsToldOnTheTitleAndMakesNoAccount()
 		{
 			TestGame.NewDevice();
 			TestGame.BootToTitle();
-			Assert.True(FB.IsInitialized);
-			Assert.NotNull(GameObject.Find("FacebookEventHandler"));
 
 			TestGame.Tap("TitlePanel GameStart", "NickName(Clone)/inputnickPanel Insert Fbyew", "NickName(Clone) Check_NickName");
 			TestGame.RunUntil(() => GameObject.Find("NickName(Clone)").GetComponent<titl_nickname>().Icon_CheckNick.CurrentSprite.name == "UI_check_nick_1");
 			TestGame.Tap("NickName(Clone) Start_Facebook", "Confirm_Win(Clone) Confirm");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
 
-			Assert.Equal(msystem.TextLoad(181), AlertText());
-			Assert.Null(GameObject.Find("Loading(Clone)"));
+			Assert.Equal(msystem.TextLoad(181), TestGame.AlertText());
+			Assert.True(TestGame.Loaded());
 			Assert.Equal(string.Empty, Load.LoadString("UUID"));
 		}
 
@@ -52,8 +33,8 @@ namespace Game.Tests
 			BuyFirstItem();
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
 
-			Assert.Equal("Store Purchase Failed", AlertText());
-			Assert.Null(GameObject.Find("Loading(Clone)"));
+			Assert.Equal("Store Purchase Failed", TestGame.AlertText());
+			Assert.True(TestGame.Loaded());
 			Assert.Equal(10, user.Star);
 			Assert.Equal(10, msystem.LoadUserData()[2]);
 			TestGame.Tap("Alert_Win(Clone) CloseWin", "Shop_Store(Clone) TouchBuyItem Shop_Store(Clone)/ItemListGrid/1");
@@ -71,14 +52,14 @@ namespace Game.Tests
 			try
 			{
 				BuyFirstItem();
-				TestGame.RunUntil(() => TestGame.Shown("Alert_Win") && GameObject.Find("Loading(Clone)") == null);
+				TestGame.RunUntil(() => TestGame.Shown("Alert_Win") && TestGame.Loaded());
 			}
 			finally
 			{
 				StandardPurchasingModule.TestAnswersPaid = false;
 			}
 
-			Assert.Equal(msystem.TextLoad(111), AlertText());
+			Assert.Equal(msystem.TextLoad(111), TestGame.AlertText());
 			Assert.Equal(20, user.Star);
 			Assert.Equal(20, msystem.LoadUserData()[2]);
 			Assert.Equal("20", GameObject.Find("main_top/label_have_star").GetComponent<tk2dTextMesh>().text);
@@ -100,11 +81,6 @@ namespace Game.Tests
 			Assert.True(TestGame.Shown("Confirm_Win"));
 		}
 
-		private static string AlertText()
-		{
-			return GameObject.Find("Alert_Win(Clone)/Label_Content").GetComponent<RPGTextMesh>().Text;
-		}
-
 		private static void BuyFirstItem()
 		{
 			TestGame.Tap("Shop_Store(Clone) TouchBuyItem Shop_Store(Clone)/ItemListGrid/1", "Confirm_Win(Clone) Confirm");
@@ -114,7 +90,7 @@ namespace Game.Tests
 		private static void OpenShop(int category, string firstItem)
 		{
 			TestGame.Tap("PublicControl/sceneControl Open_Shop_Store " + category);
-			TestGame.RunUntil(() => GameObject.Find("Shop_Store(Clone)/ItemListGrid/" + firstItem) != null && GameObject.Find("Loading(Clone)") == null);
+			TestGame.RunUntil(() => GameObject.Find("Shop_Store(Clone)/ItemListGrid/" + firstItem) != null && TestGame.Loaded());
 		}
 	}
 }

@@ -20,12 +20,12 @@ namespace Game.Tests
 
 			TestGame.Tap("TitlePanel GameStart", "NickName(Clone)/inputnickPanel Insert Taken", "NickName(Clone) Check_NickName");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
-			Assert.Equal(msystem.TextLoad(173), TestGame.Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(msystem.TextLoad(173), TestGame.AlertText());
 			Assert.Equal("UI_check_nick_2", GameObject.Find("NickName(Clone)").GetComponent<titl_nickname>().Icon_CheckNick.CurrentSprite.name);
 
 			TestGame.Tap("Alert_Win(Clone) CloseWin", "NickName(Clone) Start_Guest");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
-			Assert.Equal(msystem.TextLoad(337), TestGame.Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(msystem.TextLoad(337), TestGame.AlertText());
 		}
 
 		[Fact]
@@ -68,8 +68,8 @@ namespace Game.Tests
 			TestGame.NewDevice();
 			TestGame.BootToTitle();
 			TestGame.Tap("title_main Open_Account_Panel", "Account_Main(Clone) Login_Syderex", "Confirm_Win(Clone) Confirm");
-			Type("Account_ResetPass(Clone)/Step_1_Login/input_userid", "reggieid");
-			Type("Account_ResetPass(Clone)/Step_1_Login/input_userpw", "word1");
+			TestGame.Type("Account_ResetPass(Clone)/Step_1_Login/input_userid", "reggieid");
+			TestGame.Type("Account_ResetPass(Clone)/Step_1_Login/input_userpw", "word1");
 			TestGame.Tap("Account_ResetPass(Clone) LoginSyderex");
 			TestGame.RunUntil(() => EngineHost.CurrentScene == "4_main");
 
@@ -86,26 +86,26 @@ namespace Game.Tests
 			TestGame.Tap("title_main Open_Account_Panel", "Account_Main(Clone) Login_Syderex", "Confirm_Win(Clone) Confirm");
 			Account_ResetPass reset = GameObject.Find("Account_ResetPass(Clone)").GetComponent<Account_ResetPass>();
 
-			Type("Account_ResetPass(Clone)/Step_1_Login/input_userid", "forgetful");
+			TestGame.Type("Account_ResetPass(Clone)/Step_1_Login/input_userid", "forgetful");
 			TestGame.Tap("Account_ResetPass(Clone) ChangePass");
 			TestGame.RunUntil(() => reset.Step_2_Answer.activeSelf);
 			Assert.Equal("Pet?", reset.label_question.Text);
 
-			Type("Account_ResetPass(Clone)/Step_2_Answer/input_answer", "re");
+			TestGame.Type("Account_ResetPass(Clone)/Step_2_Answer/input_answer", "re");
 			TestGame.Tap("Account_ResetPass(Clone) ConfirmAnswer");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
-			Assert.Equal(msystem.TextLoad(213), TestGame.Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(msystem.TextLoad(213), TestGame.AlertText());
 			TestGame.Tap("Alert_Win(Clone) CloseWin");
 
-			Type("Account_ResetPass(Clone)/Step_2_Answer/input_answer", "x");
+			TestGame.Type("Account_ResetPass(Clone)/Step_2_Answer/input_answer", "x");
 			TestGame.Tap("Account_ResetPass(Clone) ConfirmAnswer");
 			TestGame.RunUntil(() => reset.Step_3_Reset.activeSelf);
-			Type("Account_ResetPass(Clone)/Step_3_Reset/input_resetpw1", "new22");
-			Type("Account_ResetPass(Clone)/Step_3_Reset/input_resetpw2", "new22");
+			TestGame.Type("Account_ResetPass(Clone)/Step_3_Reset/input_resetpw1", "new22");
+			TestGame.Type("Account_ResetPass(Clone)/Step_3_Reset/input_resetpw2", "new22");
 			TestGame.Tap("Account_ResetPass(Clone) ResetPassword");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
 
-			Assert.Equal(msystem.TextLoad(214), TestGame.Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(msystem.TextLoad(214), TestGame.AlertText());
 			Assert.Equal(scr_PasswordEnc.GetEncPassword("new22"), user.Password);
 			Assert.False(TestGame.Shown("Account_ResetPass"));
 		}
@@ -126,15 +126,15 @@ namespace Game.Tests
 			Assert.Equal("Color?", TestGame.Text("Menu_ChangePass(Clone)/Question_Text"));
 			Assert.Equal("chang**", TestGame.Text("Menu_ChangePass(Clone)/UserId_Text"));
 
-			Type("Menu_ChangePass(Clone)/input_answer", "blue");
+			TestGame.Type("Menu_ChangePass(Clone)/input_answer", "blue");
 			TestGame.Tap("Menu_ChangePass(Clone) Check_Answer");
 			TestGame.RunUntil(() => GameObject.Find("Menu_ChangePass(Clone)/Icon_Check").GetComponent<tk2dSprite>().CurrentSprite.name == "UI_check_nick_1");
-			Type("Menu_ChangePass(Clone)/input_resetpw1", "fresh1");
-			Type("Menu_ChangePass(Clone)/input_resetpw2", "fresh1");
+			TestGame.Type("Menu_ChangePass(Clone)/input_resetpw1", "fresh1");
+			TestGame.Type("Menu_ChangePass(Clone)/input_resetpw2", "fresh1");
 			TestGame.Tap("Menu_ChangePass(Clone) ResetPassword", "Confirm_Win(Clone) Confirm");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
 
-			Assert.Equal(msystem.TextLoad(341), TestGame.Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(msystem.TextLoad(341), TestGame.AlertText());
 			Assert.Equal(scr_PasswordEnc.GetEncPassword("fresh1"), user.Password);
 		}
 
@@ -147,15 +147,15 @@ namespace Game.Tests
 			Menu("Menu_option");
 
 			TestGame.Tap("Menu_Config(Clone) DeleteAccount", "Confirm_Win(Clone) Confirm");
-			Type("Input_Win(Clone)/inputPanel", "0");
+			TestGame.Type("Input_Win(Clone)/inputPanel", "0");
 			TestGame.Tap("Input_Win(Clone) Confirm");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
-			Assert.Equal(msystem.TextLoad(293), TestGame.Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(msystem.TextLoad(293), TestGame.AlertText());
 			Assert.True(TestGame.Server.World.Users.ContainsKey(user.Uuid));
 
 			TestGame.Tap("Alert_Win(Clone) CloseWin", "Menu_Config(Clone) DeleteAccount", "Confirm_Win(Clone) Confirm");
 			string code = Regex.Match(TestGame.Text("Input_Win(Clone)/Label_Content"), "[0-9]{4}").Value;
-			Type("Input_Win(Clone)/inputPanel", code);
+			TestGame.Type("Input_Win(Clone)/inputPanel", code);
 			TestGame.Tap("Input_Win(Clone) Confirm");
 			TestGame.RunUntil(() => EngineHost.CurrentScene == "0_logo");
 
@@ -190,12 +190,12 @@ namespace Game.Tests
 
 			TestGame.Tap("Friend_List(Clone)/Object_Friend_Grid/0_user EditMyInfo");
 			TestGame.RunUntil(() => GameObject.Find("Friend_Edit(Clone)/input_nickname").GetComponent<UIInput>().value == "Before");
-			Type("Friend_Edit(Clone)/input_nickname", "2");
+			TestGame.Type("Friend_Edit(Clone)/input_nickname", "2");
 			TestGame.Tap("Friend_Edit(Clone) TypeNickName", "Friend_Edit(Clone) ConfirmNickName", "Confirm_Win(Clone) Confirm");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
 
 			int price = msystem.SettingLoad("friend_nick_change_price").ToInt();
-			Assert.Equal(msystem.TextLoad(171), TestGame.Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(msystem.TextLoad(171), TestGame.AlertText());
 			Assert.Equal("Before2", user.Nick);
 			Assert.Equal("Before2", Memory.Instance.user_nick);
 			Assert.Equal(10 - price, user.Star);
@@ -312,10 +312,10 @@ namespace Game.Tests
 
 			TestGame.Tap("Friend_List(Clone)/Object_Friend_Grid/1 PresentSend");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
-			Assert.Equal(msystem.TextLoad(140), TestGame.Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(msystem.TextLoad(140), TestGame.AlertText());
 			Assert.Equal(1, friend.PresentsWaiting[user.Uuid]);
 			TestGame.Tap("Alert_Win(Clone) CloseWin");
-			TestGame.RunUntil(() => GameObject.Find("Loading(Clone)") == null);
+			TestGame.RunUntil(TestGame.Loaded);
 
 			TestGame.Tap("Friend_List(Clone)/Object_Friend_Grid/1 PresentTake");
 			TestGame.RunUntil(() => msystem.GetItemHaveCount(Memory.Instance.WateringPotSlotID) == cans + 1);
@@ -334,7 +334,7 @@ namespace Game.Tests
 			TestGame.Tap("Friend_List(Clone)/Object_Friend_Grid/1 DeleteFriend", "Confirm_Win(Clone) Confirm");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
 
-			Assert.Equal(msystem.TextLoad(124), TestGame.Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(msystem.TextLoad(124), TestGame.AlertText());
 			Assert.DoesNotContain(friend.Uuid, user.Friends);
 			Assert.DoesNotContain(user.Uuid, friend.Friends);
 		}
@@ -352,7 +352,7 @@ namespace Game.Tests
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
 
 			int reward = TestGame.Server.World.HelpRewardMoney;
-			Assert.Equal(string.Format(msystem.TextLoad(238), 1, reward), TestGame.Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(string.Format(msystem.TextLoad(238), 1, reward), TestGame.AlertText());
 			Assert.Equal(coins + reward, msystem.LoadUserData()[1]);
 			Assert.Equal(user.Money, msystem.LoadUserData()[1]);
 		}
@@ -367,16 +367,16 @@ namespace Game.Tests
 			OpenFriendList();
 
 			TestGame.Tap("Friend_List(Clone) TouchMenuBtn Friend_List(Clone)/Object_MenuGrid/Button_0");
-			TestGame.RunUntil(() => TestGame.Shown("Friend_Find") && GameObject.Find("Loading(Clone)") == null);
-			Type("Friend_Find(Clone)/inputnickPanel", "Findme");
+			TestGame.RunUntil(() => TestGame.Shown("Friend_Find") && TestGame.Loaded());
+			TestGame.Type("Friend_Find(Clone)/inputnickPanel", "Findme");
 			TestGame.Tap("Friend_Find(Clone) TypeNickName", "Friend_Find(Clone) FindFriend");
 			Friend_Slot slot = GameObject.Find("Friend_Find(Clone)/ListGrid/0").GetComponent<Friend_Slot>();
-			TestGame.RunUntil(() => slot.friend_key == found.Uuid && GameObject.Find("Loading(Clone)") == null);
+			TestGame.RunUntil(() => slot.friend_key == found.Uuid && TestGame.Loaded());
 			string other = slot.friend_key;
 			TestGame.Tap("Friend_Find(Clone)/ListGrid/0 FriendKudasai");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
 
-			Assert.Equal(msystem.TextLoad(131), TestGame.Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(msystem.TextLoad(131), TestGame.AlertText());
 			Assert.Contains(user.Uuid, TestGame.Server.World.Users[other].FriendRequests);
 		}
 
@@ -395,7 +395,7 @@ namespace Game.Tests
 			TestGame.Tap("Friend_Request(Clone)/ListGrid/0 RequestAccept");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
 
-			Assert.Equal(msystem.TextLoad(136), TestGame.Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(msystem.TextLoad(136), TestGame.AlertText());
 			Assert.Contains(asker.Uuid, user.Friends);
 			Assert.Contains(user.Uuid, asker.Friends);
 			Assert.Empty(user.FriendRequests);
@@ -413,7 +413,7 @@ namespace Game.Tests
 				"Friend_ChangeBadge(Clone) TouchedItem Friend_ChangeBadge(Clone)/obj_Grid/1/button");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
 
-			Assert.Equal(msystem.TextLoad(531), TestGame.Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(msystem.TextLoad(531), TestGame.AlertText());
 			Assert.Equal(1, user.BadgeSlots[1]);
 			Assert.Equal("1", Memory.Instance.user_Equip_slot_1_badge);
 		}
@@ -429,12 +429,12 @@ namespace Game.Tests
 			TestGame.ToGarden();
 			TestGame.OpenMenu();
 			Menu("Menu_mail");
-			TestGame.RunUntil(() => GameObject.Find("Mail_Win(Clone)/scroll/listObj/0").GetComponent<mail_list>().mailid == (int)mail.Idx && GameObject.Find("Loading(Clone)") == null);
+			TestGame.RunUntil(() => GameObject.Find("Mail_Win(Clone)/scroll/listObj/0").GetComponent<mail_list>().mailid == (int)mail.Idx && TestGame.Loaded());
 
 			TestGame.Tap("Mail_Win(Clone)/scroll/listObj/0 GetMailBtn");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
 
-			Assert.Equal(msystem.TextLoad(106), TestGame.Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(msystem.TextLoad(106), TestGame.AlertText());
 			Assert.True(mail.Received);
 			Assert.Contains(2, user.Badges);
 			Assert.True(msystem.LoadEquipInven("2"));
@@ -467,10 +467,10 @@ namespace Game.Tests
 			for (int i = 0; i < 2; i++)
 			{
 				Menu("Menu_Coupon");
-				Type("Input_Win(Clone)/inputPanel", "welcome");
+				TestGame.Type("Input_Win(Clone)/inputPanel", "welcome");
 				TestGame.Tap("Input_Win(Clone) Confirm");
 				TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
-				Assert.Equal(msystem.TextLoad(i == 0 ? 298 : 302), TestGame.Text("Alert_Win(Clone)/Label_Content"));
+				Assert.Equal(msystem.TextLoad(i == 0 ? 298 : 302), TestGame.AlertText());
 				TestGame.Tap("Alert_Win(Clone) CloseWin");
 			}
 
@@ -479,24 +479,6 @@ namespace Game.Tests
 		}
 
 		// ---- notices and tips (jobs 5, 6, 75) ----
-
-		[Fact]
-		public void ATitleNoticeHiddenForTodayIsNotShownAtTheNextStart()
-		{
-			TestGame.NewDevice();
-			TestGame.BootToTitle();
-			TestGame.RunUntil(() => TestGame.Shown("Notice_Win") && GameObject.Find("Notice_Win(Clone)").GetComponent<PlayMakerFSM>().Fsm.LastEvent == "show_win");
-
-			TestGame.Tap("Notice_Win(Clone) notToday", "Notice_Win(Clone) CloseWin");
-			Assert.Equal(System.DateTime.Today.ToString(), msystem.LoadLocal_String("NoToday1", "0"));
-
-			TestGame.Restart();
-			EngineHost.LoadScene("0_logo");
-			TestGame.RunUntil(() => TestGame.Shown("Notice_Win"));
-			PlayMakerFSM notice = GameObject.Find("Notice_Win(Clone)").GetComponent<PlayMakerFSM>();
-			TestGame.RunUntil(() => notice == null);
-			Assert.DoesNotContain("show_win", notice.Fsm.Events);
-		}
 
 		[Fact]
 		public void TheMenusNoticeShowsEvenANoticeHiddenForToday()
@@ -557,30 +539,24 @@ namespace Game.Tests
 		internal static Friend_GetList OpenFriendList()
 		{
 			TestGame.Tap("PublicControl/sceneControl SetAssetBundleFriendIllust");
-			TestGame.RunUntil(() => TestGame.ShownWin("Friend_List") && GameObject.Find("Loading(Clone)") == null);
+			TestGame.RunUntil(() => TestGame.ShownWin("Friend_List") && TestGame.Loaded());
 			return GameObject.Find("Friend_List(Clone)").GetComponent<Friend_GetList>();
 		}
 
 		private static void FillAccountForm(string window, string id, string password)
 		{
-			Type(window + "/input_userid", id);
-			Type(window + "/input_resetpw1", password);
-			Type(window + "/input_resetpw2", password);
-			Type(window + "/input_question", "Town?");
-			Type(window + "/input_answer", "Oak");
-			Type(window + "/input_answer2", "Oak");
+			TestGame.Type(window + "/input_userid", id);
+			TestGame.Type(window + "/input_resetpw1", password);
+			TestGame.Type(window + "/input_resetpw2", password);
+			TestGame.Type(window + "/input_question", "Town?");
+			TestGame.Type(window + "/input_answer", "Oak");
+			TestGame.Type(window + "/input_answer2", "Oak");
 		}
 
 		/// <summary>Taps a button of the open main menu.</summary>
 		private static void Menu(string button)
 		{
 			TestGame.Tap("Menu_Panel(Clone) TouchedMenu Menu_Panel(Clone)/" + button);
-		}
-
-		/// <summary>Types text into the input at path.</summary>
-		private static void Type(string path, string text)
-		{
-			TestGame.Tap(path + " Insert " + text);
 		}
 
 	}

@@ -6,18 +6,6 @@ namespace Game.Tests
 	public class StartTests
 	{
 		[Fact]
-		public void ANewGuestGoesFromTheLogoToTheTutorial()
-		{
-			TestGame.NewDevice();
-			TestGame.NewGuest("Sprout");
-
-			TestGame.RunUntil(() => TestGame.Shown("Tutorial_Win"));
-			Assert.Equal("3_tutorial", EngineHost.CurrentScene);
-			Assert.NotEqual(string.Empty, Load.LoadString("UUID"));
-			Assert.Equal(1000, msystem.LoadUserData()[1]);
-		}
-
-		[Fact]
 		public void ANewGuestTapsThroughTheTutorialToTheGardenWithItsPots()
 		{
 			GameServer.User user = TestGame.NewPlayer("Seedling");

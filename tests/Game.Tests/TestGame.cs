@@ -108,7 +108,41 @@ namespace Game.Tests
 		public static void OpenMenu()
 		{
 			Tap("PublicControl/sceneControl Open_Menu_Panel");
-			RunUntil(() => GameObject.Find("Loading(Clone)") == null);
+			RunUntil(Loaded);
+		}
+
+		/// <summary>The text of the open alert.</summary>
+		public static string AlertText()
+		{
+			return Text("Alert_Win(Clone)/Label_Content");
+		}
+
+		/// <summary>Types text into the input at path.</summary>
+		public static void Type(string path, string text)
+		{
+			Tap(path + " Insert " + text);
+		}
+
+		/// <summary>No loading overlay is up: the window's requests are done.</summary>
+		public static bool Loaded()
+		{
+			return GameObject.Find("Loading(Clone)") == null;
+		}
+
+		/// <summary>A guest made through the title, its server state set up, then back in the garden.</summary>
+		public static GameServer.User Player(string nick, Action<GameServer.User> setup)
+		{
+			GameServer.User user = NewPlayer(nick);
+			if (setup != null) setup(user);
+			ToGarden();
+			return user;
+		}
+
+		/// <summary>The collection rewards opened by the line their graph calls, on the first category.</summary>
+		public static void OpenRewards()
+		{
+			Tap("PublicControl/sceneControl Open_CollectionReward_Panel 0");
+			RunUntil(() => ShownWin("CollectionReward_Panel") && Loaded());
 		}
 
 		/// <summary>The text of the label at path; null when there is no such object.</summary>
