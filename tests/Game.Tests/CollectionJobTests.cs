@@ -54,6 +54,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ThePaidAndTheTicketMaterialDrawsTakeTheirStarsAndTicket()
+		{
+			GameServer.User user = TestGame.Player("ColDraw", u => { Unlocked(u); u.Inventory[141] = 1; });
+			OpenCombine();
+
+			TestGame.Tap("Combine_Panel(Clone) GetMaterialItem Combine_Panel(Clone)/Panel_Main/Gacha_2", "Confirm_Money(Clone) Confirm");
+			TestGame.RunUntil(() => TestGame.Shown("NewFind_Mandrake") && TestGame.Loaded());
+			Assert.Equal(0, user.Star);
+			Assert.Equal("0", GameObject.Find("main_top/label_have_star").GetComponent<tk2dTextMesh>().text);
+			int drawn = Materials(user);
+			Assert.True(drawn > 0);
+
+			TestGame.Tap("NewFind_Mandrake(Clone) CloseWin", "Combine_Panel(Clone) GetMaterialItemTicket Combine_Panel(Clone)/Panel_Main/Ticket_B", "Confirm_Win(Clone) Confirm");
+			TestGame.RunUntil(() => TestGame.Shown("NewFind_Mandrake") && TestGame.Loaded());
+			Assert.Equal(0, user.Inventory[141]);
+			Assert.Equal(drawn + 1, Materials(user));
+		}
+
+		[Fact]
 		public void TheMaterialInventoryListsHeldMaterialsAndSellingThemPaysCoins()
 		{
 			GameServer.User user = TestGame.Player("ColSell", u => { Unlocked(u); u.Materials[2] = 5; });
@@ -147,20 +166,54 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AFinishedExplorationPaysItsRewardAndCountsAsDone()
+		public void AFinishedExplorationPaysItsRewardAndOpensTheNextOneOfItsArea()
 		{
-			GameServer.User user = TestGame.Player("ColBack", u => u.Running = new GameServer.Explore { ExploreId = 1, End = DateTime.Now.AddMinutes(-1), RewardType = 1, RewardId = 1, RewardCount = 100 });
-			int money = msystem.LoadUserData()[1];
-			TestGame.Tap("PublicControl/sceneControl Open_Tamhum_Main");
-			TestGame.RunUntil(() => TestGame.ShownWin("Tamhum_Gogo"));
+			GameServer.User user = TestGame.Player("ColBack", u => { u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1; u.Running = Running(-1); });
+			int money = user.Money;
+			OpenRunning();
 
 			TestGame.Tap("Tamhum_Gogo(Clone) TamhumCompleteTouched");
-			TestGame.RunUntil(() => msystem.LoadTamhumData(1) == 1);
+			TestGame.RunUntil(() => TestGame.Shown("Confirm_Win") && TestGame.Loaded());
 
 			Assert.Null(user.Running);
 			Assert.Equal(1, user.ExploredCount[1]);
-			Assert.Equal(money + 100, msystem.LoadUserData()[1]);
-			Assert.Equal(user.Money, msystem.LoadUserData()[1]);
+			Assert.Equal(money + 100, user.Money);
+			Assert.Equal(user.Money.ToString(), GameObject.Find("main_top/label_have_coin").GetComponent<tk2dTextMesh>().text);
+			// The walk to the pond is done and the hill's mandrake is held: the hill's exploration takes the pond's place.
+			TestGame.Tap("Confirm_Win(Clone) Confirm", "Tamhum_Main(Clone) TouchedArea Tamhum_Main(Clone)/area_list/1");
+			TestGame.RunUntil(() => TestGame.ShownWin("Tamhum_List"));
+			Assert.Equal("Climb the Hill", TestGame.Text("Tamhum_List(Clone)/grid_List/slot0/Label_title"));
+		}
+
+		[Fact]
+		public void AnExplorationCancelledOnTheWayEndsWithoutItsReward()
+		{
+			GameServer.User user = TestGame.Player("ColStop", u => u.Running = Running(60));
+			int money = user.Money;
+			OpenRunning();
+
+			TestGame.Tap("Tamhum_Gogo(Clone) TamhumCancel", "Confirm_Win(Clone) Confirm");
+			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
+
+			Assert.Equal("The exploration has been cancelled.", TestGame.AlertText());
+			Assert.Null(user.Running);
+			Assert.Equal(money, user.Money);
+			Assert.False(TestGame.Shown("Tamhum_Gogo"));
+		}
+
+		[Fact]
+		public void AnExplorationFinishedNowCostsStarsForEachHalfHourLeft()
+		{
+			GameServer.User user = TestGame.Player("ColNow", u => u.Running = Running(60));
+			OpenRunning();
+
+			TestGame.Tap("Tamhum_Gogo(Clone) TamhumNowComplete", "Confirm_Money(Clone) Confirm");
+			TestGame.RunUntil(() => TestGame.Shown("Confirm_Win") && TestGame.Loaded());
+
+			Assert.Equal(10 - 2 * 5, user.Star);
+			Assert.Equal(user.Star.ToString(), GameObject.Find("main_top/label_have_star").GetComponent<tk2dTextMesh>().text);
+			Assert.Null(user.Running);
+			Assert.Equal(1, user.ExploredCount[1]);
 		}
 
 		[Fact]
@@ -222,6 +275,26 @@ namespace Game.Tests
 		private static void Unlocked(GameServer.User u)
 		{
 			u.CoolTimes[4] = new GameServer.CoolTime { End = DateTime.Now.AddMinutes(-1) };
+		}
+
+		/// <summary>An exploration of the pond (100 coins) that ends in minutes.</summary>
+		private static GameServer.Explore Running(int minutes)
+		{
+			return new GameServer.Explore { ExploreId = 1, End = DateTime.Now.AddMinutes(minutes), RewardType = 1, RewardId = 1, RewardCount = 100 };
+		}
+
+		/// <summary>The exploration map with the running exploration's window on it.</summary>
+		private static void OpenRunning()
+		{
+			TestGame.Tap("PublicControl/sceneControl Open_Tamhum_Main");
+			TestGame.RunUntil(() => TestGame.ShownWin("Tamhum_Gogo") && TestGame.Loaded());
+		}
+
+		private static int Materials(GameServer.User user)
+		{
+			int count = 0;
+			foreach (int n in user.Materials.Values) count += n;
+			return count;
 		}
 
 		private static void OpenTamhumMain()

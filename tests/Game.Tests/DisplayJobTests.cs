@@ -105,6 +105,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TouchingAHouseOrAMixHouseBlockOpensItsInfo()
+		{
+			TestGame.Player("DispInfo", u => { u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1; u.Mandrakes[GameServer.User.MandrakeKey(2, 1)] = 1; });
+			OpenHouse();
+
+			TestGame.Tap("House_Main(Clone)/obj_build/house0 TouchedHouse");
+			TestGame.RunUntil(() => TestGame.ShownWin("House_Info") && TestGame.Loaded());
+			Assert.Equal("Grows the garden folk.", TestGame.Text("House_Info(Clone)/Object_titleTxt"));
+
+			TestGame.Tap("House_Info(Clone) CloseWin", "House_Main(Clone) TouchedMenu House_Main(Clone)/obj_Menu/Menu_Icon_4");
+			TestGame.RunUntil(() => TestGame.ShownWin("House_Panel_Mix") && TestGame.Loaded());
+			TestGame.Tap("House_Panel_Mix(Clone)/obj_blocks/block0 TouchedBlock");
+			TestGame.RunUntil(() => TestGame.ShownWin("House_Info_Mix"));
+			Assert.Equal("Cosy Room", TestGame.Text("House_Info_Mix(Clone)/Object_titleTxt"));
+			Assert.Equal("Collected 1/1", TestGame.Text("House_Info_Mix(Clone)/Object_CountTxt"));
+		}
+
+		[Fact]
 		public void EditingTheHouseListMovesAHouseButKeepsTheSavedLayoutUnderFiveHouses()
 		{
 			TestGame.Player("DispEdit", u => { u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1; u.Mandrakes[GameServer.User.MandrakeKey(0, 4)] = 1; });

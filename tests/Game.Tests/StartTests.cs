@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -52,6 +54,45 @@ namespace Game.Tests
 
 			Assert.Equal("2_title", EngineHost.CurrentScene);
 			Assert.Equal(string.Empty, Load.LoadString("UUID"));
+		}
+
+		[Fact]
+		public void AnOlderClientGetsTheUpdateAlertAndAServerUnderMaintenanceItsNotice()
+		{
+			// The resource server's files, its version newer than the client's 100.
+			string data = Directory.CreateTempSubdirectory("game-data").FullName;
+			Directory.CreateSymbolicLink(Path.Combine(data, "bundles"), Path.Combine(TestGame.DataDir, "bundles"));
+			string www = Path.Combine(TestGame.DataDir, "www");
+			foreach (string file in Directory.GetFiles(www, "*", SearchOption.AllDirectories))
+			{
+				string copy = Path.Combine(data, "www", Path.GetRelativePath(www, file));
+				Directory.CreateDirectory(Path.GetDirectoryName(copy));
+				File.Copy(file, copy);
+			}
+			string version = Path.Combine(data, "www", "assetbundle", "Android", "v1", "Version.cfg");
+			File.WriteAllText(version, "<version value=\"101\" />");
+			GameServer.Server shared = TestGame.Server;
+			TestGame.Server = GameServer.Server.Start(0, data);
+			try
+			{
+				TestGame.NewDevice();
+				TestGame.Boot();
+				TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
+				Assert.Equal("A new version is available." + Environment.NewLine + "Please update the game.", TestGame.AlertText());
+				Assert.Equal("1_update", EngineHost.CurrentScene);
+
+				File.WriteAllText(version, "<version value=\"0\" />");
+				TestGame.Restart();
+				EngineHost.LoadScene("0_logo");
+				TestGame.RunUntil(() => TestGame.Shown("Server_State"));
+				Assert.Equal("1_update", EngineHost.CurrentScene);
+				Assert.False(TestGame.Shown("Alert_Win"));
+			}
+			finally
+			{
+				TestGame.Server.Stop();
+				TestGame.Server = shared;
+			}
 		}
 	}
 }

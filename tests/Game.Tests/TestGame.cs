@@ -66,8 +66,8 @@ namespace Game.Tests
 			return go != null && go.GetComponent<PlayMakerFSM>().Fsm.Events.Contains("show_win");
 		}
 
-		/// <summary>From "0_logo" to the title on a new device: the permission notice and the download consent accepted.</summary>
-		public static void BootToTitle()
+		/// <summary>The app started from "0_logo"; on a new device the permission notice and the download consent accepted.</summary>
+		public static void Boot()
 		{
 			EngineHost.LoadScene("0_logo");
 			if (Load.LoadString("UUID") == string.Empty)
@@ -77,6 +77,12 @@ namespace Game.Tests
 				RunUntil(() => Shown("Confirm_Win"));
 				Tap("Confirm_Win(Clone) Confirm");
 			}
+		}
+
+		/// <summary>Boot, on to the title.</summary>
+		public static void BootToTitle()
+		{
+			Boot();
 			RunUntil(() => EngineHost.CurrentScene == "2_title" && GameObject.Find("TitlePanel") != null);
 		}
 
