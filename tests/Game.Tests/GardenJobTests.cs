@@ -131,20 +131,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void HarvestAllTakesEveryRipeFlowerOfThePot()
+		public void HarvestAllTakesEveryRipeFlowerOfThePotAndTheWornBadgeAddsToItsCoins()
 		{
 			GameServer.User user = TestGame.NewPlayer("Garden23");
 			Plant(user, 1, 1, 0);
 			foreach (GameServer.Flower f in user.Flowers.Values) f.Start = DateTime.Now.AddHours(-1);
+			user.Badges.Add(1);
+			user.BadgeSlots[1] = 1;
 			TestGame.ToGarden();
 
 			TestGame.Tap("Pot1 TouchedPot");
 			Assert.Contains("harvest_all", Fsm("Pot1").Events);
-			TestGame.RunUntil(() => msystem.GetMandCount(0, 1) == 4);
+			TestGame.RunUntil(() => user.Get(user.Mandrakes, 1) == 4 && TestGame.Loaded());
 
-			Assert.Equal(4, user.Mandrakes[1]);
-			Assert.Equal(user.Money, msystem.LoadUserData()[1]);
-			Assert.True(user.Money > 1000);
+			// Mandrake 1 pays 10 coins, the worn Golden Leaf 20% more.
+			Assert.Equal(1000 + 4 * 12, user.Money);
+			Assert.Equal(user.Money.ToString(), GameObject.Find("main_top/label_have_coin").GetComponent<tk2dTextMesh>().text);
 		}
 
 		[Fact]
@@ -282,8 +284,10 @@ namespace Game.Tests
 			TestGame.RunUntil(TestGame.Loaded);
 
 			Assert.Equal("1", Memory.Instance.garden_bg_id);
-			Assert.Equal("1", msystem.LoadLocal_String("KEY-GardenBG_ID", null));
 			Assert.Equal("atlas_garden_bg_1", Memory.Instance.Asset_garden_bg_col.name);
+			// The choice is kept on the device: the next start shows it again.
+			TestGame.ToGarden();
+			TestGame.RunUntil(() => Memory.Instance.Asset_garden_bg_col != null && Memory.Instance.Asset_garden_bg_col.name == "atlas_garden_bg_1");
 		}
 
 		[Fact]

@@ -12,7 +12,7 @@ namespace Game.Tests
 		// ---- accounts (jobs 7-14) ----
 
 		[Fact]
-		public void ATakenNicknameIsMarkedAndNoStartGoesAhead()
+		public void ATakenOrRudeNicknameIsRefusedAndNoStartGoesAhead()
 		{
 			TestGame.NewDevice();
 			TestGame.Server.World.NewUser(0, null).Nick = "Taken";
@@ -26,6 +26,10 @@ namespace Game.Tests
 			TestGame.Tap("Alert_Win(Clone) CloseWin", "NickName(Clone) Start_Guest");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
 			Assert.Equal(msystem.TextLoad(337), TestGame.AlertText());
+
+			TestGame.Tap("Alert_Win(Clone) CloseWin", "NickName(Clone)/inputnickPanel Insert BadWord", "NickName(Clone) Check_NickName");
+			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
+			Assert.Equal("The nickname contains a word that is not allowed.", TestGame.AlertText());
 		}
 
 		[Fact]
