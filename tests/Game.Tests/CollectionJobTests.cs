@@ -15,14 +15,14 @@ namespace Game.Tests
 		[Fact]
 		public void UnlockingTheCombineSystemPaysItsPriceAndOpensTheMainPanel()
 		{
-			GameServer.User user = Player("ColOpen", u => u.ExploredCount[1] = 1);
+			GameServer.User user = TestGame.Player("ColOpen", u => u.ExploredCount[1] = 1);
 			int money = msystem.LoadUserData()[1];
 			combine_main panel = OpenCombine();
 			Assert.False(panel.Panel_Main.activeSelf);
 			Assert.True(panel.GetComponent<combine_open>().Btn_OpenBtn.activeSelf);
 
 			TestGame.Tap("Combine_Panel(Clone) OpenCombineSystem", "Confirm_Money(Clone) Confirm");
-			TestGame.RunUntil(() => msystem.LoadCoolTime(4) != null && GameObject.Find("Loading(Clone)") == null);
+			TestGame.RunUntil(() => msystem.LoadCoolTime(4) != null && TestGame.Loaded());
 			EngineHost.Frame();
 
 			int price = msystem.SettingLoad("combine_open_price_value").ToInt();
@@ -35,11 +35,11 @@ namespace Game.Tests
 		[Fact]
 		public void TheFreeMaterialGachaGivesAMaterialAndStartsItsCoolTime()
 		{
-			GameServer.User user = Player("ColGacha", Unlocked);
+			GameServer.User user = TestGame.Player("ColGacha", Unlocked);
 			OpenCombine();
 
 			TestGame.Tap("Combine_Panel(Clone) GetMaterialItem Combine_Panel(Clone)/Panel_Main/Gacha_1", "Confirm_Money(Clone) Confirm");
-			TestGame.RunUntil(() => TestGame.Shown("NewFind_Mandrake") && GameObject.Find("Loading(Clone)") == null);
+			TestGame.RunUntil(() => TestGame.Shown("NewFind_Mandrake") && TestGame.Loaded());
 
 			int got = 0;
 			foreach (KeyValuePair<int, int> m in user.Materials)
@@ -54,9 +54,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ThePaidAndTheTicketMaterialDrawsTakeTheirStarsAndTicket()
+		{
+			GameServer.User user = TestGame.Player("ColDraw", u => { Unlocked(u); u.Inventory[141] = 1; });
+			OpenCombine();
+
+			TestGame.Tap("Combine_Panel(Clone) GetMaterialItem Combine_Panel(Clone)/Panel_Main/Gacha_2", "Confirm_Money(Clone) Confirm");
+			TestGame.RunUntil(() => TestGame.Shown("NewFind_Mandrake") && TestGame.Loaded());
+			Assert.Equal(0, user.Star);
+			Assert.Equal("0", GameObject.Find("main_top/label_have_star").GetComponent<tk2dTextMesh>().text);
+			int drawn = Materials(user);
+			Assert.True(drawn > 0);
+
+			TestGame.Tap("NewFind_Mandrake(Clone) CloseWin", "Combine_Panel(Clone) GetMaterialItemTicket Combine_Panel(Clone)/Panel_Main/Ticket_B", "Confirm_Win(Clone) Confirm");
+			TestGame.RunUntil(() => TestGame.Shown("NewFind_Mandrake") && TestGame.Loaded());
+			Assert.Equal(0, user.Inventory[141]);
+			Assert.Equal(drawn + 1, Materials(user));
+		}
+
+		[Fact]
 		public void TheMaterialInventoryListsHeldMaterialsAndSellingThemPaysCoins()
 		{
-			GameServer.User user = Player("ColSell", u => { Unlocked(u); u.Materials[2] = 5; });
+			GameServer.User user = TestGame.Player("ColSell", u => { Unlocked(u); u.Materials[2] = 5; });
 			int money = msystem.LoadUserData()[1];
 			OpenCombine();
 			TestGame.Tap("Combine_Panel(Clone) OpenMaterialInven");
@@ -76,7 +95,7 @@ namespace Game.Tests
 		[Fact]
 		public void CombiningMaterialsUsesThemAndGivesOneOfTheRecipesResults()
 		{
-			GameServer.User user = Player("ColMix", u => { Unlocked(u); u.Materials[1] = 4; });
+			GameServer.User user = TestGame.Player("ColMix", u => { Unlocked(u); u.Materials[1] = 4; });
 			int money = msystem.LoadUserData()[1];
 			OpenCombine();
 
@@ -94,7 +113,7 @@ namespace Game.Tests
 		[Fact]
 		public void ACompositeMandrakeTakesTheRecipesMaterialsAndPrice()
 		{
-			GameServer.User user = Player("ColComp", u => { Unlocked(u); u.Materials[1] = 2; u.Materials[2] = 1; u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1; });
+			GameServer.User user = TestGame.Player("ColComp", u => { Unlocked(u); u.Materials[1] = 2; u.Materials[2] = 1; u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1; });
 			int money = msystem.LoadUserData()[1];
 			OpenCombine();
 
@@ -117,7 +136,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheExplorationMapMarksAreasWithAnOpenExplorationAndHidesAnIdleEventArea()
 		{
-			Player("ColMap", null);
+			TestGame.Player("ColMap", null);
 			OpenTamhumMain();
 
 			Assert.Equal("Sunny Meadow", TestGame.Text("Tamhum_Main(Clone)/area_list/1/Area_Name/Name"));
@@ -129,7 +148,7 @@ namespace Game.Tests
 		[Fact]
 		public void StartingAnExplorationAloneTakesItsPriceAndRunsOnTheServer()
 		{
-			GameServer.User user = Player("ColTrip", null);
+			GameServer.User user = TestGame.Player("ColTrip", null);
 			int money = msystem.LoadUserData()[1];
 			OpenTamhumMain();
 
@@ -147,26 +166,60 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AFinishedExplorationPaysItsRewardAndCountsAsDone()
+		public void AFinishedExplorationPaysItsRewardAndOpensTheNextOneOfItsArea()
 		{
-			GameServer.User user = Player("ColBack", u => u.Running = new GameServer.Explore { ExploreId = 1, End = DateTime.Now.AddMinutes(-1), RewardType = 1, RewardId = 1, RewardCount = 100 });
-			int money = msystem.LoadUserData()[1];
-			TestGame.Tap("PublicControl/sceneControl Open_Tamhum_Main");
-			TestGame.RunUntil(() => TestGame.ShownWin("Tamhum_Gogo"));
+			GameServer.User user = TestGame.Player("ColBack", u => { u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1; u.Running = Running(-1); });
+			int money = user.Money;
+			OpenRunning();
 
 			TestGame.Tap("Tamhum_Gogo(Clone) TamhumCompleteTouched");
-			TestGame.RunUntil(() => msystem.LoadTamhumData(1) == 1);
+			TestGame.RunUntil(() => TestGame.Shown("Confirm_Win") && TestGame.Loaded());
 
 			Assert.Null(user.Running);
 			Assert.Equal(1, user.ExploredCount[1]);
-			Assert.Equal(money + 100, msystem.LoadUserData()[1]);
-			Assert.Equal(user.Money, msystem.LoadUserData()[1]);
+			Assert.Equal(money + 100, user.Money);
+			Assert.Equal(user.Money.ToString(), GameObject.Find("main_top/label_have_coin").GetComponent<tk2dTextMesh>().text);
+			// The walk to the pond is done and the hill's mandrake is held: the hill's exploration takes the pond's place.
+			TestGame.Tap("Confirm_Win(Clone) Confirm", "Tamhum_Main(Clone) TouchedArea Tamhum_Main(Clone)/area_list/1");
+			TestGame.RunUntil(() => TestGame.ShownWin("Tamhum_List"));
+			Assert.Equal("Climb the Hill", TestGame.Text("Tamhum_List(Clone)/grid_List/slot0/Label_title"));
+		}
+
+		[Fact]
+		public void AnExplorationCancelledOnTheWayEndsWithoutItsReward()
+		{
+			GameServer.User user = TestGame.Player("ColStop", u => u.Running = Running(60));
+			int money = user.Money;
+			OpenRunning();
+
+			TestGame.Tap("Tamhum_Gogo(Clone) TamhumCancel", "Confirm_Win(Clone) Confirm");
+			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
+
+			Assert.Equal("The exploration has been cancelled.", TestGame.AlertText());
+			Assert.Null(user.Running);
+			Assert.Equal(money, user.Money);
+			Assert.False(TestGame.Shown("Tamhum_Gogo"));
+		}
+
+		[Fact]
+		public void AnExplorationFinishedNowCostsStarsForEachHalfHourLeft()
+		{
+			GameServer.User user = TestGame.Player("ColNow", u => u.Running = Running(60));
+			OpenRunning();
+
+			TestGame.Tap("Tamhum_Gogo(Clone) TamhumNowComplete", "Confirm_Money(Clone) Confirm");
+			TestGame.RunUntil(() => TestGame.Shown("Confirm_Win") && TestGame.Loaded());
+
+			Assert.Equal(10 - 2 * 5, user.Star);
+			Assert.Equal(user.Star.ToString(), GameObject.Find("main_top/label_have_star").GetComponent<tk2dTextMesh>().text);
+			Assert.Null(user.Running);
+			Assert.Equal(1, user.ExploredCount[1]);
 		}
 
 		[Fact]
 		public void ATreasureHuntWalkPaysItsCoinsAndMarksTheSlotFound()
 		{
-			GameServer.User user = Player("ColDig", u => u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1); // the avatar's mandrake: slot 0 can be played
+			GameServer.User user = TestGame.Player("ColDig", u => u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1); // the avatar's mandrake: slot 0 can be played
 			TestGame.RunUntil(() => Memory.Instance.ResetTreasureMandrake); // the day's first login: new treasure slots
 			int money = msystem.LoadUserData()[1];
 
@@ -188,16 +241,15 @@ namespace Game.Tests
 		[Fact]
 		public void ACollectionRewardIsGrantedOnceItsMandrakeIsHeldAndShownAsAFind()
 		{
-			GameServer.User user = Player("ColQuest", u => u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1);
+			GameServer.User user = TestGame.Player("ColQuest", u => u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1);
 			int money = msystem.LoadUserData()[1];
-			OpenRewards();
+			TestGame.OpenRewards();
 
 			TestGame.Tap("CollectionReward_Panel(Clone)/Object_Grid/row0/reward GetReward");
 			TestGame.RunUntil(() => user.CollectQuestsDone.Contains(1) && TestGame.Shown("NewFind_Mandrake"));
 
 			Assert.Equal(money + 100, msystem.LoadUserData()[1]);
 			Assert.Equal(user.Money, msystem.LoadUserData()[1]);
-			Assert.Contains(1, user.CollectQuestsDone);
 			Assert.True(Memory.Instance.LoadCollectionReward[0]);
 			Assert.Equal("100", TestGame.Text("NewFind_Mandrake(Clone)/Object_info_title"));
 			Assert.Equal(msystem.TextLoad(87), TestGame.Text("NewFind_Mandrake(Clone)/Object_info_name"));
@@ -206,8 +258,8 @@ namespace Game.Tests
 		[Fact]
 		public void AMandrakeInfoCardNamesTheMandrakeAndItsSeed()
 		{
-			Player("ColCard", null);
-			OpenRewards();
+			TestGame.Player("ColCard", null);
+			TestGame.OpenRewards();
 
 			TestGame.Tap("CollectionReward_Panel(Clone)/Object_Grid/row0/1 ShowDetail");
 			TestGame.RunUntil(() => TestGame.ShownWin("Mandrake_Info"));
@@ -225,25 +277,30 @@ namespace Game.Tests
 			u.CoolTimes[4] = new GameServer.CoolTime { End = DateTime.Now.AddMinutes(-1) };
 		}
 
+		/// <summary>An exploration of the pond (100 coins) that ends in minutes.</summary>
+		private static GameServer.Explore Running(int minutes)
+		{
+			return new GameServer.Explore { ExploreId = 1, End = DateTime.Now.AddMinutes(minutes), RewardType = 1, RewardId = 1, RewardCount = 100 };
+		}
+
+		/// <summary>The exploration map with the running exploration's window on it.</summary>
+		private static void OpenRunning()
+		{
+			TestGame.Tap("PublicControl/sceneControl Open_Tamhum_Main");
+			TestGame.RunUntil(() => TestGame.ShownWin("Tamhum_Gogo") && TestGame.Loaded());
+		}
+
+		private static int Materials(GameServer.User user)
+		{
+			int count = 0;
+			foreach (int n in user.Materials.Values) count += n;
+			return count;
+		}
+
 		private static void OpenTamhumMain()
 		{
 			TestGame.Tap("PublicControl/sceneControl Open_Tamhum_Main");
-			TestGame.RunUntil(() => TestGame.ShownWin("Tamhum_Main") && GameObject.Find("Loading(Clone)") == null);
-		}
-
-		private static void OpenRewards()
-		{
-			TestGame.Tap("PublicControl/sceneControl Open_CollectionReward_Panel 0");
-			TestGame.RunUntil(() => TestGame.ShownWin("CollectionReward_Panel") && GameObject.Find("Loading(Clone)") == null);
-		}
-
-		/// <summary>A guest made through the title, its server state set up, then back in the garden.</summary>
-		private static GameServer.User Player(string nick, Action<GameServer.User> setup)
-		{
-			GameServer.User user = TestGame.NewPlayer(nick);
-			if (setup != null) setup(user);
-			TestGame.ToGarden();
-			return user;
+			TestGame.RunUntil(() => TestGame.ShownWin("Tamhum_Main") && TestGame.Loaded());
 		}
 
 		private static combine_main OpenCombine()

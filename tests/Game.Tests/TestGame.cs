@@ -16,7 +16,7 @@ namespace Game.Tests
 	/// </summary>
 	public static class TestGame
 	{
-		public static readonly string DataDir = FindDataDir();
+		public static readonly string DataDir = GameServer.Program.FindDataDir();
 
 		private static GameServer.Server server;
 
@@ -66,8 +66,8 @@ namespace Game.Tests
 			return go != null && go.GetComponent<PlayMakerFSM>().Fsm.Events.Contains("show_win");
 		}
 
-		/// <summary>From "0_logo" to the title on a new device: the permission notice and the download consent accepted.</summary>
-		public static void BootToTitle()
+		/// <summary>The app started from "0_logo"; on a new device the permission notice and the download consent accepted.</summary>
+		public static void Boot()
 		{
 			EngineHost.LoadScene("0_logo");
 			if (Load.LoadString("UUID") == string.Empty)
@@ -77,6 +77,12 @@ namespace Game.Tests
 				RunUntil(() => Shown("Confirm_Win"));
 				Tap("Confirm_Win(Clone) Confirm");
 			}
+		}
+
+		/// <summary>Boot, on to the title.</summary>
+		public static void BootToTitle()
+		{
+			Boot();
 			RunUntil(() => EngineHost.CurrentScene == "2_title" && GameObject.Find("TitlePanel") != null);
 		}
 
@@ -108,7 +114,41 @@ namespace Game.Tests
 		public static void OpenMenu()
 		{
 			Tap("PublicControl/sceneControl Open_Menu_Panel");
-			RunUntil(() => GameObject.Find("Loading(Clone)") == null);
+			RunUntil(Loaded);
+		}
+
+		/// <summary>The text of the open alert.</summary>
+		public static string AlertText()
+		{
+			return Text("Alert_Win(Clone)/Label_Content");
+		}
+
+		/// <summary>Types text into the input at path.</summary>
+		public static void Type(string path, string text)
+		{
+			Tap(path + " Insert " + text);
+		}
+
+		/// <summary>No loading overlay is up: the window's requests are done.</summary>
+		public static bool Loaded()
+		{
+			return GameObject.Find("Loading(Clone)") == null;
+		}
+
+		/// <summary>A guest made through the title, its server state set up, then back in the garden.</summary>
+		public static GameServer.User Player(string nick, Action<GameServer.User> setup)
+		{
+			GameServer.User user = NewPlayer(nick);
+			if (setup != null) setup(user);
+			ToGarden();
+			return user;
+		}
+
+		/// <summary>The collection rewards opened by the line their graph calls, on the first category.</summary>
+		public static void OpenRewards()
+		{
+			Tap("PublicControl/sceneControl Open_CollectionReward_Panel 0");
+			RunUntil(() => ShownWin("CollectionReward_Panel") && Loaded());
 		}
 
 		/// <summary>The text of the label at path; null when there is no such object.</summary>
@@ -144,17 +184,6 @@ namespace Game.Tests
 			Tap("TitlePanel GameStart");
 			RunUntil(() => EngineHost.CurrentScene == "4_main" && GameObject.Find("main_top") != null);
 			EngineHost.Frame();
-		}
-
-		private static string FindDataDir()
-		{
-			string set = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
-			if (!string.IsNullOrEmpty(set)) return set;
-			for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-			{
-				if (Directory.Exists(Path.Combine(dir.FullName, "data", "www"))) return Path.Combine(dir.FullName, "data");
-			}
-			return Path.Combine(Directory.GetCurrentDirectory(), "data");
 		}
 	}
 }
