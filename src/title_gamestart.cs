@@ -206,6 +206,16 @@ public class title_gamestart : MonoBehaviour
 			tamhum[explored.explore_id] = "1";
 		}
 		memory.LoadTamhumData = string.Join("_", tamhum);
+		// The day's treasure-hunt slots as the reset sent them (type 3/4/5 is mandrake type 0/1/2); none yet: the hunt resets on opening.
+		memory.TreasureMandrakeList = new List<Dictionary<string, string>>();
+		foreach (UserStateResult.Count slot in result.treasure)
+		{
+			Dictionary<string, string> mandrake = msystem.GetMandrakeData((slot.mandrake_type - 3).ToString(), slot.mandrake_id.ToString());
+			mandrake.Add("is_complete", slot.is_complete.ToString());
+			mandrake.Add("slot_idx", slot.slot_idx.ToString());
+			memory.TreasureMandrakeList.Add(mandrake);
+		}
+		memory.ResetTreasureMandrake = memory.TreasureMandrakeList.Count == 0;
 		memory.LoadTutoData = new DataSlotList();
 		memory.SNSResultNormal = new List<bool>(new bool[OwlDataAssetManager.Instance.GetDBDataCount("db_mand_list_normal")]);
 		memory.SNSResultRare = new List<bool>(new bool[OwlDataAssetManager.Instance.GetDBDataCount("db_mand_list_rare")]);
@@ -271,11 +281,14 @@ public class title_gamestart : MonoBehaviour
 			public int mandrake_id;
 			public int count;
 			public int explore_id;
+			public int slot_idx;
+			public bool is_complete;
 		}
 
 		public List<Count> inventory;
 		public List<Count> materials;
 		public List<Count> mandrakes;
 		public List<Count> explored;
+		public List<Count> treasure;
 	}
 }

@@ -135,7 +135,12 @@ namespace GameServer
                 {
                     explored.Add(new { explore_id = pair.Key, count = pair.Value });
                 }
-                return new { result = 0, inventory = inventory, materials = materials, mandrakes = mandrakes, explored = explored };
+                List<object> treasure = new List<object>();
+                foreach (KeyValuePair<int, int[]> pair in u.TreasureSlots)
+                {
+                    treasure.Add(new { slot_idx = pair.Key, mandrake_type = pair.Value[0], mandrake_id = pair.Value[1], is_complete = u.TreasureDone.Contains(pair.Key) });
+                }
+                return new { result = 0, inventory = inventory, materials = materials, mandrakes = mandrakes, explored = explored, treasure = treasure };
             });
 
             // The badge inventory and the completed collect quests, one bit per id (id 1 = bit 0), 60 ids per chunk:

@@ -183,6 +183,28 @@ namespace Game.Tests
 			Assert.NotEqual("0", GameObject.Find("Tamhum_Goguma_Result(Clone)/GetCoinCount").GetComponent<tk2dTextMesh>().text); // the walk's steps were taken
 		}
 
+		[Fact]
+		public void ALaterStartOfTheDayShowsTheServersTreasureSlotsAndPlaysThem()
+		{
+			GameServer.User user = Player("ColDig2", u => u.Mandrakes[GameServer.User.MandrakeKey(0, 1)] = 1);
+			TestGame.Tap("PublicControl/sceneControl Open_Tamhum_Goguma");
+			TestGame.RunUntil(() => user.TreasureSlots.Count == 6 && GameObject.Find("Loading(Clone)") == null);
+			user.LastLoginRewardDay = DateTime.Today; // the day's login reward taken: no new slots on the next start
+			int[] second = user.TreasureSlots[2];
+			Dictionary<string, string> mandrake = msystem.GetMandrakeData((second[0] - 3).ToString(), second[1].ToString());
+
+			TestGame.ToGarden();
+			int money = msystem.LoadUserData()[1];
+			TestGame.Tap("PublicControl/sceneControl Open_Tamhum_Goguma");
+			TestGame.RunUntil(() => TestGame.ShownWin("Tamhum_Goguma"));
+			Assert.Equal(mandrake["character_title"] + " " + mandrake["character_name"], TestGame.Text("Tamhum_Goguma(Clone)/MandrakeGrid/1/slot_name/label_mandname"));
+			TestGame.Tap("Tamhum_Goguma(Clone) TouchStartSelect Tamhum_Goguma(Clone)/MandrakeGrid/0/button_use/hit", "Confirm_Win(Clone) Confirm");
+			TestGame.RunUntil(() => user.TreasureDone.Count == 1 && msystem.LoadUserData()[1] != money);
+
+			Assert.Equal(second, user.TreasureSlots[2]);
+			Assert.Equal(user.Money, msystem.LoadUserData()[1]);
+		}
+
 		// ---- 2.3 collection ----
 
 		[Fact]
