@@ -216,6 +216,10 @@ public class title_gamestart : MonoBehaviour
 			memory.TreasureMandrakeList.Add(mandrake);
 		}
 		memory.ResetTreasureMandrake = memory.TreasureMandrakeList.Count == 0;
+		memory.Ads_PlayCount_Today = result.playCount;
+		memory.Ads_PlayCount_Left = result.leftPlayCount;
+		memory.Ads_PlayCount_Total = result.totalPlayCount;
+		memory.Ads_CoolTime = System.DateTime.Now.AddSeconds(result.cooldownExpireLeftTime);
 		memory.LoadTutoData = new DataSlotList();
 		memory.SNSResultNormal = new List<bool>(new bool[OwlDataAssetManager.Instance.GetDBDataCount("db_mand_list_normal")]);
 		memory.SNSResultRare = new List<bool>(new bool[OwlDataAssetManager.Instance.GetDBDataCount("db_mand_list_rare")]);
@@ -290,5 +294,10 @@ public class title_gamestart : MonoBehaviour
 		public List<Count> mandrakes;
 		public List<Count> explored;
 		public List<Count> treasure;
+		// The Dorong videos, as UnityAdsRequestRewardResponse gives them.
+		public int playCount;
+		public int leftPlayCount;
+		public int totalPlayCount;
+		public double cooldownExpireLeftTime;
 	}
 }

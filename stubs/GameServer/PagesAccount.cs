@@ -140,7 +140,13 @@ namespace GameServer
                 {
                     treasure.Add(new { slot_idx = pair.Key, mandrake_type = pair.Value[0], mandrake_id = pair.Value[1], is_complete = u.TreasureDone.Contains(pair.Key) });
                 }
-                return new { result = 0, inventory = inventory, materials = materials, mandrakes = mandrakes, explored = explored, treasure = treasure };
+                int adsToday = r.W.SameDay(u.AdsDay, r.Now) ? u.AdsPlayToday : 0;
+                return new
+                {
+                    result = 0, inventory = inventory, materials = materials, mandrakes = mandrakes, explored = explored, treasure = treasure,
+                    playCount = adsToday, leftPlayCount = r.W.AdsDailyLimit - adsToday, totalPlayCount = u.AdsPlayTotal,
+                    cooldownExpireLeftTime = Math.Max(0, (u.AdsCooldownEnd - r.Now).TotalSeconds),
+                };
             });
 
             // The badge inventory and the completed collect quests, one bit per id (id 1 = bit 0), 60 ids per chunk:

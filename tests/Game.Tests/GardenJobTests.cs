@@ -305,6 +305,32 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AWatchedDorongVideoPaysItsStarAndStartsTheCoolDown()
+		{
+			GameServer.User user = TestGame.NewPlayer("Garden32");
+			user.AdsPlayTotal = 3; // videos of earlier days: the reward asks with the server's total
+			TestGame.ToGarden();
+
+			TestGame.Tap("Garden_Dorongi_v2 OnClick_Dorong");
+			TestGame.RunUntil(() => TestGame.Text("Garden_DorongInfo(Clone)/lbl_DorongTalk") == msystem.GetUnidyAdsDB("Doroing_v2_Text").Replace("/n", Environment.NewLine));
+			UnityEngine.Advertisements.Advertisement.TestAnswersFinished = true;
+			try
+			{
+				TestGame.Tap("Garden_DorongInfo(Clone) OnClick_Ads");
+				TestGame.RunUntil(() => Memory.Instance.Ads_PlayCount_Total == 4 && GameObject.Find("Loading(Clone)") == null);
+			}
+			finally
+			{
+				UnityEngine.Advertisements.Advertisement.TestAnswersFinished = false;
+			}
+
+			Assert.Equal(11, user.Star);
+			Assert.Equal(11, msystem.LoadUserData()[2]);
+			Assert.Equal(new[] { 1, 4, 4 }, new[] { Memory.Instance.Ads_PlayCount_Today, Memory.Instance.Ads_PlayCount_Left, Memory.Instance.Ads_PlayCount_Total });
+			Assert.InRange((Memory.Instance.Ads_CoolTime - DateTime.Now).TotalSeconds, 590, 600);
+		}
+
+		[Fact]
 		public void TheGardenShowsARunningExplorationsCountdownOnlyWhileOneRuns()
 		{
 			GameServer.User user = TestGame.NewPlayer("Garden33");

@@ -1,13 +1,16 @@
-// Stand-in for Unity Ads (UnityEngine.Advertisements): no ad network here; no ad is ever ready and Show answers Failed.
+// Stand-in for Unity Ads (UnityEngine.Advertisements): no ad network here; an ad is always ready and Show answers Failed, unless a test sets Advertisement.TestAnswersFinished.
 using System;
 
 namespace UnityEngine.Advertisements
 {
     public static class Advertisement
     {
+        /// <summary>Stand-in only, for tests: when true, Show answers Finished (the video watched to its end). Off by default.</summary>
+        public static bool TestAnswersFinished;
+
         public static bool IsReady(string placementId)
         {
-            return false;
+            return true;
         }
 
         public static void Show(string placementId, ShowOptions showOptions)
@@ -15,7 +18,7 @@ namespace UnityEngine.Advertisements
             Debug.Log("Advertisement.Show " + placementId + ": no ad network, no ad shown");
             if (showOptions != null && showOptions.resultCallback != null)
             {
-                showOptions.resultCallback(ShowResult.Failed);
+                showOptions.resultCallback(TestAnswersFinished ? ShowResult.Finished : ShowResult.Failed);
             }
         }
     }
