@@ -375,6 +375,7 @@ public class Friend_GetList : MonoBehaviour
 
     );
 
+    SetTamhumPresent.Clear();
     for (int i = 1; i < Object_Friend_Grid.transform.childCount; i++)
     {
       GameObject mand_slot = Object_Friend_Grid.transform.GetChild(i).gameObject;
@@ -405,8 +406,6 @@ public class Friend_GetList : MonoBehaviour
 
 
         string is_explore_help_reward = ((XmlNamedNodeMap)xmlNodeList.Item(i - 1).Attributes).GetNamedItem("is_explore_help_reward").Value;
-        // This list is never cleared, so a friend can be added again each time the list is
-        // rebuilt.
         if(is_explore_help_reward=="1") SetTamhumPresent.Add(fuuid);
         ListSlot(
           false,

@@ -340,11 +340,12 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void HelpingAFriendsExplorationPaysItsCoinsWhenTheFriendListOpens()
+		public void HelpingAFriendsExplorationPaysItsCoinsOnceWhenTheFriendListOpens()
 		{
 			GameServer.User user = TestGame.NewPlayer("Helper");
 			GameServer.User friend = Friend(user, "Helped");
 			TestGame.Server.World.Helps.Add(new GameServer.Help { Owner = friend.Uuid, Helper = user.Uuid, Used = System.DateTime.Now, Claimable = true });
+			user.PresentsWaiting[friend.Uuid] = 1;
 			TestGame.ToGarden();
 			int coins = msystem.LoadUserData()[1];
 
@@ -355,6 +356,12 @@ namespace Game.Tests
 			Assert.Equal(string.Format(msystem.TextLoad(238), 1, reward), TestGame.Text("Alert_Win(Clone)/Label_Content"));
 			Assert.Equal(coins + reward, msystem.LoadUserData()[1]);
 			Assert.Equal(user.Money, msystem.LoadUserData()[1]);
+
+			// Taking a present rebuilds the open list: no second claim follows its message.
+			TestGame.Tap("Alert_Win(Clone) CloseWin", "Friend_List(Clone)/Object_Friend_Grid/1 PresentTake");
+			TestGame.RunUntil(() => TestGame.Text("Alert_Win(Clone)/Label_Content") == msystem.TextLoad(139) && GameObject.Find("Loading(Clone)") == null);
+			TestGame.Tap("Alert_Win(Clone) CloseWin");
+			Assert.False(TestGame.Shown("Alert_Win"));
 		}
 
 		[Fact]
