@@ -35,11 +35,12 @@ public class Friend_Delete : MonoBehaviour {
         string return_value = returnValue_nodes.Item(0).Attributes.GetNamedItem("value").Value;
         int remove_error = System.Convert.ToInt32(return_value);
 
-        // Code 0 shows the success text and leaves the list as it is.
+        // Code 0 shows the success text and rebuilds the open list without the friend.
         if (remove_error == 0)
         {
             PublicManager.m_MainController.CloseLoading();
             PublicManager.m_MainController.Alert(msystem.TextLoad(124), msystem.TextLoad(3), 0, string.Empty);
+            GameObject.Find("Friend_List(Clone)").GetComponent<Friend_GetList>().ShowFriendList();
         }
         else if (remove_error == 2)
         {

@@ -332,11 +332,12 @@ namespace Game.Tests
 			OpenFriendList();
 
 			TestGame.Tap("Friend_List(Clone)/Object_Friend_Grid/1 DeleteFriend", "Confirm_Win(Clone) Confirm");
-			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
+			TestGame.RunUntil(() => TestGame.Shown("Alert_Win") && GameObject.Find("Friend_List(Clone)/Object_Friend_Grid/1") == null); // the open list rebuilt without the friend
 
 			Assert.Equal(msystem.TextLoad(124), TestGame.Text("Alert_Win(Clone)/Label_Content"));
 			Assert.DoesNotContain(friend.Uuid, user.Friends);
 			Assert.DoesNotContain(user.Uuid, friend.Friends);
+			Assert.Equal("0 / 50", TestGame.Text("Friend_List(Clone)/Object_Friend_Count"));
 		}
 
 		[Fact]
