@@ -55,6 +55,7 @@ namespace GameServer
             public List<Help> Helps;
             public Dictionary<long, int> FlowerOwnerPod;
             public long NextPodKey;
+            public List<GameEvent> Events;
         }
 
         private static readonly JsonSerializerOptions StateOptions = new JsonSerializerOptions { IncludeFields = true };
@@ -89,6 +90,7 @@ namespace GameServer
                 World.Helps = state.Helps;
                 World.FlowerOwnerPod = state.FlowerOwnerPod;
                 World.NextPodKey = state.NextPodKey;
+                World.Events = state.Events ?? World.Events;
             }
             listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
@@ -187,7 +189,7 @@ namespace GameServer
             {
                 lock (World)
                 {
-                    State state = new State { Users = World.Users, Helps = World.Helps, FlowerOwnerPod = World.FlowerOwnerPod, NextPodKey = World.NextPodKey };
+                    State state = new State { Users = World.Users, Helps = World.Helps, FlowerOwnerPod = World.FlowerOwnerPod, NextPodKey = World.NextPodKey, Events = World.Events };
                     File.WriteAllText(statePath, JsonSerializer.Serialize(state, StateOptions));
                 }
             }
