@@ -227,8 +227,8 @@ namespace GameServer
         {
             new ShopItem { id = 1, icon = "icon_star", description = "Star x10", get_type = 2, get_value = 10, price_type = 0, price_value = 1200, iap_id = "star_10", product_id = "star_10", price_ios = 120, price_android = 1200, show = 1 },
             new ShopItem { id = 2, icon = "icon_star", description = "Star x60", get_type = 2, get_value = 60, price_type = 0, price_value = 6000, iap_id = "star_60", product_id = "star_60", price_ios = 600, price_android = 6000, show = 1 },
-            new ShopItem { id = 3, icon = "icon_money", description = "Coin x1000", get_type = 1, get_value = 1000, price_type = 2, price_value = 5, iap_id = "money_1000", product_id = "-", show = 1 },
-            new ShopItem { id = 4, icon = "icon_water", description = "Watering can x5", get_type = 140, get_value = 5, price_type = 2, price_value = 3, iap_id = "water_5", product_id = "-", show = 1 },
+            new ShopItem { id = 3, icon = "icon_money", description = "Coin x1000", get_type = 1, get_value = 1000, price_type = 2, price_value = 5, iap_id = "money_1000", product_id = "-", price_ios = 5, price_android = 5, show = 1 },
+            new ShopItem { id = 4, icon = "icon_water", description = "Watering can x5", get_type = 140, get_value = 5, price_type = 2, price_value = 3, iap_id = "water_5", product_id = "-", price_ios = 3, price_android = 3, show = 1 },
         };
         public List<Reward> LoginRewards = new List<Reward>
         {
