@@ -149,7 +149,7 @@ namespace Game.Tests
 		// ---- job 78: screenshot of an illustration ----
 
 		[Fact]
-		public void AnIllustrationScreenshotThatTheGalleryRefusesSaysSo()
+		public void AnIllustrationScreenshotIsSavedInTheDeviceFolder()
 		{
 			Player("Shooter", u => u.ExploredCount[1] = 1);
 			OpenBook("Menu_Icon_2", "CollectionBook_Illust");
@@ -158,7 +158,8 @@ namespace Game.Tests
 			TestGame.RunUntil(() => Load.LoadString("DOWNLOADILLUSTVER1") == "1");
 			TestGame.Tap("DetailIllust(Clone) OnClick_TakeScreenshot");
 
-			Assert.Equal(msystem.TextLoad(557), TestGame.Text("DetailIllust(Clone)/ResultText"));
+			Assert.Equal(msystem.TextLoad(556), TestGame.Text("DetailIllust(Clone)/ResultText"));
+			Assert.Single(System.IO.Directory.GetFiles(System.IO.Path.Combine(EngineHost.PersistentDataPath, "Gallery"), "*.png"));
 		}
 
 		// ---- job 79: Twitter post, cooldown-gated ----
