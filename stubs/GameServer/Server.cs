@@ -54,6 +54,7 @@ namespace GameServer
             public Dictionary<string, User> Users;
             public List<Help> Helps;
             public long NextPodKey;
+            public List<GameEvent> Events;
         }
 
         private static readonly JsonSerializerOptions StateOptions = new JsonSerializerOptions { IncludeFields = true };
@@ -87,6 +88,7 @@ namespace GameServer
                 World.Users = state.Users;
                 World.Helps = state.Helps;
                 World.NextPodKey = state.NextPodKey;
+                World.Events = state.Events ?? World.Events;
             }
             listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
@@ -185,7 +187,7 @@ namespace GameServer
             {
                 lock (World)
                 {
-                    State state = new State { Users = World.Users, Helps = World.Helps, NextPodKey = World.NextPodKey };
+                    State state = new State { Users = World.Users, Helps = World.Helps, NextPodKey = World.NextPodKey, Events = World.Events };
                     File.WriteAllText(statePath, JsonSerializer.Serialize(state, StateOptions));
                 }
             }

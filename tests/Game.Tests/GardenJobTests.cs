@@ -142,7 +142,7 @@ namespace Game.Tests
 
 			TestGame.Tap("Pot1 TouchedPot");
 			Assert.Contains("harvest_all", Fsm("Pot1").Events);
-			TestGame.RunUntil(() => user.Get(user.Mandrakes, 1) == 4 && TestGame.Loaded());
+			TestGame.RunUntil(() => user.Get(user.Mandrakes, 1) == 4 && msystem.LoadUserData()[1] != 1000 && TestGame.Loaded());
 
 			// Mandrake 1 pays 10 coins, the worn Golden Leaf 20% more.
 			Assert.Equal(1000 + 4 * 12, user.Money);
@@ -306,6 +306,32 @@ namespace Game.Tests
 			Assert.InRange((user.CoolTimes[10].End - DateTime.Now).TotalSeconds, 1700, 1800);
 			Assert.InRange((DateTime.Parse(msystem.LoadCoolTime(10)[2]) - DateTime.Now).TotalSeconds, 1700, 1800);
 			Assert.Equal("hide", Fsm(bug).LastEvent);
+		}
+
+		[Fact]
+		public void AWatchedDorongVideoPaysItsStarAndStartsTheCoolDown()
+		{
+			GameServer.User user = TestGame.NewPlayer("Garden32");
+			user.AdsPlayTotal = 3; // videos of earlier days: the reward asks with the server's total
+			TestGame.ToGarden();
+
+			TestGame.Tap("Garden_Dorongi_v2 OnClick_Dorong");
+			TestGame.RunUntil(() => TestGame.Text("Garden_DorongInfo(Clone)/lbl_DorongTalk") == msystem.GetUnidyAdsDB("Doroing_v2_Text").Replace("/n", Environment.NewLine));
+			UnityEngine.Advertisements.Advertisement.TestAnswersFinished = true;
+			try
+			{
+				TestGame.Tap("Garden_DorongInfo(Clone) OnClick_Ads");
+				TestGame.RunUntil(() => Memory.Instance.Ads_PlayCount_Total == 4 && TestGame.Loaded());
+			}
+			finally
+			{
+				UnityEngine.Advertisements.Advertisement.TestAnswersFinished = false;
+			}
+
+			Assert.Equal(11, user.Star);
+			Assert.Equal(11, msystem.LoadUserData()[2]);
+			Assert.Equal(new[] { 1, 4, 4 }, new[] { Memory.Instance.Ads_PlayCount_Today, Memory.Instance.Ads_PlayCount_Left, Memory.Instance.Ads_PlayCount_Total });
+			Assert.InRange((Memory.Instance.Ads_CoolTime - DateTime.Now).TotalSeconds, 590, 600);
 		}
 
 		[Fact]

@@ -336,19 +336,21 @@ namespace Game.Tests
 			OpenFriendList();
 
 			TestGame.Tap("Friend_List(Clone)/Object_Friend_Grid/1 DeleteFriend", "Confirm_Win(Clone) Confirm");
-			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
+			TestGame.RunUntil(() => TestGame.Shown("Alert_Win") && GameObject.Find("Friend_List(Clone)/Object_Friend_Grid/1") == null); // the open list rebuilt without the friend
 
 			Assert.Equal(msystem.TextLoad(124), TestGame.AlertText());
 			Assert.DoesNotContain(friend.Uuid, user.Friends);
 			Assert.DoesNotContain(user.Uuid, friend.Friends);
+			Assert.Equal("0 / 50", TestGame.Text("Friend_List(Clone)/Object_Friend_Count"));
 		}
 
 		[Fact]
-		public void HelpingAFriendsExplorationPaysItsCoinsWhenTheFriendListOpens()
+		public void HelpingAFriendsExplorationPaysItsCoinsOnceWhenTheFriendListOpens()
 		{
 			GameServer.User user = TestGame.NewPlayer("Helper");
 			GameServer.User friend = Friend(user, "Helped");
 			TestGame.Server.World.Helps.Add(new GameServer.Help { Owner = friend.Uuid, Helper = user.Uuid, Used = System.DateTime.Now, Claimable = true });
+			user.PresentsWaiting[friend.Uuid] = 1;
 			TestGame.ToGarden();
 			int coins = msystem.LoadUserData()[1];
 
@@ -359,6 +361,12 @@ namespace Game.Tests
 			Assert.Equal(string.Format(msystem.TextLoad(238), 1, reward), TestGame.AlertText());
 			Assert.Equal(coins + reward, msystem.LoadUserData()[1]);
 			Assert.Equal(user.Money, msystem.LoadUserData()[1]);
+
+			// Taking a present rebuilds the open list: no second claim follows its message.
+			TestGame.Tap("Alert_Win(Clone) CloseWin", "Friend_List(Clone)/Object_Friend_Grid/1 PresentTake");
+			TestGame.RunUntil(() => TestGame.AlertText() == msystem.TextLoad(139) && TestGame.Loaded());
+			TestGame.Tap("Alert_Win(Clone) CloseWin");
+			Assert.False(TestGame.Shown("Alert_Win"));
 		}
 
 		[Fact]
