@@ -15,7 +15,7 @@ namespace GameStart
 			// Showing a window prints its texts and buttons (tap lines: "<window>(Clone)[/child] <button>").
 			string[,] windows = {
 				{ "CollectionBook_Mand", "ViewCate CollectionBook_Mand(Clone)/CategoriMenu/Button_<0-3>, CloseWin; grid_List/row<n>/<1-6> ShowDetail" },
-				{ "CollectionBook_Illust", "CloseWin; grid_List/row0/<0-5> ShowDetail" },
+				{ "CollectionBook_Illust", "CloseWin; grid_List/row<n>/<0-5> ShowDetail" },
 				{ "CollectionBook_Story", "ViewCate CollectionBook_Story(Clone)/CategoriMenu/<0-1>, CloseWin; grid_List/row<n>/grid/<1-8> ShowDetail" },
 				{ "CollectionReward_Panel", "ViewCate CollectionReward_Panel(Clone)/cate_grid/<0-3>, CloseWin; Object_Grid/row<n>/reward GetReward, Object_Grid/row<n> OnClick_PlaySubStory, Object_Grid/row<n>/<1-3> ShowDetail" },
 				{ "DetailMandrake", "PlayAnimation, CloseAniClip, TouchedChara, VoicePlay, VoiceHarvest, OnTouchPostTwitter, CloseWin" },
@@ -79,7 +79,7 @@ namespace GameStart
 			// ---- collection books, viewers and rewards ----
 			CollectionBook_Mandrake mand = Window<CollectionBook_Mandrake>("CollectionBook_Mand");
 			for (int i = 0; i <= 3; i++) Child(Child(mand.CategoriMenu, "Button_" + i), "select");
-			for (int r = 0; r < 3; r++)
+			for (int r = 0; r < 9; r++)
 			{
 				GameObject row = Child(mand.grid_List.gameObject, "row" + r, typeof(UIGrid));
 				for (int j = 1; j <= 6; j++) Child(row, j.ToString(), typeof(tk2dSprite), typeof(CollectionBook_Icon));
@@ -87,8 +87,11 @@ namespace GameStart
 			scene.obj_CollectionBoolMand = mand.gameObject;
 
 			CollectionBook_Illust illust = Window<CollectionBook_Illust>("CollectionBook_Illust");
-			GameObject illustRow = Child(illust.grid_List.gameObject, "row0");
-			for (int j = 0; j < 6; j++) Child(illustRow, j.ToString(), typeof(tk2dSprite), typeof(CollectionBook_Icon));
+			for (int r = 0; r < 4; r++)
+			{
+				GameObject illustRow = Child(illust.grid_List.gameObject, "row" + r);
+				for (int j = 0; j < 6; j++) Child(illustRow, j.ToString(), typeof(tk2dSprite), typeof(CollectionBook_Icon));
+			}
 			scene.obj_CollectionBoolIllust = illust.gameObject;
 
 			CollectionBook_Story story = Window<CollectionBook_Story>("CollectionBook_Story");
@@ -222,7 +225,8 @@ namespace GameStart
 
 			House_EditPanel edit = Window<House_EditPanel>("House_Edit");
 			edit.SeedListGrid = edit.grid_List.gameObject;
-			for (int i = 0; i < 3; i++)
+			// A slot for each house the list may hold (20) and for each shipped seed kind.
+			for (int i = 0; i < 20; i++)
 			{
 				EditSlot(edit.grid_List.gameObject, "seed" + i);
 				EditSlot(edit.GridSetHouse.gameObject, "house" + i);

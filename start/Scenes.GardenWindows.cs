@@ -55,7 +55,8 @@ namespace GameStart
 			// The seed shop: a slot per seed the shop lists, and the detail view with the seed's mandrakes.
 			Shop_PotList_Main shop = Prefab("Shop_PotList", typeof(PlayMakerFSM)).AddComponent<Shop_PotList_Main>();
 			shop.Object_Grid = Child(shop.gameObject, "Object_Grid", typeof(UIGrid));
-			for (int i = 0; i < 4; i++)
+			// One slot for each shipped seed kind (20), with room for event seeds.
+			for (int i = 0; i < 24; i++)
 			{
 				GameObject slot = Child(shop.Object_Grid, "slot" + i);
 				Child(slot, "ngui_slot", typeof(UIToggle));

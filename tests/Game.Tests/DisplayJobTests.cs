@@ -130,6 +130,32 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AHolderOfTwentySeedKindsSavesFiveHousesThroughTheEditButton()
+		{
+			Player("DispFive", u =>
+			{
+				foreach (int seed in new int[] { 1, 2 }) u.Mandrakes[GameServer.User.MandrakeKey(0, seed * 3 - 2)] = 1;
+				for (int mandrake = 7; mandrake <= 24; mandrake++) u.Mandrakes[GameServer.User.MandrakeKey(0, mandrake)] = 1; // seeds 3-20 grow one each
+			});
+			OpenHouse();
+			TestGame.Tap("House_Main(Clone)/obj_build/EditMenu TouchedHouseEdit");
+			Assert.Equal("Seeds: 20", TestGame.Text("House_Edit(Clone)/Label_Subtitle_Seed"));
+
+			foreach (string seed in new string[] { "3", "1", "8", "13", "20" })
+			{
+				TestGame.Tap("House_Edit(Clone) SeedListTouch House_Edit(Clone)/grid_List/" + seed + "/ngui", "House_Edit(Clone) HouseIn");
+			}
+			TestGame.Tap("House_Edit(Clone) HouseListTouch House_Edit(Clone)/GridSetHouse/0/ngui", "House_Edit(Clone) HouseMoveDown", "House_Edit(Clone) HouseConfigConfirm");
+			TestGame.RunUntil(() => TestGame.ShownWin("House_Main") && GameObject.Find("Loading(Clone)") == null);
+
+			Assert.Equal(msystem.TextLoad(422), TestGame.Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(new[] { "1", "3", "8", "13", "20" }, Load.LoadStringArray("HOUSELIST"));
+			Assert.Equal("Garden Folk", TestGame.Text("House_Main(Clone)/obj_build/house0/label_group"));
+			Assert.Equal("Sunny Folk", TestGame.Text("House_Main(Clone)/obj_build/house1/label_group"));
+			Assert.Null(GameObject.Find("House_Main(Clone)/obj_build/house5")); // five houses laid out
+		}
+
+		[Fact]
 		public void TheMixHouseFurnishesTheBlocksOfHeldMixMandrakes()
 		{
 			Player("DispMix", u => u.Mandrakes[GameServer.User.MandrakeKey(2, 1)] = 1);
