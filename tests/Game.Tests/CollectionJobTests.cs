@@ -48,9 +48,14 @@ namespace Game.Tests
 				got += m.Value;
 			}
 			Assert.Equal(1, got);
-			Assert.True(user.CoolTimes[4].End > DateTime.Now.AddMinutes(50));
-			Assert.True(DateTime.Parse(msystem.LoadCoolTime(4)[2]) > DateTime.Now.AddMinutes(50));
 			Assert.Equal(msystem.TextLoad(356), TestGame.Text("NewFind_Mandrake(Clone)/Object_info_name"));
+
+			// The setting is read as minutes: the server holds that long, and the reopened panel counts it down.
+			TimeSpan held = user.CoolTimes[4].End - DateTime.Now;
+			Assert.InRange(held.TotalMinutes, msystem.SettingLoad("combine_gacha_cooltime").ToInt() - 1, msystem.SettingLoad("combine_gacha_cooltime").ToInt());
+			TestGame.RunUntil(() => !string.IsNullOrEmpty(TestGame.Text("Combine_Panel(Clone)/Label_gacha1_time")));
+			string countdown = string.Format(msystem.TextLoad(359), (int)held.TotalHours, held.Minutes, held.Seconds);
+			Assert.StartsWith(countdown.Substring(0, countdown.LastIndexOf(' ')), TestGame.Text("Combine_Panel(Clone)/Label_gacha1_time")); // hours and minutes; the seconds run on
 		}
 
 		[Fact]
