@@ -216,7 +216,7 @@ namespace Game.Tests
 
 			Assert.Equal("1", GameObject.Find("Menu_Panel(Clone)/mail_badge/label_mail_count").GetComponent<tk2dTextMesh>().text);
 			Assert.Equal(msystem.TextLoad(66), TestGame.Text("Menu_Panel(Clone)/Menu_account/Menu_Label"));
-			Assert.False(GameObject.Find("Menu_Panel(Clone)").transform.Find("Menu_Adpopcorn").gameObject.activeSelf);
+			Assert.True(GameObject.Find("Menu_Panel(Clone)").transform.Find("Menu_Adpopcorn").gameObject.activeSelf);
 		}
 
 		[Fact]
