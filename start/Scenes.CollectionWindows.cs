@@ -96,7 +96,7 @@ namespace GameStart
 
 			CollectionBook_Story story = Window<CollectionBook_Story>("CollectionBook_Story");
 			for (int i = 0; i <= 1; i++) Child(Child(story.CategoriMenu, i.ToString()), "select");
-			for (int r = 0; r < 4; r++)
+			for (int r = 0; r < 8; r++)
 			{
 				GameObject row = Child(story.grid_List.gameObject, "row" + r);
 				Label(Child(row, "title"));
