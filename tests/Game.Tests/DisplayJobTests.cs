@@ -150,7 +150,7 @@ namespace Game.Tests
 		[Fact]
 		public void AHolderOfTwentySeedKindsSavesFiveHousesThroughTheEditButton()
 		{
-			Player("DispFive", u =>
+			TestGame.Player("DispFive", u =>
 			{
 				foreach (int seed in new int[] { 1, 2 }) u.Mandrakes[GameServer.User.MandrakeKey(0, seed * 3 - 2)] = 1;
 				for (int mandrake = 7; mandrake <= 24; mandrake++) u.Mandrakes[GameServer.User.MandrakeKey(0, mandrake)] = 1; // seeds 3-20 grow one each
@@ -164,9 +164,9 @@ namespace Game.Tests
 				TestGame.Tap("House_Edit(Clone) SeedListTouch House_Edit(Clone)/grid_List/" + seed + "/ngui", "House_Edit(Clone) HouseIn");
 			}
 			TestGame.Tap("House_Edit(Clone) HouseListTouch House_Edit(Clone)/GridSetHouse/0/ngui", "House_Edit(Clone) HouseMoveDown", "House_Edit(Clone) HouseConfigConfirm");
-			TestGame.RunUntil(() => TestGame.ShownWin("House_Main") && GameObject.Find("Loading(Clone)") == null);
+			TestGame.RunUntil(() => TestGame.ShownWin("House_Main") && TestGame.Loaded());
 
-			Assert.Equal(msystem.TextLoad(422), TestGame.Text("Alert_Win(Clone)/Label_Content"));
+			Assert.Equal(msystem.TextLoad(422), TestGame.AlertText());
 			Assert.Equal(new[] { "1", "3", "8", "13", "20" }, Load.LoadStringArray("HOUSELIST"));
 			Assert.Equal("Garden Folk", TestGame.Text("House_Main(Clone)/obj_build/house0/label_group"));
 			Assert.Equal("Sunny Folk", TestGame.Text("House_Main(Clone)/obj_build/house1/label_group"));
