@@ -1,6 +1,7 @@
 // The start: the account, friend, mail, menu, option and help windows, built once as their prefabs would hold them, and the steps of their missing graphs.
 using System;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 namespace GameStart
 {
@@ -35,6 +36,15 @@ namespace GameStart
 			PlayMakerFSM.AddEventHandler("Account_ResetPass(Clone)", "ShowWin", fsm => Show(fsm, "LoginSyderex, ChangePass, ConfirmAnswer, ResetPassword, CloseWin; "
 				+ "type: Account_ResetPass(Clone)/Step_1_Login/input_userid (input_userpw), Step_2_Answer/input_answer, Step_3_Reset/input_resetpw1 (input_resetpw2) Insert <text>"));
 			PlayMakerFSM.AddEventHandler("Moonbangoo_Result", "show", fsm => Show(fsm, "-"));
+			// The loading tip's graph: "next" waits the tip's time (its "wait" variable), then shows the next tip; "start_voice" shows the next one at once.
+			PlayMakerFSM.AddEventHandler("tipPanel", "next", fsm => fsm.StartCoroutine(Wait(fsm, fsm.Fsm.Variables.GetFsmFloat("wait").Value, () => fsm.SendMessage("ShowTip"))));
+			PlayMakerFSM.AddEventHandler("tipPanel", "start_voice", fsm => fsm.SendMessage("ShowTip"));
+			// The privacy agreement's agree button: the agreed version is saved where title_main reads it (Load.LoadString("PrivacyAgreed")), then the window closes.
+			PlayMakerFSM.AddEventHandler("Privacy(Clone)", "agree", fsm =>
+			{
+				Save.SaveString("PrivacyAgreed", msystem.SettingLoad("privacy_ver"));
+				Object.Destroy(fsm.gameObject);
+			});
 		}
 
 		/// <summary>The window prefabs on the garden's sceneControl, and the back key.</summary>
@@ -129,7 +139,10 @@ namespace GameStart
 		/// <summary>The title's account and privacy windows, and its tip line.</summary>
 		static void SocialTitle(title_main title)
 		{
-			title.PrivacyObj = Prefab("Privacy");
+			// The privacy agreement holds its text and an agree button; it prints itself when it starts.
+			title.PrivacyObj = Prefab("Privacy", typeof(PlayMakerFSM), typeof(ShowOnStart));
+			Label(Child(title.PrivacyObj, "Label_Content"))._privateProperties.text = "Please read and agree to the privacy policy and the terms of use to play.";
+			title.PrivacyObj.GetComponent<ShowOnStart>().buttons = "SendEvent agree";
 			title.Obj_Account_Login = AccountMainPrefab();
 			title.tipPanel.AddComponent<PlayMakerFSM>();
 			Label(title.tipPanel);

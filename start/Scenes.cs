@@ -1,5 +1,6 @@
 // The start: what Unity would do with the missing scenes. Builds each scene's named objects, bare placeholders for dereferenced inspector fields, and the few FSM steps boot needs.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -172,6 +173,14 @@ namespace GameStart
 				f.SetValue(c, type == typeof(GameObject) ? (object)child : made);
 			}
 			return c;
+		}
+
+		/// <summary>A graph's wait state: after the seconds, then() runs, unless another event has moved the graph on meanwhile.</summary>
+		static IEnumerator Wait(PlayMakerFSM fsm, float seconds, Action then)
+		{
+			int events = fsm.Fsm.Events.Count;
+			yield return new WaitForSeconds(seconds);
+			if (fsm.Fsm.Events.Count == events) then();
 		}
 
 		static AudioClip[] Clips(string name, int count)
