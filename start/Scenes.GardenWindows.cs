@@ -34,14 +34,28 @@ namespace GameStart
 				Transform shop = fsm.transform.parent;
 				if (shop != null && shop.name == "Shop_PotList(Clone)" && shop.GetComponent<PlayMakerFSM>().Fsm.Events.Contains("show_win")) Show(fsm, "Shop_PotList(Clone)/Object_Detail_view BuyItem");
 			});
-			// A ladybug's graph asks it where to appear (tap SetPos); "next" after that is the bug out, "back" is the bug staying away.
+			// A ladybug's graph: it waits its delay_time, then asks the bug where to appear (SetPos); "back" (resting or unlucky) waits again,
+			// a later "next" is the bug out at pos_x, pos_y until it is touched; "hide" (caught) takes it off and waits again.
 			foreach (string bug in new string[] { "Garden_Ladybug_S(Clone)", "Garden_Ladybug_B(Clone)" })
 			{
+				Action<PlayMakerFSM> wait = fsm => fsm.StartCoroutine(Wait(fsm, fsm.Fsm.Variables.GetFsmFloat("delay_time").Value, () => fsm.SendMessage("SetPos")));
 				PlayMakerFSM.AddEventHandler(bug, "next", fsm =>
 				{
-					if (fsm.Fsm.Events.Count > 1) Debug.Log("[" + bug + "] out  [buttons: Garden_Item/" + bug + " Touched]");
+					if (fsm.Fsm.Events.Count == 1)
+					{
+						wait(fsm);
+						return;
+					}
+					fsm.transform.localPosition = new Vector3(fsm.Fsm.Variables.GetFsmFloat("pos_x").Value, fsm.Fsm.Variables.GetFsmFloat("pos_y").Value, 0f);
+					fsm.SendMessage("ShowSpider");
+					Debug.Log("[" + bug + "] out  [buttons: Garden_Item/" + bug + " Touched]");
 				});
-				PlayMakerFSM.AddEventHandler(bug, "back", fsm => Debug.Log("[" + bug + "] stays away (resting or unlucky)  [buttons: Garden_Item/" + bug + " SetPos]"));
+				PlayMakerFSM.AddEventHandler(bug, "back", wait);
+				PlayMakerFSM.AddEventHandler(bug, "hide", fsm =>
+				{
+					fsm.transform.localPosition = new Vector3(-1000f, -800f, 0f);
+					wait(fsm);
+				});
 			}
 		}
 

@@ -29,7 +29,7 @@ public class tk2dBaseSprite : MonoBehaviour
 
 	// The callers never check the result and later read CurrentSprite.name back (the pot and
 	// sprinkler skins), so a name the collection (the data's placeholder) lacks is still taken:
-	// it is logged, kept as the current sprite, and the call answers false as tk2d does.
+	// it is logged (once while it stays the current one), kept as the current sprite, and the call answers false as tk2d does.
 	public bool SetSprite(tk2dSpriteCollectionData newCollection, string spriteName)
 	{
 		collection = newCollection;
@@ -40,7 +40,7 @@ public class tk2dBaseSprite : MonoBehaviour
 			current = newCollection.GetDefinition(id);
 			return true;
 		}
-		Debug.Log("SetSprite - Sprite not found in collection: " + spriteName + " (kept by name)");
+		if (current == null || current.name != spriteName) Debug.Log("SetSprite - Sprite not found in collection: " + spriteName + " (kept by name)");
 		spriteId = -1;
 		current = new tk2dSpriteDefinition { name = spriteName };
 		return false;

@@ -293,8 +293,10 @@ namespace Game.Tests
 			TestGame.ToGarden();
 			const string bug = "Garden_Item/Garden_Ladybug_S(Clone)";
 
-			// The bug's graph asks it where to appear; it shows itself with its table chance ("next"), else goes back.
-			do TestGame.Tap(bug + " SetPos"); while (Fsm(bug).LastEvent != "next");
+			// The bug's graph waits its delay_time and asks it where to appear, until it comes out with its table chance (a clock of a second a frame).
+			EngineHost.FixedTimeStep = 1;
+			TestGame.RunUntil(() => Fsm(bug).Events.Count > 1 && Fsm(bug).LastEvent == "next");
+			EngineHost.FixedTimeStep = 0;
 			TestGame.Tap(bug + " Touched");
 			TestGame.RunUntil(() => msystem.LoadUserData()[1] == 1010);
 
