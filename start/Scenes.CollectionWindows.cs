@@ -35,7 +35,7 @@ namespace GameStart
 				{ "Tamhum_Gogo", "TamhumCancel, TamhumNowComplete, TamhumCompleteTouched, TouchedChara Tamhum_Gogo(Clone)/<1-5>, CloseFriend, ShowFriendAvataInfo" },
 				{ "Tamhum_Goguma", "TouchStartSelect Tamhum_Goguma(Clone)/MandrakeGrid/<n>/button_use/hit, TouchReStartSelect Tamhum_Goguma(Clone)/MandrakeGrid/<n>/button_reuse/hit, CloseWin" },
 				{ "Tamhum_Goguma_Result", "ShowResult, CloseWin" },
-				{ "Select_Friend", "ConfirmSelect, CloseWin; obj_Grid/slot<n> ShowFriendAvataInfo" },
+				{ "Select_Friend", "ConfirmSelect, CloseWin; obj_Grid/slot<n> ShowFriendAvataInfo, obj_Grid/slot<n>/check OnClick (ticks the friend to take along, or unticks)" },
 				{ "Mandrake_Info", "CloseWin" }, { "CollectionReward_Info", "CloseWin" } };
 			for (int i = 0; i < windows.GetLength(0); i++) ShowOn(windows[i, 0] + "(Clone)", windows[i, 1]);
 
@@ -335,7 +335,9 @@ namespace GameStart
 				Child(slot, "value_m_count", typeof(tk2dTextMesh));
 				Child(slot, "value_time", typeof(tk2dTextMesh));
 				Child(slot, "icon_time_bonus");
-				Child(slot, "check", typeof(UIToggle));
+				ButtonMessage check = Child(slot, "check", typeof(UIToggle)).AddComponent<ButtonMessage>();
+				check.target = slot;
+				check.functionName = "Select_Slot";
 				Badges(slot);
 			}
 			return select.gameObject;

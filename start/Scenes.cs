@@ -401,4 +401,16 @@ namespace GameStart
 			Scenes.Show(this, buttons);
 		}
 	}
+
+	/// <summary>A button's message as NGUI's UIButtonMessage sends it: a tap (OnClick) sends functionName to the target with the button itself.</summary>
+	public class ButtonMessage : MonoBehaviour
+	{
+		public GameObject target;
+		public string functionName;
+
+		void OnClick()
+		{
+			target.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
+		}
+	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UIToggle, UIProgressBar, UISlider and UIScrollBar: headless, they keep their values (toggles of one group switch each other off).
+// Stand-in for NGUI's UIToggle, UIProgressBar, UISlider and UIScrollBar: headless, they keep their values (toggles of one group switch each other off; a tap, OnClick, flips a toggle).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -25,6 +25,12 @@ public class UIToggle : UIWidgetContainer
 	void OnEnable() { if (!list.Contains(this)) list.Add(this); }
 
 	void OnDisable() { list.Remove(this); }
+
+	// A tap (NGUI sends OnClick to the touched collider's object) flips the toggle.
+	void OnClick()
+	{
+		if (enabled) value = !value;
+	}
 
 	void Start()
 	{

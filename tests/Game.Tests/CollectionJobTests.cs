@@ -127,9 +127,14 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void StartingAnExplorationAloneTakesItsPriceAndRunsOnTheServer()
+		public void StartingAnExplorationWithAFriendTakesItsPriceAndRunsOnTheServerWithTheHelper()
 		{
-			GameServer.User user = Player("ColTrip", null);
+			GameServer.User friend = TestGame.Server.World.NewUser(0, null);
+			GameServer.User user = Player("ColTrip", u =>
+			{
+				friend.Friends.Add(u.Uuid);
+				u.Friends.Add(friend.Uuid);
+			});
 			int money = msystem.LoadUserData()[1];
 			OpenTamhumMain();
 
@@ -138,10 +143,11 @@ namespace Game.Tests
 			Assert.Equal("Walk to the Pond", TestGame.Text("Tamhum_List(Clone)/grid_List/slot0/Label_title"));
 			TestGame.Tap("Tamhum_List(Clone)/grid_List/slot0 TamhumStart");
 			TestGame.RunUntil(() => TestGame.ShownWin("Select_Friend"));
-			TestGame.Tap("Select_Friend(Clone) ConfirmSelect", "Confirm_Win(Clone) Confirm");
+			TestGame.Tap("Select_Friend(Clone)/obj_Grid/slot1/check OnClick", "Select_Friend(Clone) ConfirmSelect", "Confirm_Win(Clone) Confirm");
 			TestGame.RunUntil(() => user.Running != null && msystem.LoadUserData()[1] != money);
 
 			Assert.Equal(1, user.Running.ExploreId);
+			Assert.Equal(new string[] { friend.Uuid }, user.Running.Helpers);
 			Assert.Equal(money - 50, msystem.LoadUserData()[1]);
 			Assert.Equal(user.Money, msystem.LoadUserData()[1]);
 		}
