@@ -32,11 +32,10 @@ namespace GameStart
 				{ "House_Info_Mix", "CloseWin; Object_Mand_Grid/<n> ShowDetail" },
 				{ "Tamhum_Main", "TouchedArea Tamhum_Main(Clone)/area_list/<area id>" },
 				{ "Tamhum_List", "CloseWin; grid_List/slot<n> TamhumStart" },
-				{ "Tamhum_Gogo", "TamhumCancel, TamhumNowComplete, TamhumCompleteTouched, TouchedChara Tamhum_Gogo(Clone)/<1-5>, CloseFriend, ShowFriendAvataInfo" },
+				{ "Tamhum_Gogo", "TamhumCancel, TamhumNowComplete, TamhumCompleteTouched, TouchedChara Tamhum_Gogo(Clone)/<1-5> (a helper: then ShowFriendAvataInfo, CloseFriend)" },
 				{ "Tamhum_Goguma", "TouchStartSelect Tamhum_Goguma(Clone)/MandrakeGrid/<n>/button_use/hit, TouchReStartSelect Tamhum_Goguma(Clone)/MandrakeGrid/<n>/button_reuse/hit, CloseWin" },
 				{ "Tamhum_Goguma_Result", "ShowResult, CloseWin" },
-				{ "Select_Friend", "ConfirmSelect, CloseWin; obj_Grid/slot<n> ShowFriendAvataInfo, obj_Grid/slot<n>/check OnClick (ticks the friend to take along, or unticks)" },
-				{ "Mandrake_Info", "CloseWin" }, { "CollectionReward_Info", "CloseWin" } };
+				{ "Select_Friend", "ConfirmSelect, CloseWin; obj_Grid/slot<n> ShowFriendAvataInfo, obj_Grid/slot<n>/check OnClick (ticks the friend to take along, or unticks)" } };
 			for (int i = 0; i < windows.GetLength(0); i++) ShowOn(windows[i, 0] + "(Clone)", windows[i, 1]);
 
 			// The bottom menu's tabs: "main_bottom SendEvent menu1" (the garden), "main_bottom SendEvent menu4" (the house).
@@ -65,8 +64,7 @@ namespace GameStart
 			}
 			string[] closed = { "CollectionBook_Mand", "CollectionBook_Illust", "CollectionBook_Story", "CollectionReward_Panel", "DetailMandrake",
 				"DetailMandrakeMix", "DetailIllust", "Combine_Inven", "Material_Combine", "Material_Sell", "Combine_Info", "House_Info",
-				"House_Info_Mix", "House_Edit", "Tamhum_List", "Tamhum_Goguma", "Tamhum_Goguma_Result", "Mandrake_Info",
-				"CollectionReward_Info", "Select_Friend", "Fx_Box", "Fx_Coin" };
+				"House_Info_Mix", "House_Edit", "Tamhum_List", "Tamhum_Goguma", "Tamhum_Goguma_Result", "Select_Friend", "Fx_Box", "Fx_Coin" };
 			foreach (string name in closed)
 			{
 				PlayMakerFSM.AddEventHandler(name + "(Clone)", name.StartsWith("Fx_") ? "start_move" : "close_win", fsm => Object.Destroy(fsm.gameObject));
@@ -131,11 +129,15 @@ namespace GameStart
 
 			scene.obj_StoryPanel = StoryPanelPrefab();
 
-			Story_SubStory sub = Fields(Prefab("SubStory").AddComponent<Story_SubStory>(), "obj_Title", "lbl_Title", "btn_Start", "btn_ContentPlay",
+			// The sub-story, its lines and its end print themselves as they show.
+			Story_SubStory sub = Fields(Prefab("SubStory", typeof(ShowOnStart)).AddComponent<Story_SubStory>(), "obj_Title", "lbl_Title", "btn_Start", "btn_ContentPlay",
 				"btn_ContentEnd", "Content_Panel", "GridContent");
-			sub.set_Content = Fields(Prefab("SubStoryLine").AddComponent<Story_SubStoryContent>(), "TypeTalk", "TypeMsg", "MandIcon", "Emoticon",
+			sub.set_Content = Fields(Prefab("SubStoryLine", typeof(ShowOnStart)).AddComponent<Story_SubStoryContent>(), "TypeTalk", "TypeMsg", "MandIcon", "Emoticon",
 				"TalkBox", "MandName", "MandTalk", "MsgText").gameObject;
-			sub.set_ContentEnd = Prefab("SubStoryEnd");
+			sub.set_ContentEnd = Prefab("SubStoryEnd", typeof(ShowOnStart));
+			sub.GetComponent<ShowOnStart>().buttons = "OnClickStartStory, OnClick_Skip";
+			sub.set_Content.GetComponent<ShowOnStart>().buttons = "SubStory(Clone) OnClick_NextLine (a line that waits for a touch), OnClick_Skip";
+			sub.set_ContentEnd.GetComponent<ShowOnStart>().buttons = "SubStory(Clone) CloseWindow";
 			scene.obj_SubStory = sub.gameObject;
 
 			// ---- combining and materials ----
@@ -143,6 +145,11 @@ namespace GameStart
 			combine_main main = AllFields(combine.AddComponent<combine_main>());
 			foreach (string button in new string[] { "Gacha_1", "Gacha_2", "Ticket_B", "Ticket_S" }) Child(main.Panel_Main, button);
 			AllFields(combine.AddComponent<combine_open>());
+			// Locked, the panel prints itself when its unlock part shows (after the open condition is checked).
+			main.Panel_Unlock.SetActive(false);
+			ShowOnStart locked = main.Panel_Unlock.AddComponent<ShowOnStart>();
+			locked.window = combine;
+			locked.buttons = "OpenCombineSystem (offered once enough illustrations are found)";
 			combine_list list = AllFields(combine.AddComponent<combine_list>());
 			list.DragPanel.horizontalScrollBar = Child(list.DragPanel.gameObject, "Scroll_Bar_CombinePanel").AddComponent<UIScrollBar>();
 			for (int i = 0; i < 2; i++)
@@ -221,6 +228,8 @@ namespace GameStart
 			scene.obj_HouseInfoMix = mixInfo.gameObject;
 
 			House_EditPanel edit = Window<House_EditPanel>("House_Edit");
+			edit.gameObject.AddComponent<ShowOnStart>().buttons = "SeedListTouch House_Edit(Clone)/grid_List/<seed item id>/ngui, HouseListTouch House_Edit(Clone)/GridSetHouse/<n>/ngui, "
+				+ "HouseIn, HouseOut, HouseMoveUp, HouseMoveDown, HouseConfigConfirm, CloseWin";
 			edit.SeedListGrid = edit.grid_List.gameObject;
 			for (int i = 0; i < 3; i++)
 			{

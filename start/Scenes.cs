@@ -31,7 +31,7 @@ namespace GameStart
 			string[,] windows = {
 				{ "Alert_Win", "CloseWin" }, { "Text_Win", "CloseWin" }, { "Confirm_Win", "Confirm, CloseWin" }, { "Confirm_Win2", "Confirm, Confirm2, CloseWin" },
 				{ "Confirm_Money", "Confirm, CloseWin" }, { "Game_Exit", "Confirm, Confirm2, CloseWin" }, { "Server_State", "CloseWin" },
-				{ "Tutorial_Win", "DetailNext" }, { "Notification_Win", "-" }, { "Notification_Win2", "-" }, { "Notice_Win", "CloseWin" },
+				{ "Tutorial_Win", "DetailNext" }, { "Friend_AvataInfo", "CloseWin" }, { "Mandrake_Info", "CloseWin" }, { "CollectionReward_Info", "CloseWin" }, { "Notification_Win", "-" }, { "Notification_Win2", "-" }, { "Notice_Win", "CloseWin" },
 				{ "NickName", "Check_NickName, Start_Guest, CloseWin; type: NickName(Clone)/inputnickPanel Insert <name>" },
 				{ "Input_Win", "Confirm, CloseWin; type: Input_Win(Clone)/inputPanel Insert <text>" },
 				{ "Account_CreateAccount", "RegistAccount, CloseWin; type: Account_CreateAccount(Clone)/input_userid (input_resetpw1, input_resetpw2, input_question, input_answer, input_answer2) Insert <text>" } };
@@ -378,7 +378,8 @@ namespace GameStart
 
 		static GameObject DailyRewardPrefab()
 		{
-			daily_reward_main daily = Fields(Prefab("DailyReward_Panel").AddComponent<daily_reward_main>(), "grid", "msg:text", "ok_btn");
+			daily_reward_main daily = Fields(Prefab("DailyReward_Panel", typeof(ShowOnStart)).AddComponent<daily_reward_main>(), "grid", "msg:text", "ok_btn");
+			daily.GetComponent<ShowOnStart>().buttons = "GetRewardItem, then SetDailyReward";
 			for (int i = 1; i <= 7; i++)
 			{
 				GameObject day = Child(daily.grid, "day_" + i);
@@ -391,14 +392,16 @@ namespace GameStart
 		}
 	}
 
-	/// <summary>A window whose graph prints it when it starts, where its script sends the graph no show event (the main menu, the tutorial's focus marker).</summary>
+	/// <summary>A window whose graph prints it when it starts, where its script sends the graph no show event (the main menu, the tutorial's focus marker);
+	/// on a part that shows later, it prints the window (window) when that part first shows.</summary>
 	public class ShowOnStart : MonoBehaviour
 	{
 		public string buttons;
+		public GameObject window;
 
 		void Start()
 		{
-			Scenes.Show(this, buttons);
+			Scenes.Show(window != null ? window.transform : transform, buttons);
 		}
 	}
 
