@@ -31,11 +31,16 @@ namespace GameStart
 			string[,] windows = {
 				{ "Alert_Win", "CloseWin" }, { "Text_Win", "CloseWin" }, { "Confirm_Win", "Confirm, CloseWin" }, { "Confirm_Win2", "Confirm, Confirm2, CloseWin" },
 				{ "Confirm_Money", "Confirm, CloseWin" }, { "Game_Exit", "Confirm, Confirm2, CloseWin" }, { "Server_State", "CloseWin" },
-				{ "Tutorial_Win", "DetailNext" }, { "Friend_AvataInfo", "CloseWin" }, { "Mandrake_Info", "CloseWin" }, { "CollectionReward_Info", "CloseWin" }, { "Notification_Win", "-" }, { "Notification_Win2", "-" }, { "Notice_Win", "CloseWin" },
-				{ "NickName", "Check_NickName, Start_Guest, CloseWin; type: NickName(Clone)/inputnickPanel Insert <name>" },
+				{ "Tutorial_Win", "DetailNext" }, { "Notification_Win", "-" }, { "Notification_Win2", "-" },
+				{ "Friend_AvataInfo", "CloseWin" }, { "Mandrake_Info", "CloseWin" }, { "CollectionReward_Info", "CloseWin" },
+				{ "NickName", "Check_NickName, Start_Guest, Start_Syderex, Start_Facebook, CloseWin; type: NickName(Clone)/inputnickPanel Insert <name>" },
 				{ "Input_Win", "Confirm, CloseWin; type: Input_Win(Clone)/inputPanel Insert <text>" },
 				{ "Account_CreateAccount", "RegistAccount, CloseWin; type: Account_CreateAccount(Clone)/input_userid (input_resetpw1, input_resetpw2, input_question, input_answer, input_answer2) Insert <text>" } };
 			Windows(windows);
+			// The title notice: a page, its link button when the page has a link, the next page and "not today".
+			PlayMakerFSM.AddEventHandler("Notice_Win(Clone)", "show_win", fsm => Show(fsm, (fsm.GetComponent<title_notice>().notice_view_btn.activeSelf ? "LinkNoticeBtn, " : "")
+				+ "NextLoadNotice, notToday, CloseWin"));
+			PlayMakerFSM.AddEventHandler("Notice_Win(Clone)", "close_win", fsm => Object.Destroy(fsm.gameObject));
 
 			GardenSteps();
 			CollectionSteps();
