@@ -27,6 +27,9 @@ namespace GameStart
 			PlayMakerFSM.AddEventHandler("AppConfigration", "show", fsm => Application.LoadLevelAsync("1_update"));
 			PlayMakerFSM.AddEventHandler("title_main", "ShowLoginBtn", fsm => fsm.SendMessage("ShowStartBtn"));
 			PlayMakerFSM.AddEventHandler("GameStart_User", "Show", fsm => Debug.Log("[title] start button shown (tap: TitlePanel GameStart)"));
+			// The title graph puts the downloaded illustration that the player chose (TITLEILLUST) on the title, or keeps the default art.
+			PlayMakerFSM.AddEventHandler("title_main", "set_texture", fsm => Debug.Log("[title] illustration " + Load.LoadInt("TITLEILLUST") + " shown"));
+			PlayMakerFSM.AddEventHandler("title_main", "del_texture", fsm => Debug.Log("[title] the default title art shown"));
 			// Windows: showing one prints its texts and its buttons (the tap lines); closing one removes it (the graph's close ends in Destroy).
 			string[,] windows = {
 				{ "Alert_Win", "CloseWin" }, { "Text_Win", "CloseWin" }, { "Confirm_Win", "Confirm, CloseWin" }, { "Confirm_Win2", "Confirm, Confirm2, CloseWin" },
@@ -301,6 +304,7 @@ namespace GameStart
 			nick.CreateSyderexAccount = create.gameObject;
 			Root("TitlePanel").AddComponent<title_gamestart>().obj_NickName = nick.gameObject;
 			Root("GameStart_User", typeof(PlayMakerFSM));
+			Root("android_backkey").AddComponent<android_backkey>().now_title = true;
 			SocialTitle(title);
 			Activate();
 		}
