@@ -145,7 +145,8 @@ namespace GameStart
 			combine_main main = AllFields(combine.AddComponent<combine_main>());
 			foreach (string button in new string[] { "Gacha_1", "Gacha_2", "Ticket_B", "Ticket_S" }) Child(main.Panel_Main, button);
 			AllFields(combine.AddComponent<combine_open>());
-			// Locked, the panel prints itself when its unlock part shows (after the open condition is checked).
+			// Both parts start hidden until the script picks one; locked, the panel prints itself when its unlock part shows (after the open condition is checked).
+			main.Panel_Main.SetActive(false);
 			main.Panel_Unlock.SetActive(false);
 			ShowOnStart locked = main.Panel_Unlock.AddComponent<ShowOnStart>();
 			locked.window = combine;

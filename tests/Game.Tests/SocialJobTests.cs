@@ -504,7 +504,7 @@ namespace Game.Tests
 			TestGame.NewPlayer("Noticer");
 			TestGame.Restart();
 			TestGame.BootToTitle();
-			TestGame.RunUntil(() => TestGame.Shown("Notice_Win"));
+			TestGame.RunUntil(() => TestGame.ShownWin("Notice_Win"));
 			TestGame.Tap("Notice_Win(Clone) notToday", "Notice_Win(Clone) CloseWin", "TitlePanel GameStart");
 			TestGame.RunUntil(() => EngineHost.CurrentScene == "4_main" && GameObject.Find("main_top") != null);
 			Assert.Equal(System.DateTime.Today.ToString(), msystem.LoadLocal_String("NoToday1", "0"));
