@@ -32,11 +32,10 @@ namespace GameStart
 				{ "House_Info_Mix", "CloseWin; Object_Mand_Grid/<n> ShowDetail" },
 				{ "Tamhum_Main", "TouchedArea Tamhum_Main(Clone)/area_list/<area id>" },
 				{ "Tamhum_List", "CloseWin; grid_List/slot<n> TamhumStart" },
-				{ "Tamhum_Gogo", "TamhumCancel, TamhumNowComplete, TamhumCompleteTouched, TouchedChara Tamhum_Gogo(Clone)/<1-5>, CloseFriend, ShowFriendAvataInfo" },
+				{ "Tamhum_Gogo", "TamhumCancel, TamhumNowComplete, TamhumCompleteTouched, TouchedChara Tamhum_Gogo(Clone)/<1-5> (a helper: then ShowFriendAvataInfo, CloseFriend)" },
 				{ "Tamhum_Goguma", "TouchStartSelect Tamhum_Goguma(Clone)/MandrakeGrid/<n>/button_use/hit, TouchReStartSelect Tamhum_Goguma(Clone)/MandrakeGrid/<n>/button_reuse/hit, CloseWin" },
 				{ "Tamhum_Goguma_Result", "ShowResult, CloseWin" },
-				{ "Select_Friend", "ConfirmSelect, CloseWin; obj_Grid/slot<n> ShowFriendAvataInfo" },
-				{ "Mandrake_Info", "CloseWin" }, { "CollectionReward_Info", "CloseWin" } };
+				{ "Select_Friend", "ConfirmSelect, CloseWin; obj_Grid/slot<n> ShowFriendAvataInfo, obj_Grid/slot<n>/check OnClick (ticks the friend to take along, or unticks)" } };
 			Windows(windows);
 
 			// The bottom menu's tabs: "main_bottom SendEvent menu1" (the garden), "main_bottom SendEvent menu4" (the house).
@@ -132,11 +131,15 @@ namespace GameStart
 
 			scene.obj_StoryPanel = StoryPanelPrefab();
 
-			Story_SubStory sub = Fields(Prefab("SubStory").AddComponent<Story_SubStory>(), "obj_Title", "lbl_Title", "btn_Start", "btn_ContentPlay",
+			// The sub-story, its lines and its end print themselves as they show.
+			Story_SubStory sub = Fields(Prefab("SubStory", typeof(ShowOnStart)).AddComponent<Story_SubStory>(), "obj_Title", "lbl_Title", "btn_Start", "btn_ContentPlay",
 				"btn_ContentEnd", "Content_Panel", "GridContent");
-			sub.set_Content = Fields(Prefab("SubStoryLine").AddComponent<Story_SubStoryContent>(), "TypeTalk", "TypeMsg", "MandIcon", "Emoticon",
+			sub.set_Content = Fields(Prefab("SubStoryLine", typeof(ShowOnStart)).AddComponent<Story_SubStoryContent>(), "TypeTalk", "TypeMsg", "MandIcon", "Emoticon",
 				"TalkBox", "MandName", "MandTalk", "MsgText").gameObject;
-			sub.set_ContentEnd = Prefab("SubStoryEnd");
+			sub.set_ContentEnd = Prefab("SubStoryEnd", typeof(ShowOnStart));
+			sub.GetComponent<ShowOnStart>().buttons = "OnClickStartStory, OnClick_Skip";
+			sub.set_Content.GetComponent<ShowOnStart>().buttons = "SubStory(Clone) OnClick_NextLine (a line that waits for a touch), OnClick_Skip";
+			sub.set_ContentEnd.GetComponent<ShowOnStart>().buttons = "SubStory(Clone) CloseWindow";
 			scene.obj_SubStory = sub.gameObject;
 
 			// ---- combining and materials ----
@@ -144,6 +147,12 @@ namespace GameStart
 			combine_main main = AllFields(combine.AddComponent<combine_main>());
 			foreach (string button in new string[] { "Gacha_1", "Gacha_2", "Ticket_B", "Ticket_S" }) Child(main.Panel_Main, button);
 			AllFields(combine.AddComponent<combine_open>());
+			// Both parts start hidden until the script picks one; locked, the panel prints itself when its unlock part shows (after the open condition is checked).
+			main.Panel_Main.SetActive(false);
+			main.Panel_Unlock.SetActive(false);
+			ShowOnStart locked = main.Panel_Unlock.AddComponent<ShowOnStart>();
+			locked.window = combine;
+			locked.buttons = "OpenCombineSystem (offered once enough illustrations are found)";
 			combine_list list = AllFields(combine.AddComponent<combine_list>());
 			list.DragPanel.horizontalScrollBar = Child(list.DragPanel.gameObject, "Scroll_Bar_CombinePanel").AddComponent<UIScrollBar>();
 			for (int i = 0; i < 2; i++)
@@ -222,6 +231,8 @@ namespace GameStart
 			scene.obj_HouseInfoMix = mixInfo.gameObject;
 
 			House_EditPanel edit = Window<House_EditPanel>("House_Edit");
+			edit.gameObject.AddComponent<ShowOnStart>().buttons = "SeedListTouch House_Edit(Clone)/grid_List/<seed item id>/ngui, HouseListTouch House_Edit(Clone)/GridSetHouse/<n>/ngui, "
+				+ "HouseIn, HouseOut, HouseMoveUp, HouseMoveDown, HouseConfigConfirm, CloseWin";
 			edit.SeedListGrid = edit.grid_List.gameObject;
 			// A slot for each house the list may hold (20) and for each shipped seed kind.
 			for (int i = 0; i < 20; i++)
@@ -337,7 +348,9 @@ namespace GameStart
 				Child(slot, "value_m_count", typeof(tk2dTextMesh));
 				Child(slot, "value_time", typeof(tk2dTextMesh));
 				Child(slot, "icon_time_bonus");
-				Child(slot, "check", typeof(UIToggle));
+				ButtonMessage check = Child(slot, "check", typeof(UIToggle)).AddComponent<ButtonMessage>();
+				check.target = slot;
+				check.functionName = "Select_Slot";
 				Badges(slot);
 			}
 			return select.gameObject;

@@ -1,5 +1,6 @@
 // The start: what Unity would do with the missing scenes. Builds each scene's named objects, bare placeholders for dereferenced inspector fields, and the few FSM steps boot needs.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -26,15 +27,23 @@ namespace GameStart
 			PlayMakerFSM.AddEventHandler("AppConfigration", "show", fsm => Application.LoadLevelAsync("1_update"));
 			PlayMakerFSM.AddEventHandler("title_main", "ShowLoginBtn", fsm => fsm.SendMessage("ShowStartBtn"));
 			PlayMakerFSM.AddEventHandler("GameStart_User", "Show", fsm => Debug.Log("[title] start button shown (tap: TitlePanel GameStart)"));
+			// The title graph puts the downloaded illustration that the player chose (TITLEILLUST) on the title, or keeps the default art.
+			PlayMakerFSM.AddEventHandler("title_main", "set_texture", fsm => Debug.Log("[title] illustration " + Load.LoadInt("TITLEILLUST") + " shown"));
+			PlayMakerFSM.AddEventHandler("title_main", "del_texture", fsm => Debug.Log("[title] the default title art shown"));
 			// Windows: showing one prints its texts and its buttons (the tap lines); closing one removes it (the graph's close ends in Destroy).
 			string[,] windows = {
 				{ "Alert_Win", "CloseWin" }, { "Text_Win", "CloseWin" }, { "Confirm_Win", "Confirm, CloseWin" }, { "Confirm_Win2", "Confirm, Confirm2, CloseWin" },
 				{ "Confirm_Money", "Confirm, CloseWin" }, { "Game_Exit", "Confirm, Confirm2, CloseWin" }, { "Server_State", "CloseWin" },
-				{ "Tutorial_Win", "DetailNext" }, { "Notification_Win", "-" }, { "Notification_Win2", "-" }, { "Notice_Win", "CloseWin" },
-				{ "NickName", "Check_NickName, Start_Guest, CloseWin; type: NickName(Clone)/inputnickPanel Insert <name>" },
+				{ "Tutorial_Win", "DetailNext" }, { "Notification_Win", "-" }, { "Notification_Win2", "-" },
+				{ "Friend_AvataInfo", "CloseWin" }, { "Mandrake_Info", "CloseWin" }, { "CollectionReward_Info", "CloseWin" },
+				{ "NickName", "Check_NickName, Start_Guest, Start_Syderex, Start_Facebook, CloseWin; type: NickName(Clone)/inputnickPanel Insert <name>" },
 				{ "Input_Win", "Confirm, CloseWin; type: Input_Win(Clone)/inputPanel Insert <text>" },
 				{ "Account_CreateAccount", "RegistAccount, CloseWin; type: Account_CreateAccount(Clone)/input_userid (input_resetpw1, input_resetpw2, input_question, input_answer, input_answer2) Insert <text>" } };
 			Windows(windows);
+			// The title notice: a page, its link button when the page has a link, the next page and "not today".
+			PlayMakerFSM.AddEventHandler("Notice_Win(Clone)", "show_win", fsm => Show(fsm, (fsm.GetComponent<title_notice>().notice_view_btn.activeSelf ? "LinkNoticeBtn, " : "")
+				+ "NextLoadNotice, notToday, CloseWin"));
+			PlayMakerFSM.AddEventHandler("Notice_Win(Clone)", "close_win", fsm => Object.Destroy(fsm.gameObject));
 
 			GardenSteps();
 			CollectionSteps();
@@ -174,6 +183,14 @@ namespace GameStart
 			return c;
 		}
 
+		/// <summary>A graph's wait state: after the seconds, then() runs, unless another event has moved the graph on meanwhile.</summary>
+		static IEnumerator Wait(PlayMakerFSM fsm, float seconds, Action then)
+		{
+			int events = fsm.Fsm.Events.Count;
+			yield return new WaitForSeconds(seconds);
+			if (fsm.Fsm.Events.Count == events) then();
+		}
+
 		static AudioClip[] Clips(string name, int count)
 		{
 			AudioClip[] clips = new AudioClip[count];
@@ -287,6 +304,7 @@ namespace GameStart
 			nick.CreateSyderexAccount = create.gameObject;
 			Root("TitlePanel").AddComponent<title_gamestart>().obj_NickName = nick.gameObject;
 			Root("GameStart_User", typeof(PlayMakerFSM));
+			Root("android_backkey").AddComponent<android_backkey>().now_title = true;
 			SocialTitle(title);
 			Activate();
 		}
@@ -369,7 +387,8 @@ namespace GameStart
 
 		static GameObject DailyRewardPrefab()
 		{
-			daily_reward_main daily = Fields(Prefab("DailyReward_Panel").AddComponent<daily_reward_main>(), "grid", "msg:text", "ok_btn");
+			daily_reward_main daily = Fields(Prefab("DailyReward_Panel", typeof(ShowOnStart)).AddComponent<daily_reward_main>(), "grid", "msg:text", "ok_btn");
+			daily.GetComponent<ShowOnStart>().buttons = "GetRewardItem, then SetDailyReward";
 			for (int i = 1; i <= 7; i++)
 			{
 				GameObject day = Child(daily.grid, "day_" + i);
@@ -382,14 +401,28 @@ namespace GameStart
 		}
 	}
 
-	/// <summary>A window whose graph prints it when it starts, where its script sends the graph no show event (the main menu, the tutorial's focus marker).</summary>
+	/// <summary>A window whose graph prints it when it starts, where its script sends the graph no show event (the main menu, the tutorial's focus marker);
+	/// on a part that shows later, it prints the window (window) when that part first shows.</summary>
 	public class ShowOnStart : MonoBehaviour
 	{
 		public string buttons;
+		public GameObject window;
 
 		void Start()
 		{
-			Scenes.Show(this, buttons);
+			Scenes.Show(window != null ? window.transform : transform, buttons);
+		}
+	}
+
+	/// <summary>A button's message as NGUI's UIButtonMessage sends it: a tap (OnClick) sends functionName to the target with the button itself.</summary>
+	public class ButtonMessage : MonoBehaviour
+	{
+		public GameObject target;
+		public string functionName;
+
+		void OnClick()
+		{
+			target.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 }
