@@ -42,6 +42,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ThePrivacyAgreementIsAskedOnTheTitleUntilItIsAgreed()
+		{
+			TestGame.NewDevice();
+			TestGame.BootToTitle();
+			TestGame.RunUntil(() => TestGame.Shown("Privacy"));
+			TestGame.Tap("Privacy(Clone) SendEvent agree");
+			Assert.False(TestGame.Shown("Privacy"));
+
+			TestGame.Restart();
+			EngineHost.LoadScene("0_logo");
+			TestGame.RunUntil(() => GameObject.Find("TitlePanel") != null);
+			TestGame.Tap("TitlePanel GameStart");
+			TestGame.RunUntil(() => TestGame.Shown("NickName"));
+			Assert.False(TestGame.Shown("Privacy"));
+		}
+
+		[Fact]
 		public void AWrongPasswordShowsTheTitlesAlertAndStaysOnTheTitle()
 		{
 			TestGame.NewDevice();
