@@ -1,5 +1,6 @@
 // The start: the account, friend, mail, menu, option and help windows, built once as their prefabs would hold them, and the steps of their missing graphs.
 using System;
+using System.Collections;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -24,18 +25,19 @@ namespace GameStart
 				{ "Friend_ChangeEmoticon", "TouchedItem Friend_ChangeEmoticon(Clone)/obj_Grid/<have|none>=<id>/button, ResetItem, OnClick_PagePrev, OnClick_PageNext, CloseWin" },
 				{ "Moonbangoo", "ChangeSubMenu Moonbangoo(Clone)/badge (emoticon), BuyBadgeItem, ApplyBadgeItem Moonbangoo(Clone)/grid_BadgeItemList/<id>/apply, "
 					+ "BuyEmotionItem Moonbangoo(Clone)/grid_EmoticonItemList/<id>/buyButton, ApplyEmotionItem Moonbangoo(Clone)/grid_EmoticonItemList/<id>/getCheck, CloseWin" },
-				{ "Friend_Invite", "OnInputPublicSerialClicked, OnCopyToClipboardClicked, OnFacebookPostClicked, OnLinePostClicked, OnTwitterPostClicked, OnCloseButtonClicked; "
-					+ "type: Friend_Invite(Clone)/FriendPublicSerialInput Insert <serial>" },
 				{ "Mail_Win", "PagePrev, PageNext, CloseWin; rows: Mail_Win(Clone)/scroll/listObj/<0..9> GetMailBtn" },
 				{ "Menu_Config", "Config_BGM, Config_SE, Config_PUSH, Config_VOICE, Config_VOICE_Confirm, Config_TOWN, DownloadFullVoice, ContactUS, showPrivacy1, showPrivacy2, OpenNotice, "
 					+ "GoToTitle, DeleteAccount, CloseWin" },
 				{ "Menu_Help", "RevivalTutorial, ShowStaff, CloseWin; rows: Menu_Help(Clone)/Obj_List_Grid/<slot_0..> ShowDetail" },
-				{ "Menu_Staff", "CloseWin" },
-				{ "InGame_Notice", "LinkNoticeBtn, CloseWin" } };
+				{ "Menu_Staff", "CloseWin" } };
 			Windows(windows);
-			PlayMakerFSM.AddEventHandler("Account_ResetPass(Clone)", "ShowWin", fsm => Show(fsm, "LoginSyderex, ChangePass, ConfirmAnswer, ResetPassword, CloseWin; "
-				+ "type: Account_ResetPass(Clone)/Step_1_Login/input_userid (input_userpw), Step_2_Answer/input_answer, Step_3_Reset/input_resetpw1 (input_resetpw2) Insert <text>"));
+			PlayMakerFSM.AddEventHandler("Account_ResetPass(Clone)", "ShowWin", fsm => Show(fsm, "LoginSyderex, ChangePass (a forgotten password), CloseWin; "
+				+ "type: Account_ResetPass(Clone)/Step_1_Login/input_userid (input_userpw) Insert <text>"));
 			PlayMakerFSM.AddEventHandler("Moonbangoo_Result", "show", fsm => Show(fsm, "-"));
+			// The invite window shows once the serial and rewards that it asked the server for are in (the loading that it opened has closed).
+			PlayMakerFSM.AddEventHandler("Friend_Invite(Clone)", "show_win", fsm => fsm.StartCoroutine(ShowLoaded(fsm, "OnInputPublicSerialClicked, OnCopyToClipboardClicked, "
+				+ "OnFacebookPostClicked, OnLinePostClicked, OnTwitterPostClicked, OnCloseButtonClicked; type: Friend_Invite(Clone)/FriendPublicSerialInput Insert <the other player's serial>")));
+			PlayMakerFSM.AddEventHandler("Friend_Invite(Clone)", "close_win", fsm => Object.Destroy(fsm.gameObject));
 			// The loading tip's graph: "next" waits the tip's time (its "wait" variable), then shows the next tip; "start_voice" shows the next one at once.
 			PlayMakerFSM.AddEventHandler("tipPanel", "next", fsm => fsm.StartCoroutine(Wait(fsm, fsm.Fsm.Variables.GetFsmFloat("wait").Value, () => fsm.SendMessage("ShowTip"))));
 			PlayMakerFSM.AddEventHandler("tipPanel", "start_voice", fsm => fsm.SendMessage("ShowTip"));
@@ -45,6 +47,12 @@ namespace GameStart
 				Save.SaveString("PrivacyAgreed", msystem.SettingLoad("privacy_ver"));
 				Object.Destroy(fsm.gameObject);
 			});
+		}
+
+		static IEnumerator ShowLoaded(PlayMakerFSM window, string buttons)
+		{
+			do yield return null; while (GameObject.Find("Loading(Clone)") != null);
+			Show(window, buttons);
 		}
 
 		/// <summary>The window prefabs on the garden's sceneControl, and the back key.</summary>
@@ -131,6 +139,7 @@ namespace GameStart
 			scene.obj_StaffInfo = staff;
 			title_notice news = Fields(Prefab("InGame_Notice", typeof(PlayMakerFSM)).AddComponent<title_notice>(), "notice_view_btn", "notoday_check", "text_url_button");
 			news.notoday_check.AddComponent<UIToggle>();
+			news.text_url_button.transform.parent = news.notice_view_btn.transform;
 			scene.obj_InGameNotice = news.gameObject;
 
 			Root("android_backkey", typeof(android_backkey));
@@ -162,6 +171,11 @@ namespace GameStart
 			reset.input_answer = Child(reset.Step_2_Answer, "input_answer").AddComponent<UIInput>();
 			reset.input_resetpw1 = Child(reset.Step_3_Reset, "input_resetpw1").AddComponent<UIInput>();
 			reset.input_resetpw2 = Child(reset.Step_3_Reset, "input_resetpw2").AddComponent<UIInput>();
+			// The password reset's next steps print the window when they show.
+			ShowOnStart answer = reset.Step_2_Answer.AddComponent<ShowOnStart>(), password = reset.Step_3_Reset.AddComponent<ShowOnStart>();
+			answer.window = password.window = reset.gameObject;
+			answer.buttons = "ConfirmAnswer, CloseWin; type: Account_ResetPass(Clone)/Step_2_Answer/input_answer Insert <answer>";
+			password.buttons = "ResetPassword, CloseWin; type: Account_ResetPass(Clone)/Step_3_Reset/input_resetpw1 (input_resetpw2) Insert <password>";
 			main.obj_ChangePass_Panel = reset.gameObject;
 			return main.gameObject;
 		}

@@ -40,10 +40,13 @@ namespace GameStart
 				{ "Input_Win", "Confirm, CloseWin; type: Input_Win(Clone)/inputPanel Insert <text>" },
 				{ "Account_CreateAccount", "RegistAccount, CloseWin; type: Account_CreateAccount(Clone)/input_userid (input_resetpw1, input_resetpw2, input_question, input_answer, input_answer2) Insert <text>" } };
 			Windows(windows);
-			// The title notice: a page, its link button when the page has a link, the next page and "not today".
-			PlayMakerFSM.AddEventHandler("Notice_Win(Clone)", "show_win", fsm => Show(fsm, (fsm.GetComponent<title_notice>().notice_view_btn.activeSelf ? "LinkNoticeBtn, " : "")
-				+ "NextLoadNotice, notToday, CloseWin"));
-			PlayMakerFSM.AddEventHandler("Notice_Win(Clone)", "close_win", fsm => Object.Destroy(fsm.gameObject));
+			// The title's and the menu's notice: a page, its link button when the page has a link, the next page and "not today" (not on the menu's).
+			foreach (string notice in new string[] { "Notice_Win(Clone)", "InGame_Notice(Clone)" })
+			{
+				PlayMakerFSM.AddEventHandler(notice, "show_win", fsm => Show(fsm, (fsm.GetComponent<title_notice>().notice_view_btn.activeSelf ? "LinkNoticeBtn, " : "")
+					+ "NextLoadNotice, " + (fsm.GetComponent<title_notice>().notoday_check.activeSelf ? "notToday, " : "") + "CloseWin"));
+				PlayMakerFSM.AddEventHandler(notice, "close_win", fsm => Object.Destroy(fsm.gameObject));
+			}
 
 			GardenSteps();
 			CollectionSteps();
@@ -76,10 +79,17 @@ namespace GameStart
 			List<string> texts = new List<string>();
 			foreach (Component c in window.GetComponentsInChildren<Component>(true))
 			{
-				string text = LabelText(c);
+				string text = ShownIn(c.transform, window.transform) ? LabelText(c) : null;
 				if (!string.IsNullOrEmpty(text)) texts.Add(text);
 			}
 			Debug.Log("[" + window.gameObject.name + "] " + string.Join(" | ", texts).Replace(Environment.NewLine, " ") + "  [buttons: " + buttons + "]");
+		}
+
+		/// <summary>Whether a part of the window is shown with it: nothing between them is hidden (a row the script has hidden prints nothing).</summary>
+		static bool ShownIn(Transform part, Transform window)
+		{
+			for (; part != window; part = part.parent) if (!part.gameObject.activeSelf) return false;
+			return true;
 		}
 
 		static string LabelText(Component c)
@@ -293,6 +303,7 @@ namespace GameStart
 				"connectServerText", "loginBtn", "tipPanel", "ClientVersionObj", "ContentVersionObj", "gamestartBtn", "gameTitle", "obj_bg",
 				"GRB_Icon", "Button_Moregames", "StartVoiceButton", "ToggleStartVoice");
 			title.NoticePanel = Fields(Prefab("Notice_Win", typeof(PlayMakerFSM)).AddComponent<title_notice>(), "notice_view_btn", "text_url_button").gameObject;
+			title.NoticePanel.transform.Find("text_url_button").parent = title.NoticePanel.transform.Find("notice_view_btn");
 			Child(title.NoticePanel, "notoday_check", typeof(UIToggle));
 			title.NoticePanel.GetComponent<title_notice>().notoday_check = title.NoticePanel.transform.Find("notoday_check").gameObject;
 
