@@ -204,7 +204,7 @@ namespace GameServer
             string file = Path.Combine(dataDir, "www", relative);
             if (relative.Length > 0 && File.Exists(file))
             {
-                Write(context, ContentTypeOf(file), File.ReadAllBytes(file));
+                Write(context, ContentTypeOf(file), Read(file));
                 return;
             }
 
@@ -221,9 +221,19 @@ namespace GameServer
         }
 
         /// <summary>
-        /// One entry per file under the folder, named by its path relative to the folder.
+        /// A file's bytes. In a table or a config, an address of this server as data/ names it (http://127.0.0.1:8787)
+        /// becomes the address this server answers on.
         /// </summary>
-        public static byte[] ZipFolder(string folder)
+        private byte[] Read(string file)
+        {
+            if (!file.EndsWith(".tsv") && !file.EndsWith(".cfg")) return File.ReadAllBytes(file);
+            return Encoding.UTF8.GetBytes(File.ReadAllText(file).Replace("http://127.0.0.1:" + DefaultPort, Url));
+        }
+
+        /// <summary>
+        /// One entry per file under the folder, named by its path relative to the folder (its bytes as Read gives them).
+        /// </summary>
+        public byte[] ZipFolder(string folder)
         {
             using (MemoryStream memory = new MemoryStream())
             {
@@ -237,7 +247,7 @@ namespace GameServer
                         ZipArchiveEntry entry = zip.CreateEntry(entryName);
                         using (Stream output = entry.Open())
                         {
-                            byte[] bytes = File.ReadAllBytes(file);
+                            byte[] bytes = Read(file);
                             output.Write(bytes, 0, bytes.Length);
                         }
                     }
