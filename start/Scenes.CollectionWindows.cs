@@ -30,13 +30,17 @@ namespace GameStart
 				{ "House_Panel_Mix", "TouchedMenu House_Panel_Mix(Clone)/Menu_Icon_<1-3>, CloseWin; obj_blocks/block<n> TouchedBlock" },
 				{ "House_Info", "CloseWin; Object_Mand_Grid/<n> (Object_Illust_Grid/<n>, Object_Story_Grid/<n>) ShowDetail" },
 				{ "House_Info_Mix", "CloseWin; Object_Mand_Grid/<n> ShowDetail" },
-				{ "Tamhum_Main", "TouchedArea Tamhum_Main(Clone)/area_list/<area id>" },
+				{ "Tamhum_Main", "TouchedArea Tamhum_Main(Clone)/area_list/<area id>; close: PublicControl/sceneControl CloseAllWin" },
 				{ "Tamhum_List", "CloseWin; grid_List/slot<n> TamhumStart" },
 				{ "Tamhum_Gogo", "TamhumCancel, TamhumNowComplete, TamhumCompleteTouched, TouchedChara Tamhum_Gogo(Clone)/<1-5> (a helper: then ShowFriendAvataInfo, CloseFriend)" },
 				{ "Tamhum_Goguma", "TouchStartSelect Tamhum_Goguma(Clone)/MandrakeGrid/<n>/button_use/hit, TouchReStartSelect Tamhum_Goguma(Clone)/MandrakeGrid/<n>/button_reuse/hit, CloseWin" },
 				{ "Tamhum_Goguma_Result", "ShowResult, CloseWin" },
 				{ "Select_Friend", "ConfirmSelect, CloseWin; obj_Grid/slot<n> ShowFriendAvataInfo, obj_Grid/slot<n>/check OnClick (ticks the friend to take along, or unticks)" } };
 			Windows(windows);
+			// A mandrake's detail plays its animation clip (show_clip) until CloseAniClip.
+			foreach (string detail in new string[] { "DetailMandrake(Clone)", "DetailMandrakeMix(Clone)" })
+				PlayMakerFSM.AddEventHandler(detail, "show_clip", fsm => Debug.Log("[" + detail + "] animation "
+					+ fsm.GetComponent<mandrakeDetail>().obj_play_animation.Fsm.Variables.GetFsmString("ani_stand").Value + " plays  [buttons: TouchedChara, CloseAniClip]"));
 
 			// The bottom menu's tabs: "main_bottom SendEvent menu1" (the garden), "main_bottom SendEvent menu4" (the house).
 			foreach (string tab in new string[] { "menu1", "menu4" })
@@ -44,6 +48,7 @@ namespace GameStart
 				PlayMakerFSM.AddEventHandler("main_bottom", tab, fsm => fsm.GetComponent<Menu_Bottom>().ShowMainMenu(tab));
 			}
 			PlayMakerFSM.AddEventHandler("DetailIllust(Clone)", "screenshot", fsm => fsm.SendMessage("ScreenSave"));
+			PlayMakerFSM.AddEventHandler("DetailIllust(Clone)", "saveok", fsm => Debug.Log("[DetailIllust(Clone)] " + fsm.GetComponent<illustscene>().ResultText.Text));
 			// The gacha effect plays, hands its result to the combine panel and goes.
 			PlayMakerFSM.AddEventHandler("Fx_GachaWait(Clone)", "show_win", fsm =>
 			{

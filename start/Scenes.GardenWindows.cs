@@ -1,6 +1,7 @@
 // The start: the garden's and the shop's windows, built once as their prefabs would hold them, and the steps of their missing graphs.
 using System;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 namespace GameStart
 {
@@ -22,12 +23,27 @@ namespace GameStart
 				{ "Garden_Pot_List", "TouchedItem Garden_Pot_List(Clone)/m_grid/<skin id>, CloseWin" },
 				{ "GardenBG_List", "TouchedItem GardenBG_List(Clone)/bg/m_grid/<skin id> (or table/m_grid/<skin id>), CloseWin" },
 				{ "GardenBG_Prev", "CloseWin" },
-				{ "Garden_DorongInfo", "OnClick_Ads, CloseWin" },
-				{ "Garden_Pot_Open", "OpenCoin, OpenStar, CloseWin" },
-				{ "Shop_Store", "TouchBuyItem Shop_Store(Clone)/ItemListGrid/<item id>, ViewCate Shop_Store(Clone)/Categori_Group/Button_0 (Button_1, Button_2), OpenStarShop, CloseWin" },
 				{ "Select_Offerwall", "OnClick_OpenTapjoy, CloseWin" },
 				{ "NewFind_Mandrake", "CloseWin (a new find's rain comes with it), OnTouchPostTwitter" } };
 			Windows(windows);
+			// The store offers its free-stars and point-park buttons where the settings show them.
+			PlayMakerFSM.AddEventHandler("Shop_Store(Clone)", "show_win", fsm =>
+			{
+				Transform buttons = fsm.GetComponent<Shop_Store_Main>().Categori_Group.transform;
+				Show(fsm, "TouchBuyItem Shop_Store(Clone)/ItemListGrid/<item id>, ViewCate Shop_Store(Clone)/Categori_Group/Button_0 (Button_1, Button_2), "
+					+ (buttons.Find("Button_FreeStar").gameObject.activeSelf ? "OpenStarShop, " : "") + (buttons.Find("Button_PointPark").gameObject.activeSelf ? "OpenPointPark, " : "") + "CloseWin");
+			});
+			// The Dorong's window fills its talk, timer and ad button in its first frame: its graph prints it after that frame.
+			PlayMakerFSM.AddEventHandler("Garden_DorongInfo(Clone)", "show_win", fsm => fsm.StartCoroutine(Wait(fsm, 0f, () =>
+				Show(fsm, (fsm.GetComponent<Garden_DorongInfo_v2>().btn_ShowAds.activeSelf ? "OnClick_Ads, " : "") + "CloseWin"))));
+			// The pot's open window offers the coin price once enough illustrations are found, the star price before.
+			PlayMakerFSM.AddEventHandler("Garden_Pot_Open(Clone)", "show_win", fsm =>
+				Show(fsm, (fsm.GetComponent<Garden_Pot_Open>().button_buy_coin.activeSelf ? "OpenCoin" : "OpenStar") + ", CloseWin"));
+			foreach (string window in new string[] { "Shop_Store(Clone)", "Garden_DorongInfo(Clone)", "Garden_Pot_Open(Clone)" })
+				PlayMakerFSM.AddEventHandler(window, "close_win", fsm => Object.Destroy(fsm.gameObject));
+			// The garden's exploration timer: its graph shows the time while an exploration runs and hides it otherwise.
+			PlayMakerFSM.AddEventHandler("Garden_Tamhum_Time", "show_win", fsm => fsm.GetComponent<main_tamhum_check>().label_time.gameObject.SetActive(true));
+			PlayMakerFSM.AddEventHandler("Garden_Tamhum_Time", "close_win", fsm => fsm.GetComponent<main_tamhum_check>().label_time.gameObject.SetActive(false));
 			// The seed detail shows again for each touched seed (its close_win only hides it meanwhile); the shop's own show prints it first.
 			PlayMakerFSM.AddEventHandler("Object_Detail_view", "show_win", fsm =>
 			{

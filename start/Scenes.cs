@@ -90,7 +90,7 @@ namespace GameStart
 			return null;
 		}
 
-		/// <summary>The screen's stand-in: "look [object]" prints the active labels' texts and sprite names under the object, or in the whole scene.</summary>
+		/// <summary>The screen's stand-in: "look [object]" prints the shown labels' texts and sprite names under the object, or in the whole scene.</summary>
 		static void Look(string path)
 		{
 			GameObject under = path == "" ? null : GameObject.Find(path);
@@ -104,12 +104,21 @@ namespace GameStart
 				if (!root.activeInHierarchy || (under == null ? root.transform.parent != null : root != under)) continue;
 				foreach (Component c in root.GetComponentsInChildren<Component>())
 				{
+					if (ScaledAway(c.transform)) continue;
 					string text = LabelText(c);
 					tk2dBaseSprite sprite = c as tk2dBaseSprite;
 					if (sprite != null && sprite.CurrentSprite != null && sprite.CurrentSprite.name != "") text = "<" + sprite.CurrentSprite.name + ">";
 					if (!string.IsNullOrEmpty(text)) Console.WriteLine("  " + PathOf(c.gameObject) + ": " + text.Replace(Environment.NewLine, " "));
 				}
 			}
+		}
+
+		/// <summary>An object at scale zero (or under one) is not on the screen (the garden hides a pot, or its buy sign, so).</summary>
+		static bool ScaledAway(Transform t)
+		{
+			for (; t != null; t = t.parent)
+				if (t.localScale.x == 0f && t.localScale.y == 0f) return true;
+			return false;
 		}
 
 		static string PathOf(GameObject go)
