@@ -18,7 +18,6 @@ namespace GameStart
 			string[,] windows = {
 				{ "Shop_PotList", "Shop_PotList(Clone)/Object_Grid/slot0 (slot1, slot2, slot3) TouchedItem, Shop_PotList(Clone)/Object_Detail_view BuyItem, CloseWin" },
 				{ "Garden_PotInfo", "GetRareMandrake, ChangePotImage, OpenSeedList, CloseWin" },
-				{ "Flower_Info", "UseWaterItem, CloseWin" },
 				{ "Garden_ItemInfo", "TouchedUpgradeBtn, TouchedReduceCooltimeBtn, TouchedItem Garden_ItemInfo(Clone)/m_grid/<skin id>, CloseWin" },
 				{ "Garden_Pot_List", "TouchedItem Garden_Pot_List(Clone)/m_grid/<skin id>, CloseWin" },
 				{ "GardenBG_List", "TouchedItem GardenBG_List(Clone)/bg/m_grid/<skin id> (or table/m_grid/<skin id>), CloseWin" },
@@ -33,13 +32,14 @@ namespace GameStart
 				Show(fsm, "TouchBuyItem Shop_Store(Clone)/ItemListGrid/<item id>, ViewCate Shop_Store(Clone)/Categori_Group/Button_0 (Button_1, Button_2), "
 					+ (buttons.Find("Button_FreeStar").gameObject.activeSelf ? "OpenStarShop, " : "") + (buttons.Find("Button_PointPark").gameObject.activeSelf ? "OpenPointPark, " : "") + "CloseWin");
 			});
-			// The Dorong's window fills its talk, timer and ad button in its first frame: its graph prints it after that frame.
+			// The Dorong's window and the flower's info fill their texts (talk, ad button; time, water needed) in their first frame: their graphs print them after it.
 			PlayMakerFSM.AddEventHandler("Garden_DorongInfo(Clone)", "show_win", fsm => fsm.StartCoroutine(Wait(fsm, 0f, () =>
 				Show(fsm, (fsm.GetComponent<Garden_DorongInfo_v2>().btn_ShowAds.activeSelf ? "OnClick_Ads, " : "") + "CloseWin"))));
+			PlayMakerFSM.AddEventHandler("Flower_Info(Clone)", "show_win", fsm => fsm.StartCoroutine(Wait(fsm, 0f, () => Show(fsm, "UseWaterItem, CloseWin"))));
 			// The pot's open window offers the coin price once enough illustrations are found, the star price before.
 			PlayMakerFSM.AddEventHandler("Garden_Pot_Open(Clone)", "show_win", fsm =>
 				Show(fsm, (fsm.GetComponent<Garden_Pot_Open>().button_buy_coin.activeSelf ? "OpenCoin" : "OpenStar") + ", CloseWin"));
-			foreach (string window in new string[] { "Shop_Store(Clone)", "Garden_DorongInfo(Clone)", "Garden_Pot_Open(Clone)" })
+			foreach (string window in new string[] { "Shop_Store(Clone)", "Garden_DorongInfo(Clone)", "Garden_Pot_Open(Clone)", "Flower_Info(Clone)" })
 				PlayMakerFSM.AddEventHandler(window, "close_win", fsm => Object.Destroy(fsm.gameObject));
 			// The garden's exploration timer: its graph shows the time while an exploration runs and hides it otherwise.
 			PlayMakerFSM.AddEventHandler("Garden_Tamhum_Time", "show_win", fsm => fsm.GetComponent<main_tamhum_check>().label_time.gameObject.SetActive(true));
