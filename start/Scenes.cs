@@ -107,7 +107,7 @@ namespace GameStart
 					if (ScaledAway(c.transform)) continue;
 					string text = LabelText(c);
 					tk2dBaseSprite sprite = c as tk2dBaseSprite;
-					if (sprite != null && sprite.CurrentSprite != null && sprite.CurrentSprite.name != "") text = "<" + sprite.CurrentSprite.name + ">";
+					if (sprite != null && sprite.CurrentSprite != null && !string.IsNullOrEmpty(sprite.CurrentSprite.name)) text = "<" + sprite.CurrentSprite.name + ">";
 					if (!string.IsNullOrEmpty(text)) Console.WriteLine("  " + PathOf(c.gameObject) + ": " + text.Replace(Environment.NewLine, " "));
 				}
 			}
