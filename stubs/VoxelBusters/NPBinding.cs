@@ -1,10 +1,7 @@
 // Stand-in for VoxelBusters Cross Platform Native Plugins (NPBinding and its NotificationService, Sharing, MediaLibrary, UI): no device services here; notifications are only kept, nothing is shared, a screenshot is saved as a file in the device folder.
 using System;
-using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
-using System.Text;
 using UnityEngine;
 using VoxelBusters.NativePlugins;
 
@@ -91,7 +88,7 @@ namespace VoxelBusters.NativePlugins
             string folder = Path.Combine(Application.persistentDataPath, "Gallery");
             Directory.CreateDirectory(folder);
             string file = Path.Combine(folder, "Screenshot_" + DateTime.Now.ToString("yyyyMMdd_HHmmss_fff") + ".png");
-            File.WriteAllBytes(file, BlankFramePng());
+            File.WriteAllBytes(file, BlankFrame);
             Debug.Log("MediaLibrary: screenshot saved to " + file);
             if (_onCompletion != null)
             {
@@ -99,44 +96,15 @@ namespace VoxelBusters.NativePlugins
             }
         }
 
-        // The PNG signature, then a header of 1 x 1 pixels of 8-bit RGB, the zlib-packed row (its filter byte and three zero bytes), the end.
-        static byte[] BlankFramePng()
+        // A blank frame: a PNG of one black pixel (8-bit RGB).
+        static readonly byte[] BlankFrame =
         {
-            MemoryStream png = new MemoryStream();
-            png.Write(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10 });
-            Chunk(png, "IHDR", new byte[] { 0, 0, 0, 1, 0, 0, 0, 1, 8, 2, 0, 0, 0 });
-            MemoryStream row = new MemoryStream();
-            using (ZLibStream zlib = new ZLibStream(row, CompressionLevel.Optimal, true))
-            {
-                zlib.Write(new byte[4]);
-            }
-            Chunk(png, "IDAT", row.ToArray());
-            Chunk(png, "IEND", new byte[0]);
-            return png.ToArray();
-        }
-
-        // A chunk: the data's length, the type and data, the CRC-32 of type and data.
-        static void Chunk(MemoryStream png, string type, byte[] data)
-        {
-            byte[] body = new byte[4 + data.Length];
-            Encoding.ASCII.GetBytes(type, 0, 4, body, 0);
-            data.CopyTo(body, 4);
-            uint crc = 0xFFFFFFFF;
-            foreach (byte b in body)
-            {
-                crc ^= b;
-                for (int bit = 0; bit < 8; bit++)
-                {
-                    crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
-                }
-            }
-            byte[] word = new byte[4];
-            BinaryPrimitives.WriteUInt32BigEndian(word, (uint)data.Length);
-            png.Write(word);
-            png.Write(body);
-            BinaryPrimitives.WriteUInt32BigEndian(word, ~crc);
-            png.Write(word);
-        }
+            0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0x00, 0x00, 0x00, 0x0D, 0x49, 0x48, 0x44, 0x52,
+            0x00, 0x00, 0x00, 0x01, 0x00, 0x00, 0x00, 0x01, 0x08, 0x02, 0x00, 0x00, 0x00, 0x90, 0x77, 0x53,
+            0xDE, 0x00, 0x00, 0x00, 0x0C, 0x49, 0x44, 0x41, 0x54, 0x78, 0x9C, 0x63, 0x60, 0x60, 0x60, 0x00,
+            0x00, 0x00, 0x04, 0x00, 0x01, 0xF6, 0x17, 0x38, 0x55, 0x00, 0x00, 0x00, 0x00, 0x49, 0x45, 0x4E,
+            0x44, 0xAE, 0x42, 0x60, 0x82
+        };
     }
 
     public class UI
