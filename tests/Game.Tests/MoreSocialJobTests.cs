@@ -132,6 +132,7 @@ namespace Game.Tests
 			try
 			{
 				TestGame.ToGarden();
+				TestGame.RunUntil(() => PublicManager.m_EventManager.m_list_evtstate_Explore.Count > 0); // the garden's event list is in, as a player's later tap finds it
 				TestGame.Tap("PublicControl/sceneControl Open_Tamhum_Main");
 				TestGame.RunUntil(() => TestGame.ShownWin("Tamhum_Main") && TestGame.Loaded());
 			}
