@@ -67,7 +67,7 @@ namespace GameStart
 					fsm.transform.parent.SendMessage("NextMoveDirect");
 				});
 			}
-			PlayMakerFSM.AddEventHandler("House_Edit(Clone)", "close_win", fsm => Object.Destroy(fsm.gameObject));
+			CloseOn("House_Edit(Clone)");
 			// The treasure hunt's box and coin effects go as they start to move.
 			foreach (string fx in new string[] { "Fx_Box(Clone)", "Fx_Coin(Clone)" })
 			{

@@ -40,7 +40,7 @@ namespace GameStart
 			PlayMakerFSM.AddEventHandler("Garden_Pot_Open(Clone)", "show_win", fsm =>
 				Show(fsm, (fsm.GetComponent<Garden_Pot_Open>().button_buy_coin.activeSelf ? "OpenCoin" : "OpenStar") + ", CloseWin"));
 			foreach (string window in new string[] { "Shop_Store(Clone)", "Garden_DorongInfo(Clone)", "Garden_Pot_Open(Clone)", "Flower_Info(Clone)" })
-				PlayMakerFSM.AddEventHandler(window, "close_win", fsm => Object.Destroy(fsm.gameObject));
+				CloseOn(window);
 			// The garden's exploration timer: its graph shows the time while an exploration runs and hides it otherwise.
 			PlayMakerFSM.AddEventHandler("Garden_Tamhum_Time", "show_win", fsm => fsm.GetComponent<main_tamhum_check>().label_time.gameObject.SetActive(true));
 			PlayMakerFSM.AddEventHandler("Garden_Tamhum_Time", "close_win", fsm => fsm.GetComponent<main_tamhum_check>().label_time.gameObject.SetActive(false));

@@ -37,7 +37,7 @@ namespace GameStart
 			// The invite window shows once the serial and rewards that it asked the server for are in (the loading that it opened has closed).
 			PlayMakerFSM.AddEventHandler("Friend_Invite(Clone)", "show_win", fsm => fsm.StartCoroutine(ShowLoaded(fsm, "OnInputPublicSerialClicked, OnCopyToClipboardClicked, "
 				+ "OnFacebookPostClicked, OnLinePostClicked, OnTwitterPostClicked, OnCloseButtonClicked; type: Friend_Invite(Clone)/FriendPublicSerialInput Insert <the other player's serial>")));
-			PlayMakerFSM.AddEventHandler("Friend_Invite(Clone)", "close_win", fsm => Object.Destroy(fsm.gameObject));
+			CloseOn("Friend_Invite(Clone)");
 			// The loading tip's graph: "next" waits the tip's time (its "wait" variable), then shows the next tip; "start_voice" shows the next one at once.
 			PlayMakerFSM.AddEventHandler("tipPanel", "next", fsm => fsm.StartCoroutine(Wait(fsm, fsm.Fsm.Variables.GetFsmFloat("wait").Value, () => fsm.SendMessage("ShowTip"))));
 			PlayMakerFSM.AddEventHandler("tipPanel", "start_voice", fsm => fsm.SendMessage("ShowTip"));

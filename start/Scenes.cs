@@ -45,7 +45,7 @@ namespace GameStart
 			{
 				PlayMakerFSM.AddEventHandler(notice, "show_win", fsm => Show(fsm, (fsm.GetComponent<title_notice>().notice_view_btn.activeSelf ? "LinkNoticeBtn, " : "")
 					+ "NextLoadNotice, " + (fsm.GetComponent<title_notice>().notoday_check.activeSelf ? "notToday, " : "") + "CloseWin"));
-				PlayMakerFSM.AddEventHandler(notice, "close_win", fsm => Object.Destroy(fsm.gameObject));
+				CloseOn(notice);
 			}
 
 			GardenSteps();
@@ -64,8 +64,14 @@ namespace GameStart
 			{
 				string name = windows[i, 0] + "(Clone)";
 				ShowOn(name, windows[i, 1]);
-				PlayMakerFSM.AddEventHandler(name, "close_win", fsm => Object.Destroy(fsm.gameObject));
+				CloseOn(name);
 			}
+		}
+
+		/// <summary>Registers what the window's graph does on "close_win": the window goes.</summary>
+		static void CloseOn(string window)
+		{
+			PlayMakerFSM.AddEventHandler(window, "close_win", fsm => Object.Destroy(fsm.gameObject));
 		}
 
 		/// <summary>Registers what the window's graph does on "show_win": print its texts and the buttons it offers.</summary>
