@@ -420,6 +420,14 @@ public class AssetBundle_Downloader : MonoBehaviour {
 			StateChanger(UPDATE_STATE.XmlException, data);
 			return false;
 		}
+		catch(IOException){
+			StateChanger(UPDATE_STATE.File_Exception, "IOException");
+			return false;
+		}
+		catch(UnauthorizedAccessException){
+			StateChanger(UPDATE_STATE.File_Exception, "UnauthorizedAccessException");
+			return false;
+		}
 	}
 
 	///////////////////////////////////////////////////////////////////////////////////////////////////////////////////////
