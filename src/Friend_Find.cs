@@ -250,6 +250,7 @@ public class Friend_Find : MonoBehaviour
         if (!string.IsNullOrEmpty(inputnickname))
         {
             PublicManager.m_MainController.ShowLoading();
+            currentpage = 1;
             GetFindPage();
         }
         else
