@@ -179,6 +179,11 @@ public class Friend_Invite : MonoBehaviour {
           }
 
           recommended_count = packet.recommended_count;
+          if (Item != null) {
+            for (int i = 0; i < Item.Length; i++) {
+              Item[i].transform.Find("sprite_check").transform.localScale = (i < recommended_count) ? Vector3.one : Vector3.zero;
+            }
+          }
 
           // 네트워킹에 성공한 경우
           requestGetRecommendRewardInfoList(Memory.Instance.userkey, Memory.Instance.uuid);
