@@ -134,9 +134,10 @@ public class GardenBG_List : MonoBehaviour {
 	{
 		m_set_btn_Name = item_id.name;	
 		Dictionary<string, string> tmp_item = OwlDataAssetManager.Instance.FindData ("db_item_skins", "id", m_set_btn_Name)[0];
-		// Compared with both installed ids because a background and a table share this one
-		// handler.
-		if (Memory.Instance.garden_bg_id == tmp_item ["item_id"] || Memory.Instance.garden_table_id == tmp_item ["item_id"]) {//若選到已裝設之道具則不做動作
+		// Compared with the installed id of the item's own type because a background and a table
+		// share this one handler.
+		string tmp_installed_id = (tmp_item ["type"] == "3") ? Memory.Instance.garden_table_id : Memory.Instance.garden_bg_id;
+		if (tmp_installed_id == tmp_item ["item_id"]) {//若選到已裝設之道具則不做動作
 			return;
 		}
 
