@@ -46,6 +46,10 @@ public class Garden_Dorong_v2: MonoBehaviour
 			var options = new ShowOptions {resultCallback = HandleShowResult};
 			Advertisement.Show("rewardedVideo", options);
 		}
+		else
+		{
+			PublicManager.m_MainController.CloseLoading ();
+		}
 	}
 
 	public void HandleShowResult(ShowResult result)
