@@ -163,7 +163,7 @@ public class Garden_Flower : MonoBehaviour
 
     private void Update()
     {
-        if (!growComplete)
+        if (!growComplete && m_HarvestAll != null)
         {
             nTime = System.DateTime.Now;
             rTime = dTime - nTime;
