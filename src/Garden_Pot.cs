@@ -146,6 +146,7 @@ public class Garden_Pot : MonoBehaviour
 
 	private void Fail_SetCoolTime(int result, string msg)
 	{
+		PublicManager.m_MainController.CloseLoading();
 		PublicManager.m_MainController.Alert(msystem.TextLoad(38), msystem.TextLoad(3), 0, string.Empty);
 	}
 
