@@ -286,6 +286,10 @@ public class RPGTextMesh : MonoBehaviour
         set
         {
             _privateProperties.enableShadow = value;
+            if (_privateProperties.font != null)
+            {
+                SetFontMaterial();
+            }
             RefreshMesh(false);
         }
     }
@@ -312,6 +316,10 @@ public class RPGTextMesh : MonoBehaviour
         set
         {
             _privateProperties.enableOutline = value;
+            if (_privateProperties.font != null)
+            {
+                SetFontMaterial();
+            }
             RefreshMesh(false);
         }
     }
@@ -483,6 +491,10 @@ public class RPGTextMesh : MonoBehaviour
 
     void ChangeFont()
     {
+        if (textMesh == null)
+        {
+            CacheTextVars();
+        }
         if (!dontOverrideMaterials)
         {
             SetFontMaterial();
@@ -585,7 +597,7 @@ public class RPGTextMesh : MonoBehaviour
     {
         // Windows line endings are reduced to a single '\n', so each break is one character and
         // produces one empty slot.
-        text = text.Replace(Environment.NewLine, "\n");
+        text = text.Replace("\r\n", "\n");
 
         if (fontStyle == FontStyle.Normal)
         {
@@ -902,10 +914,10 @@ public class RPGTextMesh : MonoBehaviour
             }
             characterPosition++;
         }
-        // characterLength is the number of character slots this pass consumed. SetAlignment uses
-        // it as the block stride, so all passes must consume the same count. A count of 0 falls
-        // back to the full parsed length.
-        SetAlignment(alignmentPass++, characterLength);
+        // Every pass owns a full block of parsingList.Length slots, even when clamping stops it
+        // early, so the next pass starts at the next block boundary.
+        characterPosition = (alignmentPass + 1) * parsingList.Length;
+        SetAlignment(alignmentPass++, parsingList.Length);
     }
 
     bool CreateCharacter(
@@ -1232,6 +1244,10 @@ public class RPGTextMesh : MonoBehaviour
 
     void RefreshRenderLayerSettings()
     {
+        if (textRenderer == null)
+        {
+            textRenderer = GetComponent<MeshRenderer>();
+        }
         textRenderer.sortingOrder = _privateProperties.sortingLayerOrder;
         textRenderer.sortingLayerName = _privateProperties.sortingLayerName;
     }
