@@ -106,6 +106,9 @@ public class EventSeed : Seed
 	
 	void fail_ChangeCoolTimeForEvent (int arg_Result, string arg_Msg)
 	{
+		Fail_Connect ();
+		PublicControl.m_SceneControl.SyncCooltimeData ();
+		m_DetailView.Parent_panel.GetComponent<Shop_PotList_Main> ().CloseWin ();
 	}
 }
 
