@@ -182,19 +182,20 @@ public class Story_Panel : MonoBehaviour
         HideStartButton();
         Memory.Instance.VoicePlayState = true;
         // VoicePlayState is set before the download starts, so pages play voice whenever this path
-        // is taken.
+        // is taken and the download does not fail.
         GetComponent<AssetbundleDownloadControl>().AssetDownloadStart(String.Format("{0}.cfg", getDB[0]["voice_asset"]), ResultAssetBundleDownload, "1/1");
     }
     void ResultAssetBundleDownload(bool result)
     {
         if (result)
         {
-            // On failure nothing more happens; the start buttons stay hidden and the story does
-            // not begin.
             LoadVoiceAsset();
         } else
         {
             // 다운로드 실패
+            // The start buttons are shown again through CheckVoiceFile.
+            Memory.Instance.VoicePlayState = false;
+            CheckVoiceFile();
         }
     }
     #endregion
