@@ -73,7 +73,7 @@ public class Story_SubStory : MonoBehaviour
 
 	void OnCompleteTitleOut()
 	{
-		btn_ContentPlay.SetActive(true);
+		btn_ContentPlay.SetActive(false);
 		UpdataContent();
 	}
 
