@@ -60,12 +60,12 @@ namespace Syderex.OwlNGUIExtensions
 		}
 
 		/// <summary>
-		/// Valid only while IsListItemVisible(index) is true; otherwise the array index falls
-		/// outside ListItems.
+		/// Valid only while IsListItemVisible(index) is true; otherwise the returned row is
+		/// bound to a different entry.
 		/// </summary>
 		public GameObject GetListItemAt(int index)
 		{
-			return ListItems[index - upperContentsIndex];
+			return ListItems[index % ListItems.Length];
 		}
 
 	    /// <summary>
