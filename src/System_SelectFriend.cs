@@ -178,12 +178,11 @@ public class System_SelectFriend : MonoBehaviour {
 	}
 		
 	/// <summary>
-	/// Retries without limit or delay, so the chain does not move on while the server time request
-	/// keeps failing.
+	/// A failed server time request ends the chain through Fail_Connect like the other requests.
 	/// </summary>
 	void Fail_GetServerTime(int result, string message)
 	{
-		GetServerTime();
+		Fail_Connect();
 	}
 	
 	void SetDayNight(GetServerTimeResult result)
@@ -206,14 +205,14 @@ public class System_SelectFriend : MonoBehaviour {
 		}
 		else
 		{
-			// get_time is written with DateTime.ToString() and read back with Convert.ToDateTime,
-			// both using the current culture.
-			DateTime time_in = Convert.ToDateTime(LoadFriendDataFromLocal.get_time);
+			// get_time is written with DateTime.ToString() and read back with DateTime.TryParse,
+			// both using the current culture; an unreadable value requests a new recommendation.
+			DateTime time_in;
 			
 			// While the cache is younger than the setting, in hours, the stored friend is reused
 			// and no recommendation request is made; e.g. with a setting of 24, a friend cached 5
 			// hours ago is shown again.
-			if( (get_server_time - time_in).TotalHours  < msystem.SettingLoad("change_choochun_friend_time").ToDouble() )
+			if( DateTime.TryParse(LoadFriendDataFromLocal.get_time, out time_in) && (get_server_time - time_in).TotalHours  < msystem.SettingLoad("change_choochun_friend_time").ToDouble() )
 			{
 				//기록된 친구
 				O_friend_key = LoadFriendDataFromLocal.friend_key;
