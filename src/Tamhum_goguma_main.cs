@@ -68,6 +68,7 @@ public class Tamhum_goguma_main : MonoBehaviour
 
     void dlg_Fail(string arg_error)
     {
+        ViewListWindow();
         EventBanner.gameObject.SetActive(false);
     }
 
