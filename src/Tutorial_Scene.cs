@@ -552,14 +552,16 @@ public class Tutorial_Scene : MonoBehaviour {
 		tmp_struct.Add("UUID",				Memory.Instance.uuid);					//주제의 UUID
 		tmp_struct.Add("user_key",			Memory.Instance.userkey);				//사용자의 식별키
 
-		// On failure the request is sent again right away, with no limit and no delay.
+		// On failure the step 16 message is shown again, and the request is sent once it closes.
 		PublicManager.m_HttpRequesterGet.Request_Form(tmp_url, tmp_struct, LoadCooltimeData, Fail_CooltimeData);
 	}
 
 	//에러
 	void Fail_CooltimeData(){
 		//다시 불러오기	
-		this.CheckCoolTime();
+		// The step 16 message is shown again, and closing it sends the request once more.
+		PublicManager.m_MainController.CloseLoading();
+		StartTutorial();
 	}
 
 	//받아온 서버 쿨타임의 생성
@@ -641,7 +643,7 @@ public class Tutorial_Scene : MonoBehaviour {
 	//에러
 	void Fail_SetCoolTime(int result, string msg){
 		//다시 불러오기	
-		this.CheckCoolTime();
+		Fail_CooltimeData();
 	}
 
 	void SetPotCoolTimeAccept(AddNewCoolTimeResult result){
