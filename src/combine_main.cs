@@ -117,7 +117,7 @@ public class combine_main : MonoBehaviour {
 
 	void Fail_CooltimeData()
 	{
-		CheckCoolTime();
+		Fail_Connect(0, "0");
 	}
 
 	void LoadCooltimeData(XmlDocument xmldata)
