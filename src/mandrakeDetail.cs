@@ -198,14 +198,17 @@ public class mandrakeDetail : MonoBehaviour
     // 만드라고라 Sprite 넣기
     void ShowMandrakeMix(AssetBundle tmp_AssetBundle)
     {
-        if (getDB["voice_detail"] != "-")
+        if (getDB["voice_detail"] != "-" && tmp_AssetBundle != null)
         {
             this.voice_clip = Memory.LoadAsset(tmp_AssetBundle, getDB["voice_detail"]);
         }
 
-        object tempload = Memory.LoadAsset<tk2dSpriteCollectionData>(tmp_AssetBundle, string.Format("{0}", getDB["asset"]));
-        tk2dSpriteCollectionData atlas = tempload as tk2dSpriteCollectionData;
-        this.mandrake_panel.SetSprite(atlas, getDB["sprite"]);
+        if (tmp_AssetBundle != null)
+        {
+            object tempload = Memory.LoadAsset<tk2dSpriteCollectionData>(tmp_AssetBundle, string.Format("{0}", getDB["asset"]));
+            tk2dSpriteCollectionData atlas = tempload as tk2dSpriteCollectionData;
+            this.mandrake_panel.SetSprite(atlas, getDB["sprite"]);
+        }
 
         if (this.twitterImageCommitSettings != null)
         {
@@ -223,14 +226,17 @@ public class mandrakeDetail : MonoBehaviour
     // 만드라고라 Sprite 넣기
     void ShowMandrake(AssetBundle tmp_AssetBundle)
     {
-        if (getDB["voice_detail"] != "-")
+        if (getDB["voice_detail"] != "-" && tmp_AssetBundle != null)
         {
             this.voice_clip = Memory.LoadAsset(tmp_AssetBundle, getDB["voice_detail"]);
         }
 
-        string[] tempst = tmp_AssetBundle.GetAllAssetNames();
-        tk2dSpriteCollectionData atlas = Memory.LoadAsset<tk2dSpriteCollectionData>(tmp_AssetBundle, string.Format("atlas_mand_group{0}", getDB["group"]));
-        this.mandrake_panel.SetSprite(atlas, getDB["sprite"]);
+        if (tmp_AssetBundle != null)
+        {
+            string[] tempst = tmp_AssetBundle.GetAllAssetNames();
+            tk2dSpriteCollectionData atlas = Memory.LoadAsset<tk2dSpriteCollectionData>(tmp_AssetBundle, string.Format("atlas_mand_group{0}", getDB["group"]));
+            this.mandrake_panel.SetSprite(atlas, getDB["sprite"]);
+        }
 
         if (this.twitterImageCommitSettings != null)
         {
