@@ -39,9 +39,13 @@ public class titl_nickname : MonoBehaviour
 
 	public void TypeNickName()
 	{
-		// Read again before each action, so the name sent is the current field text, not
-		// necessarily the text that was checked.
+		// Read again before each action; a changed field text clears an earlier check result.
+		string checked_nickname = inputnickname;
 		inputnickname = inputnickPanel.GetComponent<UIInput>().value;
+		if (inputnickname != checked_nickname)
+		{
+			check_nick_result = 0;
+		}
 	}
 
 	private void CancelConfirm()
