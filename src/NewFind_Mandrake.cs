@@ -106,17 +106,19 @@ public class NewFind_Mandrake : MonoBehaviour {
 
 	void AssetLoadMandrake (AssetBundle tmp_AssetBundle)
 	{
-		if (getDB ["voice_detail"] != "-")
+		if (getDB ["voice_detail"] != "-" && tmp_AssetBundle != null)
 			voice_clip = Memory.LoadAsset (tmp_AssetBundle, getDB ["voice_detail"]);
 
 		Debug.Log(string.Format("atlas_mand_group{0}", getDB ["group"]));
 
-		tk2dSpriteCollectionData asset_col = Memory.LoadAsset<tk2dSpriteCollectionData> (tmp_AssetBundle, string.Format("atlas_mand_group{0}", getDB ["group"]));
 		// The bundle is stored so that UnloadAsset can release it when the window closes.
 		Memory.Instance.get_AssetBundle_MandrakeDetail = tmp_AssetBundle;
 
 		tk2dBaseSprite tmp_tk2dBaseSprite = Object_mandrake.GetComponent<tk2dBaseSprite> ();
-		tmp_tk2dBaseSprite.SetSprite (asset_col, getDB ["sprite"]);
+		if (tmp_AssetBundle != null) {
+			tk2dSpriteCollectionData asset_col = Memory.LoadAsset<tk2dSpriteCollectionData> (tmp_AssetBundle, string.Format("atlas_mand_group{0}", getDB ["group"]));
+			tmp_tk2dBaseSprite.SetSprite (asset_col, getDB ["sprite"]);
+		}
 		// Scale is reset because ShowGetItem enlarges some icons to 1.5.
 		tmp_tk2dBaseSprite.scale = new Vector3 (1f, 1f, 1f);
 

@@ -250,15 +250,18 @@ public class Story_Panel : MonoBehaviour
     #region 대화창 만드라고라들 표시
     void ShowMandrake( AssetBundle tmp_AssetBundle )
     {
-        // Atlas name has no underscore before the group, unlike the bundle name: group "2" gives
-        // mand_group_2.unity3d and atlas_mand_group2.
-        object tmp_CollectionData = Memory.LoadAsset<tk2dSpriteCollectionData>( tmp_AssetBundle, String.Format("atlas_mand_group{0}", getDB[0]["group"]) );
-        tk2dSpriteCollectionData tmp_data_Collection = tmp_CollectionData as tk2dSpriteCollectionData;
+        if( tmp_AssetBundle != null )
+        {
+            // Atlas name has no underscore before the group, unlike the bundle name: group "2" gives
+            // mand_group_2.unity3d and atlas_mand_group2.
+            object tmp_CollectionData = Memory.LoadAsset<tk2dSpriteCollectionData>( tmp_AssetBundle, String.Format("atlas_mand_group{0}", getDB[0]["group"]) );
+            tk2dSpriteCollectionData tmp_data_Collection = tmp_CollectionData as tk2dSpriteCollectionData;
 
-        // All three slots get this atlas first so later SetSprite calls by name resolve within it.
-        Object_Story_Mandrake_1.SetSprite( tmp_data_Collection, 0 );
-        Object_Story_Mandrake_2.SetSprite( tmp_data_Collection, 0 );
-        Object_Story_Mandrake_3.SetSprite( tmp_data_Collection, 0 );
+            // All three slots get this atlas first so later SetSprite calls by name resolve within it.
+            Object_Story_Mandrake_1.SetSprite( tmp_data_Collection, 0 );
+            Object_Story_Mandrake_2.SetSprite( tmp_data_Collection, 0 );
+            Object_Story_Mandrake_3.SetSprite( tmp_data_Collection, 0 );
+        }
         Memory.Instance.get_AssetBundle_StoryMand = tmp_AssetBundle;
 
         StartStory();
