@@ -164,11 +164,9 @@ public class Friend_GetList : MonoBehaviour
     param_data.Add("cnt_Mandrake", msystem.GetAllMandrakeCount().ToString());
     param_data.Add("cnt_Illust", msystem.GetIllustHaveCount().ToString());
 
-    // On failure the request is sent again with no limit on retries, so the loading overlay from
-    // Awake stays up until the server answers.
     PublicManager.m_HttpRequesterGet.Request_Form(url, param_data,
       GetUserData,
-      SetUserState);
+      Fail_Connect_List);
   }
 
   private void GetUserData(XmlDocument xmlUserData)
@@ -211,7 +209,7 @@ public class Friend_GetList : MonoBehaviour
 
     PublicManager.m_HttpRequesterGet.Request_Form(url, param,
       GetFriendList,
-      ShowFriendList);
+      Fail_Connect_List);
   }
 
   /// <summary>
@@ -693,12 +691,17 @@ public class Friend_GetList : MonoBehaviour
 
     PublicManager.m_HttpRequesterGet.Request_Form(url, param,
       GetRequestCount,
-      Fail_ShowRequestFriend);
+      Fail_Connect_List);
   }
 
-  private void Fail_ShowRequestFriend()
+  /// <summary>
+  /// A failed list request closes the loading overlay and the window, and tells the user.
+  /// </summary>
+  private void Fail_Connect_List()
   {
-    ShowRequestFriendCount();
+    PublicManager.m_MainController.CloseLoading();
+    PublicManager.m_MainController.Alert(msystem.TextLoad(38), msystem.TextLoad(3), 0, string.Empty);
+    CloseWin();
   }
 	
 	private void GetRequestCount(XmlDocument xmlData)
