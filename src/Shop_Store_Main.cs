@@ -180,13 +180,9 @@ public class Shop_Store_Main : MonoBehaviour
         PublicManager.m_HttpRequester.Request_For_Structured<ShopList_v2>(_url, _param, GetShopInfo, Fail_GetShopInfo);
     }
 
-    /// <summary>
-    /// Retries immediately with no limit or delay, so a server that keeps failing keeps the request
-    /// loop going while loading stays shown.
-    /// </summary>
     void Fail_GetShopInfo(int result, string msg)
     {
-        ConnectDB();
+        Fail_Connection(result, msg);
     }
 
     void GetShopInfo(ShopList_v2 result)
