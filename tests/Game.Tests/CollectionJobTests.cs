@@ -336,7 +336,7 @@ namespace Game.Tests
 			TestGame.RunUntil(() => TestGame.ShownWin("Tamhum_Main") && TestGame.Loaded());
 		}
 
-		private static combine_main OpenCombine()
+		internal static combine_main OpenCombine()
 		{
 			TestGame.Tap("PublicControl/sceneControl Open_Combine_Main");
 			TestGame.RunUntil(() => GameObject.Find("Combine_Panel(Clone)") != null);

@@ -34,7 +34,15 @@ namespace Game.Tests
 			GameServer.User user = TestGame.NewPlayer("Garden17");
 			TestGame.ToGarden();
 
+			// Coins spent elsewhere: the server refuses, and the alert comes without the loading overlay.
+			int money = user.Money;
+			user.Money = 0;
 			TestGame.Tap("Pot2 TouchedPotBuy", "Garden_Pot_Open(Clone) OpenCoin", "Confirm_Win(Clone) Confirm");
+			TestGame.RunUntil(() => TestGame.Shown("Alert_Win") && TestGame.Loaded());
+			Assert.Equal(msystem.TextLoad(38), TestGame.AlertText());
+			user.Money = money;
+
+			TestGame.Tap("Alert_Win(Clone) CloseWin", "Pot2 TouchedPotBuy", "Garden_Pot_Open(Clone) OpenCoin", "Confirm_Win(Clone) Confirm");
 			TestGame.RunUntil(() => msystem.LoadCoolTime(Memory.Instance.pot_id[2]) != null);
 
 			Assert.Equal(1001, user.CoolTimes[Memory.Instance.pot_id[2]].ItemId);

@@ -16,6 +16,7 @@ namespace Game.Tests
 		public void TheInviteShowsTheOwnSerialAndAFriendsSerialCountsForTheFriend()
 		{
 			GameServer.User user = TestGame.NewPlayer("Invitee");
+			user.RecommendedCount = 1;
 			GameServer.User inviter = TestGame.Server.World.NewUser(0, null);
 			inviter.RecommendSerial = "ABCD1234";
 			TestGame.ToGarden();
@@ -27,6 +28,9 @@ namespace Game.Tests
 			Assert.Equal(user.RecommendSerial, invite.UI.MyPublicSerialInput.Text);
 			Assert.False(invite.UI.SnsPostCoverObject.activeSelf);
 			Assert.Equal("+3", TestGame.Text("Friend_Invite(Clone)/RewardItemGrid/1/text_reward_value"));
+			// One friend recommended: the first reward is checked.
+			Assert.Equal(Vector3.one, GameObject.Find("Friend_Invite(Clone)/RewardItemGrid/0/sprite_check").transform.localScale);
+			Assert.Equal(Vector3.zero, GameObject.Find("Friend_Invite(Clone)/RewardItemGrid/1/sprite_check").transform.localScale);
 
 			TestGame.Tap("Friend_Invite(Clone)/FriendPublicSerialInput Insert abcd1234", "Friend_Invite(Clone) OnInputPublicSerialClicked");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));

@@ -28,7 +28,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AnUnreachableServerGivesTheMailboxsConnectionAlert()
+		public void AnUnreachableServerGivesTheMailboxsAndTheFriendListsConnectionAlert()
 		{
 			GameServer.Server shared = TestGame.Server;
 			TestGame.Server = GameServer.Server.Start(0, TestGame.DataDir);
@@ -41,6 +41,34 @@ namespace Game.Tests
 
 				OpenMailbox();
 				TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
+				Assert.Equal(msystem.TextLoad(38), TestGame.AlertText());
+
+				// The friend list asks once, then closes without the loading overlay.
+				TestGame.Tap("Alert_Win(Clone) CloseWin", "PublicControl/sceneControl SetAssetBundleFriendIllust");
+				TestGame.RunUntil(() => TestGame.Shown("Alert_Win") && TestGame.Loaded());
+			}
+			finally
+			{
+				TestGame.Server = shared;
+			}
+
+			Assert.Equal(msystem.TextLoad(38), TestGame.AlertText());
+			Assert.False(TestGame.Shown("Friend_List"));
+		}
+
+		[Fact]
+		public void AnUnreachableServerEndsTheCombineUnlockWithTheConnectionAlert()
+		{
+			GameServer.Server shared = TestGame.Server;
+			TestGame.Server = GameServer.Server.Start(0, TestGame.DataDir);
+			try
+			{
+				TestGame.Player("Sorrel", u => u.ExploredCount[1] = 1);
+				CollectionJobTests.OpenCombine();
+				TestGame.Server.Stop();
+
+				TestGame.Tap("Combine_Panel(Clone) OpenCombineSystem", "Confirm_Money(Clone) Confirm");
+				TestGame.RunUntil(() => TestGame.Shown("Alert_Win") && TestGame.Loaded());
 			}
 			finally
 			{

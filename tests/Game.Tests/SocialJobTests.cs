@@ -33,6 +33,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ANicknameEditedAfterItsCheckIsCheckedAgainBeforeTheStart()
+		{
+			TestGame.NewDevice();
+			TestGame.BootToTitle();
+			TestGame.Tap("TitlePanel GameStart", "NickName(Clone)/inputnickPanel Insert Clover", "NickName(Clone) Check_NickName");
+			TestGame.RunUntil(() => GameObject.Find("NickName(Clone)").GetComponent<titl_nickname>().Icon_CheckNick.CurrentSprite.name == "UI_check_nick_1");
+
+			TestGame.Tap("NickName(Clone)/inputnickPanel Insert BadWord", "NickName(Clone) Start_Guest");
+			TestGame.RunUntil(() => TestGame.Shown("Alert_Win") || TestGame.Shown("Confirm_Win"));
+
+			Assert.Equal(msystem.TextLoad(337), TestGame.AlertText());
+			Assert.False(TestGame.Shown("Confirm_Win"));
+		}
+
+		[Fact]
 		public void ANewPlayerSignsUpWithAnOwnIdAndReachesTheTutorial()
 		{
 			TestGame.NewDevice();
@@ -375,15 +390,23 @@ namespace Game.Tests
 			GameServer.User user = TestGame.NewPlayer("Seeker");
 			GameServer.User found = TestGame.Server.World.NewUser(0, null);
 			found.Nick = "Findme";
+			for (int i = 1; i <= 5; i++) TestGame.Server.World.NewUser(0, null).Nick = "Findyou" + i;
 			TestGame.ToGarden();
 			OpenFriendList();
 
 			TestGame.Tap("Friend_List(Clone) TouchMenuBtn Friend_List(Clone)/Object_MenuGrid/Button_0");
 			TestGame.RunUntil(() => TestGame.Shown("Friend_Find") && TestGame.Loaded());
-			TestGame.Type("Friend_Find(Clone)/inputnickPanel", "Findme");
+			// A first search's second page, then a new search: it starts again at its first page.
+			TestGame.Type("Friend_Find(Clone)/inputnickPanel", "Find");
+			TestGame.Tap("Friend_Find(Clone) TypeNickName", "Friend_Find(Clone) FindFriend");
+			TestGame.RunUntil(() => TestGame.Text("Friend_Find(Clone)/PagePanel/friend_page") == "1 / 2" && TestGame.Loaded());
+			TestGame.Tap("Friend_Find(Clone) PageNext");
+			TestGame.RunUntil(() => TestGame.Text("Friend_Find(Clone)/PagePanel/friend_page") == "2 / 2" && TestGame.Loaded());
+			TestGame.Type("Friend_Find(Clone)/inputnickPanel", "me");
 			TestGame.Tap("Friend_Find(Clone) TypeNickName", "Friend_Find(Clone) FindFriend");
 			Friend_Slot slot = GameObject.Find("Friend_Find(Clone)/ListGrid/0").GetComponent<Friend_Slot>();
 			TestGame.RunUntil(() => slot.friend_key == found.Uuid && TestGame.Loaded());
+			Assert.Equal("1 / 1", TestGame.Text("Friend_Find(Clone)/PagePanel/friend_page"));
 			string other = slot.friend_key;
 			TestGame.Tap("Friend_Find(Clone)/ListGrid/0 FriendKudasai");
 			TestGame.RunUntil(() => TestGame.Shown("Alert_Win"));
