@@ -82,7 +82,7 @@ namespace Facebook.MiniJSON
 
 namespace Veltalor.Common
 {
-    // Placeholder: imported by Seed.cs, nothing used.
+    // Placeholder: imported by SeedTypes.cs, nothing used.
     internal static class VeltalorCommonNamespacePlaceholder
     {
     }
