@@ -54,7 +54,7 @@ public class Garden_Pot_panel : MonoBehaviour {
     /// <summary>
     /// True if any opened pot with a cool time still has one of its four harvest flags false.
     /// </summary>
-    public bool CheckPotAllFlowerGrowComplete() {
+    public bool CheckPotAnyFlowerGrowing() {
         for (int i=1; i<=5; i++) {
             if (msystem.SettingLoad(string.Format("pot{0}_system_open", i)) == "1") {
                 // Memory.Instance.pot_id is indexed 1..5 here, unlike Pot_Harvest_List, which is

@@ -90,7 +90,7 @@ public class Garden_item_sprinker : MonoBehaviour {
 		if(resetOk) {
 			// Rain is refused if every flower has finished growing, because there would be nothing
 			// to speed up.
-			if(GameObject.Find("Garden_Pot").GetComponent<Garden_Pot_panel>().CheckPotAllFlowerGrowComplete()) {
+			if(GameObject.Find("Garden_Pot").GetComponent<Garden_Pot_panel>().CheckPotAnyFlowerGrowing()) {
 				
 				PublicManager.m_MainController.ShowLoading();
 				SetReduceTime ();
