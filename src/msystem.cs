@@ -734,9 +734,9 @@ public static class msystem
 
 	public static int GetMixMandrakeTotalCount()
 	{
-		Dictionary<int, Dictionary<string, string>> ListData_normal = OwlDataAssetManager.Instance.FindData("db_mand_list_mix", "get", "1");
+		Dictionary<int, Dictionary<string, string>> ListData_mix = OwlDataAssetManager.Instance.FindData("db_mand_list_mix", "get", "1");
 
-		return ListData_normal.Count;
+		return ListData_mix.Count;
 	}
 
 	// 합성 만드레이크 보유카운트 확인
