@@ -1292,15 +1292,15 @@ public static class msystem
 	public static int GetFullIllustCountType(string a_type)
 	{
 		Dictionary<int, Dictionary<string, string>> illust_base = OwlDataAssetManager.Instance.FindData("db_illust_list_v2", "info2", a_type);
-		int have_count = 0;
+		int shown_count = 0;
 		for (int i = 0; i < illust_base.Count; i++)
 		{
 			if (illust_base[i]["show"] == "1")
 			{
-				have_count++;
+				shown_count++;
 			}
 		}
-		return have_count;
+		return shown_count;
 	}
 
 	public static int GetStoryCount()
