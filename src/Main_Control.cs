@@ -349,7 +349,6 @@ public class Main_Control : MonoBehaviour {
 	}
 	public GameObject GetSnsScreenShotObject()
 	{
-		GameObject snsScreenShot 	= GameObject.Find(snsScreenShotGameObjectName);
-		return snsScreenShot;
+		return GameObject.Find(snsScreenShotGameObjectName);
 	}
 }

@@ -670,8 +670,6 @@ public static class msystem
 	// 도감 카운트 가져오기
 	public static int GetMandCount(int a_type, int a_mid)
 	{
-		int c = 0;
-
 		if (a_type == 0)
 		{
 			return Memory.Instance.LoadBookDataNormal.Get(a_mid);
@@ -687,7 +685,7 @@ public static class msystem
 			return Memory.Instance.LoadMandrake3.Split('_')[a_mid].ToInt();
 		}
 
-		return c;
+		return 0;
 	}
 
 	// 만드레이크 보유갯수
@@ -908,9 +906,7 @@ public static class msystem
 			return null;
 		}
 
-		string[] flowertime = Memory.Instance.LoadFlowerData[flowerId.ToInt()].Split('_');
-
-		return flowertime;
+		return Memory.Instance.LoadFlowerData[flowerId.ToInt()].Split('_');
 	}
 
 	//유저 데이터를 로드합니다.
@@ -1058,9 +1054,7 @@ public static class msystem
 	//테이블 키 찾기
 	public static string GetItemKey(int shopItemId)
 	{
-		string tblKey = Memory.Instance.LoadShopItem.GetTableKey(shopItemId).ToString();
-
-		return tblKey;
+		return Memory.Instance.LoadShopItem.GetTableKey(shopItemId).ToString();
 	}
 
 	//씨앗상점에서 열려있는지 체크합니다.
@@ -1258,8 +1252,7 @@ public static class msystem
 		float newg = g / 255.0f;
 		float newb = b / 255.0f;
 
-		Color newColor = new Color(newr, newg, newb, a);
-		return newColor;
+		return new Color(newr, newg, newb, a);
 	}
 
 	//일러스트 수 체크
@@ -1319,9 +1312,8 @@ public static class msystem
 	public static int GetFullStoryCount()
 	{
 		Dictionary<int, Dictionary<string, string>> story_base = OwlDataAssetManager.Instance.FindData("db_story_list", "show", "1");
-		int have_count = story_base.Count;
 
-		return have_count;
+		return story_base.Count;
 	}
 
 	//튜토리얼 갯수 저장
