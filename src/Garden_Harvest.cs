@@ -277,7 +277,7 @@ public class Garden_Harvest : MonoBehaviour
                         temp1.Add("mand_type", flowerData.harvest_rare);
                         temp1.Add("mand_id", flowerData.harvest_id);
                         temp1.Add("info_type", 1);
-                        PublicManager.m_MainController.CheckNewFind.Push(temp1);
+                        PublicManager.m_MainController.PendingNewFinds.Push(temp1);
                     }
                     if (msystem.GetMandCount(flowerData.harvest_rare, flowerData.harvest_id) == 1)
                     {
@@ -286,7 +286,7 @@ public class Garden_Harvest : MonoBehaviour
                         temp2.Add("mand_id", flowerData.harvest_id);
                         temp2.Add("info_type", 0);
 
-                        PublicManager.m_MainController.CheckNewFind.Push(temp2);
+                        PublicManager.m_MainController.PendingNewFinds.Push(temp2);
 
                         _main_top.ShowUserInfoTypeMandrakeCount(1);
                     }

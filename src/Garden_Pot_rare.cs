@@ -221,7 +221,7 @@ public class Garden_Pot_rare : MonoBehaviour {
             findPack.Add("mand_type", 1);
             findPack.Add("mand_id", result.mandrake_id);
             findPack.Add("info_type", 0);
-            PublicManager.m_MainController.CheckNewFind.Push(findPack);
+            PublicManager.m_MainController.PendingNewFinds.Push(findPack);
 
             // The local count is raised and star is set from the server's use_star, mirroring the
             // Garden_Pot_List purchase flow.

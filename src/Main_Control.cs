@@ -43,7 +43,7 @@ public class Main_Control : MonoBehaviour {
 	/// "mand_id" and "info_type", or the indexer throws when it is popped. As a stack, the most
 	/// recently pushed entry is shown first.
 	/// </summary>
-	public Stack<Dictionary<string, int>> CheckNewFind = new Stack<Dictionary<string, int>>();
+	public Stack<Dictionary<string, int>> PendingNewFinds = new Stack<Dictionary<string, int>>();
 	public Stack<GameObject> OpenWindow = new Stack<GameObject>();
 
 	private int shop_cate;
@@ -59,9 +59,9 @@ public class Main_Control : MonoBehaviour {
 		//Check New Info
 		if(Memory.Instance.SetMenu == "menu1")
 		{
-			if(CheckNewFind.Count > 0 && !Show_New_Info)
+			if(PendingNewFinds.Count > 0 && !Show_New_Info)
 			{
-				Dictionary<string, int> get_value = CheckNewFind.Pop();
+				Dictionary<string, int> get_value = PendingNewFinds.Pop();
 				PublicControl.m_SceneControl.Open_NewFind(get_value["mand_type"], get_value["mand_id"], get_value["info_type"]);
 				Show_New_Info = true;
 			}
