@@ -193,8 +193,8 @@ public class Memory
 	public string				garden_table_id						= "0";
 
 	//Collection
-	public int					SetMandrakeCountTemp				= 0;
-	public int					SetIllustCountTemp					= 0;
+	public int					LastSentMandrakeCount				= 0;
+	public int					LastSentIllustCount					= 0;
 
 	public float				ScrollValue_SeedList				= 0f;
 

@@ -392,12 +392,12 @@ public class sceneControl : MonoBehaviour {
         // Counts are sent only when they differ from the last values the server accepted.
         // GetUserData updates those values only on success, so after a failure the next call sends
         // them again.
-        if (Memory.Instance.SetMandrakeCountTemp != int_allMand) {
+        if (Memory.Instance.LastSentMandrakeCount != int_allMand) {
             Params.Add("cnt_Mandrake", int_allMand.ToString());
         }
 
         int int_allIllust = msystem.GetIllustHaveCount();
-        if (Memory.Instance.SetIllustCountTemp != int_allIllust) {
+        if (Memory.Instance.LastSentIllustCount != int_allIllust) {
             Params.Add("cnt_Illust", int_allIllust.ToString());
         }
 
@@ -411,8 +411,8 @@ public class sceneControl : MonoBehaviour {
     /// that continues into the daily-login check.
     /// </summary>
     void GetUserData(XmlDocument xmldata) {
-        Memory.Instance.SetMandrakeCountTemp = msystem.GetAllMandrakeCount();
-        Memory.Instance.SetIllustCountTemp = msystem.GetIllustHaveCount();
+        Memory.Instance.LastSentMandrakeCount = msystem.GetAllMandrakeCount();
+        Memory.Instance.LastSentIllustCount = msystem.GetIllustHaveCount();
 
         if (UseDorong) {
             GameObject.Find("Garden_Dorongi_v2").GetComponent<Garden_Dorong_v2>().ShowDorong();
