@@ -520,7 +520,7 @@ public class Tamhum_List : MonoBehaviour {
 		
 		// The arrival time is clamped at 0, so reductions larger than the expedition time start
 		// with a zero delay.
-		int regArriveTime = m_db_SelectedExploringSlot["time"].ToInt() - msystem.GetMyAvataTime();
+		int regArriveTime = m_db_SelectedExploringSlot["time"].ToInt() - msystem.GetMyAvataTamhumReduce();
 		if (regArriveTime < 0) { regArriveTime = 0; }
 		
 		// 로컬 푸시에 쓸 시간
@@ -586,7 +586,7 @@ public class Tamhum_List : MonoBehaviour {
 		string get_user_key = "0";
 		string get_avata_id = "0";
 		// The player's own avatar reduction is counted before the friend reductions.
-		int reduce_amount = msystem.GetMyAvataTime();
+		int reduce_amount = msystem.GetMyAvataTamhumReduce();
 			
 		for(int i = 0 ; i < 4 ; ++ i)
 		{

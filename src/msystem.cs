@@ -561,7 +561,7 @@ public static class msystem
 	}
 
 	// 유저가 설정한 아바타의 유효기간을 가져옵니다
-	public static int GetMyAvataTime()
+	public static int GetMyAvataTamhumReduce()
 	{
 		Dictionary<string, string> avata_base = OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", Memory.Instance.user_avataid)[0];
 		Dictionary<string, string> mand = GetMandrakeData(avata_base["m_type"], avata_base["m_id"]);
