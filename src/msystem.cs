@@ -1445,12 +1445,12 @@ public static class msystem
 	}
 
 	// Create HaveSeedList
-	public static List<Dictionary<string, string>> CreateHaveSeedList(bool SortByItemId = true)
+	public static List<Dictionary<string, string>> CreateHaveSeedList(bool reverseTableOrder = true)
 	{
 		Dictionary<int, Dictionary<string, string>> base_seed_data = OwlDataAssetManager.Instance.FindData("db_seed_list_v2", "get_min", "-");
 		List<Dictionary<string, string>> BestSeedInfo_list = new List<Dictionary<string, string>>();
 
-		if (SortByItemId)
+		if (reverseTableOrder)
 		{
 			// Walking the table from the last row to the first gives a reverse-table order. The
 			// false branch keeps the table order.
