@@ -1448,7 +1448,7 @@ public static class msystem
 	public static List<Dictionary<string, string>> CreateHaveSeedList(bool reverseTableOrder = true)
 	{
 		Dictionary<int, Dictionary<string, string>> base_seed_data = OwlDataAssetManager.Instance.FindData("db_seed_list_v2", "get_min", "-");
-		List<Dictionary<string, string>> BestSeedInfo_list = new List<Dictionary<string, string>>();
+		List<Dictionary<string, string>> have_seed_list = new List<Dictionary<string, string>>();
 
 		if (reverseTableOrder)
 		{
@@ -1460,7 +1460,7 @@ public static class msystem
 				{
 					if (CheckHaveMandrake_From_Seed(base_seed_data[i]))
 					{
-						BestSeedInfo_list.Add(base_seed_data[i]);
+						have_seed_list.Add(base_seed_data[i]);
 					}
 				}
 			}
@@ -1474,14 +1474,14 @@ public static class msystem
 				{
 					if (CheckHaveMandrake_From_Seed(base_seed_data[i]))
 					{
-						BestSeedInfo_list.Add(base_seed_data[i]);
+						have_seed_list.Add(base_seed_data[i]);
 					}
 				}
 			}
 
 		}
 
-		return BestSeedInfo_list;
+		return have_seed_list;
 
 	}
 
