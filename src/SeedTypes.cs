@@ -202,7 +202,7 @@ public class NormalSeed : Seed
 		PublicManager.m_HttpRequester.Request_For_Structured<ChangeCoolTimeInfoResult> (
 			url,
 			urlParam,
-			SetHaveSeed,
+			PlantSeedResult,
 			Fail_ConnectSeeding
 		);
 				
@@ -244,7 +244,7 @@ public class NormalSeed : Seed
 	#endregion
 	
 
-	protected void SetHaveSeed (ChangeCoolTimeInfoResult result)
+	protected void PlantSeedResult (ChangeCoolTimeInfoResult result)
 	{
 		if (result.is_success) {
 			msystem.SaveCoolTimeFromServer (result.id, 
