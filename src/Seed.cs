@@ -335,7 +335,7 @@ public class Seed{
 	}
 	
 	//새로 하는 유저 데이타 시작
-	protected void SaveNewUserDataResult(BuyIllustResult result)
+	protected void BuySeedResult(BuyIllustResult result)
 	{
 		// Result 0 means success. 511 resyncs currency, 517 resyncs illustration data, and any
 		// other code shows the connection failure alert.

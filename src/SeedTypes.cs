@@ -234,7 +234,7 @@ public class NormalSeed : Seed
 			PublicManager.m_HttpRequester.Request_For_Structured<BuyIllustResult> (
 				url,
 				urlParam,
-				SaveNewUserDataResult,
+				BuySeedResult,
 				Fail_Connect
 			);
 		} else { // Not enough money
