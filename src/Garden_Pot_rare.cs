@@ -39,7 +39,7 @@ public class Garden_Pot_rare : MonoBehaviour {
 
         // The state is computed before the switch below, which can override the button groups
         // chosen by the open settings.
-        Check_button_state = GetRareButtonState(a_shinsundo);
+        Check_button_state = GetRareButtonState();
 
         Object_Disable_Text.gameObject.SetActive(false);
         
@@ -103,7 +103,7 @@ public class Garden_Pot_rare : MonoBehaviour {
     /// <summary>
     /// Checked in order; the first failing rule decides the state.
     /// </summary>
-    private int GetRareButtonState(string seedtype) {
+    private int GetRareButtonState() {
         if (SeedDB["rare_count"] == "0") return 1;
 
         for (int i=1; i<=3; i++) {
