@@ -118,14 +118,14 @@ public class Garden_Pot_rare : MonoBehaviour {
 
         // Counts added across all three ingredients, e.g. 2+1+0 = 3 against a rare_count of 4
         // gives state 3.
-        if (GetCheckMandrakeCount() < SeedDB["rare_count"].ToInt()) return 3;
+        if (GetIngredientMandrakeCount() < SeedDB["rare_count"].ToInt()) return 3;
 
         if (GetRareMandrakeId() == "0") return 4;
         else return 5;
 
     }
 
-    private int GetCheckMandrakeCount() {
+    private int GetIngredientMandrakeCount() {
         int mandCount = 0;
         for (int i=1; i<=3; i++) {
             int mandId = this.SeedDB[string.Format("mid_{0}", i)].ToInt();
@@ -148,7 +148,7 @@ public class Garden_Pot_rare : MonoBehaviour {
 
             case 3:
                 PublicManager.m_MainController.ViewMsg(
-                    string.Format(msystem.TextLoad(412), this.SeedDB["rare_count"], GetCheckMandrakeCount()),
+                    string.Format(msystem.TextLoad(412), this.SeedDB["rare_count"], GetIngredientMandrakeCount()),
                     msystem.TextLoad(3), 0, string.Empty
                 );
                 break;
