@@ -204,7 +204,7 @@ public class Garden_Pot_rare : MonoBehaviour {
         form.Add("current_money", msystem.LoadUserData()[1].ToString());
         form.Add("current_star", msystem.LoadUserData()[2].ToString());
 
-        PublicManager.m_HttpRequester.Request_For_Structured<IncMandrakeCurrencyResult>(url, form, GetMandrakeBBOPKI, Fail_Connect);
+        PublicManager.m_HttpRequester.Request_For_Structured<IncMandrakeCurrencyResult>(url, form, ResultGetRareMandrake, Fail_Connect);
     }
 
     private void Fail_Connect(int result, string message) {
@@ -214,7 +214,7 @@ public class Garden_Pot_rare : MonoBehaviour {
             msystem.TextLoad(3), 0, string.Empty
         );
     }
-    private void GetMandrakeBBOPKI(IncMandrakeCurrencyResult result) {
+    private void ResultGetRareMandrake(IncMandrakeCurrencyResult result) {
         if (result.result == 0) {
             PublicManager.m_MainController.CloseLoading();
             Dictionary<string, int> findPack = new Dictionary<string, int>();
