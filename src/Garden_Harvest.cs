@@ -7,7 +7,7 @@ public class Garden_Harvest : MonoBehaviour
 {
 
     private int FlowerID;
-    private string[] PotItemID;
+    private string[] PotCoolTime;
     private GameObject waitFX;
     private Vector3 waitFxPos;
     private string HarvestMandrakeVoice;
@@ -29,7 +29,7 @@ public class Garden_Harvest : MonoBehaviour
         if (!waitFX.activeSelf)
         {
             FlowerID = Flower_id;
-            PotItemID = msystem.LoadCoolTime(Memory.Instance.pot_id[transform.parent.GetComponent<Garden_Pot>().Pot_id]);
+            PotCoolTime = msystem.LoadCoolTime(Memory.Instance.pot_id[transform.parent.GetComponent<Garden_Pot>().Pot_id]);
             
             PublicManager.m_SoundController.PlaySE_ID(8);
 
@@ -48,7 +48,7 @@ public class Garden_Harvest : MonoBehaviour
 
     private int GetNextMandrakeID()
     {
-        Dictionary<int, Dictionary<string, string>> nextMandArr = msystem.LoadSeedDataTypeDictionaryAllLows(PotItemID[3]);
+        Dictionary<int, Dictionary<string, string>> nextMandArr = msystem.LoadSeedDataTypeDictionaryAllLows(PotCoolTime[3]);
         string[] mandNextPerc = new string[3];
         int[] mandNextPercParam = new int[3];
         for (int i = 0; i < 3; i++)
@@ -192,7 +192,7 @@ public class Garden_Harvest : MonoBehaviour
         //시간(1~80)
         int nextTime = Random.Range(msystem.SettingLoad("garden_flower_growtime_min").ToInt(), temp[0]["time"].ToInt() * 60 + 1);
 
-        if ((System.DateTime.Parse(PotItemID[2]) - System.DateTime.Now).TotalSeconds <= 0 && PotItemID[4] == "1")
+        if ((System.DateTime.Parse(PotCoolTime[2]) - System.DateTime.Now).TotalSeconds <= 0 && PotCoolTime[4] == "1")
         {
             if (Random.Range(0, 10000) < msystem.SettingLoad("pot_jobcho_timelimit_prob_1").ToInt() * 100 - 0)
             {
