@@ -49,46 +49,46 @@ public class Garden_Harvest : MonoBehaviour
     private int GetNextMandrakeID()
     {
         Dictionary<int, Dictionary<string, string>> nextMandArr = msystem.LoadSeedDataTypeDictionaryAllLows(PotCoolTime[3]);
-        string[] mandNextPerc = new string[3];
-        int[] mandNextPercParam = new int[3];
+        string[] mandIds = new string[3];
+        int[] mandWeights = new int[3];
         for (int i = 0; i < 3; i++)
         {
-            mandNextPerc[i] = nextMandArr[0][string.Format("mid_{0}", i + 1)];
-            mandNextPercParam[i] = nextMandArr[0][string.Format("mid_prob_{0}", i + 1)].ToInt();
+            mandIds[i] = nextMandArr[0][string.Format("mid_{0}", i + 1)];
+            mandWeights[i] = nextMandArr[0][string.Format("mid_prob_{0}", i + 1)].ToInt();
         }
-        ProbCalc2 pickmandID = new ProbCalc2(mandNextPerc, mandNextPercParam);
-        return pickmandID.GetNext().ToInt();
+        ProbCalc2 mandPicker = new ProbCalc2(mandIds, mandWeights);
+        return mandPicker.GetNext().ToInt();
     }
     private int GetRareMandrakeID(int a_normal_ID)
     {
         //rare 일경우
-        Dictionary<int, Dictionary<string, string>> PercID = OwlDataAssetManager.Instance.FindData("db_mand_list_rare", "parent_id", a_normal_ID.ToString());
-        string[] mandNextPerc = new string[PercID.Count];
-        int[] mandNextPercParam = new int[PercID.Count];
-        int percentCount = 0;
-        for (int i = 0; i < PercID.Count; i++)
+        Dictionary<int, Dictionary<string, string>> rareRows = OwlDataAssetManager.Instance.FindData("db_mand_list_rare", "parent_id", a_normal_ID.ToString());
+        string[] rareIds = new string[rareRows.Count];
+        int[] rareWeights = new int[rareRows.Count];
+        int pickableCount = 0;
+        for (int i = 0; i < rareRows.Count; i++)
         {
-            if (PercID[i]["get"] == "1")
+            if (rareRows[i]["get"] == "1")
             {
-                if (PercID[i]["check_rare_id"] == "0")
+                if (rareRows[i]["check_rare_id"] == "0")
                 {
-                    mandNextPerc[i] = PercID[i]["id"];
-                    mandNextPercParam[i] = PercID[i]["prob"].ToInt();
-                    percentCount++;
+                    rareIds[i] = rareRows[i]["id"];
+                    rareWeights[i] = rareRows[i]["prob"].ToInt();
+                    pickableCount++;
                 }
-                else if (msystem.GetMandCount(1, PercID[i]["check_rare_id"].ToInt()) > 0)
+                else if (msystem.GetMandCount(1, rareRows[i]["check_rare_id"].ToInt()) > 0)
                 {
-                    mandNextPerc[i] = PercID[i]["id"];
-                    mandNextPercParam[i] = PercID[i]["prob"].ToInt();
-                    percentCount++;
+                    rareIds[i] = rareRows[i]["id"];
+                    rareWeights[i] = rareRows[i]["prob"].ToInt();
+                    pickableCount++;
                 }
             }
         }
 
-        if (percentCount > 0)
+        if (pickableCount > 0)
         {
-            ProbCalc2 pickmandID = new ProbCalc2(mandNextPerc, mandNextPercParam);
-            return pickmandID.GetNext().ToInt();
+            ProbCalc2 rarePicker = new ProbCalc2(rareIds, rareWeights);
+            return rarePicker.GetNext().ToInt();
         }
         else
         {
