@@ -13,15 +13,15 @@ public class VersionChecker : MonoBehaviour
 
 	public void IsAvailableVersion(string arg_CurrentVersion, delegate_Result arg_del_Result)
 	{
-		string arg_IP = string.Format("{0}/{1}/{2}/{3}/", Memory.Instance.serverUrl_Resource, Memory.Instance.AssetBundlesFolder, diviceType, Memory.Instance.Check_Version_folder);
-		StartCoroutine(cor_IsAvailableVersion(arg_IP, arg_CurrentVersion, arg_del_Result));
+		string arg_BaseUrl = string.Format("{0}/{1}/{2}/{3}/", Memory.Instance.serverUrl_Resource, Memory.Instance.AssetBundlesFolder, diviceType, Memory.Instance.Check_Version_folder);
+		StartCoroutine(cor_IsAvailableVersion(arg_BaseUrl, arg_CurrentVersion, arg_del_Result));
 	}
 
-	private IEnumerator cor_IsAvailableVersion(string arg_IP, string arg_CurrentVersion, delegate_Result arg_del_Result)
+	private IEnumerator cor_IsAvailableVersion(string arg_BaseUrl, string arg_CurrentVersion, delegate_Result arg_del_Result)
 	{
 		// The random key query parameter makes each request URL distinct so a cached copy of
 		// Version.cfg is not returned.
-		WWW www_PatchList = new WWW(arg_IP + "Version.cfg" + "?key=" + UnityEngine.Random.Range(0, 10000));
+		WWW www_PatchList = new WWW(arg_BaseUrl + "Version.cfg" + "?key=" + UnityEngine.Random.Range(0, 10000));
 		yield return www_PatchList;
 		if (www_PatchList.error == null)
 		{
@@ -59,16 +59,16 @@ public class VersionChecker : MonoBehaviour
 		}
 	}
 
-	public void IsAvailableConVersion(string arg_IP, string arg_cfg, string arg_CurrentVersion, delegate_ConResult arg_del_Result)
+	public void IsAvailableConVersion(string arg_BaseUrl, string arg_cfg, string arg_CurrentVersion, delegate_ConResult arg_del_Result)
 	{
-		StartCoroutine(cor_IsAvailableConVersion(arg_IP, arg_cfg, arg_CurrentVersion, arg_del_Result));
+		StartCoroutine(cor_IsAvailableConVersion(arg_BaseUrl, arg_cfg, arg_CurrentVersion, arg_del_Result));
 	}
 
-	private IEnumerator cor_IsAvailableConVersion(string arg_IP, string arg_cfg, string arg_CurrentVersion, delegate_ConResult arg_del_Result)
+	private IEnumerator cor_IsAvailableConVersion(string arg_BaseUrl, string arg_cfg, string arg_CurrentVersion, delegate_ConResult arg_del_Result)
 	{
-		// Unlike the other check, arg_IP must already end with a separator because no slash is
+		// Unlike the other check, arg_BaseUrl must already end with a separator because no slash is
 		// inserted before arg_cfg.
-		string set_url = string.Format("{0}{1}?key={2}", arg_IP, arg_cfg, UnityEngine.Random.Range(0, 1000000000));
+		string set_url = string.Format("{0}{1}?key={2}", arg_BaseUrl, arg_cfg, UnityEngine.Random.Range(0, 1000000000));
 		WWW www_PatchList = new WWW(set_url);
 		yield return www_PatchList;
 		if (www_PatchList.error == null)
