@@ -21,15 +21,15 @@ public class VersionChecker : MonoBehaviour
 	{
 		// The random key query parameter makes each request URL distinct so a cached copy of
 		// Version.cfg is not returned.
-		WWW www_PatchList = new WWW(arg_BaseUrl + "Version.cfg" + "?key=" + UnityEngine.Random.Range(0, 10000));
-		yield return www_PatchList;
-		if (www_PatchList.error == null)
+		WWW www_Version = new WWW(arg_BaseUrl + "Version.cfg" + "?key=" + UnityEngine.Random.Range(0, 10000));
+		yield return www_Version;
+		if (www_Version.error == null)
 		{
 			XmlDocument xmlDocument = new XmlDocument();
 			// Clearing the resolver stops the parser from fetching external entities or DTDs named
 			// in the downloaded text.
 			xmlDocument.XmlResolver = null;
-			xmlDocument.LoadXml(www_PatchList.text);
+			xmlDocument.LoadXml(www_Version.text);
 			XmlNodeList xmlNodeList = xmlDocument.SelectNodes("//version");
 			string value = xmlNodeList.Item(0).Attributes.GetNamedItem("value").Value;
 			// Server value "0" reports 2 and "1" reports 3 before any comparison, so those two
@@ -69,13 +69,13 @@ public class VersionChecker : MonoBehaviour
 		// Unlike the other check, arg_BaseUrl must already end with a separator because no slash is
 		// inserted before arg_cfg.
 		string set_url = string.Format("{0}{1}?key={2}", arg_BaseUrl, arg_cfg, UnityEngine.Random.Range(0, 1000000000));
-		WWW www_PatchList = new WWW(set_url);
-		yield return www_PatchList;
-		if (www_PatchList.error == null)
+		WWW www_Version = new WWW(set_url);
+		yield return www_Version;
+		if (www_Version.error == null)
 		{
 			XmlDocument xmlDocument = new XmlDocument();
 			xmlDocument.XmlResolver = null;
-			xmlDocument.LoadXml(www_PatchList.text);
+			xmlDocument.LoadXml(www_Version.text);
 			XmlNodeList xmlNodeList = xmlDocument.SelectNodes("//version");
 			string value = xmlNodeList.Item(0).Attributes.GetNamedItem("value").Value;
 			if (arg_CurrentVersion.Equals(value))
