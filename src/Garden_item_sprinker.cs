@@ -107,19 +107,19 @@ public class Garden_item_sprinker : MonoBehaviour {
 	
 	public void SetReduceTime() {
 		string url = Memory.Instance.serverUrl + "/ajax_ReduceTime_v2.aspx";
-		Dictionary<string, string> _ini_data = new Dictionary<string, string>();
-		_ini_data.Add("user_key", Memory.Instance.userkey);
-		_ini_data.Add("uuid", Memory.Instance.uuid);
-		_ini_data.Add("type", 1.ToString());
+		Dictionary<string, string> _form = new Dictionary<string, string>();
+		_form.Add("user_key", Memory.Instance.userkey);
+		_form.Add("uuid", Memory.Instance.uuid);
+		_form.Add("type", 1.ToString());
 
 		// An equipped sprinkler badge may change both the growth cut and the next cooldown, and
 		// both are computed on the client and sent to the server.
 		var minus_time = Equip_Skill.GetSprinklerFlowerReduceTime(getDB["reduce_time"].ToInt(), Memory.Instance.user_Equip_slot_1_badge);
-		_ini_data.Add("reduce_time", minus_time.ToString());
+		_form.Add("reduce_time", minus_time.ToString());
 
 		var cooltime = Equip_Skill.GetSprinklerCoolTime(getDB["regen_time"].ToInt(), Memory.Instance.user_Equip_slot_1_badge);
-		_ini_data.Add("next_sprinkler_time", cooltime.ToString());
-		PublicManager.m_HttpRequester.Request_For_Structured<ReduceTimeResult>(url, _ini_data, RainTimeAccept, Fail_Connect);
+		_form.Add("next_sprinkler_time", cooltime.ToString());
+		PublicManager.m_HttpRequester.Request_For_Structured<ReduceTimeResult>(url, _form, RainTimeAccept, Fail_Connect);
 	}
 	
 	/// <summary>
@@ -183,13 +183,13 @@ public class Garden_item_sprinker : MonoBehaviour {
 	
 	public void FindNewReduceTime() {
 		string url = Memory.Instance.serverUrl + "/ajax_ReduceTime_v2.aspx";
-		Dictionary<string, string> _ini_data = new Dictionary<string, string>();
-		_ini_data.Add("user_key", Memory.Instance.userkey);
-		_ini_data.Add("uuid", Memory.Instance.uuid);
+		Dictionary<string, string> _form = new Dictionary<string, string>();
+		_form.Add("user_key", Memory.Instance.userkey);
+		_form.Add("uuid", Memory.Instance.uuid);
 		// Type 4 uses a fixed time cut from settings and leaves the sprinkler cooldown unchanged.
-		_ini_data.Add("reduce_time", msystem.SettingLoad("new_mandrake_rain_time"));
-		_ini_data.Add("type", 4.ToString());
-		PublicManager.m_HttpRequester.Request_For_Structured<ReduceTimeResult>(url, _ini_data, FindNewReduceTimeAccept, Fail_Connect_Rain);
+		_form.Add("reduce_time", msystem.SettingLoad("new_mandrake_rain_time"));
+		_form.Add("type", 4.ToString());
+		PublicManager.m_HttpRequester.Request_For_Structured<ReduceTimeResult>(url, _form, FindNewReduceTimeAccept, Fail_Connect_Rain);
 	}
 	
 	void Fail_Connect_Rain(int result, String message) {
