@@ -110,7 +110,7 @@ public class Garden_item_sprinker : MonoBehaviour {
 		Dictionary<string, string> _form = new Dictionary<string, string>();
 		_form.Add("user_key", Memory.Instance.userkey);
 		_form.Add("uuid", Memory.Instance.uuid);
-		_form.Add("type", 1.ToString());
+		_form.Add("type", "1");
 
 		// An equipped sprinkler badge may change both the growth cut and the next cooldown, and
 		// both are computed on the client and sent to the server.
@@ -148,7 +148,7 @@ public class Garden_item_sprinker : MonoBehaviour {
 			// Now minus 60 s.
 			var resttime_date = System.DateTime.Now.AddSeconds(resttime * -1);
 
-			msystem.ChangeFlowerTime(pod_key, podid, resttime_date.ToString(), endtime_scalar, mandrakeid, rare, seedtype, endtime_scalar_origin.ToString());
+			msystem.ChangeFlowerTime(pod_key, podid, resttime_date.ToString(), endtime_scalar, mandrakeid, rare, seedtype, endtime_scalar_origin);
 			flowerList[System.Convert.ToInt32(podid)-1].GetComponent<Garden_Flower>().LoadFlower();
 		}
 		
@@ -188,7 +188,7 @@ public class Garden_item_sprinker : MonoBehaviour {
 		_form.Add("uuid", Memory.Instance.uuid);
 		// Type 4 uses a fixed time cut from settings and leaves the sprinkler cooldown unchanged.
 		_form.Add("reduce_time", msystem.SettingLoad("new_mandrake_rain_time"));
-		_form.Add("type", 4.ToString());
+		_form.Add("type", "4");
 		PublicManager.m_HttpRequester.Request_For_Structured<ReduceTimeResult>(url, _form, FindNewReduceTimeAccept, Fail_Connect_Rain);
 	}
 	
@@ -210,7 +210,7 @@ public class Garden_item_sprinker : MonoBehaviour {
 			var resttime = pod.resttime;
 			var resttime_date = System.DateTime.Now.AddSeconds(resttime * -1);
 
-			msystem.ChangeFlowerTime(pod_key, podid, resttime_date.ToString(), endtime_scalar, mandrakeid, rare, seedtype, endtime_scalar_origin.ToString());
+			msystem.ChangeFlowerTime(pod_key, podid, resttime_date.ToString(), endtime_scalar, mandrakeid, rare, seedtype, endtime_scalar_origin);
 			flowerList[System.Convert.ToInt32(podid)-1].GetComponent<Garden_Flower>().LoadFlower();
 		}
 		
