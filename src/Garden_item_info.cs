@@ -150,7 +150,7 @@ public class Garden_item_info : MonoBehaviour {
 		int[] _user_data = msystem.LoadUserData();
 		// The price type doubles as the index into the user data array, where index 1 holds money
 		// and index 2 holds stars.
-		int user_price = _user_data[(int)reduce_price_type];
+		int user_price = _user_data[reduce_price_type];
 		// This local check only decides whether to open the shop instead. The server still makes
 		// the charge.
 		if(user_price >= reduce_price) {
@@ -215,7 +215,7 @@ public class Garden_item_info : MonoBehaviour {
 	
 	private void UseReduceCoolTime() {
 		int[] _user_data = msystem.LoadUserData();
-		int user_price = _user_data[(int)reduce_price_type];
+		int user_price = _user_data[reduce_price_type];
 		if(user_price >= reduce_price) {
 			PublicManager.m_SoundController.PlaySE_ID(5);
 
