@@ -22,8 +22,8 @@ public class Garden_item_info : MonoBehaviour {
 	private tk2dSlicedSprite _timebar;
 	private int now_totalTime;
 	private int prev_totalTime;
-	private int reduce_price_type;
-	private int reduce_price;
+	private int price_type;
+	private int price;
 	private GameObject get_garden_item_obj;
 	
 	/// <summary>
@@ -69,10 +69,10 @@ public class Garden_item_info : MonoBehaviour {
 			Object_info_win.SetActive(false);
 			btn_use_eru.SetActive(true);
 	
-			// reduce_price_type and reduce_price serve both flows, so whichever branch runs
+			// price_type and price serve both flows, so whichever branch runs
 			// decides what UseUpgrade and UseReduceCoolTime charge.
-			reduce_price_type = getIniItemDB[0]["reduce_price_type"].ToInt();
-			reduce_price = getIniItemDB[0]["reduce_price"].ToInt();
+			price_type = getIniItemDB[0]["reduce_price_type"].ToInt();
+			price = getIniItemDB[0]["reduce_price"].ToInt();
 			btn_use_eru_price_value.GetComponent<tk2dTextMesh>().text = getIniItemDB[0]["reduce_price"];
 			tk2dBaseSprite _btn_use_eru_price_icon = btn_use_eru_price_icon.GetComponent<tk2dBaseSprite>();
 			_btn_use_eru_price_icon.SetSprite(msystem.GetIconFromPriceType (getIniItemDB[0]["reduce_price_type"]));
@@ -84,8 +84,8 @@ public class Garden_item_info : MonoBehaviour {
 			string __discript = OwlDataAssetComponent.OwlDataAssetManager.Instance.GetDataById("db_garden_items", "discript", getIniItemDB[0]["upgrade"]);
 			Object_discript_next.GetComponent<RPGTextMesh>().Text = __discript.Replace("/n", Environment.NewLine);
 			
-			reduce_price_type = getIniItemDB[0]["up_price_type"].ToInt();
-			reduce_price = getIniItemDB[0]["up_price"].ToInt();
+			price_type = getIniItemDB[0]["up_price_type"].ToInt();
+			price = getIniItemDB[0]["up_price"].ToInt();
 			btn_upgrade_price_value.GetComponent<tk2dTextMesh>().text = getIniItemDB[0]["up_price"];
 			tk2dBaseSprite _btn_upgrade_price_icon = btn_upgrade_price_icon.GetComponent<tk2dBaseSprite>();
 			_btn_upgrade_price_icon.SetSprite(msystem.GetIconFromPriceType (getIniItemDB[0]["up_price_type"]));
@@ -150,17 +150,17 @@ public class Garden_item_info : MonoBehaviour {
 		int[] _user_data = msystem.LoadUserData();
 		// The price type doubles as the index into the user data array, where index 1 holds money
 		// and index 2 holds stars.
-		int user_price = _user_data[reduce_price_type];
+		int user_price = _user_data[price_type];
 		// This local check only decides whether to open the shop instead. The server still makes
 		// the charge.
-		if(user_price >= reduce_price) {
+		if(user_price >= price) {
 			PublicManager.m_SoundController.PlaySE_ID(5);
 
 			PublicManager.m_MainController.ShowLoading();
 			SetUpgradeSaveUser();
 		}
 		else {
-			PublicManager.m_MainController.GoShop(msystem.TextLoad(reduce_price_type+30), msystem.TextLoad(3), reduce_price_type);
+			PublicManager.m_MainController.GoShop(msystem.TextLoad(price_type+30), msystem.TextLoad(3), price_type);
 		}
 	}
 	
@@ -215,15 +215,15 @@ public class Garden_item_info : MonoBehaviour {
 	
 	private void UseReduceCoolTime() {
 		int[] _user_data = msystem.LoadUserData();
-		int user_price = _user_data[reduce_price_type];
-		if(user_price >= reduce_price) {
+		int user_price = _user_data[price_type];
+		if(user_price >= price) {
 			PublicManager.m_SoundController.PlaySE_ID(5);
 
 			PublicManager.m_MainController.ShowLoading();
 			ChangeCoolTimeData();
 		}
 		else {
-			PublicManager.m_MainController.GoShop(msystem.TextLoad(reduce_price_type+30), msystem.TextLoad(3), reduce_price_type);
+			PublicManager.m_MainController.GoShop(msystem.TextLoad(price_type+30), msystem.TextLoad(3), price_type);
 		}
 	}
 	
@@ -236,13 +236,13 @@ public class Garden_item_info : MonoBehaviour {
 		_ini_data.Add("item_id", getIniItemDB[0]["id"]);
 		
 		// Every type other than 1 is charged as stars.
-		if(reduce_price_type == 1) {
-			_ini_data.Add("money", reduce_price.ToString());
+		if(price_type == 1) {
+			_ini_data.Add("money", price.ToString());
 			_ini_data.Add("star", 0.ToString());
 		}
 		else {
 			_ini_data.Add("money", 0.ToString());
-			_ini_data.Add("star", reduce_price.ToString());
+			_ini_data.Add("star", price.ToString());
 		}
 
 		PublicManager.m_HttpRequester.Request_For_Structured<ReduceCoolTimeResult>(url, _ini_data, ChangeCoolTimeDataComplete, Fail_Connect);
