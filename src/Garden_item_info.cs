@@ -169,24 +169,24 @@ public class Garden_item_info : MonoBehaviour {
 		// cooldown record to the upgraded item.
 		nextIniItem = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_garden_items", "id", getIniItemDB[0]["upgrade"]);
 		string url = Memory.Instance.serverUrl + "/ajax_ChangeCoolTimeInfo_v2.aspx";
-		Dictionary<string, string> _ini_data = new Dictionary<string, string>();
-		_ini_data.Add("user_key", Memory.Instance.userkey);
-		_ini_data.Add("uuid", Memory.Instance.uuid);
-		_ini_data.Add("id", nextIniItem[0]["cooltimeid"]);
-		_ini_data.Add("item_id", nextIniItem[0]["id"]);
-		_ini_data.Add("key_category", 1.ToString());
+		Dictionary<string, string> _form = new Dictionary<string, string>();
+		_form.Add("user_key", Memory.Instance.userkey);
+		_form.Add("uuid", Memory.Instance.uuid);
+		_form.Add("id", nextIniItem[0]["cooltimeid"]);
+		_form.Add("item_id", nextIniItem[0]["id"]);
+		_form.Add("key_category", 1.ToString());
 		
 		// Only price types 1 and 2 add currency fields. Any other type sends neither "money" nor
 		// "star".
 		if (getIniItemDB [0] ["up_price_type"] == "1") {
-			_ini_data.Add ("money", getIniItemDB [0] ["up_price"]);
-			_ini_data.Add ("star", 0.ToString ());
+			_form.Add ("money", getIniItemDB [0] ["up_price"]);
+			_form.Add ("star", 0.ToString ());
 		} else if (getIniItemDB [0] ["up_price_type"] == "2") {
-			_ini_data.Add ("money", 0.ToString ());
-			_ini_data.Add ("star", getIniItemDB [0] ["up_price"]);
+			_form.Add ("money", 0.ToString ());
+			_form.Add ("star", getIniItemDB [0] ["up_price"]);
 		}
-		_ini_data.Add("endtime", 0.ToString());
-		PublicManager.m_HttpRequester.Request_For_Structured<ChangeCoolTimeInfoResult>(url, _ini_data, SetUpgradeItem, Fail_Connect);
+		_form.Add("endtime", 0.ToString());
+		PublicManager.m_HttpRequester.Request_For_Structured<ChangeCoolTimeInfoResult>(url, _form, SetUpgradeItem, Fail_Connect);
 	}
 
 	private void SetUpgradeItem(ChangeCoolTimeInfoResult result) {
@@ -229,23 +229,23 @@ public class Garden_item_info : MonoBehaviour {
 	
 	private void ChangeCoolTimeData() {
 		string url = Memory.Instance.serverUrl + "/ajax_ReduceCoolTime.aspx";
-		Dictionary<string, string> _ini_data = new Dictionary<string, string>();
-		_ini_data.Add("user_key", Memory.Instance.userkey);
-		_ini_data.Add("uuid", Memory.Instance.uuid);
-		_ini_data.Add("id", getIniItemDB[0]["cooltimeid"]);
-		_ini_data.Add("item_id", getIniItemDB[0]["id"]);
+		Dictionary<string, string> _form = new Dictionary<string, string>();
+		_form.Add("user_key", Memory.Instance.userkey);
+		_form.Add("uuid", Memory.Instance.uuid);
+		_form.Add("id", getIniItemDB[0]["cooltimeid"]);
+		_form.Add("item_id", getIniItemDB[0]["id"]);
 		
 		// Every type other than 1 is charged as stars.
 		if(price_type == 1) {
-			_ini_data.Add("money", price.ToString());
-			_ini_data.Add("star", 0.ToString());
+			_form.Add("money", price.ToString());
+			_form.Add("star", 0.ToString());
 		}
 		else {
-			_ini_data.Add("money", 0.ToString());
-			_ini_data.Add("star", price.ToString());
+			_form.Add("money", 0.ToString());
+			_form.Add("star", price.ToString());
 		}
 
-		PublicManager.m_HttpRequester.Request_For_Structured<ReduceCoolTimeResult>(url, _ini_data, ChangeCoolTimeDataComplete, Fail_Connect);
+		PublicManager.m_HttpRequester.Request_For_Structured<ReduceCoolTimeResult>(url, _form, ChangeCoolTimeDataComplete, Fail_Connect);
 	}
 	
 	private void ChangeCoolTimeDataComplete(ReduceCoolTimeResult result) {
