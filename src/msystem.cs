@@ -822,19 +822,19 @@ public static class msystem
 		// The item id carries its seed type in the thousands place. For example, 1005 maps to the
 		// random seed type with id 5, and 2005 maps to the event seed type with id 5. A type that
 		// matches no case leaves both slots unchanged, and slot 4 stays null.
-		int str = cooltime[3].ToInt();
+		int itemId = cooltime[3].ToInt();
 		//returnstring체크
-		switch ((Seed.SEED_TYPE)(str / 1000))
+		switch ((Seed.SEED_TYPE)(itemId / 1000))
 		{
 			case Seed.SEED_TYPE.NormalSeed:
 				returnString[4] = "0";
 				break;
 			case Seed.SEED_TYPE.RandomeSeed:
-				returnString[3] = (str - 1000).ToString();
+				returnString[3] = (itemId - 1000).ToString();
 				returnString[4] = "1";
 				break;
 			case Seed.SEED_TYPE.EventSeed:
-				returnString[3] = (str - 2000).ToString();
+				returnString[3] = (itemId - 2000).ToString();
 				returnString[4] = "1";
 				break;
 
