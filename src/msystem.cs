@@ -830,11 +830,11 @@ public static class msystem
 				returnString[4] = "0";
 				break;
 			case Seed.SEED_TYPE.RandomeSeed:
-				returnString[3] = (itemId - 1000).ToString();
+				returnString[3] = (itemId - Seed.RANDOM_SEED_PREFIX).ToString();
 				returnString[4] = "1";
 				break;
 			case Seed.SEED_TYPE.EventSeed:
-				returnString[3] = (itemId - 2000).ToString();
+				returnString[3] = (itemId - Seed.EVENT_SEED_PREFIX).ToString();
 				returnString[4] = "1";
 				break;
 
