@@ -117,12 +117,12 @@ public class mandrakeDetail : MonoBehaviour
     {
         if (msystem.SettingLoad("day_start_time").ToInt() <= Memory.Instance.SeverTimeHour && Memory.Instance.SeverTimeHour < msystem.SettingLoad("night_start_time").ToInt())
         {
-            Memory.Instance.MainBGM_Play_ID = 0;
+            Memory.Instance.MainBGM_Play_ID = (int)BGM_MAIN.HOUSE_NORMAL;
             background.SetSprite(Memory.Instance.Asset_garden_bg_col, "Garden_BG_0");
         }
         else
         {
-            Memory.Instance.MainBGM_Play_ID = 5;
+            Memory.Instance.MainBGM_Play_ID = (int)BGM_MAIN.HOUSE_NIGHT;
             background.SetSprite(Memory.Instance.Asset_garden_bg_col, "Garden_BG_1");
         }
     }
