@@ -461,11 +461,11 @@ public class Update_GameStart : MonoBehaviour
 
 		Memory.Instance.IAPID_List = new List<string> ();
 
-		// i is the product count from settings; keys are read as iap_product_key_0 to
+		// product_count is the product count from settings; keys are read as iap_product_key_0 to
 		// iap_product_key_{count-1}.
-		for (int i = msystem.SettingLoad("iap_product_count").ToInt (), j = 0; j < i; j++) 
+		for (int product_count = msystem.SettingLoad("iap_product_count").ToInt (), i = 0; i < product_count; i++) 
 		{
-			Memory.Instance.IAPID_List.Add (msystem.SettingLoad (string.Format ("iap_product_key_{0}", j)));
+			Memory.Instance.IAPID_List.Add (msystem.SettingLoad (string.Format ("iap_product_key_{0}", i)));
 		}
 
 		Dictionary<string, string> intro_story = OwlDataAssetManager.Instance.FindData ("db_story_list", "id", "1") [0];
