@@ -355,11 +355,11 @@ public class Seed{
 			// The window is reopened for the same pot and seed so the purchased state is shown.
 			m_DetailView.Parent_panel.GetComponent<Shop_PotList_Main>().ShowWindow(pot_id, getDB["id"]);
 		}
-		else if(result.result == 511)			//MONEY OR CURRENCY
+		else if(result.result == (int)GlobalConsts.ErrorNumber.NEED_SYNC_CURRENCY)			//MONEY OR CURRENCY
 		{
 			SyncDataNow();
 		}
-		else if(result.result == 517)					//ILLUST ALREADY PURCHED
+		else if(result.result == (int)GlobalConsts.ErrorNumber.NEED_SYNC_ILLUST)					//ILLUST ALREADY PURCHED
 		{
 			SyncIllustData();
 		}

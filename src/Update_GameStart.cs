@@ -604,7 +604,7 @@ public class Update_GameStart : MonoBehaviour
 
             InitPreloadData();
         }
-        else if (playerType.result == 502)
+        else if (playerType.result == (int)GlobalConsts.ErrorNumber.NotExistAccountFromUUID)
         {
             // The svkey is shown in brackets so the player can quote it when contacting support.
             string strErrorSvkey = "[" + Memory.Instance.svkey + "]" + System.Environment.NewLine;
