@@ -87,7 +87,7 @@ public class Garden_Flower : MonoBehaviour
             _time_bg.transform.localScale = hide_time;
         }
         //꽃 이미지 변경
-        ShowFlowerInfo();
+        ShowGrowthSprite();
     }
     private void ShowTimeIcon()
     {
@@ -118,7 +118,7 @@ public class Garden_Flower : MonoBehaviour
             }
         }
     }
-    private void ShowFlowerInfo()
+    private void ShowGrowthSprite()
     {
         if (loadFtime == null)
         {
@@ -174,7 +174,7 @@ public class Garden_Flower : MonoBehaviour
                 m_HarvestAll.SetCheck(Flower_index, true);
 
                 //꽃 이미지를 다자란 것으로 변경. / 시간이미지 숨김
-                ShowFlowerInfo();
+                ShowGrowthSprite();
                 _time_bg.transform.localScale = hide_time;
                 growComplete = true;
             }
@@ -182,7 +182,7 @@ public class Garden_Flower : MonoBehaviour
             {	////꽃 시간 보여주기
                 ShowTimeIcon();
                 //꽃 이미지 변경
-                ShowFlowerInfo();
+                ShowGrowthSprite();
             }
         }
     }
