@@ -10,8 +10,8 @@ public class Garden_Flower : MonoBehaviour
 
     public bool TouchedEnable = false;
 
-    private Vector3 hide_time = new Vector3(0, 0, 0);
-    private Vector3 show_time = new Vector3(1, 1, 1);
+    private Vector3 hide_scale = new Vector3(0, 0, 0);
+    private Vector3 show_scale = new Vector3(1, 1, 1);
     public tk2dBaseSprite _time_bg;
     public tk2dBaseSprite _time_show;
     public tk2dTextMesh _time_value;
@@ -39,7 +39,7 @@ public class Garden_Flower : MonoBehaviour
             m_Harvest = GetComponent<Garden_Harvest>();
             m_HarvestAll = transform.parent.GetComponent<Garden_Harvest_All>();
 
-            _time_bg.transform.localScale = show_time;
+            _time_bg.transform.localScale = show_scale;
             _time_bg.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, 0);
             TouchedEnable = true;
 
@@ -67,24 +67,24 @@ public class Garden_Flower : MonoBehaviour
             rTime = dTime - nTime;
             if (rTime.TotalHours >= 1)
             {
-                _time_bg.transform.localScale = show_time;
+                _time_bg.transform.localScale = show_scale;
                 _time_show.SetSprite("UI_time_h");
             }
             else if (rTime.TotalHours < 1)
             {
-                _time_bg.transform.localScale = show_time;
+                _time_bg.transform.localScale = show_scale;
                 _time_show.SetSprite("UI_time_m");
             }
             else if (rTime.TotalSeconds < 0)
             {
-                _time_bg.transform.localScale = hide_time;
+                _time_bg.transform.localScale = hide_scale;
             }
-            _time_bg.transform.localScale = show_time;
+            _time_bg.transform.localScale = show_scale;
             _time_bg.SetSprite(string.Format("time_seed_{0}", msystem.GetMandrakeData(loadFtime[4], loadFtime[3])["group"]));
         }
         else
         {
-            _time_bg.transform.localScale = hide_time;
+            _time_bg.transform.localScale = hide_scale;
         }
         //꽃 이미지 변경
         ShowGrowthSprite();
@@ -175,7 +175,7 @@ public class Garden_Flower : MonoBehaviour
 
                 //꽃 이미지를 다자란 것으로 변경. / 시간이미지 숨김
                 ShowGrowthSprite();
-                _time_bg.transform.localScale = hide_time;
+                _time_bg.transform.localScale = hide_scale;
                 growComplete = true;
             }
             else
