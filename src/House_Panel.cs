@@ -165,7 +165,7 @@ public class House_Panel : MonoBehaviour {
 			setShowGroupType.Add("normal");
 		}
 		//被らないグループ格納ループ
-		if ((int)getGroupList.Count < limit_load_group) {
+		if (getGroupList.Count < limit_load_group) {
 			for (int Count = 0; Count < getGroupList.Count; Count++) {
 				if (!setShowGroupList.Contains(getGroupList[Count])) {
 					setShowGroupList.Add(getGroupList[Count]);
@@ -350,7 +350,7 @@ public class House_Panel : MonoBehaviour {
 		for (int Count = 0; Count < obj_build.transform.childCount; Count++) {
 			GameObject tmp_go = obj_build.transform.GetChild(Count).gameObject;
 			if (tmp_go.name != "EditMenu") {
-				tk2dBaseSprite sprite = tmp_go.GetComponent<tk2dBaseSprite>() as tk2dBaseSprite;
+				tk2dBaseSprite sprite = tmp_go.GetComponent<tk2dBaseSprite>();
 				if (Count < housecount_v100) {
                     //房の背景色もここで変更する
                     sprite.GetComponent<House_House>().ViewInfo(setHouseList_v100[Count]["item_id"], setColor);
@@ -406,7 +406,7 @@ public class House_Panel : MonoBehaviour {
 		//キャラを箱庭に表示
 		for(int Count = 0; Count < obj_chara.transform.childCount; Count++){
 			GameObject tmp_chara = obj_chara.transform.GetChild(Count).gameObject;
-			if((int)Count < getChara_2_mandrake_id.Count){
+			if(Count < getChara_2_mandrake_id.Count){
 				// Characters are spaced evenly over the width less 80: with width 780 and 4
 				// characters, x = 0, 175, 350, 525.
 				tmp_chara.transform.localPosition = new Vector3(((nextsize1 - 80f) / getChara_2_mandrake_id.Count) * Count, tmp_chara.transform.localPosition.y, tmp_chara.transform.localPosition.z);
