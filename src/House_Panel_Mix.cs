@@ -258,12 +258,12 @@ public class House_Panel_Mix : MonoBehaviour
 		// hours. Every other hour, including a range that wraps past midnight, counts as night.
 		if(msystem.SettingLoad("day_start_time").ToInt()<=Memory.Instance.SeverTimeHour && Memory.Instance.SeverTimeHour < msystem.SettingLoad("night_start_time").ToInt())
 		{
-			Memory.Instance.MainBGM_Play_ID = 0;
+			Memory.Instance.MainBGM_Play_ID = (int)BGM_MAIN.HOUSE_NORMAL;
 			obj_map.SetSprite("house_bg_0");
 		}
 		else
 		{
-			Memory.Instance.MainBGM_Play_ID = 5;
+			Memory.Instance.MainBGM_Play_ID = (int)BGM_MAIN.HOUSE_NIGHT;
 			obj_map.SetSprite("house_bg_1");
 		}	
 

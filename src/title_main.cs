@@ -79,10 +79,10 @@ public class title_main : MonoBehaviour
 		{
 			// The day or night BGM id is chosen before the title BGM check so MainBGM_Play_ID is
 			// set even when title music overrides it.
-			Memory.Instance.MainBGM_Play_ID = 0;
+			Memory.Instance.MainBGM_Play_ID = (int)BGM_MAIN.HOUSE_NORMAL;
 			obj_bg.SetSprite(Memory.Instance.Asset_garden_bg_col,"Garden_BG_0");
 		}else{
-			Memory.Instance.MainBGM_Play_ID = 5;
+			Memory.Instance.MainBGM_Play_ID = (int)BGM_MAIN.HOUSE_NIGHT;
 			obj_bg.SetSprite(Memory.Instance.Asset_garden_bg_col,"Garden_BG_1");
 		}
 
