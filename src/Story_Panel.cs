@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using GarsaVexManager = OwlDataAssetComponent.OwlDataAssetManager;
+using OwlDataAssetComponent;
 
 /// <summary>
 /// Story window driven by a PlayMaker FSM: ShowStory picks the start buttons, the chosen button
@@ -82,10 +82,10 @@ public class Story_Panel : MonoBehaviour
 		PublicManager.m_SoundController.SetVolume(Memory.Instance.MainBGM_Chanel, 0.0001f, 0.0f);
         PublicManager.m_SoundController.PlaySE_ID(11); // Open
 
-		getDB = GarsaVexManager.Instance.FindData("db_story_list", "id", item_id.ToString());
+		getDB = OwlDataAssetManager.Instance.FindData("db_story_list", "id", item_id.ToString());
 		// The header's db_set names the detail table and its key selects the rows; each row is one
 		// page, indexed from 0.
-		getDetailDB = GarsaVexManager.Instance.FindData(getDB[0]["db_set"], "key", getDB[0]["key"]);
+		getDetailDB = OwlDataAssetManager.Instance.FindData(getDB[0]["db_set"], "key", getDB[0]["key"]);
 
 		now_story_id = item_id;
 		Object_Title_title.Text = getDB[0]["name"];

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using GarsaVexManager = OwlDataAssetComponent.OwlDataAssetManager;
+using OwlDataAssetComponent;
 
 public class Story_SubStory : MonoBehaviour
 {
@@ -36,9 +36,9 @@ public class Story_SubStory : MonoBehaviour
 
 		get_col = a_mand_col;
 
-		Dictionary<string, string> dic_Story = GarsaVexManager.Instance.FindData("db_sub_story_list", "id", a_sub_story_id)[0];
+		Dictionary<string, string> dic_Story = OwlDataAssetManager.Instance.FindData("db_sub_story_list", "id", a_sub_story_id)[0];
 
-		SubStoryDB = GarsaVexManager.Instance.FindData("db_sub_story_detail", "key", dic_Story["key"] );
+		SubStoryDB = OwlDataAssetManager.Instance.FindData("db_sub_story_detail", "key", dic_Story["key"] );
 
 		lbl_Title.Text = dic_Story["name"];
 
