@@ -1,6 +1,5 @@
 using UnityEngine;
 using OwlDataAssetComponent;
-using HexInt = Syderex.CodeExtensions.OwlStringExtensions;
 
 public class combine_list_slot : MonoBehaviour
 {
