@@ -413,7 +413,7 @@ public class combine_main : MonoBehaviour {
         form.Add("current_item_count", msystem.GetItemHaveCount(USE_ITEM_ID.ToInt()).ToString());
         form.Add("item_table_key", msystem.GetItemKey(USE_ITEM_ID.ToInt()).ToString());
         form.Add("item_id", USE_ITEM_ID.ToString());
-        form.Add("item_count", "1".ToString());
+        form.Add("item_count", "1");
         form.Add("material_table_key", Memory.Instance.MaterialData.GetTableKey(set_result_mate_id).ToString());
 		form.Add("material_id", set_result_mate_id.ToString());
 		form.Add("material_count", set_result_mate_count.ToString());
