@@ -419,16 +419,16 @@ public class NewFind_Mandrake : MonoBehaviour {
 
     public void OnTouchPostTwitter()
     {
-		IsInstalledTwitter (NPBinding.Sharing.IsTwitterShareServiceAvailable());
+		OnTwitterAvailability (NPBinding.Sharing.IsTwitterShareServiceAvailable());
 	}
 
 	/// <summary>
 	/// This runs only after a share button is shown, which also creates the settings this code
 	/// fills in.
 	/// </summary>
-	public void IsInstalledTwitter(bool IsSuccess) {
+	public void OnTwitterAvailability(bool is_available) {
 		// if twitter is available
-		if (IsSuccess)
+		if (is_available)
 		{
 			PublicManager.m_MainController.ShowSnsScreenShot(true);
 
