@@ -107,23 +107,23 @@ public class CollectionBook_Mandrake : MonoBehaviour {
 
 		int num_index = 0;
 		for (int i = 0; i < get_list_db.Count; i++) {
-			// Despite the name, this counts visible slots: blank-type slots always count, type "1"
+			// This counts visible slots: blank-type slots always count, type "1"
 			// slots only once owned. A row with zero such slots is dropped.
-			int num_allblank = 0;
+			int num_visible = 0;
 			for (int j = 1; j <= 6; j++) {
 				if (get_list_db[i][string.Format("a_id_{0}", j)] != "-") {
 					Dictionary<string, string> icon_data = OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", get_list_db[i][string.Format("a_id_{0}", j)])[0];
 					if (get_list_db[i][string.Format("s_type_{0}", j)] == "-") {
-						num_allblank += 1;
+						num_visible += 1;
 					} else if(get_list_db[i][string.Format("s_type_{0}", j)] == "1") {
 						if (msystem.GetMandCount(icon_data["m_type"].ToInt(), icon_data["m_id"].ToInt()) > 0 || Memory.Instance.IsAllConctent) {
-							num_allblank += 1;
+							num_visible += 1;
 						}
 					}
 				}
 			}
 
-			if (num_allblank > 0) {
+			if (num_visible > 0) {
 				// Category "0" keeps every qualifying row; getDB keys stay 0..n-1 with no gaps,
 				// which the wrap index math relies on.
 				if (set_cate == "0" || get_list_db[i]["categori"] == set_cate) {
