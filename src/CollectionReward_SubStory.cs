@@ -195,7 +195,7 @@ public class CollectionReward_SubStory : MonoBehaviour {
                     // Example: 3 owned of check_cnt 4 gives 0.75, shown as 75% and clipped to
                     // three quarters. Owning more than needed gives a value above 1, so the label
                     // is capped at 100 but the ClipRect width is not.
-                    float cnt = (float)itemCount / (float)set_Data[string.Format("check_cnt{0}", row)].ToSingle();
+                    float cnt = (float)itemCount / set_Data[string.Format("check_cnt{0}", row)].ToSingle();
                     int perc = Mathf.FloorToInt(cnt * 100f);
 
                     if (perc >= 100) {
@@ -273,7 +273,7 @@ public class CollectionReward_SubStory : MonoBehaviour {
                     transform.Find(row.ToString()).transform.Find("cv").gameObject.SetActive(false);					
 					// Same maths as type 7. Example: 2 of 5 gives 0.4, shown as 40%, and the claim
 					// is blocked.
-					float cnt = (float)MandCount / (float)set_Data[string.Format("check_cnt{0}", row)].ToSingle();
+					float cnt = (float)MandCount / set_Data[string.Format("check_cnt{0}", row)].ToSingle();
 					int perc = Mathf.FloorToInt(cnt * 100f);
 					
 					if(perc >= 100)
