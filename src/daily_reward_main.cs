@@ -119,17 +119,17 @@ public class daily_reward_main : MonoBehaviour
 		if (result.result == 0)
 		{
 			string text = msystem.TextLoad(85).Replace("/d", result.rewardLoginDay.ToString());
-			string text2 = string.Empty;
+			string rewardName = string.Empty;
 			switch (result.rewardItemType.ToString())
 			{
 			case "1":
 				switch (result.rewardItemID.ToString())
 				{
 				case "1":
-					text2 = msystem.TextLoad(87);
+					rewardName = msystem.TextLoad(87);
 					break;
 				case "2":
-					text2 = msystem.TextLoad(88);
+					rewardName = msystem.TextLoad(88);
 					break;
 				}
 				msystem.ChangeUserData(result.rewardItemID, result.rewardItemCount, a_plus_type: true);
@@ -138,36 +138,36 @@ public class daily_reward_main : MonoBehaviour
 				switch (result.rewardItemID.ToString())
 				{
 				case "140":
-					text2 = msystem.TextLoad(90);
+					rewardName = msystem.TextLoad(90);
 					break;
 				case "141":
-					text2 = msystem.TextLoad(345);
+					rewardName = msystem.TextLoad(345);
 					break;
 				case "142":
-					text2 = msystem.TextLoad(346);
+					rewardName = msystem.TextLoad(346);
 					break;
 				}
 				msystem.ChangeItemCount(result.rewardItemID, buy: true, result.rewardItemCount);
 				break;
 			case "3":
 				msystem.SaveMandrakeCount(0, result.rewardItemID, result.rewardItemCount);
-				text2 = string.Format("{0} {1}", msystem.GetMandrakeData("0", result.rewardItemID.ToString())["character_title"], msystem.GetMandrakeData("0", result.rewardItemID.ToString())["character_name"]);
+				rewardName = string.Format("{0} {1}", msystem.GetMandrakeData("0", result.rewardItemID.ToString())["character_title"], msystem.GetMandrakeData("0", result.rewardItemID.ToString())["character_name"]);
 				break;
 			case "4":
 				msystem.SaveMandrakeCount(1, result.rewardItemID, result.rewardItemCount);
-				text2 = string.Format("{0} {1}", msystem.GetMandrakeData("1", result.rewardItemID.ToString())["character_title"], msystem.GetMandrakeData("1", result.rewardItemID.ToString())["character_name"]);
+				rewardName = string.Format("{0} {1}", msystem.GetMandrakeData("1", result.rewardItemID.ToString())["character_title"], msystem.GetMandrakeData("1", result.rewardItemID.ToString())["character_name"]);
 				break;
 			case "5":
 				msystem.SaveMandrakeCount(2, result.rewardItemID, result.rewardItemCount);
-				text2 = string.Format("{0} {1}", msystem.GetMandrakeData("2", result.rewardItemID.ToString())["character_title"], msystem.GetMandrakeData("2", result.rewardItemID.ToString())["character_name"]);
+				rewardName = string.Format("{0} {1}", msystem.GetMandrakeData("2", result.rewardItemID.ToString())["character_title"], msystem.GetMandrakeData("2", result.rewardItemID.ToString())["character_name"]);
 				break;
 			case "6":
 				Memory.Instance.MaterialData.Inc(result.rewardItemID, result.rewardItemCount);
-				text2 = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_combine_mate_list_v2", "id", result.rewardItemID.ToString())[0]["name"];
+				rewardName = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_combine_mate_list_v2", "id", result.rewardItemID.ToString())[0]["name"];
 				break;
 			}
 			GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo();
-			text = text.Replace("/t", text2);
+			text = text.Replace("/t", rewardName);
 			text = text.Replace("/c", result.rewardItemCount.ToString());
 			Memory.Instance.DRewardRecv = 1;
 			PublicManager.m_MainController.CloseLoading();
