@@ -62,20 +62,20 @@ public class Friend_Invite : MonoBehaviour {
     requestRecommendState(Memory.Instance.userkey, Memory.Instance.uuid);
 
     //init
-    var temp1 = OwlDataAssetManager.Instance.FindData("db_friend_invite");
+    var invite_rewards = OwlDataAssetManager.Instance.FindData("db_friend_invite");
 
     // One slot per child of the grid, matched to rows of db_friend_invite by position. The table
     // needs at least as many rows as the grid has children.
     Item = new GameObject[UI.RewardItemGrid.transform.childCount];
 
-    tk2dSprite temp2 = null;
+    tk2dSprite item_icon = null;
 
     for (int i = 0; i < UI.RewardItemGrid.transform.childCount; i++) {
       Item[i] = UI.RewardItemGrid.transform.GetChild(i).gameObject;
 
       //전부 가져온다.
-      Item[i].transform.Find("text_reward_value").GetComponent<RPGTextMesh>().Text = string.Format("+{0}",temp1[i]["value"]); //daia value
-      Item[i].transform.Find("text_reward_day")  .GetComponent<RPGTextMesh>().Text = temp1[i]["text"]; //count text
+      Item[i].transform.Find("text_reward_value").GetComponent<RPGTextMesh>().Text = string.Format("+{0}",invite_rewards[i]["value"]); //daia value
+      Item[i].transform.Find("text_reward_day")  .GetComponent<RPGTextMesh>().Text = invite_rewards[i]["text"]; //count text
 
       // The first recommended_count rows get a check. For example, a count of 2 checks rows 0 and
       // 1. A zero scale hides the check while the object stays active.
@@ -86,12 +86,12 @@ public class Friend_Invite : MonoBehaviour {
         Item[i].transform.Find("sprite_check").transform.localScale = Vector3.zero;
       }
 
-      temp2 = Item[i].transform.Find("sprite_item").GetComponent<tk2dSprite>();
-      temp2.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, temp1[i]["icon"]);
+      item_icon = Item[i].transform.Find("sprite_item").GetComponent<tk2dSprite>();
+      item_icon.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, invite_rewards[i]["icon"]);
       // Position and scale come from the table as text. A value that is not a number makes
       // float.Parse throw, and the loop stops at that row.
-      temp2.transform.localPosition = new Vector3(float.Parse(temp1[i]["pos_x"]),float.Parse(temp1[i]["pos_y"]),0.0f);
-      temp2.scale = new Vector3(float.Parse(temp1[i]["scale_x"]),float.Parse(temp1[i]["scale_y"]),1.0f);
+      item_icon.transform.localPosition = new Vector3(float.Parse(invite_rewards[i]["pos_x"]),float.Parse(invite_rewards[i]["pos_y"]),0.0f);
+      item_icon.scale = new Vector3(float.Parse(invite_rewards[i]["scale_x"]),float.Parse(invite_rewards[i]["scale_y"]),1.0f);
     }
   }
 
