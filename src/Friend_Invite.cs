@@ -188,7 +188,7 @@ public class Friend_Invite : MonoBehaviour {
           // 네트워킹에 성공한 경우
           requestGetRecommendRewardInfoList(Memory.Instance.userkey, Memory.Instance.uuid);
         } else
-        if (packet.result == 502) {
+        if (packet.result == (int)GlobalConsts.ErrorNumber.NotExistAccountFromUUID) {
           // Result 502 clears the session fields and account, then returns to the update scene.
           Debug.Log("critical error : return to update scene.");
           PublicManager.m_MainController.CloseLoading();
@@ -263,7 +263,7 @@ public class Friend_Invite : MonoBehaviour {
         if (packet.result == 613) {
            PublicManager.m_MainController.Alert(msystem.TextLoad(1017), msystem.TextLoad(3));
         } else
-        if (packet.result == 502) {
+        if (packet.result == (int)GlobalConsts.ErrorNumber.NotExistAccountFromUUID) {
           Debug.Log("critical error : return to update scene.");
           PublicManager.m_MainController.CloseLoading();
           Memory.Instance.BackButton = false;
