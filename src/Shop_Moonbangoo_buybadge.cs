@@ -14,18 +14,18 @@ public class Shop_Moonbangoo_buybadge : MonoBehaviour
 		ShopMoonBanGoo = base.GetComponent<Shop_Moonbangoo>();
 	}
 
-	private int GetRandromID(Dictionary<int, Dictionary<string, string>> setList)
+	private int PickWeightedIndex(Dictionary<int, Dictionary<string, string>> setList)
 	{
-		string[] array = new string[setList.Count];
-		int[] array2 = new int[setList.Count];
+		string[] indexes = new string[setList.Count];
+		int[] weights = new int[setList.Count];
 
 		for (int i = 0; i < setList.Count; i++)
 		{
-			array[i]  = i.ToString();
-			array2[i] = setList[i]["random_prob"].ToInt();
+			indexes[i]  = i.ToString();
+			weights[i] = setList[i]["random_prob"].ToInt();
 		}
 
-		ProbCalc2 probCalc2 = new ProbCalc2(array, array2);
+		ProbCalc2 probCalc2 = new ProbCalc2(indexes, weights);
 		
 		return probCalc2.GetNext().ToInt();
 	}
@@ -60,7 +60,7 @@ public class Shop_Moonbangoo_buybadge : MonoBehaviour
 		PublicManager.m_SoundController.PlaySE_ID(5);
 		PublicManager.m_MainController.ShowLoading();
 
-		int selectNum = GetRandromID(dictionary2);
+		int selectNum = PickWeightedIndex(dictionary2);
 
 		m_result_clip = dictionary2[selectNum]["clip_name"];
 		m_result_text = string.Format(msystem.TextLoad(524), dictionary2[selectNum]["item_name"]);
