@@ -36,22 +36,22 @@ public class Shop_Moonbangoo_buybadge : MonoBehaviour
 		string priceType = msystem.SettingLoad("social_item_badge_price_type");
 		string priceValue = msystem.SettingLoad("social_item_badge_price_value");
 
-		Dictionary<int, Dictionary<string, string>> dictionary = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_equip_item", "type", "1");
-		Dictionary<int, Dictionary<string, string>> dictionary2 = new Dictionary<int, Dictionary<string, string>>();
+		Dictionary<int, Dictionary<string, string>> badgeList = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_equip_item", "type", "1");
+		Dictionary<int, Dictionary<string, string>> unownedBadges = new Dictionary<int, Dictionary<string, string>>();
 
-		int dictionary_counter = 0;
-		for (int i = 0; i < dictionary.Count; i++)
+		int unownedCount = 0;
+		for (int i = 0; i < badgeList.Count; i++)
 		{
 			//소유하고 있지 않은 뱃지
-			if (dictionary[i]["item_id"].ToInt() < 1000 && dictionary[i]["get"] == "1" && dictionary[i]["random_prob"] != "0" && !msystem.LoadEquipInven(dictionary[i]["item_id"]))
+			if (badgeList[i]["item_id"].ToInt() < 1000 && badgeList[i]["get"] == "1" && badgeList[i]["random_prob"] != "0" && !msystem.LoadEquipInven(badgeList[i]["item_id"]))
 			{
-				dictionary2.Add(dictionary_counter, dictionary[i]);
-				dictionary_counter++;
+				unownedBadges.Add(unownedCount, badgeList[i]);
+				unownedCount++;
 			}
 		}
 
 		//모으지 않은 뱃지가 없을때
-		if (dictionary_counter <= 0)
+		if (unownedCount <= 0)
 		{
 			PublicManager.m_MainController.Alert(msystem.TextLoad(527), msystem.TextLoad(3), 0, string.Empty);
 			return;
@@ -60,34 +60,34 @@ public class Shop_Moonbangoo_buybadge : MonoBehaviour
 		PublicManager.m_SoundController.PlaySE_ID(5);
 		PublicManager.m_MainController.ShowLoading();
 
-		int selectNum = PickWeightedIndex(dictionary2);
+		int selectNum = PickWeightedIndex(unownedBadges);
 
-		m_result_clip = dictionary2[selectNum]["clip_name"];
-		m_result_text = string.Format(msystem.TextLoad(524), dictionary2[selectNum]["item_name"]);
+		m_result_clip = unownedBadges[selectNum]["clip_name"];
+		m_result_text = string.Format(msystem.TextLoad(524), unownedBadges[selectNum]["item_name"]);
 
 		string url = Memory.Instance.serverUrl + "/ajax_BuyBadge.aspx";
 
-		Dictionary<string, string> dictionary3 = new Dictionary<string, string>();
+		Dictionary<string, string> form = new Dictionary<string, string>();
 
-		dictionary3.Add("user_key"    , Memory.Instance.userkey);
-		dictionary3.Add("uuid"        , Memory.Instance.uuid);
-		dictionary3.Add("current_money", msystem.LoadUserData()[1].ToString());
-		dictionary3.Add("current_star" , msystem.LoadUserData()[2].ToString());
+		form.Add("user_key"    , Memory.Instance.userkey);
+		form.Add("uuid"        , Memory.Instance.uuid);
+		form.Add("current_money", msystem.LoadUserData()[1].ToString());
+		form.Add("current_star" , msystem.LoadUserData()[2].ToString());
 
-		dictionary3.Add("badge_id", dictionary2[selectNum]["item_id"]);
+		form.Add("badge_id", unownedBadges[selectNum]["item_id"]);
 
 		if (priceType == "1")
 		{
-			dictionary3.Add("use_money", priceValue);
-			dictionary3.Add("use_star" , "0");
+			form.Add("use_money", priceValue);
+			form.Add("use_star" , "0");
 		}
 		else if (priceType == "2")
 		{
-			dictionary3.Add("use_money", "0");
-			dictionary3.Add("use_star" , priceValue);
+			form.Add("use_money", "0");
+			form.Add("use_star" , priceValue);
 		}
 
-		PublicManager.m_HttpRequester.Request_For_Structured<BuyBadgeResponse>(url, dictionary3, new HttpRequester_ForStructure.Response_Success_Function<BuyBadgeResponse>(ResultBuyBadgeItem), new HttpRequester_ForStructure.Response_Error_Function(Fail_Connect));
+		PublicManager.m_HttpRequester.Request_For_Structured<BuyBadgeResponse>(url, form, new HttpRequester_ForStructure.Response_Success_Function<BuyBadgeResponse>(ResultBuyBadgeItem), new HttpRequester_ForStructure.Response_Error_Function(Fail_Connect));
 	}
 
 	private void Fail_Connect(int result, string message)
