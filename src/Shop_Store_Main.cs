@@ -523,11 +523,11 @@ public class Shop_Store_Main : MonoBehaviour
             //소모 대상 처리
             if (result.m_PaymentType == (int)GlobalConsts.ItemType_2_ItemNumber.Watering)
             {
-                msystem.ChangeItemCount((int)result.m_PaymentType, false, result.m_PaymentAmount);
+                msystem.ChangeItemCount(result.m_PaymentType, false, result.m_PaymentAmount);
             }
-            else if((int)result.m_PaymentType != 0)
+            else if(result.m_PaymentType != 0)
             {
-                msystem.ChangeUserData((int)result.m_PaymentType, result.m_PaymentAmount, false);
+                msystem.ChangeUserData(result.m_PaymentType, result.m_PaymentAmount, false);
                 GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo();
             }
             //소모처리 끝
@@ -535,11 +535,11 @@ public class Shop_Store_Main : MonoBehaviour
             //보상 처리
             if (result.m_MerchandiseType == (int)GlobalConsts.ItemType_2_ItemNumber.Watering)
             {
-                msystem.ChangeItemCount((int)result.m_MerchandiseType, true, result.m_MerchandiseAmount);
+                msystem.ChangeItemCount(result.m_MerchandiseType, true, result.m_MerchandiseAmount);
             }
             else
             {
-                msystem.ChangeUserData((int)result.m_MerchandiseType, result.m_MerchandiseAmount, true);
+                msystem.ChangeUserData(result.m_MerchandiseType, result.m_MerchandiseAmount, true);
                 GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo();
             }
             //보상처리 끝
