@@ -301,11 +301,11 @@ public class GardenBG_List : MonoBehaviour {
 			ShowWin();
 
 		}
-		else if (result.result == 511)//代幣不足 正常情況下不會發生
+		else if (result.result == (int)GlobalConsts.ErrorNumber.NEED_SYNC_CURRENCY)//代幣不足 正常情況下不會發生
 		{
 			SyncDataNow();
 		}
-		else if (result.result == 517)//已購買過 正常情況下不會發生
+		else if (result.result == (int)GlobalConsts.ErrorNumber.NEED_SYNC_ILLUST)//已購買過 正常情況下不會發生
 		{
 			SyncIllustData();
 		}

@@ -227,11 +227,11 @@ public class Garden_Pot_List : MonoBehaviour {
             // Reopened so the bought skin's slot redraws as unlocked.
             ShowWin(m_set_potID, m_set_SpriteName);
         }
-        else if (result.result == 511) {
+        else if (result.result == (int)GlobalConsts.ErrorNumber.NEED_SYNC_CURRENCY) {
             // The loading overlay stays up until the resync callback closes it.
             SyncDataNow();
         }
-        else if (result.result == 517) {
+        else if (result.result == (int)GlobalConsts.ErrorNumber.NEED_SYNC_ILLUST) {
             SyncIllustData();
         }
         else {

@@ -175,10 +175,10 @@ public class Garden_item_skin : MonoBehaviour {
 			PublicManager.m_MainController.CloseLoading();
 			ShowSkinList(m_unlock);
 		}
-		else if(result.result == 511) {            // 재화가 서로 맞지 않음 다시걸러라
+		else if(result.result == (int)GlobalConsts.ErrorNumber.NEED_SYNC_CURRENCY) {            // 재화가 서로 맞지 않음 다시걸러라
 			SyncDataNow();
 		}
-		else if(result.result == 517) {            // 잠김배지 체크다시 걸러라
+		else if(result.result == (int)GlobalConsts.ErrorNumber.NEED_SYNC_ILLUST) {            // 잠김배지 체크다시 걸러라
 			SyncIllustData();
 		}
 		else {
