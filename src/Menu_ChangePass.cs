@@ -88,12 +88,11 @@ public class Menu_ChangePass : MonoBehaviour
 	private void IsCorrectAnswer()
 	{
 		string url = Memory.Instance.serverUrl + "/ajax_IsItCorrectAnswer.aspx";
-		Dictionary<string, string> dictionary = new Dictionary<string, string>();
-		dictionary.Add("id", Memory.Instance.userid);
-		dictionary.Add("type", "2");
+		Dictionary<string, string> formData = new Dictionary<string, string>();
+		formData.Add("id", Memory.Instance.userid);
+		formData.Add("type", "2");
 		// The answer is sent encoded through scr_PasswordEnc, not as typed.
-		dictionary.Add("Answer", scr_PasswordEnc.GetEncPassword(get_answer));
-		Dictionary<string, string> formData = dictionary;
+		formData.Add("Answer", scr_PasswordEnc.GetEncPassword(get_answer));
 		PublicManager.m_HttpRequester.Request_For_Structured<SimpleResult>(url, formData, CheckAnswer_Complete, Fail_Connect);
 	}
 
@@ -168,12 +167,11 @@ public class Menu_ChangePass : MonoBehaviour
 	private void ChangePassword()
 	{
 		string url = Memory.Instance.serverUrl + "/ajax_ChangePassword.aspx";
-		Dictionary<string, string> dictionary = new Dictionary<string, string>();
-		dictionary.Add("id", Memory.Instance.userid);
-		dictionary.Add("type", "2");
-		dictionary.Add("uuid", Memory.Instance.uuid);
-		dictionary.Add("Password", scr_PasswordEnc.GetEncPassword(get_reserpw1));
-		Dictionary<string, string> formData = dictionary;
+		Dictionary<string, string> formData = new Dictionary<string, string>();
+		formData.Add("id", Memory.Instance.userid);
+		formData.Add("type", "2");
+		formData.Add("uuid", Memory.Instance.uuid);
+		formData.Add("Password", scr_PasswordEnc.GetEncPassword(get_reserpw1));
 		PublicManager.m_HttpRequester.Request_For_Structured<SimpleResult>(url, formData, ResetPass_Complete, Fail_Connect);
 	}
 
