@@ -167,7 +167,7 @@ public class mail_main : MonoBehaviour {
                             // this row showed before.
                             switch (getMail.mails[count].item_id)
                             {
-                                case 140:
+                                case (int)GlobalConsts.ItemType_2_ItemNumber.Watering:
                                     icon_item.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, "icon_water_01");
                                     break;
                                 case 141:
