@@ -10,8 +10,8 @@ public class Garden_Flower : MonoBehaviour
 
     public bool TouchedEnable = false;
 
-    private Vector3 hide_time = new Vector3(0, 0, 0);
-    private Vector3 show_time = new Vector3(1, 1, 1);
+    private Vector3 hide_scale = new Vector3(0, 0, 0);
+    private Vector3 show_scale = new Vector3(1, 1, 1);
     public tk2dBaseSprite _time_bg;
     public tk2dBaseSprite _time_show;
     public tk2dTextMesh _time_value;
@@ -39,7 +39,7 @@ public class Garden_Flower : MonoBehaviour
             m_Harvest = GetComponent<Garden_Harvest>();
             m_HarvestAll = transform.parent.GetComponent<Garden_Harvest_All>();
 
-            _time_bg.transform.localScale = show_time;
+            _time_bg.transform.localScale = show_scale;
             _time_bg.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, 0);
             TouchedEnable = true;
 
@@ -67,27 +67,27 @@ public class Garden_Flower : MonoBehaviour
             rTime = dTime - nTime;
             if (rTime.TotalHours >= 1)
             {
-                _time_bg.transform.localScale = show_time;
+                _time_bg.transform.localScale = show_scale;
                 _time_show.SetSprite("UI_time_h");
             }
             else if (rTime.TotalHours < 1)
             {
-                _time_bg.transform.localScale = show_time;
+                _time_bg.transform.localScale = show_scale;
                 _time_show.SetSprite("UI_time_m");
             }
             else if (rTime.TotalSeconds < 0)
             {
-                _time_bg.transform.localScale = hide_time;
+                _time_bg.transform.localScale = hide_scale;
             }
-            _time_bg.transform.localScale = show_time;
+            _time_bg.transform.localScale = show_scale;
             _time_bg.SetSprite(string.Format("time_seed_{0}", msystem.GetMandrakeData(loadFtime[4], loadFtime[3])["group"]));
         }
         else
         {
-            _time_bg.transform.localScale = hide_time;
+            _time_bg.transform.localScale = hide_scale;
         }
         //꽃 이미지 변경
-        ShowFlowerInfo();
+        ShowGrowthSprite();
     }
     private void ShowTimeIcon()
     {
@@ -118,7 +118,7 @@ public class Garden_Flower : MonoBehaviour
             }
         }
     }
-    private void ShowFlowerInfo()
+    private void ShowGrowthSprite()
     {
         if (loadFtime == null)
         {
@@ -174,15 +174,15 @@ public class Garden_Flower : MonoBehaviour
                 m_HarvestAll.SetCheck(Flower_index, true);
 
                 //꽃 이미지를 다자란 것으로 변경. / 시간이미지 숨김
-                ShowFlowerInfo();
-                _time_bg.transform.localScale = hide_time;
+                ShowGrowthSprite();
+                _time_bg.transform.localScale = hide_scale;
                 growComplete = true;
             }
             else
             {	////꽃 시간 보여주기
                 ShowTimeIcon();
                 //꽃 이미지 변경
-                ShowFlowerInfo();
+                ShowGrowthSprite();
             }
         }
     }
