@@ -102,7 +102,7 @@ public class Friend_Find : MonoBehaviour
                 text2 = msystem.GetMandrakeData(dictionary["m_type"], dictionary["m_id"])["group"];
                 // In review mode groups above 20 are replaced by group 1; ListSlot applies the
                 // same rule, so the group loaded here is the one it looks up.
-                if (Memory.Instance.ReviewMode && text2.ToInt() > 20)
+                if (Memory.Instance.ReviewMode && text2.ToInt() > Memory.Instance.ReviewGroupLimit)
                 {
                     text2 = "1";
                 }
@@ -215,7 +215,7 @@ public class Friend_Find : MonoBehaviour
             // Must match the group substitution in GetRecommanded and GetFindFriend, or
             // load_icon_col has no entry for this key; the sprite is swapped as well because the
             // group 1 atlas is used.
-            if (Memory.Instance.ReviewMode && text.ToInt() > 20)
+            if (Memory.Instance.ReviewMode && text.ToInt() > Memory.Instance.ReviewGroupLimit)
             {
                 text = "1";
                 spriteName = "mandrake_n_1";
@@ -299,7 +299,7 @@ public class Friend_Find : MonoBehaviour
             else
             {
                 text2 = msystem.GetMandrakeData(dictionary["m_type"], dictionary["m_id"])["group"];
-                if (Memory.Instance.ReviewMode && text2.ToInt() > 20)
+                if (Memory.Instance.ReviewMode && text2.ToInt() > Memory.Instance.ReviewGroupLimit)
                 {
                     text2 = "1";
                 }

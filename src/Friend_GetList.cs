@@ -269,7 +269,7 @@ public class Friend_GetList : MonoBehaviour
         
         // Review mode replaces any group above 20 with group "1". ListSlot does the same for
         // friends, so only atlases that exist in that build are requested.
-        if (Memory.Instance.ReviewMode && tmp_group_name.ToInt() > 20)
+        if (Memory.Instance.ReviewMode && tmp_group_name.ToInt() > Memory.Instance.ReviewGroupLimit)
         {
           //審査用の簡易バージョンで、それ以上の符号はだめ
           tmp_group_name = "1";
@@ -532,7 +532,7 @@ public class Friend_GetList : MonoBehaviour
       
       // The player's own avatar is never swapped. Friends' avatars above group 20 use the group
       // "1" atlas, matching the groups loaded in CreateFriendList.
-      if (!a_me && Memory.Instance.ReviewMode && tmp_group.ToInt() > 20)
+      if (!a_me && Memory.Instance.ReviewMode && tmp_group.ToInt() > Memory.Instance.ReviewGroupLimit)
       {
         //自分のものは変更をだめ。それ以外は表示自身が安定しない時の対処
         //審査用の簡易バージョンで、それ以上の符号はだめ

@@ -91,7 +91,7 @@ public class Friend_Request : MonoBehaviour
 			else
 			{
 				load_check_name = msystem.GetMandrakeData (Data ["m_type"], Data ["m_id"]) ["group"];
-				if(Memory.Instance.ReviewMode && load_check_name.ToInt() > 20)
+				if(Memory.Instance.ReviewMode && load_check_name.ToInt() > Memory.Instance.ReviewGroupLimit)
 					load_check_name = "1";
 			}
 
@@ -191,7 +191,7 @@ public class Friend_Request : MonoBehaviour
 		if(getData["type"] == "mand"){
 			string m_group = msystem.GetMandrakeData(getData["m_type"], getData["m_id"])["group"];
 			string m_icon = getData["icon"];
-			if(Memory.Instance.ReviewMode && m_group.ToInt() > 20){
+			if(Memory.Instance.ReviewMode && m_group.ToInt() > Memory.Instance.ReviewGroupLimit){
 				m_group = "1";
 				m_icon = "mandrake_n_1";
 			}

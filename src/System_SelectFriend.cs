@@ -427,7 +427,7 @@ public class System_SelectFriend : MonoBehaviour {
 				ChooChunMandGroup =  MandInfo["group"];
 				// In review mode, groups above 20 are shown with group 1 icons; the same mapping
 				// happens in GenerateFriendIconList and ListSlot so the atlas key matches.
-				if(Memory.Instance.ReviewMode == true && ChooChunMandGroup.ToInt() > 20) 
+				if(Memory.Instance.ReviewMode == true && ChooChunMandGroup.ToInt() > Memory.Instance.ReviewGroupLimit) 
 				{
 					ChooChunMandGroup = "1"; 
 				}
@@ -516,7 +516,7 @@ public class System_SelectFriend : MonoBehaviour {
 				Dictionary<string, string> FriendMandInfo = msystem.GetMandrakeData(AvataData["m_type"], AvataData["m_id"]);
 				friend_group = FriendMandInfo["group"];
 				
-				if(Memory.Instance.ReviewMode == true && friend_group.ToInt() > 20) 
+				if(Memory.Instance.ReviewMode == true && friend_group.ToInt() > Memory.Instance.ReviewGroupLimit) 
 				{
 					friend_group = "1"; 
 				}
@@ -679,7 +679,7 @@ public class System_SelectFriend : MonoBehaviour {
 			
 			if( AvataData["type"] == "mand")
 			{
-				if(Memory.Instance.ReviewMode == true && MandInfo["group"].ToInt() > 20) 
+				if(Memory.Instance.ReviewMode == true && MandInfo["group"].ToInt() > Memory.Instance.ReviewGroupLimit) 
 				{
 					MandInfo = msystem.GetMandrakeData(AvataData["m_type"], "1"); 
 				}

@@ -204,7 +204,7 @@ public class Tamhum_Gogo : MonoBehaviour {
 					dictionary.Add("user_chara", mandrakeData5["id"]);
 					dictionary.Add("user_avata_type", "mix");
 				} else {
-					if (Memory.Instance.ReviewMode && OwlStringExtensions.ToInt(dictionary7["group"]) > 20) {
+					if (Memory.Instance.ReviewMode && OwlStringExtensions.ToInt(dictionary7["group"]) > Memory.Instance.ReviewGroupLimit) {
 						mandrakeData5 = msystem.GetMandrakeData(dictionary7["m_type"], "1");
 					}
 					dictionary.Add("user_chara", msystem.GetNormalMandIDfromAvata(result.helper_friend_list[i - 1].avata.ToString()));
@@ -728,7 +728,7 @@ public class Tamhum_Gogo : MonoBehaviour {
 		// In review mode, normal characters from groups above 20 are shown as character 1 with its
 		// icon. The same rule applies to friends in ShowWindow.
 		if (load_mandrake_type == "mand" &&
-			Memory.Instance.ReviewMode && (mandrakeData["group"]).ToInt() > 20) {
+			Memory.Instance.ReviewMode && (mandrakeData["group"]).ToInt() > Memory.Instance.ReviewGroupLimit) {
 			load_mandrake_icon = "mandrake_n_1";
 			mandrakeData = msystem.GetMandrakeData(dictionary["m_type"], "1");
 		}
