@@ -169,23 +169,23 @@ public class Friend_Find : MonoBehaviour
     {
         // Count minus one because child 0 of the recommended-users node is not a user entry; users
         // begin at child 1, so slot i reads child i + 1.
-        int num = getXmlData.ChildNodes.Count - 1;
-        int num2 = 0;
+        int user_count = getXmlData.ChildNodes.Count - 1;
+        int child_index = 0;
         for (int i = 0; i < ListGrid.transform.childCount; i++)
         {
             GameObject gameObject = ListGrid.transform.GetChild(i).gameObject;
-            num2 = i + 1;
-            if (i < num)
+            child_index = i + 1;
+            if (i < user_count)
             {
                 gameObject.SetActive(true);
-                string text = getXmlData.ChildNodes[num2].ChildNodes[0].InnerText;
-                string text2 = getXmlData.ChildNodes[num2].ChildNodes[1].InnerText;
-                string text3 = getXmlData.ChildNodes[num2].ChildNodes[2].InnerText;
-                string text4 = getXmlData.ChildNodes[num2].ChildNodes[3].InnerText;
-                string text5 = getXmlData.ChildNodes[num2].ChildNodes[5].InnerText;
-                string text6 = getXmlData.ChildNodes[num2].ChildNodes[6].InnerText;
-                string text7 = getXmlData.ChildNodes[num2].ChildNodes[7].InnerText;
-                ListSlot(gameObject, text2, text5, text3, text4, text, text6, text7);
+                string user_key = getXmlData.ChildNodes[child_index].ChildNodes[0].InnerText;
+                string nickname = getXmlData.ChildNodes[child_index].ChildNodes[1].InnerText;
+                string avata_id = getXmlData.ChildNodes[child_index].ChildNodes[2].InnerText;
+                string cntmandrake = getXmlData.ChildNodes[child_index].ChildNodes[3].InnerText;
+                string comment = getXmlData.ChildNodes[child_index].ChildNodes[5].InnerText;
+                string badge_id_1 = getXmlData.ChildNodes[child_index].ChildNodes[6].InnerText;
+                string badge_id_2 = getXmlData.ChildNodes[child_index].ChildNodes[7].InnerText;
+                ListSlot(gameObject, nickname, comment, avata_id, cntmandrake, user_key, badge_id_1, badge_id_2);
             }
             else
             {
@@ -367,24 +367,24 @@ public class Friend_Find : MonoBehaviour
         {
             InfoLabel.Text = string.Format(msystem.TextLoad(129), getcount_total);
             ShowPageInfo(getcount_total);
-            int num = 0;
+            int child_index = 0;
             for (int i = 0; i < ListGrid.transform.childCount; i++)
             {
                 GameObject gameObject = ListGrid.transform.GetChild(i).gameObject;
                 // Found users begin at child 2 here, not at 1 as in ShowUserList, so slot i reads
                 // child i + 2; getcount_page is counted from the recommandeduser nodes instead.
-                num = i + 2;
+                child_index = i + 2;
                 if (i < getcount_page)
                 {
                     gameObject.SetActive(true);
-                    string text = getXmlDataFinded.ChildNodes[num].ChildNodes[0].InnerText;
-                    string text2 = getXmlDataFinded.ChildNodes[num].ChildNodes[1].InnerText;
-                    string text3 = getXmlDataFinded.ChildNodes[num].ChildNodes[2].InnerText;
-                    string text4 = getXmlDataFinded.ChildNodes[num].ChildNodes[3].InnerText;
-                    string text5 = getXmlDataFinded.ChildNodes[num].ChildNodes[5].InnerText;
-                    string text6 = getXmlDataFinded.ChildNodes[num].ChildNodes[6].InnerText;
-                    string text7 = getXmlDataFinded.ChildNodes[num].ChildNodes[7].InnerText;
-                    ListSlot(gameObject, text2, text5, text3, text4, text, text6, text7);
+                    string user_key = getXmlDataFinded.ChildNodes[child_index].ChildNodes[0].InnerText;
+                    string nickname = getXmlDataFinded.ChildNodes[child_index].ChildNodes[1].InnerText;
+                    string avata_id = getXmlDataFinded.ChildNodes[child_index].ChildNodes[2].InnerText;
+                    string cntmandrake = getXmlDataFinded.ChildNodes[child_index].ChildNodes[3].InnerText;
+                    string comment = getXmlDataFinded.ChildNodes[child_index].ChildNodes[5].InnerText;
+                    string badge_id_1 = getXmlDataFinded.ChildNodes[child_index].ChildNodes[6].InnerText;
+                    string badge_id_2 = getXmlDataFinded.ChildNodes[child_index].ChildNodes[7].InnerText;
+                    ListSlot(gameObject, nickname, comment, avata_id, cntmandrake, user_key, badge_id_1, badge_id_2);
                 }
                 else
                 {
