@@ -111,7 +111,7 @@ public class Friend_Find : MonoBehaviour
             // LoadFriendsIcon adds with Dictionary.Add, which would throw on a duplicate key.
             if (!load_icon_col.ContainsKey(text2) && !load_group_list.Contains(text2))
             {
-                Debug.Log((object)("Add Group : " + text2));
+                Debug.Log("Add Group : " + text2);
                 load_group_list.Add(text2);
             }
         }
@@ -220,7 +220,7 @@ public class Friend_Find : MonoBehaviour
                 text = "1";
                 spriteName = "mandrake_n_1";
             }
-            Debug.Log((object)("Load Icon Group " + text));
+            Debug.Log("Load Icon Group " + text);
             component.SetSprite(load_icon_col[text], spriteName);
         }
         else if (dictionary["type"] == "mix")
@@ -422,7 +422,7 @@ public class Friend_Find : MonoBehaviour
             listpagePrev.SetActive(true);
             // Five users per page, so the page count is rounded up; for example 12 users gives
             // ceil(12 / 5) = 3 pages.
-            int num = Mathf.CeilToInt((float)Convert.ToSingle(getcount) / 5f);
+            int num = Mathf.CeilToInt(Convert.ToSingle(getcount) / 5f);
             PagePanel.transform.Find("friend_page").GetComponent<RPGTextMesh>().Text = string.Format("{0} / {1}", currentpage, num);
             // Next is hidden on the last page or when everything fits on one page; Prev is hidden
             // on page 1.
@@ -495,7 +495,7 @@ public class Friend_Find : MonoBehaviour
 
     private void ShowBadgeIcon(GameObject Slot, string badge_id)
     {
-        Debug.Log((object)badge_id);
+        Debug.Log(badge_id);
         // Badge id "0" means no badge, and the effect sprite is hidden along with it.
         if (badge_id == "0")
         {
@@ -526,7 +526,7 @@ public class Friend_Find : MonoBehaviour
 
     private void ShowBadgeEmoticon(GameObject Slot, string badge_id2)
     {
-        Debug.Log((object)badge_id2);
+        Debug.Log(badge_id2);
         if (badge_id2 == "0")
         {
             Slot.transform.Find("user_emoticon").gameObject.SetActive(false);
