@@ -20,73 +20,73 @@ public class Tamhum_Slot : MonoBehaviour
 		{
 			// Only the first row matching list_id is used, so list_id must exist in db_tamhum_list
 			// or this indexing throws.
-			Dictionary<string, string> dictionary = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_tamhum_list", "id", list_id)[0];
-			string text = string.Empty;
+			Dictionary<string, string> tamhum_row = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_tamhum_list", "id", list_id)[0];
+			string message = string.Empty;
 			// A "-" in either column means no character requirement; types "0", "1" and any other
 			// value each pick a different message text.
-			if (dictionary["check_mand_type"] != "-" && dictionary["check_mand_id"] != "-")
+			if (tamhum_row["check_mand_type"] != "-" && tamhum_row["check_mand_id"] != "-")
 			{
-				if (dictionary["check_mand_type"] == "0")
+				if (tamhum_row["check_mand_type"] == "0")
 				{
-					if (msystem.GetMandCount(dictionary["check_mand_type"].ToInt(), dictionary["check_mand_id"].ToInt()) <= 0)
+					if (msystem.GetMandCount(tamhum_row["check_mand_type"].ToInt(), tamhum_row["check_mand_id"].ToInt()) <= 0)
 					{
-						Dictionary<string, string> mandrakeData = msystem.GetMandrakeData(dictionary["check_mand_type"], dictionary["check_mand_id"]);
-						text = string.Format(msystem.TextLoad(227), mandrakeData["character_title"], mandrakeData["character_name"], mandrakeData["no"]);
+						Dictionary<string, string> mandrakeData = msystem.GetMandrakeData(tamhum_row["check_mand_type"], tamhum_row["check_mand_id"]);
+						message = string.Format(msystem.TextLoad(227), mandrakeData["character_title"], mandrakeData["character_name"], mandrakeData["no"]);
 					}
 				}
-				else if (dictionary["check_mand_type"] == "1")
+				else if (tamhum_row["check_mand_type"] == "1")
 				{
-					if (msystem.GetMandCount(dictionary["check_mand_type"].ToInt(), dictionary["check_mand_id"].ToInt()) <= 0)
+					if (msystem.GetMandCount(tamhum_row["check_mand_type"].ToInt(), tamhum_row["check_mand_id"].ToInt()) <= 0)
 					{
-						Dictionary<string, string> mandrakeData2 = msystem.GetMandrakeData(dictionary["check_mand_type"], dictionary["check_mand_id"]);
-						text = string.Format(msystem.TextLoad(256), mandrakeData2["character_title"], mandrakeData2["character_name"], mandrakeData2["no"]);
+						Dictionary<string, string> mandrakeData2 = msystem.GetMandrakeData(tamhum_row["check_mand_type"], tamhum_row["check_mand_id"]);
+						message = string.Format(msystem.TextLoad(256), mandrakeData2["character_title"], mandrakeData2["character_name"], mandrakeData2["no"]);
 					}
 				}
-				else if (msystem.GetMandCount(dictionary["check_mand_type"].ToInt(), dictionary["check_mand_id"].ToInt()) <= 0)
+				else if (msystem.GetMandCount(tamhum_row["check_mand_type"].ToInt(), tamhum_row["check_mand_id"].ToInt()) <= 0)
 				{
-					Dictionary<string, string> mandrakeData3 = msystem.GetMandrakeData(dictionary["check_mand_type"], dictionary["check_mand_id"]);
-					text = string.Format(msystem.TextLoad(257), mandrakeData3["character_title"], mandrakeData3["character_name"], mandrakeData3["no"]);
+					Dictionary<string, string> mandrakeData3 = msystem.GetMandrakeData(tamhum_row["check_mand_type"], tamhum_row["check_mand_id"]);
+					message = string.Format(msystem.TextLoad(257), mandrakeData3["character_title"], mandrakeData3["character_name"], mandrakeData3["no"]);
 				}
 			}
-			// num counts unfinished prerequisite explorations and text2 collects their names, each
-			// on its own line.
-			int num = 0;
-			string text2 = null;
-			if (dictionary["check_tam_1"] != "-" && msystem.LoadTamhumData(dictionary["check_tam_1"].ToInt()) <= 0)
+			// missing_prereq_count counts unfinished prerequisite explorations and
+			// missing_prereq_names collects their names, each on its own line.
+			int missing_prereq_count = 0;
+			string missing_prereq_names = null;
+			if (tamhum_row["check_tam_1"] != "-" && msystem.LoadTamhumData(tamhum_row["check_tam_1"].ToInt()) <= 0)
 			{
-				 num++;
-				// Appending to a null string yields just the new part, so text2 always starts with
-				// a newline before the first name.
-				text2 =  text2 + Environment.NewLine + OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_tamhum_list", "id", dictionary["check_tam_1"])[0]["name"];
+				 missing_prereq_count++;
+				// Appending to a null string yields just the new part, so missing_prereq_names always
+				// starts with a newline before the first name.
+				missing_prereq_names =  missing_prereq_names + Environment.NewLine + OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_tamhum_list", "id", tamhum_row["check_tam_1"])[0]["name"];
 			}
-			if (dictionary["check_tam_2"] != "-" && msystem.LoadTamhumData(dictionary["check_tam_2"].ToInt()) <= 0)
+			if (tamhum_row["check_tam_2"] != "-" && msystem.LoadTamhumData(tamhum_row["check_tam_2"].ToInt()) <= 0)
 			{
-				num++;
-				text2 = text2 + Environment.NewLine +OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_tamhum_list", "id", dictionary["check_tam_2"])[0]["name"];
+				missing_prereq_count++;
+				missing_prereq_names = missing_prereq_names + Environment.NewLine +OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_tamhum_list", "id", tamhum_row["check_tam_2"])[0]["name"];
 			}
-			if (dictionary["check_tam_3"] != "-" && msystem.LoadTamhumData(dictionary["check_tam_3"].ToInt()) <= 0)
+			if (tamhum_row["check_tam_3"] != "-" && msystem.LoadTamhumData(tamhum_row["check_tam_3"].ToInt()) <= 0)
 			{
-				num++;
-				text2 = text2 + Environment.NewLine +OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_tamhum_list", "id", dictionary["check_tam_3"])[0]["name"];
+				missing_prereq_count++;
+				missing_prereq_names = missing_prereq_names + Environment.NewLine +OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_tamhum_list", "id", tamhum_row["check_tam_3"])[0]["name"];
 			}
 			// With no character message, the prerequisite list starts the text; otherwise a blank
 			// line separates the two parts.
-			if (num > 0)
+			if (missing_prereq_count > 0)
 			{
-				if (text == string.Empty)
+				if (message == string.Empty)
 				{
-					text += string.Format(msystem.TextLoad(228), num);
-					text += text2;
+					message += string.Format(msystem.TextLoad(228), missing_prereq_count);
+					message += missing_prereq_names;
 				}
 				else
 				{
-					text =  text + Environment.NewLine + Environment.NewLine +  string.Format(msystem.TextLoad(228), num);
-					text += text2;
+					message =  message + Environment.NewLine + Environment.NewLine +  string.Format(msystem.TextLoad(228), missing_prereq_count);
+					message += missing_prereq_names;
 				}
 			}
-			// If every requirement is met while still locked, text stays empty and the message
-			// shows with no body.
-			PublicManager.m_MainController.ViewMsg(text, msystem.TextLoad(3), 0, string.Empty);
+			// If every requirement is met while still locked, message stays empty and the message
+			// box shows with no body.
+			PublicManager.m_MainController.ViewMsg(message, msystem.TextLoad(3), 0, string.Empty);
 		}
 		else
 		{
