@@ -82,8 +82,8 @@ public class title_gamestart : MonoBehaviour
 		{
 			PublicManager.m_MainController.CloseLoading();
 			// 500 no such id, 504 wrong password, 545 nickname taken, 501 id taken.
-			int text = (result.result == 500 || result.result == 504) ? 1100 : (result.result == 545 ? 173 : (result.result == 501 ? 210 : 38));
-			PublicManager.m_MainController.Alert(msystem.TextLoad(text), msystem.TextLoad(3), 0, string.Empty);
+			int text_id = (result.result == 500 || result.result == 504) ? 1100 : (result.result == 545 ? 173 : (result.result == 501 ? 210 : 38));
+			PublicManager.m_MainController.Alert(msystem.TextLoad(text_id), msystem.TextLoad(3), 0, string.Empty);
 			return;
 		}
 		msystem.SaveUUID(result.uuid, result.user_key, result.sv_key);
