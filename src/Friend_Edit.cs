@@ -156,14 +156,14 @@ public class Friend_Edit : MonoBehaviour {
 			PublicManager.m_MainController.MsgBox(msystem.TextLoad(171), msystem.TextLoad(3), 0, string.Empty);
 			this.ShowWindow();
 		}
-		else if (result.result == 545)
+		else if (result.result == (int)GlobalConsts.ErrorNumber.Duplicated_Nick_Name)
 		{
 			PublicManager.m_MainController.CloseLoading();
 			PublicManager.m_SoundController.PlaySE_ID(0);
 			PublicManager.m_MainController.Alert(msystem.TextLoad(173), msystem.TextLoad(3), 0, string.Empty);
 			this.ShowWindow();
 		}
-		else if (result.result == 532)
+		else if (result.result == (int)GlobalConsts.ErrorNumber.SAME_NICK)
 		{
 			PublicManager.m_MainController.CloseLoading();
 			PublicManager.m_SoundController.PlaySE_ID(0);

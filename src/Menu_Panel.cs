@@ -258,19 +258,19 @@ public class Menu_Panel : MonoBehaviour
             case 0:
                 PublicManager.m_MainController.MsgBox(msystem.TextLoad(298), msystem.TextLoad(3));
                 break;
-            case 602:
+            case (int)GlobalConsts.ErrorNumber.COUPON_NOTEXIST_REWARD:
                 PublicManager.m_MainController.Alert(msystem.TextLoad(299), msystem.TextLoad(3));
                 break;
-            case 601:
+            case (int)GlobalConsts.ErrorNumber.COUPON_INVALID:
                 PublicManager.m_MainController.Alert(msystem.TextLoad(300), msystem.TextLoad(3));
                 break;
-            case 604:
+            case (int)GlobalConsts.ErrorNumber.COUPON_ALREADY_USED_SAME_EVENT:
                 PublicManager.m_MainController.Alert(msystem.TextLoad(301), msystem.TextLoad(3));
                 break;
-            case 605:
+            case (int)GlobalConsts.ErrorNumber.COUPON_ALREADY_USED:
                 PublicManager.m_MainController.Alert(msystem.TextLoad(302), msystem.TextLoad(3));
                 break;
-            case 603:
+            case (int)GlobalConsts.ErrorNumber.COUPON_ALREADY_EXPIRED:
                 PublicManager.m_MainController.Alert(msystem.TextLoad(303), msystem.TextLoad(3));
                 break;
             }

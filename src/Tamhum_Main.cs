@@ -21,7 +21,7 @@ public class Tamhum_Main : MonoBehaviour {
 		{
 			PublicControl.m_SceneControl.Open_Tamhum_Gogo(result);
 		}
-		else if( result.result == 548 )
+		else if( result.result == (int)GlobalConsts.ErrorNumber.NotExistRunningExpore )
 		{
 			PublicManager.m_MainController.CloseLoading();		
 

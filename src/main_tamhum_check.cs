@@ -52,7 +52,7 @@ public class main_tamhum_check : MonoBehaviour
             m_FSM.Fsm.Event("show_win");
             ShowTamhumTime = true;
         }
-        else if( result.result == 548 )
+        else if( result.result == (int)GlobalConsts.ErrorNumber.NotExistRunningExpore )
         {
             m_FSM.Fsm.Event("close_win");
         }

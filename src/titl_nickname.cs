@@ -91,7 +91,7 @@ public class titl_nickname : MonoBehaviour
 			check_nick_result = 1;
 			Icon_CheckNick.SetSprite("UI_check_nick_1");
 		}
-		else if (result.result == 545)
+		else if (result.result == (int)GlobalConsts.ErrorNumber.Duplicated_Nick_Name)
 		{
 			PublicManager.m_MainController.CloseLoading();
 			check_nick_result = 2;

@@ -82,7 +82,7 @@ public class title_gamestart : MonoBehaviour
 		{
 			PublicManager.m_MainController.CloseLoading();
 			// 500 no such id, 504 wrong password, 545 nickname taken, 501 id taken.
-			int text_id = (result.result == 500 || result.result == 504) ? 1100 : (result.result == 545 ? 173 : (result.result == 501 ? 210 : 38));
+			int text_id = (result.result == (int)GlobalConsts.ErrorNumber.NotExistAccountFromID || result.result == (int)GlobalConsts.ErrorNumber.WrongPassword) ? 1100 : (result.result == (int)GlobalConsts.ErrorNumber.Duplicated_Nick_Name ? 173 : (result.result == (int)GlobalConsts.ErrorNumber.IsExistAccountFromID ? 210 : 38));
 			PublicManager.m_MainController.Alert(msystem.TextLoad(text_id), msystem.TextLoad(3), 0, string.Empty);
 			return;
 		}
