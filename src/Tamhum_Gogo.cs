@@ -639,7 +639,7 @@ public class Tamhum_Gogo : MonoBehaviour {
 			break;
 		case 2:
 			msystem.ChangeItemCount(result.reward_item_id, true, result.reward_item_count);
-			if (result.reward_item_id == 140) {
+			if (result.reward_item_id == (int)GlobalConsts.ItemType_2_ItemNumber.Watering) {
 				str = str + Environment.NewLine + string.Format(msystem.TextLoad(249), result.reward_item_count);
 			}
 			break;
