@@ -102,7 +102,7 @@ public class Friend_Find : MonoBehaviour
                 text2 = msystem.GetMandrakeData(dictionary["m_type"], dictionary["m_id"])["group"];
                 // In review mode groups above 20 are replaced by group 1; ListSlot applies the
                 // same rule, so the group loaded here is the one it looks up.
-                if (Memory.Instance.ReviewMode && text2.ToInt() > 20)
+                if (Memory.Instance.ReviewMode && text2.ToInt() > Memory.Instance.ReviewGroupLimit)
                 {
                     text2 = "1";
                 }
@@ -111,7 +111,7 @@ public class Friend_Find : MonoBehaviour
             // LoadFriendsIcon adds with Dictionary.Add, which would throw on a duplicate key.
             if (!load_icon_col.ContainsKey(text2) && !load_group_list.Contains(text2))
             {
-                Debug.Log((object)("Add Group : " + text2));
+                Debug.Log("Add Group : " + text2);
                 load_group_list.Add(text2);
             }
         }
@@ -169,23 +169,23 @@ public class Friend_Find : MonoBehaviour
     {
         // Count minus one because child 0 of the recommended-users node is not a user entry; users
         // begin at child 1, so slot i reads child i + 1.
-        int num = getXmlData.ChildNodes.Count - 1;
-        int num2 = 0;
+        int user_count = getXmlData.ChildNodes.Count - 1;
+        int child_index = 0;
         for (int i = 0; i < ListGrid.transform.childCount; i++)
         {
             GameObject gameObject = ListGrid.transform.GetChild(i).gameObject;
-            num2 = i + 1;
-            if (i < num)
+            child_index = i + 1;
+            if (i < user_count)
             {
                 gameObject.SetActive(true);
-                string text = getXmlData.ChildNodes[num2].ChildNodes[0].InnerText;
-                string text2 = getXmlData.ChildNodes[num2].ChildNodes[1].InnerText;
-                string text3 = getXmlData.ChildNodes[num2].ChildNodes[2].InnerText;
-                string text4 = getXmlData.ChildNodes[num2].ChildNodes[3].InnerText;
-                string text5 = getXmlData.ChildNodes[num2].ChildNodes[5].InnerText;
-                string text6 = getXmlData.ChildNodes[num2].ChildNodes[6].InnerText;
-                string text7 = getXmlData.ChildNodes[num2].ChildNodes[7].InnerText;
-                ListSlot(gameObject, text2, text5, text3, text4, text, text6, text7);
+                string user_key = getXmlData.ChildNodes[child_index].ChildNodes[0].InnerText;
+                string nickname = getXmlData.ChildNodes[child_index].ChildNodes[1].InnerText;
+                string avata_id = getXmlData.ChildNodes[child_index].ChildNodes[2].InnerText;
+                string cntmandrake = getXmlData.ChildNodes[child_index].ChildNodes[3].InnerText;
+                string comment = getXmlData.ChildNodes[child_index].ChildNodes[5].InnerText;
+                string badge_id_1 = getXmlData.ChildNodes[child_index].ChildNodes[6].InnerText;
+                string badge_id_2 = getXmlData.ChildNodes[child_index].ChildNodes[7].InnerText;
+                ListSlot(gameObject, nickname, comment, avata_id, cntmandrake, user_key, badge_id_1, badge_id_2);
             }
             else
             {
@@ -215,12 +215,12 @@ public class Friend_Find : MonoBehaviour
             // Must match the group substitution in GetRecommanded and GetFindFriend, or
             // load_icon_col has no entry for this key; the sprite is swapped as well because the
             // group 1 atlas is used.
-            if (Memory.Instance.ReviewMode && text.ToInt() > 20)
+            if (Memory.Instance.ReviewMode && text.ToInt() > Memory.Instance.ReviewGroupLimit)
             {
                 text = "1";
                 spriteName = "mandrake_n_1";
             }
-            Debug.Log((object)("Load Icon Group " + text));
+            Debug.Log("Load Icon Group " + text);
             component.SetSprite(load_icon_col[text], spriteName);
         }
         else if (dictionary["type"] == "mix")
@@ -299,7 +299,7 @@ public class Friend_Find : MonoBehaviour
             else
             {
                 text2 = msystem.GetMandrakeData(dictionary["m_type"], dictionary["m_id"])["group"];
-                if (Memory.Instance.ReviewMode && text2.ToInt() > 20)
+                if (Memory.Instance.ReviewMode && text2.ToInt() > Memory.Instance.ReviewGroupLimit)
                 {
                     text2 = "1";
                 }
@@ -367,24 +367,24 @@ public class Friend_Find : MonoBehaviour
         {
             InfoLabel.Text = string.Format(msystem.TextLoad(129), getcount_total);
             ShowPageInfo(getcount_total);
-            int num = 0;
+            int child_index = 0;
             for (int i = 0; i < ListGrid.transform.childCount; i++)
             {
                 GameObject gameObject = ListGrid.transform.GetChild(i).gameObject;
                 // Found users begin at child 2 here, not at 1 as in ShowUserList, so slot i reads
                 // child i + 2; getcount_page is counted from the recommandeduser nodes instead.
-                num = i + 2;
+                child_index = i + 2;
                 if (i < getcount_page)
                 {
                     gameObject.SetActive(true);
-                    string text = getXmlDataFinded.ChildNodes[num].ChildNodes[0].InnerText;
-                    string text2 = getXmlDataFinded.ChildNodes[num].ChildNodes[1].InnerText;
-                    string text3 = getXmlDataFinded.ChildNodes[num].ChildNodes[2].InnerText;
-                    string text4 = getXmlDataFinded.ChildNodes[num].ChildNodes[3].InnerText;
-                    string text5 = getXmlDataFinded.ChildNodes[num].ChildNodes[5].InnerText;
-                    string text6 = getXmlDataFinded.ChildNodes[num].ChildNodes[6].InnerText;
-                    string text7 = getXmlDataFinded.ChildNodes[num].ChildNodes[7].InnerText;
-                    ListSlot(gameObject, text2, text5, text3, text4, text, text6, text7);
+                    string user_key = getXmlDataFinded.ChildNodes[child_index].ChildNodes[0].InnerText;
+                    string nickname = getXmlDataFinded.ChildNodes[child_index].ChildNodes[1].InnerText;
+                    string avata_id = getXmlDataFinded.ChildNodes[child_index].ChildNodes[2].InnerText;
+                    string cntmandrake = getXmlDataFinded.ChildNodes[child_index].ChildNodes[3].InnerText;
+                    string comment = getXmlDataFinded.ChildNodes[child_index].ChildNodes[5].InnerText;
+                    string badge_id_1 = getXmlDataFinded.ChildNodes[child_index].ChildNodes[6].InnerText;
+                    string badge_id_2 = getXmlDataFinded.ChildNodes[child_index].ChildNodes[7].InnerText;
+                    ListSlot(gameObject, nickname, comment, avata_id, cntmandrake, user_key, badge_id_1, badge_id_2);
                 }
                 else
                 {
@@ -422,7 +422,7 @@ public class Friend_Find : MonoBehaviour
             listpagePrev.SetActive(true);
             // Five users per page, so the page count is rounded up; for example 12 users gives
             // ceil(12 / 5) = 3 pages.
-            int num = Mathf.CeilToInt((float)Convert.ToSingle(getcount) / 5f);
+            int num = Mathf.CeilToInt(Convert.ToSingle(getcount) / 5f);
             PagePanel.transform.Find("friend_page").GetComponent<RPGTextMesh>().Text = string.Format("{0} / {1}", currentpage, num);
             // Next is hidden on the last page or when everything fits on one page; Prev is hidden
             // on page 1.
@@ -495,7 +495,7 @@ public class Friend_Find : MonoBehaviour
 
     private void ShowBadgeIcon(GameObject Slot, string badge_id)
     {
-        Debug.Log((object)badge_id);
+        Debug.Log(badge_id);
         // Badge id "0" means no badge, and the effect sprite is hidden along with it.
         if (badge_id == "0")
         {
@@ -526,7 +526,7 @@ public class Friend_Find : MonoBehaviour
 
     private void ShowBadgeEmoticon(GameObject Slot, string badge_id2)
     {
-        Debug.Log((object)badge_id2);
+        Debug.Log(badge_id2);
         if (badge_id2 == "0")
         {
             Slot.transform.Find("user_emoticon").gameObject.SetActive(false);
