@@ -28,12 +28,12 @@ public class Garden_DorongInfo_v2 : MonoBehaviour
             if (Memory.Instance.Ads_PlayCount_Left > 0)
             {
                 btn_ShowAds.SetActive(true);
-                lbl_DorongTalk.Text = msystem.GetUnidyAdsDB("Doroing_v2_Text").Replace("/n", System.Environment.NewLine);
+                lbl_DorongTalk.Text = msystem.GetUnityAdsDB("Doroing_v2_Text").Replace("/n", System.Environment.NewLine);
             }
             else
             {
                 btn_ShowAds.SetActive(false);
-                lbl_DorongTalk.Text = msystem.GetUnidyAdsDB("Doroing_v2_Enpty").Replace("/n", System.Environment.NewLine);
+                lbl_DorongTalk.Text = msystem.GetUnityAdsDB("Doroing_v2_Enpty").Replace("/n", System.Environment.NewLine);
             }
             m_showTimer = false;
         }
@@ -41,7 +41,7 @@ public class Garden_DorongInfo_v2 : MonoBehaviour
         {
             lbl_Timer.gameObject.SetActive(true);
             btn_ShowAds.SetActive(false);
-            lbl_DorongTalk.Text = msystem.GetUnidyAdsDB("Doroing_v2_Wait").Replace("/n", System.Environment.NewLine);
+            lbl_DorongTalk.Text = msystem.GetUnityAdsDB("Doroing_v2_Wait").Replace("/n", System.Environment.NewLine);
             lbl_Timer.Text = string.Format("{0:D2}:{1:D2}", ts.Minutes, ts.Seconds);
         }
     }

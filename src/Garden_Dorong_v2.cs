@@ -13,7 +13,7 @@ public class Garden_Dorong_v2: MonoBehaviour
     
 	void Awake()
 	{
-		m_Hidetime = msystem.GetUnidyAdsDB ("Dorong_v2_Cooltime").ToSingle ();
+		m_Hidetime = msystem.GetUnityAdsDB ("Dorong_v2_Cooltime").ToSingle ();
 	}
 
 	void FixedUpdate()
@@ -31,7 +31,7 @@ public class Garden_Dorong_v2: MonoBehaviour
 	}
 	public void ShowDorong()
 	{
-		if (msystem.GetUnidyAdsDB ("Dorong_v2_Use_android") == "0")
+		if (msystem.GetUnityAdsDB ("Dorong_v2_Use_android") == "0")
 			return;
 
 		isCheckTime = true;
@@ -62,11 +62,11 @@ public class Garden_Dorong_v2: MonoBehaviour
 			break;
 		case ShowResult.Skipped:
 			PublicManager.m_MainController.CloseLoading ();
-			PublicManager.m_MainController.Alert (msystem.GetUnidyAdsDB ("Doroing_v2_Skip").Replace ("/n", System.Environment.NewLine), msystem.TextLoad (3), 0, string.Empty);
+			PublicManager.m_MainController.Alert (msystem.GetUnityAdsDB ("Doroing_v2_Skip").Replace ("/n", System.Environment.NewLine), msystem.TextLoad (3), 0, string.Empty);
 			break;
 		case ShowResult.Failed:
 			PublicManager.m_MainController.CloseLoading ();
-			PublicManager.m_MainController.Alert (msystem.GetUnidyAdsDB ("Doroing_v2_Failed").Replace ("/n", System.Environment.NewLine), msystem.TextLoad (3), 0, string.Empty);
+			PublicManager.m_MainController.Alert (msystem.GetUnityAdsDB ("Doroing_v2_Failed").Replace ("/n", System.Environment.NewLine), msystem.TextLoad (3), 0, string.Empty);
 			break;
 		}
 	}
@@ -84,7 +84,7 @@ public class Garden_Dorong_v2: MonoBehaviour
 	public void GetUnityAdsReward ()
 	{
 		Save.SaveBool("Dororong", !Load.LoadBool("Dororong"));
-		string[] rewardInfo = msystem.GetUnidyAdsDB ("Doroing_v2_Reward").Split (new char[]{ '=' });
+		string[] rewardInfo = msystem.GetUnityAdsDB ("Doroing_v2_Reward").Split (new char[]{ '=' });
 
 		// 서버 통신 준비
 		string ConnectUrl = Memory.Instance.serverUrl + "/ajax_AcquireUnityAdsReward.aspx";
@@ -94,7 +94,7 @@ public class Garden_Dorong_v2: MonoBehaviour
 		ConnectForm.Add ("rewardItemType", "1");// 아이템 타입, 현재 단일 아이템 지급만 지원함
 		ConnectForm.Add ("rewardItemID", rewardInfo [0]);// 아이템 고유 아이디
 		ConnectForm.Add ("rewardItemCount", rewardInfo [1]);// 지급할 아이템 수량
-		ConnectForm.Add ("cooldownInterval", msystem.GetUnidyAdsDB ("Dorong_v2_Cooltime"));// 쿨타임 간격
+		ConnectForm.Add ("cooldownInterval", msystem.GetUnityAdsDB ("Dorong_v2_Cooltime"));// 쿨타임 간격
 
 		ConnectForm.Add ("currentTotalPlayCount", Memory.Instance.Ads_PlayCount_Total.ToString ());// 클라이언트에서 계산한 누적 광고 시청 횟수
 

@@ -360,7 +360,7 @@ public static class msystem
 	}
 
 	// Load Setting In Local DB.
-	public static string GetUnidyAdsDB(string id)
+	public static string GetUnityAdsDB(string id)
 	{
 		// The indexer throws KeyNotFoundException for an unknown id.
 		return Memory.Instance.LocalDB_Unity[id];

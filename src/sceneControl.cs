@@ -132,7 +132,7 @@ public class sceneControl : MonoBehaviour {
         string strTemp = string.Empty;
         // Only the exact string "0" disables Dorong. Any other value, including an empty or
         // missing setting, enables it.
-        strTemp = msystem.GetUnidyAdsDB("Dorong_v2_Use_android");
+        strTemp = msystem.GetUnityAdsDB("Dorong_v2_Use_android");
         if (strTemp == "0") {
             UseDorong = false;
         }

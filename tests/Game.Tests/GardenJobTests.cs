@@ -326,7 +326,7 @@ namespace Game.Tests
 			TestGame.ToGarden();
 
 			TestGame.Tap("Garden_Dorongi_v2 OnClick_Dorong");
-			TestGame.RunUntil(() => TestGame.Text("Garden_DorongInfo(Clone)/lbl_DorongTalk") == msystem.GetUnidyAdsDB("Doroing_v2_Text").Replace("/n", Environment.NewLine));
+			TestGame.RunUntil(() => TestGame.Text("Garden_DorongInfo(Clone)/lbl_DorongTalk") == msystem.GetUnityAdsDB("Doroing_v2_Text").Replace("/n", Environment.NewLine));
 			UnityEngine.Advertisements.Advertisement.TestAnswersFinished = true;
 			try
 			{
