@@ -150,7 +150,7 @@ namespace Game.Tests
 
 			TestGame.Tap("Pot1 TouchedPot");
 			Assert.Contains("harvest_all", Fsm("Pot1").Events);
-			TestGame.RunUntil(() => user.Get(user.Mandrakes, 1) == 4 && msystem.LoadUserData()[1] != 1000 && TestGame.Loaded());
+			TestGame.RunUntil(() => user.Get(user.Mandrakes, 1) == 4 && msystem.LoadUserData()[1] == user.Money && TestGame.Loaded());
 
 			// Mandrake 1 pays 10 coins, the worn Golden Leaf 20% more.
 			Assert.Equal(1000 + 4 * 12, user.Money);
