@@ -22,14 +22,14 @@ public class Garden_Background : MonoBehaviour
         obj_table_2.SetSprite(Memory.Instance.Asset_garden_table_col, "Garden_BG_Table");
         if (msystem.SettingLoad("day_start_time").ToInt() <= Memory.Instance.SeverTimeHour && Memory.Instance.SeverTimeHour < msystem.SettingLoad("night_start_time").ToInt())
         {
-            Memory.Instance.MainBGM_Play_ID = 0;
+            Memory.Instance.MainBGM_Play_ID = (int)BGM_MAIN.HOUSE_NORMAL;
             obj_bg.SetSprite(Memory.Instance.Asset_garden_bg_col, "Garden_BG_0");
             Fx_Garden_Sunshine.SetActive(true);
             Fx_Garden_BugFly.SetActive(false);
         }
         else
         {
-            Memory.Instance.MainBGM_Play_ID = 5;
+            Memory.Instance.MainBGM_Play_ID = (int)BGM_MAIN.HOUSE_NIGHT;
             obj_bg.SetSprite(Memory.Instance.Asset_garden_bg_col, "Garden_BG_1");
             Fx_Garden_Sunshine.SetActive(false);
             Fx_Garden_BugFly.SetActive(true);
