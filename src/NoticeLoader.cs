@@ -17,16 +17,16 @@ public class NoticeLoader : MonoBehaviour
     private IEnumerator cor_GetNoticeData( delegate_Result_Notice arg_del_Result )
     {
         string URL = string.Format( "{0}/{1}/Notice/notice.cfg?key={2}", Memory.Instance.serverUrl_Resource, Memory.Instance.AssetBundlesFolder, Random.Range( 0 , 1000 ) );
-        WWW www_PatchList = new WWW( URL );
+        WWW www_Notice = new WWW( URL );
 
-        yield return www_PatchList;
+        yield return www_Notice;
 
-        if ( www_PatchList.error == null )
+        if ( www_Notice.error == null )
         {
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
 
-            doc.LoadXml( www_PatchList.text);
+            doc.LoadXml( www_Notice.text);
             
             var xmlNodeList = doc.SelectNodes( "//notice" );
 
