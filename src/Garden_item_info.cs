@@ -174,7 +174,7 @@ public class Garden_item_info : MonoBehaviour {
 		_form.Add("uuid", Memory.Instance.uuid);
 		_form.Add("id", nextIniItem[0]["cooltimeid"]);
 		_form.Add("item_id", nextIniItem[0]["id"]);
-		_form.Add("key_category", 1.ToString());
+		_form.Add("key_category", "1");
 		
 		// Only price types 1 and 2 add currency fields. Any other type sends neither "money" nor
 		// "star".
@@ -185,7 +185,7 @@ public class Garden_item_info : MonoBehaviour {
 			_form.Add ("money", 0.ToString ());
 			_form.Add ("star", getIniItemDB [0] ["up_price"]);
 		}
-		_form.Add("endtime", 0.ToString());
+		_form.Add("endtime", "0");
 		PublicManager.m_HttpRequester.Request_For_Structured<ChangeCoolTimeInfoResult>(url, _form, SetUpgradeItem, Fail_Connect);
 	}
 
@@ -198,7 +198,7 @@ public class Garden_item_info : MonoBehaviour {
 			msystem.ChangeUserData(2, result.star, false);
 			
 			// Zeroed times leave the upgraded sprinkler ready at once under its new item id.
-			msystem.SaveCoolTimeFromServer(result.id, 0.ToString(), 0.ToString(), nextIniItem[0]["id"]);
+			msystem.SaveCoolTimeFromServer(result.id, "0", "0", nextIniItem[0]["id"]);
 			
 			GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo();	
 			ShowCompleteFx();
@@ -238,10 +238,10 @@ public class Garden_item_info : MonoBehaviour {
 		// Every type other than 1 is charged as stars.
 		if(price_type == 1) {
 			_form.Add("money", price.ToString());
-			_form.Add("star", 0.ToString());
+			_form.Add("star", "0");
 		}
 		else {
-			_form.Add("money", 0.ToString());
+			_form.Add("money", "0");
 			_form.Add("star", price.ToString());
 		}
 
