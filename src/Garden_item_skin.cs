@@ -152,10 +152,10 @@ public class Garden_item_skin : MonoBehaviour {
 			_ini_data.Add("illust_id", OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_item_skins", "id", m_set_btn_Name)[0]["value"]);
 			if(a_price[0] == "1") {
 				_ini_data.Add("money", a_price[1]);
-				_ini_data.Add("star", 0.ToString());
+				_ini_data.Add("star", "0");
 			}
 			else if(a_price[0] == "2") {
-				_ini_data.Add("money", 0.ToString());
+				_ini_data.Add("money", "0");
 				_ini_data.Add("star", a_price[1]);
 			}
 			PublicManager.m_HttpRequester.Request_For_Structured<BuyIllustResult>(url, _ini_data, ResultBuySeedItem, Fail_Connect);

@@ -99,7 +99,7 @@ public class Tamhum_goguma_main : MonoBehaviour
             dataForm.Add(string.Format("slot_{0}_mandrake_type", i), (Memory.Instance.TreasureMandrakeList[i - 1]["mandType"].ToInt() + 3).ToString());
             dataForm.Add(string.Format("slot_{0}_mandrake_id", i), Memory.Instance.TreasureMandrakeList[i - 1]["id"]);
         }
-        dataForm.Add("slot_6_mandrake_type", 5.ToString());
+        dataForm.Add("slot_6_mandrake_type", "5");
         dataForm.Add("slot_6_mandrake_id", Memory.Instance.TreasureMandrakeList[5]["id"]);
 
         PublicManager.m_HttpRequester.Request_For_Structured<ResetTreasureHuntResponse>(_url, dataForm, SetTreasureHuntResult, Fail_Connect);
@@ -285,7 +285,7 @@ public class Tamhum_goguma_main : MonoBehaviour
         select_id = touch.transform.parent.transform.parent.gameObject.name.ToInt();
 
         List<string> setPriceList = new List<string>();
-        setPriceList.Add(2.ToString());
+        setPriceList.Add("2");
         setPriceList.Add(msystem.SettingLoad(string.Format("treasure_try_again_cost_grade{0}", Memory.Instance.TreasureMandrakeList[select_id]["grade"])));
 
         PublicManager.m_MainController.ConfirmMoney(setPriceList, msystem.TextLoad(440), msystem.TextLoad(3), gameObject, "ConfirmSelectUseStar", "CancelConfirm");
@@ -617,7 +617,7 @@ public class Tamhum_goguma_main : MonoBehaviour
         dataForm.Add("reward_material_item_count", get_box_result_matt_count.ToString());
         dataForm.Add("reward_material_item_id_2", get_box_result_matt_id_2);
         dataForm.Add("reward_material_item_count_2", get_box_result_matt_count_2.ToString());
-        dataForm.Add("reward_mandrake_composite_id", 0.ToString());
+        dataForm.Add("reward_mandrake_composite_id", "0");
 
         PublicManager.m_HttpRequester.Request_For_Structured<CompleteTreasureHuntResponse_v2>(_url, dataForm, ResultTreasureHunt, Fail_Connect);
     }
@@ -822,7 +822,7 @@ public class Tamhum_goguma_main : MonoBehaviour
             tmp.Add("item_type", getItemValues["type"]);
             tmp.Add("item_id", getItemValues["item_id"]);
             tmp.Add("item_cnt", getItemValues["item_cnt"]);
-            tmp.Add("box_type", 1.ToString());
+            tmp.Add("box_type", "1");
             temp_EquipSkillBox.Add(tmp);
         }
 
