@@ -30,9 +30,7 @@ namespace Game.Tests
 		[Fact]
 		public void AnUnreachableServerGivesTheMailboxsAndTheFriendListsConnectionAlert()
 		{
-			GameServer.Server shared = TestGame.Server;
-			TestGame.Server = GameServer.Server.Start(0, TestGame.DataDir);
-			try
+			TestGame.OnOwnServer(TestGame.DataDir, () =>
 			{
 				TestGame.NewPlayer("Basil");
 				TestGame.ToGarden();
@@ -46,11 +44,7 @@ namespace Game.Tests
 				// The friend list asks once, then closes without the loading overlay.
 				TestGame.Tap("Alert_Win(Clone) CloseWin", "PublicControl/sceneControl SetAssetBundleFriendIllust");
 				TestGame.RunUntil(() => TestGame.Shown("Alert_Win") && TestGame.Loaded());
-			}
-			finally
-			{
-				TestGame.Server = shared;
-			}
+			});
 
 			Assert.Equal(msystem.TextLoad(38), TestGame.AlertText());
 			Assert.False(TestGame.Shown("Friend_List"));
@@ -59,9 +53,7 @@ namespace Game.Tests
 		[Fact]
 		public void AnUnreachableServerEndsTheCombineUnlockWithTheConnectionAlert()
 		{
-			GameServer.Server shared = TestGame.Server;
-			TestGame.Server = GameServer.Server.Start(0, TestGame.DataDir);
-			try
+			TestGame.OnOwnServer(TestGame.DataDir, () =>
 			{
 				TestGame.Player("Sorrel", u => u.ExploredCount[1] = 1);
 				CollectionJobTests.OpenCombine();
@@ -69,11 +61,7 @@ namespace Game.Tests
 
 				TestGame.Tap("Combine_Panel(Clone) OpenCombineSystem", "Confirm_Money(Clone) Confirm");
 				TestGame.RunUntil(() => TestGame.Shown("Alert_Win") && TestGame.Loaded());
-			}
-			finally
-			{
-				TestGame.Server = shared;
-			}
+			});
 
 			Assert.Equal(msystem.TextLoad(38), TestGame.AlertText());
 		}

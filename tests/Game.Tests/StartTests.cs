@@ -88,9 +88,7 @@ namespace Game.Tests
 			}
 			string version = Path.Combine(data, "www", "assetbundle", "Android", "v1", "Version.cfg");
 			File.WriteAllText(version, "<version value=\"101\" />");
-			GameServer.Server shared = TestGame.Server;
-			TestGame.Server = GameServer.Server.Start(0, data);
-			try
+			TestGame.OnOwnServer(data, () =>
 			{
 				TestGame.NewDevice();
 				TestGame.Boot();
@@ -104,12 +102,7 @@ namespace Game.Tests
 				TestGame.RunUntil(() => TestGame.Shown("Server_State"));
 				Assert.Equal("1_update", EngineHost.CurrentScene);
 				Assert.False(TestGame.Shown("Alert_Win"));
-			}
-			finally
-			{
-				TestGame.Server.Stop();
-				TestGame.Server = shared;
-			}
+			});
 		}
 	}
 }

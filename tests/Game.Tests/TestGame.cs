@@ -39,6 +39,22 @@ namespace Game.Tests
 			Scenes.Register(Server.Url);
 		}
 
+		/// <summary>Runs steps against a server stand-in of their own on data (which they may stop), then stops it and gives the shared one back.</summary>
+		public static void OnOwnServer(string data, Action steps)
+		{
+			GameServer.Server shared = Server;
+			Server = GameServer.Server.Start(0, data);
+			try
+			{
+				steps();
+			}
+			finally
+			{
+				Server.Stop();
+				Server = shared;
+			}
+		}
+
 		public static void RunUntil(Func<bool> done, double seconds = 30)
 		{
 			Assert.True(EngineHost.RunUntil(done, seconds), "timed out");
