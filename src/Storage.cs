@@ -4,10 +4,26 @@ using System;
 
 using System.Text;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 public static class Storage
 {
+	// What the game stores: flags, counts, the music volume and the cached recommended friend.
+	// Reading back builds these types alone, whatever the saved bytes name.
+	static readonly string[] StoredTypes = { typeof(bool).FullName, typeof(int).FullName, typeof(float).FullName, "System_SelectFriend+SettingFriendData" };
+
+	class StoredTypeBinder : SerializationBinder
+	{
+		public override Type BindToType(string assemblyName, string typeName)
+		{
+			if (Array.IndexOf(StoredTypes, typeName) < 0) {
+				throw new SerializationException("Not a stored type: " + typeName);
+			}
+			return Type.GetType(typeName) ?? typeof(Storage).Assembly.GetType(typeName);
+		}
+	}
+
 	public static void Save(string key, System.Object data)
 	{
 		using (MemoryStream ms = new MemoryStream ()) {
@@ -25,6 +41,7 @@ public static class Storage
 			byte[] data = System.Convert.FromBase64String (PlayerPrefs.GetString (key));
 			using (MemoryStream ms = new MemoryStream(data)) {
 				BinaryFormatter bf = new BinaryFormatter ();
+				bf.Binder = new StoredTypeBinder ();
 				ms.Seek (0, SeekOrigin.Begin);
 				return bf.Deserialize (ms);
 			}
@@ -58,6 +75,7 @@ public static class Storage
 		if (File.Exists (loadpath)) {
 			using (FileStream fileStream = new FileStream (loadpath, FileMode.Open)) {
 				BinaryFormatter formatter = new BinaryFormatter ();
+				formatter.Binder = new StoredTypeBinder ();
 				fileStream.Seek (0, SeekOrigin.Begin);
 				return formatter.Deserialize (fileStream);
 			}
