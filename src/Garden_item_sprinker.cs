@@ -44,10 +44,9 @@ public class Garden_item_sprinker : MonoBehaviour {
 	public void LoadGardenItem() {
 		resetOk = false;
 		String[] ini_data = msystem.LoadCoolTime(1);
-		// If no cooldown record exists, a fresh one is made. Its item id is read from the same
-		// lookup that just returned null.
+		// If no cooldown record exists, a fresh one is made for the first sprinkler, item 1.
 		if(ini_data == null) {
-			msystem.ResetCoolTime(1, msystem.LoadCoolTime(1)[3].ToInt());
+			msystem.ResetCoolTime(1, 1);
 			ini_data = msystem.LoadCoolTime(1);
 		}
 		rainTime = DateTime.Parse(ini_data[2]);

@@ -860,9 +860,8 @@ public static class msystem
 
 
 
-		// The item id is carried over from the existing entry, so the entry must already exist.
-		// When it does not, LoadCoolTime returns null and this line throws.
-		string tmp_Str = string.Format("{0}_{1}_{2}", nowTime, endTime, cooltime[3]);
+		// The installed item id is stored, so an entry is made when none exists yet.
+		string tmp_Str = string.Format("{0}_{1}_{2}", nowTime, endTime, install_item_id);
 
 
 

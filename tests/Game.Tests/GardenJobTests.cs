@@ -194,6 +194,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ASprinklerWithNoCooldownOnRecordStartsTheFirstSprinklersCooldown()
+		{
+			GameServer.User user = TestGame.NewPlayer("Garden25n");
+			user.CoolTimes.Remove(1);
+			OpenSprinklerInfo();
+
+			Assert.Equal("sprinkler_1", TestGame.Sprite("Garden_Sprinkler"));
+			Assert.Equal("1", msystem.LoadCoolTime(1)[3]);
+		}
+
+		[Fact]
 		public void ANewFindsRainBonusSpeedsUpEveryFlower()
 		{
 			GameServer.User user = TestGame.NewPlayer("Garden26");
