@@ -207,15 +207,15 @@ public class House_EditPanel : MonoBehaviour
         this.select_seed_id = a_SeedList.transform.parent.name;
         this.select_house_id = string.Empty;
 
-        // Adding is offered only while the house holds fewer than 20 entries. At 20 or more the
-        // buttons keep whatever state they had.
+        // Adding is offered only while the house holds fewer than 20 entries. The house entry's
+        // buttons go either way, as its selection was just cleared.
         if (this.load_house_count < 20)
         {
             this.Button_House_In.SetActive(true);
-            this.Button_House_Out.SetActive(false);
-            this.Button_House_Up.SetActive(false);
-            this.Button_House_Down.SetActive(false);
         }
+        this.Button_House_Out.SetActive(false);
+        this.Button_House_Up.SetActive(false);
+        this.Button_House_Down.SetActive(false);
     }
 
     public void HouseListTouch_v2()

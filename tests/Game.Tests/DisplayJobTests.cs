@@ -150,11 +150,7 @@ namespace Game.Tests
 		[Fact]
 		public void AHolderOfTwentySeedKindsSavesFiveHousesThroughTheEditButton()
 		{
-			TestGame.Player("DispFive", u =>
-			{
-				foreach (int seed in new int[] { 1, 2 }) u.Mandrakes[GameServer.User.MandrakeKey(0, seed * 3 - 2)] = 1;
-				for (int mandrake = 7; mandrake <= 24; mandrake++) u.Mandrakes[GameServer.User.MandrakeKey(0, mandrake)] = 1; // seeds 3-20 grow one each
-			});
+			TestGame.Player("DispFive", TwentySeedKinds);
 			OpenHouse();
 			TestGame.Tap("House_Main(Clone)/obj_build/EditMenu TouchedHouseEdit");
 			Assert.Equal("Seeds: 20", TestGame.Text("House_Edit(Clone)/Label_Subtitle_Seed"));
@@ -171,6 +167,24 @@ namespace Game.Tests
 			Assert.Equal("Garden Folk", TestGame.Text("House_Main(Clone)/obj_build/house0/label_group"));
 			Assert.Equal("Sunny Folk", TestGame.Text("House_Main(Clone)/obj_build/house1/label_group"));
 			Assert.Null(GameObject.Find("House_Main(Clone)/obj_build/house5")); // five houses laid out
+		}
+
+		[Fact]
+		public void TouchingASeedWhenTwentyHousesAreSetHidesTheHouseEntrysButtons()
+		{
+			TestGame.Player("DispFull", TwentySeedKinds);
+			OpenHouse();
+			TestGame.Tap("House_Main(Clone)/obj_build/EditMenu TouchedHouseEdit");
+			for (int seed = 1; seed <= 20; seed++)
+			{
+				TestGame.Tap("House_Edit(Clone) SeedListTouch House_Edit(Clone)/grid_List/" + seed + "/ngui", "House_Edit(Clone) HouseIn");
+			}
+
+			// The touched seed clears the entry's selection: nothing is left for them to remove or move.
+			TestGame.Tap("House_Edit(Clone) HouseListTouch House_Edit(Clone)/GridSetHouse/3/ngui", "House_Edit(Clone) SeedListTouch House_Edit(Clone)/grid_List/5/ngui");
+			Assert.Null(GameObject.Find("House_Edit(Clone)/Button_House_Out"));
+			Assert.Null(GameObject.Find("House_Edit(Clone)/Button_House_Up"));
+			Assert.Null(GameObject.Find("House_Edit(Clone)/Button_House_In")); // the house is full
 		}
 
 		[Fact]
@@ -233,6 +247,13 @@ namespace Game.Tests
 		// ---- helpers ----
 
 		/// <summary>The house tab of the bottom menu, its town built.</summary>
+		/// <summary>A mandrake of each of the twenty seed kinds: seeds 1 and 2 by mandrakes 1 and 4, seeds 3-20 grow one each.</summary>
+		private static void TwentySeedKinds(GameServer.User u)
+		{
+			foreach (int seed in new int[] { 1, 2 }) u.Mandrakes[GameServer.User.MandrakeKey(0, seed * 3 - 2)] = 1;
+			for (int mandrake = 7; mandrake <= 24; mandrake++) u.Mandrakes[GameServer.User.MandrakeKey(0, mandrake)] = 1;
+		}
+
 		private static void OpenHouse()
 		{
 			TestGame.Tap("main_bottom SendEvent menu4");
