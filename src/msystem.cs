@@ -847,7 +847,6 @@ public static class msystem
 	// 쿨타임 저장
 	public static void ResetCoolTime(int coolid, int install_item_id)
 	{
-		string[] cooltime = msystem.LoadCoolTime(coolid);
 		string nowTime = System.DateTime.Now.ToString();
 
 		int cool_time = OwlDataAssetManager.Instance.GetDataById("db_garden_items", "regen_time", install_item_id.ToString()).ToInt();
