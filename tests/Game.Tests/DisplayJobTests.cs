@@ -246,7 +246,6 @@ namespace Game.Tests
 
 		// ---- helpers ----
 
-		/// <summary>The house tab of the bottom menu, its town built.</summary>
 		/// <summary>A mandrake of each of the twenty seed kinds: seeds 1 and 2 by mandrakes 1 and 4, seeds 3-20 grow one each.</summary>
 		private static void TwentySeedKinds(GameServer.User u)
 		{
@@ -254,6 +253,7 @@ namespace Game.Tests
 			for (int mandrake = 7; mandrake <= 24; mandrake++) u.Mandrakes[GameServer.User.MandrakeKey(0, mandrake)] = 1;
 		}
 
+		/// <summary>The house tab of the bottom menu, its town built.</summary>
 		private static void OpenHouse()
 		{
 			TestGame.Tap("main_bottom SendEvent menu4");
